@@ -1,0 +1,9 @@
+/// <summary>
+/// Values follow declaration order from zero; reordering changes any stored number.
+/// </summary>
+public enum DoorType
+{
+	wood,
+	metal,
+	gate
+}

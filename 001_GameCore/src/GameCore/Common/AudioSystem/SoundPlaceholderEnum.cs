@@ -1,0 +1,10 @@
+namespace GameCore.Common.AudioSystem
+{
+    /// <summary>
+    /// Bonfire is the only member, so it is also the default value.
+    /// </summary>
+    public enum SoundPlaceholderEnum
+    {
+        Bonfire,
+    }
+}

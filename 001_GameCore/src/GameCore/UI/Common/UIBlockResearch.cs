@@ -1,0 +1,223 @@
+using GameCore.Common.AudioSystem;
+using GameCore.Data;
+using GameCore.Net.Rest;
+using ResourceCollection;
+using System;
+using UnityEngine;
+
+namespace GameCore.UI.Common
+{
+  /// <summary>
+  /// One entry of the progress popup. It either speeds up the current character or workbench
+  /// upgrade, or completes a given one immediately for gold.
+  /// </summary>
+  public class UIBlockResearch : MonoBehaviour
+  {
+    [Header("Текстовые поля", order = 1)]
+    [SerializeField]
+    private UILabel stateLabel;
+    [SerializeField]
+    private UILabel descriptionLabel;
+    [SerializeField]
+    private UILabel countGoldTextLabel;
+    [SerializeField]
+    private UILabel countGoldLabel;
+    [Header("Улучшения персонажа")]
+    public GameObject characterGroup;
+    public global::UI2DSprite photo;
+    [Header("Улучшение мастерской", order = 1)]
+    [SerializeField]
+    private global::UnityEngine.GameObject itemObj;
+    [SerializeField]
+    private global::UnityEngine.GameObject worcbench;
+    [SerializeField]
+    private global::UILabel itemName;
+    [SerializeField]
+    private global::UI2DSprite sprItem;
+    [SerializeField]
+    private global::UI2DSprite sprWorkbenchUpgrade;
+    [Header("Кнопки", order = 1)]
+    public UIButton btnForceResearch;
+    public IUpgrade upgrade;
+    private bool _isCurrent;
+    private string tag = string.Empty;
+    private UIOtherProgressResearch uIOtherProgressResearch;
+
+    private void Awake()
+    {
+      // The upgrade call runs only in the purchase success callback. _isCurrent chooses SpeedUp
+      // over ForceComplete, and the popup closes afterwards.
+      EventDelegate.Add(this.btnForceResearch.onClick, (EventDelegate.Callback) (() => PurchaseController.Inst.PurchaseSpeedUpUpgrade(this.upgrade, (System.Action) (() =>
+      {
+        if (this._isCurrent)
+          UpgradesController.Inst.SpeedUp((global::GameCore.Net.Rest.UpgradeType) this.upgrade.Type.value, this.upgrade.Data.value);
+        else
+          UpgradesController.Inst.ForceComplete((global::GameCore.Net.Rest.UpgradeType) this.upgrade.Type.value, this.upgrade.Data.value);
+        this.uIOtherProgressResearch.ClousePopup();
+      }))));
+    }
+
+    /// <summary>
+    /// All three groups are hidden first, so a group other than Character or Workbench leaves
+    /// everything hidden.
+    /// </summary>
+    public void Init(UIOtherProgressResearch uIOtherProgressResearch, GameCore.Net.Rest.UpgradeGroup upgradeGroup, IUpgrade upgrade = null)
+    {
+      this.uIOtherProgressResearch = uIOtherProgressResearch;
+      this.itemObj.SetActiveSafe(false);
+      this.worcbench.SetActiveSafe(false);
+      this.characterGroup.SetActiveSafe(false);
+      switch (upgradeGroup)
+      {
+        case GameCore.Net.Rest.UpgradeGroup.Character:
+          this.InitCharacterGroup(upgrade);
+          break;
+        case GameCore.Net.Rest.UpgradeGroup.Workbench:
+          this.InitWorkbenchGroup(upgrade);
+          break;
+      }
+    }
+
+    /// <summary>
+    /// A null upgrade means the profile's current character upgrade. The tag is read again whenever
+    /// the price changes.
+    /// </summary>
+    private void InitCharacterGroup(IUpgrade _upgrade = null)
+    {
+      this.characterGroup.SetActiveSafe(true);
+      string str;
+      if (_upgrade == null)
+      {
+        this.upgrade = Profile.Inst.value.Upgrades.GetUpgrade(global::GameCore.Net.Rest.UpgradeGroup.Character);
+        this._isCurrent = true;
+        str = UII2Localize.Inst.GetLocalization("OtherProgressResearch_holdCurrent");
+        this.tag = "OtherProgressResearch_Complited";
+      }
+      else
+      {
+        this.upgrade = _upgrade;
+        this._isCurrent = false;
+        str = UII2Localize.Inst.GetLocalization("OtherProgressResearch_trainImmediately");
+        this.tag = "OtherProgressResearch_train";
+      }
+      // For character upgrades, Data holds the character id.
+      GameCore.Data.ICharacter characterById = Profile.Inst.value.Characters.Get(this.upgrade.Data.value);
+      MainResourcesCollection.GetCharacterImageHd(characterById.Id, (UI2DSprite) this.photo);
+      this.stateLabel.text = str;
+      this.stateLabel.transform.localPosition = (Vector3) new Vector2(0.0f, -134.5f);
+      // The binding lives in the popup's tails collector, not in this object.
+      TelveVoReactives.AddTo<IDisposable>(this.upgrade.SkipPrice.Bind((System.Action<int>) (val =>
+      {
+        string localization = UII2Localize.Inst.GetLocalization(this.tag);
+        this.btnForceResearch.GetComponent<UIUniversalButton>().SetContent(localization, val.ToString() + string.Empty, (Sprite) null);
+      }), Priority.High), (IConnectionCollector) this.uIOtherProgressResearch.tails);
+      this.descriptionLabel.text = this.GetDescriptionCharacterGroup(this.upgrade);
+    }
+
+    private string GetDescriptionCharacterGroup(IUpgrade upgrade)
+    {
+      GameCore.Data.ICharacter characterById = Profile.Inst.value.Characters.Get(upgrade.Data.value);
+      // The next skill is fetched for every type but used only for type 2.
+      CharacterSkillData skill = characterById.Config.GetSkill(characterById.SkillLevel.value + 1);
+      // The bracketed hex codes are NGUI colour tags.
+      string str1 = "[6b6b6b]" + CharacterDescription.GetCharShortNameLocalize(upgrade);
+      string str2;
+      // Type 1 shows the next level, so level 4 shows 5. Type 2 shows the next skill's title. Any
+      // other type gives an empty description.
+      if (upgrade.Type.value == 1)
+      {
+        string localization = UII2Localize.Inst.GetLocalization("UIBlockResearch_upgradeLevel");
+        str2 = str1 + ": " + string.Format("[b7b7b7]" + localization, (object) (characterById.Level.value + 1 + string.Empty));
+      }
+      else
+      {
+        if (upgrade.Type.value != 2)
+          return string.Empty;
+        string localization = UII2Localize.Inst.GetLocalization(skill.title);
+        str2 = str1 + ": " + (" [b7b7b7]\"" + localization + "\"");
+      }
+      return str2;
+    }
+
+    private void InitWorkbenchGroup(IUpgrade _upgrade = null)
+    {
+      string str;
+      if (_upgrade == null)
+      {
+        this.upgrade = Profile.Inst.value.Upgrades.GetUpgrade(global::GameCore.Net.Rest.UpgradeGroup.Workbench);
+        this._isCurrent = true;
+        str = UII2Localize.Inst.GetLocalization("OtherProgressResearch_holdCurrent");
+        this.tag = "OtherProgressResearch_Complited";
+      }
+      else
+      {
+        this.upgrade = _upgrade;
+        this._isCurrent = false;
+        str = UII2Localize.Inst.GetLocalization("otherprogress_upgradeNow");
+        this.tag = "OtherProgressResearch_improve";
+      }
+      this.stateLabel.text = str;
+      this.stateLabel.transform.localPosition = (Vector3) new Vector2(0.0f, -155f);
+      UIUniversalButton labels = this.btnForceResearch.GetComponent<UIUniversalButton>();
+      TelveVoReactives.AddTo<IDisposable>(this.upgrade.SkipPrice.Bind((System.Action<int>) (val =>
+      {
+        string localization = UII2Localize.Inst.GetLocalization(this.tag);
+        Debug.Log((object) (localization + "     " + this.gameObject.name));
+        // The label is set only when a UIUniversalButton is present.
+        if (!((UnityEngine.Object) labels != (UnityEngine.Object) null))
+          return;
+        labels.SetContent(localization, val.ToString() + string.Empty, (Sprite) null);
+      }), Priority.High), (IConnectionCollector) this.uIOtherProgressResearch.tails);
+      this.UpdateIconWorknechGroup(this.upgrade);
+    }
+
+    /// <summary>
+    /// Item level upgrades show the item's recipe sprite. Unlock and leveling upgrades show a
+    /// workbench icon. The description is always cleared.
+    /// </summary>
+    public void UpdateIconWorknechGroup(IUpgrade upgrade)
+    {
+      this.itemName.text = string.Empty;
+      switch ((GameCore.Net.Rest.UpgradeType) upgrade.Type.value)
+      {
+        case global::GameCore.Net.Rest.UpgradeType.ItemLevel:
+          this.itemObj.SetActiveSafe(true);
+          GameCore.Common.Game.Items.ItemData itemById = Config.Inst.GetItemById(upgrade.Data.value);
+          this.itemName.text = UII2Localize.Inst.GetLocalization(itemById.title);
+          this.sprItem.sprite2D = MainResourcesCollection.GetRecipe(itemById.id);
+          break;
+        case global::GameCore.Net.Rest.UpgradeType.CharacterUnlock:
+          this.worcbench.SetActiveSafe(true);
+          IWorkbench workbench = this.getWorkbench(upgrade.Data.value);
+          this.sprWorkbenchUpgrade.sprite2D = this.getWorkbenchIcon(global::GameCore.Net.Rest.UpgradeType.CharacterUnlock, workbench.Id);
+          break;
+        case global::GameCore.Net.Rest.UpgradeType.CharacterLeveling:
+          this.worcbench.SetActiveSafe(true);
+          IWorkbench workbench1 = this.getWorkbench(upgrade.Data.value);
+          this.sprWorkbenchUpgrade.sprite2D = this.getWorkbenchIcon(global::GameCore.Net.Rest.UpgradeType.CharacterLeveling, workbench1.Id);
+          break;
+      }
+      this.descriptionLabel.text = string.Empty;
+    }
+
+    /// <summary>
+    /// Ids above 100 count as maniac, all others as survivor.
+    /// </summary>
+    private Sprite getWorkbenchIcon(global::GameCore.Net.Rest.UpgradeType type, int id)
+    {
+      Role role = Role.Survivor;
+      if (id > 100)
+        role = Role.Maniac;
+      return MainResourcesCollection.inst.GetWorkbench(type, role);
+    }
+
+    private IWorkbench getWorkbench(int id)
+    {
+      IProfile profile = Profile.Inst.value;
+      bool flag = id > 100;
+      IWorkbenches workbenches = !flag ? profile.SurvivorWorkbenches : profile.ManiacWorkbenches;
+      IWorkbench workbench = workbenches.Get(id);
+      return workbench;
+    }
+  }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// NotUsed is zero, so a default State is NotUsed.
+/// </summary>
+public enum State
+{
+    NotUsed,
+    Used
+}

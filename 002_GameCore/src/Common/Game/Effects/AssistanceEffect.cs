@@ -1,0 +1,23 @@
+using GameCore.Data;
+using GameCore.Data.Logic;
+using GameCore.Tools;
+using GameCore.Tools.Network;
+using GameCore.Data.Modifiers;
+
+namespace GameCore.Common.Game.Effects
+{
+    /// <summary>
+    /// Adds no behaviour of its own; only the reported effect type differs from MoveSpeedEffect.
+    /// </summary>
+    public class AssistanceEffect : MoveSpeedEffect
+    {
+        public override EffectType effectType 
+        {
+            get
+            {
+                return EffectType.Assistance;
+            }
+        }
+
+    }
+}
