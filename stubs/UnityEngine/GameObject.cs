@@ -191,7 +191,7 @@ namespace UnityEngine
         {
             Component found = FindOwn(type);
             if ((object)found == null && m_IsPlaceholder && IsConcreteComponent(type))
-                found = AddComponent(type);
+                found = Placeholders.AddFilled(this, type);
             return found;
         }
 
@@ -276,7 +276,7 @@ namespace UnityEngine
             if (results.Count > 0)
                 return results[0];
             if (m_IsPlaceholder && IsConcreteComponent(type))
-                return AddComponent(type);
+                return Placeholders.AddFilled(this, type);
             return null;
         }
 

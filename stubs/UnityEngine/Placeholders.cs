@@ -16,20 +16,41 @@ namespace UnityEngine
     public static class Placeholders
     {
         const int MaxDepth = 5;
+        const int MaxLevel = 1;
 
         /// <summary>Fills the null serialized fields of every component of the GameObject and its children.</summary>
         public static void Fill(GameObject go)
         {
-            foreach (Component c in go.GetComponentsInChildren<Component>(true))
-                Fill(c);
+            Lifecycle.BeginDeferred();
+            try
+            {
+                foreach (Component c in go.GetComponentsInChildren<Component>(true))
+                {
+                    if (!(c is Transform))
+                        FillFields(c, 0, 0);
+                }
+            }
+            finally
+            {
+                Lifecycle.EndDeferred();
+            }
         }
 
-        /// <summary>Fills the null serialized fields of a component or a ScriptableObject.</summary>
+        /// <summary>Fills the null serialized fields of a component or a ScriptableObject. A component made
+        /// for a field gets its own fields filled too (one level down), before its Awake runs.</summary>
         public static void Fill(Object target)
         {
             if (Object.IsNull(target) || target is Transform)
                 return;
-            FillFields(target, 0);
+            Lifecycle.BeginDeferred();
+            try
+            {
+                FillFields(target, 0, 0);
+            }
+            finally
+            {
+                Lifecycle.EndDeferred();
+            }
         }
 
         /// <summary>True for a blank placeholder GameObject (or a copy of one).</summary>
@@ -38,7 +59,24 @@ namespace UnityEngine
             return !Object.IsNull(go) && go.m_IsPlaceholder;
         }
 
-        static void FillFields(object target, int depth)
+        /// <summary>Adds a component to a placeholder GameObject with its fields filled, as GetComponent does there.</summary>
+        internal static Component AddFilled(GameObject go, Type t)
+        {
+            Lifecycle.BeginDeferred();
+            try
+            {
+                Component c = go.AddComponent(t);
+                if (!Object.IsNull(c))
+                    FillFields(c, 0, 1);
+                return c;
+            }
+            finally
+            {
+                Lifecycle.EndDeferred();
+            }
+        }
+
+        static void FillFields(object target, int depth, int level)
         {
             foreach (FieldInfo f in SerializedFields.Of(target.GetType()))
             {
@@ -47,18 +85,18 @@ namespace UnityEngine
                 object value = f.GetValue(target);
                 if (value is Object ? !Object.IsNull((Object)value) : value != null)
                     continue;
-                object blank = Blank(f.FieldType, f.Name, depth);
+                object blank = Blank(f.FieldType, f.Name, depth, level);
                 if (blank != null)
                     f.SetValue(target, blank);
             }
         }
 
-        static object Blank(Type t, string name, int depth)
+        static object Blank(Type t, string name, int depth, int level)
         {
             if (t == typeof(string))
                 return "";
             if (typeof(Object).IsAssignableFrom(t))
-                return BlankObject(t, name);
+                return BlankObject(t, name, level + 1);
             if (t.IsArray)
                 return Array.CreateInstance(t.GetElementType(), 0);
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
@@ -69,12 +107,12 @@ namespace UnityEngine
             ConstructorInfo ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
             if (ctor != null)
                 ctor.Invoke(o, null);
-            FillFields(o, depth + 1);
+            FillFields(o, depth + 1, level);
             return o;
         }
 
         /// <summary>A blank object of a UnityEngine.Object type, or null for a type that cannot be made.</summary>
-        internal static Object BlankObject(Type t, string name)
+        static Object BlankObject(Type t, string name, int level)
         {
             if (t == typeof(GameObject) || t == typeof(Object))
                 return MakeGameObject(name);
@@ -84,13 +122,29 @@ namespace UnityEngine
             {
                 if (t.IsAbstract || t.ContainsGenericParameters)
                     return null;
-                return MakeGameObject(name).AddComponent(t);
+                Component c = MakeGameObject(name).AddComponent(t);
+                if (level <= MaxLevel && !Object.IsNull(c))
+                    FillFields(c, 0, level);
+                return c;
             }
-            return BlankAsset(t, name);
+            return BlankAsset(t, name, level);
         }
 
         /// <summary>A blank asset (Sprite, Texture2D, Material, AudioClip, a ScriptableObject, ...).</summary>
         internal static Object BlankAsset(Type t, string name)
+        {
+            Lifecycle.BeginDeferred();
+            try
+            {
+                return BlankAsset(t, name, 0);
+            }
+            finally
+            {
+                Lifecycle.EndDeferred();
+            }
+        }
+
+        static Object BlankAsset(Type t, string name, int level)
         {
             if (t.IsAbstract || t.ContainsGenericParameters)
             {
@@ -103,7 +157,8 @@ namespace UnityEngine
             {
                 ScriptableObject so = ScriptableObject.CreateInstance(t);
                 so.name = name;
-                Fill(so);
+                if (level <= MaxLevel)
+                    FillFields(so, 0, level);
                 return so;
             }
             Object asset = (Object)Activator.CreateInstance(t, true);

@@ -354,6 +354,7 @@ namespace UnityEngine.SceneManagement
             s_Active = null;
             s_Building = null;
             s_FirstLoadDone = false;
+            sceneLoaded = null;
         }
     }
 }
