@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ReactiveUI;
 using I2.Loc;
 using GameCore.Common.Game.Items;
 using GameCore.Data;

@@ -1,4 +1,3 @@
-using ReactiveUI;
 using Galvaro.Tools;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using GameCore.Common.AudioSystem;
 using GameCore.UI;
 using Prime31;
-using ReactiveUI;
 using System;
 using UnityEngine;
 using Data;

@@ -6,7 +6,6 @@ using GameCore.Net.Telemetry.TelemetryHelpers;
 using GameCore.Slots;
 using GameCore.Tools;
 using GameCore.UI.Shop;
-using ReactiveUI;
 using UISlotMachine;
 using UnityEngine;
 using Data;

@@ -4,7 +4,6 @@ using GameCore.Data;
 using GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;
 using GameCore.Tools;
-using ReactiveUI;
 using UnityEngine;
 
 namespace GameCore.UI.Shop
