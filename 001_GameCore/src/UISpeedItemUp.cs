@@ -101,7 +101,7 @@ public class UISpeedItemUp : MonoBehaviour, GameCore.UI.Common.IUIRootNode, Asse
 			// purchase callback comes.
 			PurchaseController.Inst.PurchaseSpeedUpUpgrade(_upgrade, delegate
 			{
-				UpgradesController.Inst.SpeedUp(UpgradeType.Item, _item.id);
+				UpgradesController.Inst.SpeedUp(UpgradeType.ItemLevelUpgradeType, _item.id);
 			});
 		});
 
@@ -126,7 +126,7 @@ public class UISpeedItemUp : MonoBehaviour, GameCore.UI.Common.IUIRootNode, Asse
 				AdsController.Show(AdsPlacement.ItemLevelBoost, Config.Inst.GetCommonProp(CommonProp.CooldownAfterAds),
 					delegate
 					{
-						UpgradesController.Inst.SpeedUpAds(UpgradeType.Item, _item.id);
+						UpgradesController.Inst.SpeedUpAds(UpgradeType.ItemLevelUpgradeType, _item.id);
 					});
 			else if (State == StatePopup.SkipProduction)
 				AdsController.Show(AdsPlacement.ItemBoost, 0, delegate
@@ -156,7 +156,7 @@ public class UISpeedItemUp : MonoBehaviour, GameCore.UI.Common.IUIRootNode, Asse
 
 	private void InitSkipUpgrade()
 	{
-		_upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Item);
+		_upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
 		// _upgrade is dereferenced here before the null check below, so a missing item upgrade
 		// fails on this line.
 		_item = Config.Inst.GetItemById(_upgrade.Data.value);

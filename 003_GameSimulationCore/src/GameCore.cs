@@ -13,7 +13,7 @@ using GameCore.Data.Info;
 using GameCore.Data.Knowledges;
 using GameCore.Data.MapObjects;
 using GameCore.Multiplayer;
-using GameCore.Net.Rest.Server.Game.Types;
+using static GameCore.Net.Rest.Server.Game.Types;
 using GameSimulation.Core.Actions;
 using GameSimulation.Utils;
 using GameCore.Tools;

@@ -83,7 +83,7 @@ namespace Prime31
 				var data = GameCore.Net.Rest.RestClient.Inst;
 				var p = new GameCore.Net.Rest.Payment();
 				p.ProductId = sku;
-				p.Market = GameCore.Net.Rest.Market.Site;
+				p.Market = GameCore.Net.Rest.Market.NoMarket;
 				p.Price = string.Empty + GameCore.PurchaseDataCollector.GetData(sku).price;
 				p.Currency = GameCore.PurchaseDataCollector.ProductData.currency_code;
 				data.CallPaymentProcess(p);

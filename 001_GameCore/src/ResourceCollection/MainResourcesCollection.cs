@@ -181,9 +181,9 @@ namespace ResourceCollection
         {
             Sprite sprite = null;
 
-            if (type == UpgradeType.ItemsLevelExp)
+            if (type == UpgradeType.WorkbenchWeightUpgradeType)
                 sprite = role == Role.Survivor ? uiworkbenchIcon[0] : uiworkbenchIcon[1];
-            else if (type == UpgradeType.Craft)
+            else if (type == UpgradeType.WorkbenchSpeedUpgradeType)
                 sprite = role == Role.Survivor ? uiworkbenchIcon[2] : uiworkbenchIcon[3];
 
             return sprite;

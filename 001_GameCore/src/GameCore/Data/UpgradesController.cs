@@ -34,15 +34,15 @@ namespace GameCore.Data
             if (_inited)
                 return;
 
-            BindToComplete(Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.kTower));
-            BindToComplete(Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.kTraining));
+            BindToComplete(Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup));
+            BindToComplete(Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.CharacterUpgradeGroup));
 
             _inited = true;
         }
 
         private void BindToComplete(IUpgrade upgrade)
         {
-            // Whenever a tower or training upgrade turns ready, a finish request is queued.
+            // Whenever a workshop or character upgrade turns ready, a finish request is queued.
             upgrade.IsReady.Bind(val =>
             {
                 if (val)
@@ -85,7 +85,7 @@ namespace GameCore.Data
 
         public void StartUpgrade(UpgradeType type, int data)
         {
-            AddPendingUpgrade(UpgradeOperation.kStart, type, data, true);
+            AddPendingUpgrade(UpgradeOperation.Start, type, data, true);
         }
 
         public void Complete(IUpgrade upgrade, bool process = true)
@@ -95,7 +95,7 @@ namespace GameCore.Data
 
         public void Complete(UpgradeType type, int data, bool process = true)
         {
-            AddPendingUpgrade(UpgradeOperation.kFinish, type, data, process);
+            AddPendingUpgrade(UpgradeOperation.Complete, type, data, process);
         }
 
         public void SpeedUp(IUpgrade upgrade)
@@ -105,7 +105,7 @@ namespace GameCore.Data
 
         public void SpeedUp(UpgradeType type, int data)
         {
-            AddPendingUpgrade(UpgradeOperation.kSpeedUp, type, data, true);
+            AddPendingUpgrade(UpgradeOperation.SpeedUp, type, data, true);
         }
 
         public void SpeedUpAds(IUpgrade upgrade)
@@ -115,7 +115,7 @@ namespace GameCore.Data
 
         public void SpeedUpAds(UpgradeType type, int data)
         {
-            AddPendingUpgrade(UpgradeOperation.kSpeedUpAds, type, data, true);
+            AddPendingUpgrade(UpgradeOperation.SpeedUpAds, type, data, true);
         }
 
         public void ForceComplete(IUpgrade upgrade)
@@ -125,7 +125,7 @@ namespace GameCore.Data
 
         public void ForceComplete(UpgradeType type, int data)
         {
-            AddPendingUpgrade(UpgradeOperation.kForceFinish, type, data, true);
+            AddPendingUpgrade(UpgradeOperation.ForceComplete, type, data, true);
         }
 
         void OnUpgradesError(int code, string message)

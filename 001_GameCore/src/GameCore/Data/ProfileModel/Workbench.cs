@@ -153,12 +153,12 @@ namespace GameCore.Data.ProfileModel
 		{
 			get
 			{
-				return _currentUpgrade = _currentUpgrade ?? Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Workbench).IsActive.Map<bool, IUpgrade>(
+				return _currentUpgrade = _currentUpgrade ?? Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup).IsActive.Map<bool, IUpgrade>(
 						(active) =>
 						{
 							if (!active) return null;
-							var upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Workbench);
-							return upgrade.Data.value == Id && (upgrade.Type.value == UpgradeType.AgentWeight || upgrade.Type.value == UpgradeType.AgentSpeed)
+							var upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
+							return upgrade.Data.value == Id && (upgrade.Type.value == (int)UpgradeType.WorkbenchWeightUpgradeType || upgrade.Type.value == (int)UpgradeType.WorkbenchSpeedUpgradeType)
 								? upgrade
 								: null;
 						}

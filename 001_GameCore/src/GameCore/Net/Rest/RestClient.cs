@@ -10,11 +10,11 @@ using GameCore.Data;
 using GameCore.Tools;
 using Google.Protobuf;
 using UnityEngine;
-using Environment = GameCore.Net.Rest.Server.Environment;
+using Environment = GameCore.Net.Rest.Environment;
 using GameCore.UI;
 using GameCore.UI.Shop;
-using Market = GameCore.Net.Rest.Server.Market;
-using Payment = GameCore.Net.Rest.Server.Payment;
+using Market = GameCore.Net.Rest.Market;
+using Payment = GameCore.Net.Rest.Payment;
 using GameCore;
 
 namespace GameCore.Net.Rest
@@ -1197,7 +1197,7 @@ namespace GameCore.Net.Rest
                 var oldResult = results[0];
                 // A fresh message is built here so the request carries only the listed fields plus
                 // Stats.
-                var result = new GameCore.Net.Rest.Server.Game.Types.Result { Result_ = new GameCore.Net.Rest.Server.Game.Types.Result.Types.MatchResult { BonusPercents = oldResult.BonusPercents , Force = oldResult.Force, Gold = oldResult.Gold, Quit = oldResult.Quit, Silver = oldResult.Silver, Win = oldResult.Win } };
+                var result = new GameCore.Net.Rest.Game.Types.Result { Result_ = new GameCore.Net.Rest.Game.Types.Result.Types.MatchResult { BonusPercents = oldResult.BonusPercents , Force = oldResult.Force, Gold = oldResult.Gold, Quit = oldResult.Quit, Silver = oldResult.Silver, Win = oldResult.Win } };
                 foreach (var item in oldResult.Stats)
                 {
                     result.Result_.Stats.Add(item.Key, item.Value);
@@ -1219,7 +1219,7 @@ namespace GameCore.Net.Rest
             ulong ts = GetTimestamp();
             return (_call = () =>
             {
-                var msg = new GameCore.Net.Rest.Server.Game.Types.UseItem
+                var msg = new GameCore.Net.Rest.Game.Types.UseItem
                 {
                     ItemId = data.ItemId
                 };

@@ -67,7 +67,7 @@ namespace GameCore.UI.CharacterSelection
                 if (_upgrade.IsActive.value)
                 {
                     AudioManager.Play("menu_click");
-                    if (_upgrade.IsMatching(UpgradeType.Character,_character.Id))
+                    if (_upgrade.IsMatching(UpgradeType.CharacterLevelUpgradeType,_character.Id))
                     {
                         Assets.Scripts.GameCore.UI.PopupManager.PopupManager.Instance.InitializeDialog<UISpeedLevelUp>(PopupType.Unique, PriorityOfPopupDialog.Normal);
                     }
@@ -81,8 +81,8 @@ namespace GameCore.UI.CharacterSelection
                             null,
                             new OtherProgressResearchDTO()
                             {
-                                NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.Character, _character.Id, currentUpgradeTime * 60, unit.Silver),
-                                UpgradeGroup = UpgradeGroup.Character
+                                NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterLevelUpgradeType, _character.Id, currentUpgradeTime * 60, unit.Silver),
+                                UpgradeGroup = UpgradeGroup.CharacterUpgradeGroup
                             }
                         );
                     }
@@ -97,7 +97,7 @@ namespace GameCore.UI.CharacterSelection
                 if (_upgrade.IsActive.value)
                 {
                     AudioManager.Play("menu_click");
-                    if (_upgrade.IsMatching(UpgradeType.Character, _character.Id))
+                    if (_upgrade.IsMatching(UpgradeType.CharacterLevelUpgradeType, _character.Id))
                     {
                         Assets.Scripts.GameCore.UI.PopupManager.PopupManager.Instance.InitializeDialog<UILevelUp_Character>(PopupType.Unique,PriorityOfPopupDialog.Low);
                     }
@@ -111,8 +111,8 @@ namespace GameCore.UI.CharacterSelection
                             null, 
                             new OtherProgressResearchDTO()
                             {
-                                NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.Character, _character.Id, currentUpgradeTime * 60, unit.Silver),
-                                UpgradeGroup = UpgradeGroup.Character
+                                NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterLevelUpgradeType, _character.Id, currentUpgradeTime * 60, unit.Silver),
+                                UpgradeGroup = UpgradeGroup.CharacterUpgradeGroup
                             }
                         );
                     }
@@ -123,7 +123,7 @@ namespace GameCore.UI.CharacterSelection
                 // cancelled purchase starts nothing.
                 PurchaseController.Inst.PurchaseUpgrade(unit, () =>
                 {
-                    UpgradesController.Inst.StartUpgrade(UpgradeType.Character, _character.Id);
+                    UpgradesController.Inst.StartUpgrade(UpgradeType.CharacterLevelUpgradeType, _character.Id);
                 });               
 
             });
@@ -180,10 +180,10 @@ namespace GameCore.UI.CharacterSelection
 
             // A single upgrade slot is shared by the whole Character group. It belongs to this
             // character only when its type is Character and its data equals the character's id.
-            _upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Character);
+            _upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.CharacterUpgradeGroup);
             _upgrade.Type.Merge(
                 _upgrade.Data,
-                (type, data) => type == (int)UpgradeType.Character && data == _character.Id).
+                (type, data) => type == (int)UpgradeType.CharacterLevelUpgradeType && data == _character.Id).
                 Bind(val =>
                 {
                     UpdateButton(val);

@@ -61,7 +61,7 @@ namespace GameCore.UI.CharacterSelection
 		/// </summary>
 		private void Awake()
 		{
-			_upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.SkillLevel);
+			_upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.CharacterUpgradeGroup);
 		}
 
 
@@ -112,7 +112,7 @@ namespace GameCore.UI.CharacterSelection
 					{
 						AudioManager.Play("menu_click");
 						// The running upgrade is this character's skill, so offer to speed it up.
-						if (_upgrade.IsMatching(UpgradeType.SkillLevel, _character.Id))
+						if (_upgrade.IsMatching(UpgradeType.CharacterSkillUpgradeType, _character.Id))
 						{
 							PopupManager.PopupManager.Instance.InitializeDialog<UI.Common.UISpeedSkillUp>
 								                    (PopupManager.PopupDialogs.PopupType.Unique, PopupManager.PriorityOfPopupDialog.Low);
@@ -128,16 +128,16 @@ namespace GameCore.UI.CharacterSelection
 									, PopupManager.PriorityOfPopupDialog.Normal
 									, data: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
 											{
-												NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.SkillLevel,
+												NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterSkillUpgradeType,
 													_character.Id, time * 60, skillLevelUpgrage.Silver),
-												UpgradeGroup = UpgradeGroup.SkillLevel
+												UpgradeGroup = UpgradeGroup.CharacterUpgradeGroup
 											});
 						}
 					}
 					else
 					{
 						PurchaseController.Inst.PurchaseUpgrade(
-							skillLevelUpgrage, () => { UpgradesController.Inst.StartUpgrade(UpgradeType.SkillLevel, _character.Id);});
+							skillLevelUpgrage, () => { UpgradesController.Inst.StartUpgrade(UpgradeType.CharacterSkillUpgradeType, _character.Id);});
 					}
 				}
 			});
@@ -149,7 +149,7 @@ namespace GameCore.UI.CharacterSelection
 				if (_upgrade.IsActive.value)
 				{
 					AudioManager.Play("menu_click");
-					if (_upgrade.IsMatching(UpgradeType.SkillLevel, _character.Id))
+					if (_upgrade.IsMatching(UpgradeType.CharacterSkillUpgradeType, _character.Id))
 					{
 						PopupManager.PopupManager.Instance.InitializeDialog<global::GameCore.UI.Common.UISpeedSkillUp>
 							(PopupManager.PopupDialogs.PopupType.Unique, PopupManager.PriorityOfPopupDialog.Low);
@@ -163,16 +163,16 @@ namespace GameCore.UI.CharacterSelection
 								, PopupManager.PriorityOfPopupDialog.Normal
 								, data: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
 									    {
-										    NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.SkillLevel,
+										    NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterSkillUpgradeType,
 											    _character.Id, time*60, skillLevelUpgrage.Silver),
-										    UpgradeGroup = UpgradeGroup.SkillLevel
+										    UpgradeGroup = UpgradeGroup.CharacterUpgradeGroup
 									    });
 					}
 				}
 				else
 				{
 					PurchaseController.Inst.PurchaseUpgrade(
-						skillLevelUpgrage, () => { UpgradesController.Inst.StartUpgrade(UpgradeType.SkillLevel, _character.Id); });
+						skillLevelUpgrage, () => { UpgradesController.Inst.StartUpgrade(UpgradeType.CharacterSkillUpgradeType, _character.Id); });
 				}
 			});
 
@@ -280,7 +280,7 @@ namespace GameCore.UI.CharacterSelection
 			_isUpgrading = _upgrade.Type
 					.Merge(_upgrade.Data, (type,data) =>
 					{
-						return type == (int)UpgradeType.SkillLevel && data == _character.Id;
+						return type == (int)UpgradeType.CharacterSkillUpgradeType && data == _character.Id;
 					});
 			
 			_isUpgrading.Bind(UpdatePopupButton).AddTo(_characterConnections);

@@ -69,10 +69,10 @@ namespace GameCore.UI.Common
       this.characterGroup.SetActiveSafe(false);
       switch (upgradeGroup)
       {
-        case GameCore.Net.Rest.UpgradeGroup.Character:
+        case GameCore.Net.Rest.UpgradeGroup.CharacterUpgradeGroup:
           this.InitCharacterGroup(upgrade);
           break;
-        case GameCore.Net.Rest.UpgradeGroup.Workbench:
+        case GameCore.Net.Rest.UpgradeGroup.WorkshopUpgradeGroup:
           this.InitWorkbenchGroup(upgrade);
           break;
       }
@@ -88,7 +88,7 @@ namespace GameCore.UI.Common
       string str;
       if (_upgrade == null)
       {
-        this.upgrade = Profile.Inst.value.Upgrades.GetUpgrade(global::GameCore.Net.Rest.UpgradeGroup.Character);
+        this.upgrade = Profile.Inst.value.Upgrades.GetUpgrade(global::GameCore.Net.Rest.UpgradeGroup.CharacterUpgradeGroup);
         this._isCurrent = true;
         str = UII2Localize.Inst.GetLocalization("OtherProgressResearch_holdCurrent");
         this.tag = "OtherProgressResearch_Complited";
@@ -144,7 +144,7 @@ namespace GameCore.UI.Common
       string str;
       if (_upgrade == null)
       {
-        this.upgrade = Profile.Inst.value.Upgrades.GetUpgrade(global::GameCore.Net.Rest.UpgradeGroup.Workbench);
+        this.upgrade = Profile.Inst.value.Upgrades.GetUpgrade(global::GameCore.Net.Rest.UpgradeGroup.WorkshopUpgradeGroup);
         this._isCurrent = true;
         str = UII2Localize.Inst.GetLocalization("OtherProgressResearch_holdCurrent");
         this.tag = "OtherProgressResearch_Complited";
@@ -172,7 +172,7 @@ namespace GameCore.UI.Common
     }
 
     /// <summary>
-    /// Item level upgrades show the item's recipe sprite. Unlock and leveling upgrades show a
+    /// Item level upgrades show the item's recipe sprite. Workbench speed and weight upgrades show a
     /// workbench icon. The description is always cleared.
     /// </summary>
     public void UpdateIconWorknechGroup(IUpgrade upgrade)
@@ -180,21 +180,21 @@ namespace GameCore.UI.Common
       this.itemName.text = string.Empty;
       switch ((GameCore.Net.Rest.UpgradeType) upgrade.Type.value)
       {
-        case global::GameCore.Net.Rest.UpgradeType.ItemLevel:
+        case global::GameCore.Net.Rest.UpgradeType.ItemLevelUpgradeType:
           this.itemObj.SetActiveSafe(true);
           GameCore.Common.Game.Items.ItemData itemById = Config.Inst.GetItemById(upgrade.Data.value);
           this.itemName.text = UII2Localize.Inst.GetLocalization(itemById.title);
           this.sprItem.sprite2D = MainResourcesCollection.GetRecipe(itemById.id);
           break;
-        case global::GameCore.Net.Rest.UpgradeType.CharacterUnlock:
+        case global::GameCore.Net.Rest.UpgradeType.WorkbenchSpeedUpgradeType:
           this.worcbench.SetActiveSafe(true);
           IWorkbench workbench = this.getWorkbench(upgrade.Data.value);
-          this.sprWorkbenchUpgrade.sprite2D = this.getWorkbenchIcon(global::GameCore.Net.Rest.UpgradeType.CharacterUnlock, workbench.Id);
+          this.sprWorkbenchUpgrade.sprite2D = this.getWorkbenchIcon(global::GameCore.Net.Rest.UpgradeType.WorkbenchSpeedUpgradeType, workbench.Id);
           break;
-        case global::GameCore.Net.Rest.UpgradeType.CharacterLeveling:
+        case global::GameCore.Net.Rest.UpgradeType.WorkbenchWeightUpgradeType:
           this.worcbench.SetActiveSafe(true);
           IWorkbench workbench1 = this.getWorkbench(upgrade.Data.value);
-          this.sprWorkbenchUpgrade.sprite2D = this.getWorkbenchIcon(global::GameCore.Net.Rest.UpgradeType.CharacterLeveling, workbench1.Id);
+          this.sprWorkbenchUpgrade.sprite2D = this.getWorkbenchIcon(global::GameCore.Net.Rest.UpgradeType.WorkbenchWeightUpgradeType, workbench1.Id);
           break;
       }
       this.descriptionLabel.text = string.Empty;

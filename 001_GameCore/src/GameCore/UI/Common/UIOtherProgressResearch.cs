@@ -93,7 +93,7 @@ namespace GameCore.UI.Common
             var upgradeType = (UpgradeType)upgrade.Type.value;
             switch (upgradeType)
             {
-                case UpgradeType.Level:
+                case UpgradeType.CharacterLevelUpgradeType:
                     c          = Profile.Inst.value.Characters.Get(upgrade.Data.value);
                     description = UII2Localize.Inst.GetLocalization("OtherProgressResearch_levelUp");
                     nameOrLvl   = colorWhite + ResourceCollection.CharacterDescription.GetCharShortNameLocalize(upgrade) + colorGray;
@@ -103,7 +103,7 @@ namespace GameCore.UI.Common
                     resultResult = string.Format(description, nameOrLvl, end);
                     break;
 
-                case UpgradeType.Skill:
+                case UpgradeType.CharacterSkillUpgradeType:
                     c          = Profile.Inst.value.Characters.Get(upgrade.Data.value);
                     // The name shown is that of the skill one level above the current skill level.
                     var skill = c.Config.GetSkill(c.SkillLevel.value + 1);
@@ -114,15 +114,15 @@ namespace GameCore.UI.Common
                     resultResult = nameOrLvl + description + colorWhite + skillName;
                     break;
 
-                case UpgradeType.Workbench:
-                case UpgradeType.Generator:
+                case UpgradeType.WorkbenchSpeedUpgradeType:
+                case UpgradeType.WorkbenchWeightUpgradeType:
                     var workbench = GetWorkbench(upgrade.Data.value);
                     description = UII2Localize.Inst.GetLocalization("OtherProgressResearch_WorkbenchUpgrade");
                     end        = workbench.CurrentLevel.value + 1 + string.Empty;
                     resultResult = string.Format(description, colorWhite, colorGray, end);
                     break;
 
-                case UpgradeType.Item:
+                case UpgradeType.ItemLevelUpgradeType:
                     description = UII2Localize.Inst.GetLocalization("OtherProgressResearch_ItemUpgrade");
                     end        = Profile.Inst.value.GetItemLevelCell(upgrade.Data.value).value + 1 + string.Empty;
                     resultResult = string.Format(description, colorWhite, colorGray, end);

@@ -61,7 +61,7 @@ public class UISpeedLevelUp : MonoBehaviour, IUIRootNode, Assets.Scripts.GameCor
 			// The character speed-up request runs only from the purchase callback.
 			PurchaseController.Inst.PurchaseSpeedUpUpgrade(_upgrade, delegate
 			{
-				UpgradesController.Inst.SpeedUp(UpgradeType.Character, _character.Id);
+				UpgradesController.Inst.SpeedUp(UpgradeType.CharacterLevelUpgradeType, _character.Id);
 			});
         });
 
@@ -81,7 +81,7 @@ public class UISpeedLevelUp : MonoBehaviour, IUIRootNode, Assets.Scripts.GameCor
 			// the upgrade ends.
 			AdsController.Show(AdsPlacement.CharacterLevelBoost, Config.Inst.GetCommonProp(CommonProp.CooldownAfterAds), delegate
 			{
-                UpgradesController.Inst.SpeedUpAds(UpgradeType.Character, _character.Id);
+                UpgradesController.Inst.SpeedUpAds(UpgradeType.CharacterLevelUpgradeType, _character.Id);
 			});
 			UIUniversalButtonHelper.SetWatchADSLabel(adsBtnLabel, _upgrade, true);
 		});
@@ -94,7 +94,7 @@ public class UISpeedLevelUp : MonoBehaviour, IUIRootNode, Assets.Scripts.GameCor
 
     private void Start()
     {
-        _upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Character);
+        _upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.CharacterUpgradeGroup);
 		// The upgrade's Data holds the id of the character being levelled.
 		_character = Profile.Inst.value.Characters.Get(_upgrade.Data.value);
 		

@@ -101,7 +101,7 @@ public class UISpeedMachineUp : MonoBehaviour, IUIRootNode, Assets.Scripts.GameC
 			AdsController.Show(AdsPlacement.CraftLevelBoost, Config.Inst.GetCommonProp(CommonProp.CooldownAfterAds), delegate
 			{
 				// The ad path always sends WorkbenchWeight, whatever the actual upgrade type is.
-				UpgradesController.Inst.SpeedUpAds(UpgradeType.WorkbenchWeight, _workbench.Id);
+				UpgradesController.Inst.SpeedUpAds(UpgradeType.WorkbenchWeightUpgradeType, _workbench.Id);
 			});
 			UIUniversalButtonHelper.SetWatchADSLabel(adsBtnLabel, _workbench.CurrentUpgrade.value, true);
 		});
@@ -113,13 +113,13 @@ public class UISpeedMachineUp : MonoBehaviour, IUIRootNode, Assets.Scripts.GameC
 
 	public void Start()
 	{
-		_upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Item);
+		_upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
 		// The workbench is looked up in the current workshop role's list, so the role must match
 		// the workbench being upgraded.
 		isManiac = UIWorkShop.instance.currentRole == Role.Maniac;
 		
 		IProfile profile = Profile.Inst.value;
-		_upgrade = profile.Upgrades.GetUpgrade(UpgradeGroup.Item);
+		_upgrade = profile.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
 		_workbench = !isManiac ? profile.SurvivorWorkbenches.Get(_upgrade.Data.value) :
 					 profile.ManiacWorkbenches.Get(_upgrade.Data.value);
 
@@ -165,7 +165,7 @@ public class UISpeedMachineUp : MonoBehaviour, IUIRootNode, Assets.Scripts.GameC
 	{
 		switch (machineUpgrade)
 		{
-			case UpgradeType.WorkbenchSpeed:
+			case UpgradeType.WorkbenchSpeedUpgradeType:
 				WorkbenchLevel nextLevelSpeed;
 				// TryGetValue leaves next null at the top level, which yields an empty
 				// description; the current level must exist, or the indexer throws.
@@ -179,7 +179,7 @@ public class UISpeedMachineUp : MonoBehaviour, IUIRootNode, Assets.Scripts.GameC
 				sprMachine.sprite2D = !isManiac? survivorSpeed : ManiacSpeed;
 				break;
 
-			case UpgradeType.WorkbenchWeight:
+			case UpgradeType.WorkbenchWeightUpgradeType:
 				WorkbenchLevel nextLevelWeight;
                 Config.Inst.WorkbenchWeightLevels.TryGetValue(_workbench.WeightLevel.value + 1, out nextLevelWeight);
 				WorkbenchLevel currentWeightLevel = Config.Inst.WorkbenchWeightLevels[_workbench.WeightLevel.value];

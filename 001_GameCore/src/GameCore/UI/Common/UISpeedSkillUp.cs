@@ -58,7 +58,7 @@ namespace GameCore.UI.Common
 					{
 						// Runs only once the purchase callback fires, so the upgrade is sped up
 						// only after the skip was paid for.
-						UpgradesController.Inst.SpeedUp(UpgradeType.Character, _character.Id);
+						UpgradesController.Inst.SpeedUp(UpgradeType.CharacterSkillUpgradeType, _character.Id);
 					});
 					PopupDialog.Destroy();
 				});
@@ -82,7 +82,7 @@ namespace GameCore.UI.Common
 					AudioManager.Play("menu_click", 0f, true);
 					AdsController.Show(AdsPlacement.PerkLevelBoost, Config.Inst.GetCommonProp(CommonProp.AdsPerkLevelBoostReward), delegate
 					{
-						UpgradesController.Inst.SpeedUpAds(UpgradeType.Character, _character.Id);
+						UpgradesController.Inst.SpeedUpAds(UpgradeType.CharacterSkillUpgradeType, _character.Id);
 					}, null, null);
 					adsBtnLabel.SetWatchADSLabel(_upgrade, true, CommonProp.AdsBoostTouchKoef);
 				}
@@ -103,7 +103,7 @@ namespace GameCore.UI.Common
 		{
 			// The character comes from the upgrade's data value; if either is missing the popup
 			// stays empty and binds nothing.
-			this._upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Character);
+			this._upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.CharacterUpgradeGroup);
 			this._character = this._upgrade != null ? Profile.Inst.value.Characters.Get(this._upgrade.Data.value) : null;
 			if (this._character != null && this._upgrade != null)
 			{

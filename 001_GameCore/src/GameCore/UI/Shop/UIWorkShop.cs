@@ -96,25 +96,25 @@ namespace GameCore.UI.Shop
         public static void SetSpeechText(GameObject targer)
         {
 
-            var upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Item);
+            var upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
             var upgradeType = (UpgradeType)upgrade.Type.value;
             string msg = string.Empty;
             switch (upgradeType)
             {
-                case UpgradeType.ItemQueue:
+                case UpgradeType.ItemLevelUpgradeType:
                     ItemData item = Config.Inst.GetItemById(upgrade.Data.value);
                     string itemTitle = UII2Localize.Inst.GetLocalization(item.title);
                     var loc_item = UII2Localize.Inst.GetLocalization("workshop_BusyUpgrade_item");
                     msg = string.Format(loc_item, itemTitle);
                     break;
 
-                case UpgradeType.WorkstationQueue:
+                case UpgradeType.WorkbenchSpeedUpgradeType:
                     var loc_speed = UII2Localize.Inst.GetLocalization("workshop_BusyUpgrade_workbench");
                     string speed = UII2Localize.Inst.GetLocalization("workshop_BusyUpgrade_speed");
                     msg = string.Format(loc_speed, speed);
                     break;
 
-                case UpgradeType.WorkstationHeavy:
+                case UpgradeType.WorkbenchWeightUpgradeType:
                     var loc_weight = UII2Localize.Inst.GetLocalization("workshop_BusyUpgrade_workbench");
                     string weight = UII2Localize.Inst.GetLocalization("workshop_BusyUpgrade_weight");
                     msg = string.Format(loc_weight, weight);

@@ -68,11 +68,11 @@ namespace GameCore.UI.Shop
             EventDelegate.Add(btnOpenInfo.onClick, () =>
             {
                 AudioManager.Play("menu_click");
-                if (_item != null && !_upgrade.IsMatching(UpgradeType.ItemQueue, _item.id))
+                if (_item != null && !_upgrade.IsMatching(UpgradeType.ItemLevelUpgradeType, _item.id))
                 {
                     PopupManager.Instance.InitializeDialog<UIWorkShop_ItemInfo>(PopupType.WorkshopItemInfo, PriorityOfPopupDialog.Normal, null, new WorkShopItemInfoDTO { ItemData = _item });
                 }
-                else if (_item != null && _upgrade.IsMatching(UpgradeType.ItemQueue, _item.id))
+                else if (_item != null && _upgrade.IsMatching(UpgradeType.ItemLevelUpgradeType, _item.id))
                 {
                     PopupManager.Instance.InitializeDialog<UISpeedItemUp>(PopupType.Unique, PriorityOfPopupDialog.Normal);
                 }
@@ -117,11 +117,11 @@ namespace GameCore.UI.Shop
             _connectionsRole.Dispose();
 
             _item = itemData;
-            _upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Item);
+            _upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
 
             // Refreshes the state whenever the item upgrade type or target changes, so the timer
             // appears or disappears with the queue.
-            CellReactiveApi.Merge(_upgrade.Type, _upgrade.Data, (type, data) => type == (int)UpgradeType.ItemQueue && data == itemData.id)
+            CellReactiveApi.Merge(_upgrade.Type, _upgrade.Data, (type, data) => type == (int)UpgradeType.ItemLevelUpgradeType && data == itemData.id)
                 .Bind(val =>
                 {
                     SetStateItem();
@@ -166,7 +166,7 @@ namespace GameCore.UI.Shop
             int level = Profile.Inst.value.GetItemLevelCell(_item.id).value;
             if (level > 0)
             {
-                if (_upgrade.IsMatching(UpgradeType.ItemQueue, _item.id))
+                if (_upgrade.IsMatching(UpgradeType.ItemLevelUpgradeType, _item.id))
                 {
                     CurrentItemState = CurrentItemState.Upgrade;
 

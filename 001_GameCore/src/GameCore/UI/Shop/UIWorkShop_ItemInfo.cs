@@ -128,7 +128,7 @@ namespace GameCore.UI.Shop
 
 		public void Awake()
 		{
-			IUpgrade upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Items);
+			IUpgrade upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
 			bool flag = upgrade.Type.value == 3;
 			UIUniversalButton labels = btnTimer.GetComponent<UIUniversalButton>();
 			if (flag)
@@ -217,7 +217,7 @@ namespace GameCore.UI.Shop
 					ItemLevelUpgrade l = Config.Inst.ItemUpgradeLevels[level];
 					PurchaseController.Inst.PurchaseUpgrade(l, delegate
 					{
-						UpgradesController.Inst.StartUpgrade(UpgradeType.Item, _item.id);
+						UpgradesController.Inst.StartUpgrade(UpgradeType.ItemLevelUpgradeType, _item.id);
 						PopupDialog.Destroy();
 					});
 				}
@@ -229,8 +229,8 @@ namespace GameCore.UI.Shop
 					// becomes 300.
 					PopupManager.Instance.InitializeDialog<UIOtherProgressResearch>(PopupType.Unique, PriorityOfPopupDialog.Normal, null, new OtherProgressResearchDTO
 					{
-						NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.Item, _item.id, l.UpgradeTime * 60, l.Silver),
-						UpgradeGroup = UpgradeGroup.Items
+						NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.ItemLevelUpgradeType, _item.id, l.UpgradeTime * 60, l.Silver),
+						UpgradeGroup = UpgradeGroup.WorkshopUpgradeGroup
 					});
 				}
 			});
@@ -314,7 +314,7 @@ namespace GameCore.UI.Shop
 				string text2 = string.Empty;
 				if (!flag)
 				{
-					IUpgrade upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Items);
+					IUpgrade upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
 					// Shows the in-progress controls only when the running upgrade belongs to this
 					// item.
 					State = ((upgrade.Data.value != _item.id) ? ItemState.Unlock : ItemState.Upgrade);

@@ -254,8 +254,8 @@ namespace GameCore.UI.Shop
                         timer.SetActiveSafe(val == ProfileModel.WorkbenchState.Upgrade || val == ProfileModel.WorkbenchState.Busy);
                         if (val == ProfileModel.WorkbenchState.Upgrade)
                         {
-                            _upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Workbench);
-                            if (!_upgrade.IsMatching(UpgradeType.SpeedWorkbench, _workbench.Id) || !_upgrade.IsMatching(UpgradeType.WeightWorkbench, _workbench.Id))
+                            _upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
+                            if (!_upgrade.IsMatching(UpgradeType.WorkbenchSpeedUpgradeType, _workbench.Id) || !_upgrade.IsMatching(UpgradeType.WorkbenchWeightUpgradeType, _workbench.Id))
                                 _upgrade.TimeLeft.Bind(seconds => time.text = StringTools.SecondsToCooldownLocalize(seconds)).AddTo(_connections);
                         }
                     });

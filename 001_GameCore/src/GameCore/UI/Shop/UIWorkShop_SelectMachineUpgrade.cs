@@ -48,7 +48,7 @@ namespace GameCore.UI.Shop
         {
             var isManiac = (role == Role.Maniac);
             backGround.sprite2D = !isManiac ? survivorBg : maniacBg;
-            var currentState = state == MachineUpgrade.Speed ? UpgradeType.SpeedWorkbench : UpgradeType.WeightWorkbench;
+            var currentState = state == MachineUpgrade.Speed ? UpgradeType.WorkbenchSpeedUpgradeType : UpgradeType.WorkbenchWeightUpgradeType;
             string color = "[B9B9B9]";
             UIUniversalButton uiUniversalButton = btnUpgrade.GetComponent<UIUniversalButton>();
             WorkbenchLevel value;
@@ -103,7 +103,7 @@ namespace GameCore.UI.Shop
                     GameCore.Common.AudioSystem.AudioManager.Play("menu_blocked");
                     return;
                 }
-                var upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Workbench);
+                var upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
                 // A Data value of 0 is taken as no workbench upgrade in progress, so a purchase
                 // can start; otherwise the popup for the running upgrade is shown.
                 if (upgrade.Data.value == 0)
@@ -121,12 +121,12 @@ namespace GameCore.UI.Shop
                         config.WorkbenchSpeedLevels[workbench.SpeedLevel.value] :
                         config.WorkbenchWeightLevels[workbench.WeightLevel.value];
 
-                    var currentState1 = state == MachineUpgrade.Speed ? UpgradeType.SpeedWorkbench : UpgradeType.WeightWorkbench;
+                    var currentState1 = state == MachineUpgrade.Speed ? UpgradeType.WorkbenchSpeedUpgradeType : UpgradeType.WorkbenchWeightUpgradeType;
 
                     PopupManager.Instance.InitializeDialog<UIOtherProgressResearch>(
                        PopupType.Unique,
                        PriorityOfPopupDialog.Normal
-                       , dto: new OtherProgressResearchDTO() { NextUpgrade = ProfileModel.Upgrade.Create(currentState1, workbench.Id, upgradeLevel.UpgradeTime * 60, upgradeLevel.Silver), UpgradeGroup = UpgradeGroup.Workbench });
+                       , dto: new OtherProgressResearchDTO() { NextUpgrade = ProfileModel.Upgrade.Create(currentState1, workbench.Id, upgradeLevel.UpgradeTime * 60, upgradeLevel.Silver), UpgradeGroup = UpgradeGroup.WorkshopUpgradeGroup });
                 }
             }));
         }

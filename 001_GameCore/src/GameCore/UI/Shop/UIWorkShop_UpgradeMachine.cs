@@ -51,10 +51,10 @@ namespace GameCore.UI.Shop
         private void Awake()
         {
             ts = base.gameObject.GetComponent<TweenScale>();
-            var upgrad = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Workbench);
+            var upgrad = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
             // True only when the workbench upgrade slot is active and its type is speed or weight,
             // so the popup closes once one of these starts.
-            var view = CellReactiveApi.Merge(upgrad.IsActive, upgrad.Type, (bool x, int y) => x && (y == (int)UpgradeType.WeightWorkbench || y == (int)UpgradeType.SpeedWorkbench));
+            var view = CellReactiveApi.Merge(upgrad.IsActive, upgrad.Type, (bool x, int y) => x && (y == (int)UpgradeType.WorkbenchWeightUpgradeType || y == (int)UpgradeType.WorkbenchSpeedUpgradeType));
             view.ListenUpdates(val =>
             {
                 if (val == true)

@@ -69,14 +69,14 @@ namespace Assets.Scripts.GameCore.NotificationManager.NotificationCenter
         {
             switch (type)
             {
-                case UpgradeType.Level:
+                case UpgradeType.CharacterLevelUpgradeType:
                     return NotificationCode.LevelUpgraded;
-                case UpgradeType.Skill:
+                case UpgradeType.CharacterSkillUpgradeType:
                     return NotificationCode.SkillReceived;
-                case UpgradeType.Item:
+                case UpgradeType.ItemLevelUpgradeType:
                     return NotificationCode.ItemUpgraded;
-                case UpgradeType.WorkbenchStorage:
-                case UpgradeType.WorkbenchCraft:
+                case UpgradeType.WorkbenchWeightUpgradeType:
+                case UpgradeType.WorkbenchSpeedUpgradeType:
                     return NotificationCode.WorkbenchUprgaded;
                 default:
                     // Any upgrade type not listed throws, which stops the update loop for the
