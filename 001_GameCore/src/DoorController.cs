@@ -7,6 +7,7 @@ using GameCore.Tools.Physic;
 using DigitalRuby.PyroParticles;
 using GameCore.Common.AudioSystem;
 using GameCore.Common.Game;
+using GameCore.Common.Game.Objects;
 using GameCore.Data.MapObjects;
 using GameCore.Data;
 using GameCore.Tools;

@@ -6,6 +6,7 @@ using GameCore.Common.AudioSystem;
 using GameCore.Common.Game;
 using GameCore.Common.Game.Controller;
 using GameCore.Common.Game.Effects;
+using GameCore.Common.Game.Movement;
 using GameCore.Common.Game.Objects;
 using GameCore.Data;
 using GameCore.Data.MapObjects;

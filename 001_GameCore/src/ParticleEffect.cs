@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameCore.Common.Core;
 using GameCore.Common.Game.Controller;
 using GameCore.UI.Prefab;
 using UnityEngine;

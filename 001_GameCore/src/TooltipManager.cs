@@ -8,8 +8,6 @@ using GameCore.Common;
 using GameCore.UI;
 using Galvaro.Tools;
 using System.Collections;
-using GameCore.Common.Game.Slots;
-using Data;
 
 /// <summary>
 /// Singleton owning three popups: the speech bubble under anchor, the item description and the

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameCore.Client;
-using GameCore.UI.Screens;
 using GameSimulation;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using GameCore.Common;
-using GameCore.Common.StateMachine;
+using static GameCore.Common.StateMachine;
 using GameCore.Data;
 using GameCore.Net.Rest;
 using GameCore.Tools;

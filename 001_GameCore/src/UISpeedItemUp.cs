@@ -9,7 +9,6 @@ using GameCore.Tools;
 using GameCore.UI;
 using GameCore.UI.Common;
 using Galvaro.Tools;
-using ResourceCollection = GameCore.UI.ResourceCollection;
 
 /// <summary>
 /// Popup for speeding up an item: either a running item upgrade, paid with currency or an ad, or an

@@ -99,8 +99,8 @@ namespace GameSimulation.Core {
                 if (!IsFull)
                     return RoomState.WaitingForJoin;
                 // Ready only when the room is full and no player is NotReady. Before Start, any
-                // NotReady player keeps the room at NotReady.
-                return _players.FirstMatch(pl=>pl.ready==PlayerReadyState.NotReady) == null ? RoomState.Ready : RoomState.NotReady;
+                // NotReady player keeps the room at WaitingForReady.
+                return _players.FirstMatch(pl=>pl.ready==PlayerReadyState.NotReady) == null ? RoomState.Ready : RoomState.WaitingForReady;
             }
         }
         

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GameCore.Common.Config;
 using GameCore.Data;
 using GameCore.UI;
 

@@ -1,4 +1,3 @@
-using GameCore.Common.Config;
 using System.Collections.Generic;
 using UnityEngine;
 

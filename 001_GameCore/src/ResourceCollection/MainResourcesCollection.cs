@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using GameCore.Data;
 using GameCore.Common;
-using GameCore.Data.Logic;
-using GameCore.Common.Data;
 using GameCore.Common.Game.Items;
 using System;
 using GameCore.Net.Rest;

@@ -1,8 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using GameCore.Utils;
-using MathTools;
-using MathTools.Random;
 using UnityEngine;
 
 namespace GameCore.Data {

@@ -1,7 +1,5 @@
 using System;
 using GameCore.Tools.Serialization;
-using MathTools;
-using MathTools.Random;
 using UnityEngine;
 
 namespace GameCore.Data {

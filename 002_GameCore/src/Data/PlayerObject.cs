@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Common.Data;
 using GameCore.Common;
 using GameCore.Common.Game;
 using GameCore.Common.Game.AI;

@@ -1,4 +1,3 @@
-using GameCore.Models.Character;
 
 namespace GameCore.Data
 {

@@ -1,4 +1,3 @@
-using GameCore.Component;
 using GameCore.Data;
 
 namespace GameCore.Multiplayer

@@ -1,13 +1,8 @@
 using GameCore.Common.Game.Items;
 using GameCore.Data;
 using UnityEngine;
-using GameCore.Common.Game.Data;
 using ResourceCollection;
-using GameCore.Common.Data;
-using GameCore.Group;
 using System.Text;
-using GameCore.Data.Config;
-using GameCore.Managers;
 using GameCore.Enums;
 
 namespace GameCore.Common

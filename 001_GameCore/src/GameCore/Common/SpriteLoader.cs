@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GameCore.Common.Serialization;
 using GameCore.UI;
-using GameCoreSpritesMapping.Extensions;
 using UnityEngine;
-using Logger = GameCore.Common.Logger;
 
 namespace GameCore.Common
 {

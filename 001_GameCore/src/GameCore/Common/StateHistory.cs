@@ -1,11 +1,5 @@
 using System.Collections.Generic;
-using Code.Core.State;
-using Code.Core.State.Economy;
-using Code.Core.State.Hospital;
-using Code.Core.State.Map;
-using Code.Core.State.Map.StaticObjects;
 using GameCore.Data;
-using GameCore.Managers;
 using UnityEngine;
 
 namespace GameCore.Common

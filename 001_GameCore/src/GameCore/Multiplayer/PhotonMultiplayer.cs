@@ -10,7 +10,6 @@ using GameCore.Data;
 using GameCore.Net.Rest;
 using GameCore.UI;
 using GameCore.UI.Map;
-using GameCore.UI.ShadowReactives;
 using GameCore.UI.Rewards;
 using GameSimulation;
 using Google.Protobuf;

@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Misc.Content;
 using UnityEngine;
 
 namespace GameCore.Net

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MiniJSON;
 using GameCore.Common.AudioSystem;
 using GameCore.Common.Game.Items;
-using GameCore.Common.Game.Character;
 using GameCore.UI.Shop;
 using GameCore.Tools;
 

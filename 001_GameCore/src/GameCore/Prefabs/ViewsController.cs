@@ -2,13 +2,11 @@ using UnityEngine;
 using System.Collections.Generic;
 
 using System;
-using GameCore.Data.Map.Game;
 using GameCore.Common;
 using GameCore.Common.Game;
 using GameCore.Common.Game.Controller;
 using GameCore.Data;
 using GameCore.Data.MapObjects;
-using GameCore.Data.System;
 
 using GameCore.Tools;
 using GameCore.UI.Prefab;

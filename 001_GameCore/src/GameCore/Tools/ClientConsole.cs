@@ -1,4 +1,3 @@
-using GameSimulation.Common;
 using GameSimulation.Utils;
 using UnityEngine;
 

@@ -22,7 +22,7 @@ namespace GameCore.Tools
       return new Vector3(input.x, y, -input.y);
     }
 
-    public static Point ConvertTopDownTo2D(Vector3 input)
+    public static Point ConvertTopDownTo2D(this Vector3 input)
     {
       return new Point(input.x, -input.z);
     }

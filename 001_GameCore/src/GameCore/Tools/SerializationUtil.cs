@@ -9,7 +9,7 @@ namespace GameCore.Tools
         /// Hash of the full hierarchy path, so objects with the same name under different parents
         /// get different hashes.
         /// </summary>
-        public static string GetGameObjectPathMD5(GameObject obj)
+        public static string GetGameObjectPathMD5(this GameObject obj)
         {
             return MD5Util.GetMD5(GetGameObjectPath(obj));
         }

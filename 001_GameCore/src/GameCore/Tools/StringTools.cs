@@ -9,7 +9,7 @@ using UnityEngine;
 
 namespace GameCore.Tools
 {
-    public class StringTools
+    public static class StringTools
     {
         /// <summary>
         /// Picks a plural form by the last two digits. Example: 21 gives item_1, 12 gives
@@ -107,7 +107,7 @@ namespace GameCore.Tools
         /// Inserts a separator every three characters from the right. Example: "1234567" becomes
         /// "1'234'567".
         /// </summary>
-        public static string AddApostrophe(string input)
+        public static string AddApostrophe(this string input)
         {
             var res = string.Empty;
             var count = 0;
@@ -157,7 +157,7 @@ namespace GameCore.Tools
         /// The localized strings are format templates taking the number as {0}. Only the two
         /// largest units are shown.
         /// </summary>
-        public static string SecondsToCooldownLocalize(int sec)
+        public static string SecondsToCooldownLocalize(this int sec)
         {
             var secStr = UII2Localize.Inst.GetLocalization("TimeUnit_seconds");
             var minStr = UII2Localize.Inst.GetLocalization("TimeUnit_minutes");

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GameCore.Common;
-using GameCore.InappPurchasing;
 using GameCore.Net.Rest;
 using UnityEngine;
 

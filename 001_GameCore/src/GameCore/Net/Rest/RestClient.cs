@@ -19,7 +19,6 @@ using GameCore;
 
 namespace GameCore.Net.Rest
 {
-    using ApiCallUWRProcess = RestBase.ApiCall.ApiCallUWRProcess;
     
     [Serializable]
     public class RestClient : RestBase

@@ -1,8 +1,5 @@
 using System;
 using GameCore.Common;
-using GameCore.Data.Map.Game;
-using GameCore.Data.Types;
-using GameCore.Model.Tasks;
 using GameCore.Tools;
 using UnityEngine;
 

@@ -1,16 +1,12 @@
 using System.Linq;
 using GameCore.Common;
 using GameCore.Common.AudioSystem;
-using GameCore.Common.Game.Animations;
-using GameCore.Common.Game.Config;
 using GameCore.Common.Game.Controller;
 using GameCore.Common.Game.Objects;
 using GameCore.Data;
 using GameCore.Data.Info;
 using GameCore.Data.MapObjects;
 using GameCore.UI.Prefab;
-using GameCore.UI.Widgets;
-using GameCore.UI.Widgets.WorldSpace.Notifications;
 using UnityEngine;
 using AnimationController = GameCore.Common.Game.AnimationController;
 

@@ -6,7 +6,6 @@ using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using GameCore;
 using GameCore.Common;
 using GameCore.Common.AudioSystem;
-using GameCore.Common.StateMachine;
 using GameCore.Data;
 using GameCore.Net.Rest;
 using GameCore.Tools;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GameCore.Common.AudioSystem;
 using GameCore.Common.Game.Items;
-using GameCore.Common.GameSetts;
 using GameCore.Data;
 using Galvaro.Tools;
 using UnityEngine;

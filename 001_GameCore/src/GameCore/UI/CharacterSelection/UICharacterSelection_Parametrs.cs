@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using GameCore.Common.AudioSystem;
 using ProtoBuf;
-using All_Enums;
 
 namespace GameCore.UI.CharacterSelection
 {

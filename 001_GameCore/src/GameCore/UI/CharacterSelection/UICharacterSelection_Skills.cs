@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using GameCore.Common.AudioSystem;
-using GameCore.Communication;
 using GameCore.Data;
 using GameCore.Net.Rest;
 using GameCore.Tools;

@@ -1,4 +1,4 @@
-using GameCore.Common.StateMachine;
+using static GameCore.Common.StateMachine;
 using UnityEngine;
 
 namespace GameCore.UI.Common

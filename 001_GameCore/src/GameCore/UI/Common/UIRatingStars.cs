@@ -29,7 +29,7 @@ namespace GameCore.UI.Common
             {
                 // Stars 1 through rang are lit; 0 lights none and a rang at or above the count
                 // lights all.
-                star.State = i <= rang ? RatingStarState.Active : RatingStarState.Unactive;
+                star.State = i <= rang ? RatingStarState.Active : RatingStarState.Disactive;
                 i++;
             }
         }
@@ -43,7 +43,7 @@ namespace GameCore.UI.Common
             foreach (var star in ratingStats)
             {
                 star.InitComponents(active, curve);
-                star.State = i <= currentRang ? RatingStarState.Active : RatingStarState.Unactive;
+                star.State = i <= currentRang ? RatingStarState.Active : RatingStarState.Disactive;
                 star.SetAlpha(star.State == RatingStarState.Active);
 
                 i++;

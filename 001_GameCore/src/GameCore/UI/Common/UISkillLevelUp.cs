@@ -2,7 +2,6 @@ using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using GameCore.Common.AudioSystem;
 using GameCore.Data;
 using GameCore.UI.CharacterSelection;
-using GameCore.UI.PlayerProfile.Skills;
 using GameCore.UI.Rewards;
 using I2.Loc;
 using UnityEngine;

@@ -7,7 +7,6 @@ using GameCore.Net.Rest;
 using GameCore.Tools;
 using GameCore.UI;
 using Galvaro.Tools;
-using ResourceCollection = GameCore.UI.ResourceCollection;
 using UnityEngine;
 
 namespace GameCore.UI.Common

@@ -8,7 +8,6 @@ using GameCore.UI;
 using GameCore.UI.Shop;
 using Galvaro.Tools;
 using UnityEngine;
-using ResourceCollection = GameCore.UI.ResourceCollection;
 
 namespace GameCore.UI.Common
 {

@@ -1,4 +1,3 @@
-using Deprecatible;
 using GameCore.Common;
 using GameCore.Common.AudioSystem;
 using GameCore.Data;

@@ -1,9 +1,7 @@
-using GameSimulation.Effects.Common;
 using GameCore.Common;
 using GameCore.Common.AudioSystem;
 using GameCore.UI.Common;
 using I2.Loc;
-using LevelPhysics;
 using UnityEngine;
 
 namespace GameCore.UI.Lobby

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Assets.Scripts.GameCore.UI.PopupManager;
 using GameCore.Common;
 using GameCore.Common.AudioSystem;
-using GameCore.Common.LocalPreferences;
 using GameCore.Data;
 using GameCore.Net.Rest;
 using GameCore.Tools;

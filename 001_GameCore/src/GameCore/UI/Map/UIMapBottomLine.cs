@@ -1,7 +1,6 @@
 using GameCore.Common;
 using GameCore.Common.Game;
 using GameCore.Common.Game.Controller;
-using GameCore.Common.Localization;
 using GameCore.Data;
 using GameCore.UI.Map.Abilities;
 using UnityEngine;

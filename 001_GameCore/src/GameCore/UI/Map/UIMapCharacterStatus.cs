@@ -1,6 +1,5 @@
 using GameCore.Common;
 using UnityEngine;
-using Utils.CustomAttributes;
 
 namespace GameCore.UI.Map
 {

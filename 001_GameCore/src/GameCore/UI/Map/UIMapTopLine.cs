@@ -3,7 +3,7 @@ using UnityEngine;
 using GameCore.Common.AudioSystem;
 using GameCore.Common.Game.Controller;
 using GameCore.Common.Game.Effects;
-using GameCore.Common.StateMachine;
+using static GameCore.Common.StateMachine;
 using GameCore.Data;
 using GameCore.Data.MapObjects;
 using GameCore.UI.Common;

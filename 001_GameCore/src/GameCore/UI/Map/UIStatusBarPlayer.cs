@@ -1,6 +1,5 @@
 namespace GameCore.UI.Map
 {
-    using GameCore.Common.StateMachine;
     using Data;
     using Data.MapObjects;
     using UnityEngine;

@@ -370,11 +370,11 @@ namespace GameCore.UI.Rewards
 					{
 						switch(condition)
 						{
-							case GameSimulation.Core.EndGameReason.Left:
+							case GameSimulation.Core.EndGameReason.PlayerLeft:
 								labelTitle.text = UII2Localize.Inst.GetLocalization("Rewards_message_youGotOut");
 								labelTitleSecond.text = string.Empty;
 								break;
-							case GameSimulation.Core.EndGameReason.AllSurvivorsKilled:
+							case GameSimulation.Core.EndGameReason.NoAliveSurvivors:
 
                                 string labelTitlelocale = string.Empty;
                                 string labelTitleSecondlocale = string.Empty;
@@ -421,17 +421,17 @@ namespace GameCore.UI.Rewards
 					{
 						switch(condition)
 						{
-							case GameSimulation.Core.EndGameReason.Left:
+							case GameSimulation.Core.EndGameReason.PlayerLeft:
                                 
 								labelTitle.text = UII2Localize.Inst.GetLocalization("Rewards_message_labelTitle_youLeft");
 								labelTitleSecond.text = string.Empty;
 								break;
-							case GameSimulation.Core.EndGameReason.ManiaqLeft:
+							case GameSimulation.Core.EndGameReason.ManiacLeft:
                                 
 								labelTitle.text = UII2Localize.Inst.GetLocalization("Rewards_message_labelTitle_maniacLeft");
 								labelTitleSecond.text = string.Empty;
 								break;
-							case GameSimulation.Core.EndGameReason.SurvivorWin:
+							case GameSimulation.Core.EndGameReason.Escaped:
                                 
 								labelTitle.text = UII2Localize.Inst.GetLocalization("Rewards_message_labelTitle_youSaved");
 
@@ -456,7 +456,7 @@ namespace GameCore.UI.Rewards
 								}
 
 								break;
-							case GameSimulation.Core.EndGameReason.ManiaqWin:
+							case GameSimulation.Core.EndGameReason.Dead:
                                 
 								labelTitle.text = UII2Localize.Inst.GetLocalization("Rewards_message_labelTitle_youDead");
                                 
@@ -511,7 +511,7 @@ namespace GameCore.UI.Rewards
 
 						bool shouldShowRateUs =
 							(isManiak  && (AllExp > Config.Inst.GetCommonProp(CommonProp.ShowRateUsMinExpManiac))) ||
-							(isManiak == false && GotInjured && condition == GameSimulation.Core.EndGameReason.SurvivorWin);
+							(isManiak == false && GotInjured && condition == GameSimulation.Core.EndGameReason.Escaped);
 
 						if(shouldShowRateUs)
 						{

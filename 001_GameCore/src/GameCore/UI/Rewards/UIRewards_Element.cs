@@ -1,23 +1,15 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using ObjectPool;
 using GameCore.Common.AudioSystem;
 using GameCore.Common.Game.Items;
 using GameCore.Data;
 using GameCore.Net.Rest;
 using GameCore.Tools;
 using GameCore.UI;
-using GameCore.UI.BattleStarter;
 using GameCore.UI.Common;
-using GameCore.UI.Items;
 using GameCore.UI.Map;
-using GameCore.UI.Maps;
-using GameCore.UI.Requests;
-using GameCore.UI.Soc;
 using Galvaro.Tools;
-using Galvaro.Tools.Animation.RangText;
-using UI2D;
 using UnityEngine.Assertions;
 using ZergRush;
 

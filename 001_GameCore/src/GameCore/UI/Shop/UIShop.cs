@@ -4,13 +4,10 @@ using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
 using GameCore.Common;
 using static GameCore.Common.StateMachine;
 using GameCore.Common.AudioSystem;
-using GameCore.Common.Properties;
 using GameCore.Data;
-using GameCore.Net.Cloud;
 using GameCore.Net.Rest;
 using GameCore.UI.Common;
 using UnityEngine;
-using GameCore.Neibors;
 using I2.Loc;
 
 namespace GameCore.UI.Shop

@@ -4,12 +4,10 @@ using Prime31;
 using ReactiveUI;
 using System;
 using UnityEngine;
-using Data;
 using GameCore.Common;
 using GameCore.Data;
 using GameCore.Tools;
 using I2.Loc;
-using Data.Telemetry;
 
 
 namespace GameCore.UI.Shop

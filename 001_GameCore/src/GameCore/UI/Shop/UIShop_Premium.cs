@@ -10,7 +10,6 @@ using GameCore.UI.Common;
 using GameCore.UI.Shop.Premium;
 using Prime31;
 using I2.Loc;
-using Assets.Scripts.GameCore.Data;
 using UnityEngine;
 using ZergRush;
 

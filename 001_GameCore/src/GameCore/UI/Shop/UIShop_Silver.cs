@@ -1,20 +1,13 @@
 using GameCore.Common.Game.Items;
-using GameCore.Common.Resources;
 using GameCore.Data;
-using GameCore.Net.Telemetry;
-using GameCore.Net.Telemetry.TelemetryHelpers;
-using GameCore.Slots;
 using GameCore.Tools;
 using GameCore.UI.Shop;
 using ReactiveUI;
 using UISlotMachine;
 using UnityEngine;
-using Data;
 using GameCore.Common;
 using GameCore.Data.ProfileModel;
-using GameCore.Net.Rest.Models.GetConfig;
 using GameCore.Net.Rest;
-using Data.Telemetry;
 using System.Linq;
 using UnityEngine.UI;
 

@@ -1,5 +1,4 @@
 using GameCore.Common.AudioSystem;
-using GameCore.Common.Resources;
 using GameCore.Data;
 using GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;

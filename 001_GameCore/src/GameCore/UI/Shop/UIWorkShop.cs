@@ -11,7 +11,6 @@ using GameCore.Data;
 using GameCore.Net.Rest;
 using GameCore.UI.Common;
 using GameCore.UI.Shop;
-using GameCore.UI.Template;
 using Galvaro.Tools;
 using UnityEngine;
 

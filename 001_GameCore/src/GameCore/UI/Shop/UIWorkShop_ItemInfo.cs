@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Assets.Scripts.GameCore.UI.PopupManager;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
-using ClientModel.ResourceCollection;
 using GameCore.Common.AudioSystem;
 using GameCore.Common.Game.Items;
 using GameCore.Data;

@@ -4,7 +4,6 @@ using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
 using GameCore;
 using GameCore.Data;
 using GameCore.Net.Rest;
-using GameCore.Services;
 using GameCore.Tools;
 using GameCore.UI;
 using GameCore.UI.Common;

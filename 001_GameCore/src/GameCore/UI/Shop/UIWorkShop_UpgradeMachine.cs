@@ -6,7 +6,6 @@ using GameCore.Net.Rest;
 using GameCore.UI.Common;
 using ModestTree;
 using Galvaro.Tools;
-using Galvaro.Tools.EventSystem;
 using System;
 using UnityEngine;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GameCore.Data;
 using GameCore.Tools;
 using GameCore.Data.MapObjects;
-using GameCore.Managers;
 using GameCore.Common.Game.Items;
 
 namespace GameCore.Common.Game.Abilities

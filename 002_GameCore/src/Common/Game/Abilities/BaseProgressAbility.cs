@@ -1,13 +1,8 @@
 using System.Collections;
-using GameCore.Client.ClientLogic.Effects;
-using GameCore.Client.ClientLogic.PlayerExtensions;
-using GameCore.Client.ClientLogic.View.MapObjectViews;
-using GameCore.Common.Game.Abilities.EventsHelperServer;
 using GameCore.Common.Game.Effects;
 using GameCore.Common.Game.Movement;
 using GameCore.Data;
 using GameCore.Data.MapObjects;
-using GameCore.Data.World;
 using UnityEngine;
 using UnityEngine.Rendering;
 using Debug = UnityEngine.Debug;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GameCore.Common.Game.Stats;
 using GameCore.Data;
 using GameCore.Data.MapObjects;
-using GameCore.Data.Network;
 using GameCore.Multiplayer;
 using GameCore.Tools;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GameCore.Client.ClientLogic.MapObjects;
 using GameCore.Common.Game.Effects;
 using GameCore.Common.Game.Items;
 using GameCore.Common.Game.Movement;

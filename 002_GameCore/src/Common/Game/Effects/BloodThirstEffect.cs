@@ -1,8 +1,5 @@
 using GameCore.Data;
-using GameCore.Data.Logic;
 using GameCore.Tools;
-using GameCore.Tools.Network;
-using GameCore.Data.Modifiers;
 
 namespace GameCore.Common.Game.Effects
 {

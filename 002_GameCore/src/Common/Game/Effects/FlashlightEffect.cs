@@ -1,9 +1,6 @@
 using System.Linq;
 using GameCore.Data;
-using GameCore.Data.Logic;
 using GameCore.Tools;
-using GameCore.Tools.Network;
-using GameCore.Data.Modifiers;
 
 namespace GameCore.Common.Game.Effects
 {

@@ -1,6 +1,7 @@
 using GameCore.Common.Game.Abilities;
 using GameCore.Common.Game.Effects;
 using GameCore.Data;
+using GameCore.Data.MapObjects;
 using ZergRush.ReactiveCore;
 
 namespace GameCore.Common.Game.Items

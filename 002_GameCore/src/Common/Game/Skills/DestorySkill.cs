@@ -1,9 +1,6 @@
 using GameCore.Common.Game.Abilities;
-using GameCore.Common.Game.Base;
 using GameCore.Common.Game.Effects;
-using GameCore.Common.Game.EventLogic;
 using GameCore.Data;
-using GameCore.Data.Actions;
 using ZergRush;
 using ZergRush.ReactiveCore;
 using UnityEngine;

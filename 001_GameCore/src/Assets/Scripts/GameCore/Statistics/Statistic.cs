@@ -4,8 +4,6 @@ using System.Linq;
 using GameCore.Common;
 using GameCore.Data;
 using UnityEngine;
-using GameCore.Services;
-using GameCore.UI.Screens;
 
 namespace Assets.Scripts.GameCore.Statistics
 {

@@ -1,4 +1,3 @@
-using Assets.Scripts.GameCore.Properties;
 using GameCore.UI;
 using System.Linq;
 using System.Text.RegularExpressions;

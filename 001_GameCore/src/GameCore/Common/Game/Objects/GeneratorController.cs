@@ -4,7 +4,6 @@ using GameCore.Common.Game.Controller;
 using GameCore.Common.AudioSystem;
 using GameCore.Common.Game;
 using GameCore.Common.Game.Abilities;
-using GameCore.Common.Net.MessageProtocol.Gameplay.Interactive;
 using GameCore.UI.Prefab;
 using GameCore.Tools.Physic;
 using GameCore.Data.MapObjects;

@@ -2,7 +2,7 @@ namespace GameCore.UI.Map.Minimap
 {
     using GameCore.Common.AudioSystem;
     using GameCore.Common.Game.Controller;
-    using GameCore.Common.StateMachine;
+    using static GameCore.Common.StateMachine;
     using GameCore.Data;
     using System.Collections;
     using System.Collections.Generic;

@@ -7,7 +7,6 @@ using GameCore.Common.AudioSystem;
 using I2.Loc;
 using GameCore.Tools;
 using Prime31;
-using UI2D;
 
 namespace GameCore.UI.Shop.LimitOffer
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using GameCore.Data;
 using GameCore.Common.Game.Items;
-using GameCore.UI.Common.Popup;
 using Galvaro.Tools;
 using GameCore.UI.Common;
 

@@ -1,6 +1,5 @@
 using GameCore.Common;
 using GameCore.Data;
-using GameCore.Data.Analytics;
 using GameCore.Data.MapObjects;
 using GameCore.Tools;
 

@@ -1,6 +1,5 @@
 using GameCore.Common.Game.AI.Actions.Common;
 using GameCore.Common.Game.Effects;
-using GameCore.Common.Game.Helpers;
 using GameCore.Data;
 using GameCore.Data.MapObjects;
 

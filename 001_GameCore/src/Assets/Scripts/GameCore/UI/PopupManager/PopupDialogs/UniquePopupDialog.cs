@@ -1,5 +1,4 @@
 using UnityEngine;
-using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.Items;
 
 namespace Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs
 {

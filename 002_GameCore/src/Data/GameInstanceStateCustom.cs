@@ -6,7 +6,6 @@ using UnityEngine;
 using Google.Protobuf.Collections;
 using System.Collections;
 using ZergRush;
-using GameCore.Data.Missions;
 using GameCore.Data.Info;
 using GameCore.Data.MapObjects;
 using GameCore.Tools.Serialization;
