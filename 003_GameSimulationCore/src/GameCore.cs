@@ -10,7 +10,6 @@ using GameCore.Common.Game.Movement;
 using GameCore.Common.Game.Stats;
 using GameCore.Data;
 using GameCore.Data.Info;
-using GameCore.Data.Knowledges;
 using GameCore.Data.MapObjects;
 using GameCore.Multiplayer;
 using static GameCore.Net.Rest.Server.Game.Types;

@@ -3,12 +3,10 @@ using GameCore.UI;
 using Prime31;
 using System;
 using UnityEngine;
-using Data;
 using GameCore.Common;
 using GameCore.Data;
 using GameCore.Tools;
 using I2.Loc;
-using Data.Telemetry;
 
 
 namespace GameCore.UI.Shop
