@@ -77,8 +77,8 @@ public class ChestController : MonoBehaviour, IMapObjectController
 			{
 				_chest.unlockProgress.ListenUpdates(val =>
 				{
-					// Only the Seeker role plays the kick animation as unlock progress changes.
-					if (role == Role.Seeker)
+					// Only the maniac plays the kick animation as unlock progress changes.
+					if (role == Role.Maniac)
 					{
 						animator.Play("Kick");
 					}

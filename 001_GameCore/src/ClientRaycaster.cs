@@ -35,11 +35,11 @@ public class ClientRaycaster : IRaycaster
     /// <summary>
     /// With useRefs the scene objects are passed directly; otherwise they are looked up in level by
     /// instance id cast to int. Every entry in LayersMasks is tested, and a blocked layer adds its
-    /// flag, so an empty list returns NONE.
+    /// flag, so an empty list returns None.
     /// </summary>
     public VisibilityBlock Raycast(GameInstance seer, GameInstance target, float distance, bool useRefs = false)
     {
-        var visibility = VisibilityBlock.NONE;
+        var visibility = VisibilityBlock.None;
         foreach (var layersMask in LayersMasks)
         {
 	        if (useRefs)

@@ -150,7 +150,7 @@ public class Level : MonoBehaviour
             case PlayerAction.SetState:
                 // Going from hanged straight to wounded plays the hang animation before the new
                 // state is set, so the release is visible.
-                if (characters[target].state.state.value == PlayerState.Hanged && (PlayerState)parameters[0] == PlayerState.Wounded)
+                if (characters[target].state.state.value == PlayerState.Locked && (PlayerState)parameters[0] == PlayerState.Wounded)
                 {
                     characters[target].ShowHangAnimation();
                 }
@@ -538,7 +538,7 @@ public class Level : MonoBehaviour
         {
             switch (state)
             {
-                case PlayerState.Hanged:
+                case PlayerState.Locked:
                     // The capture message names the hanged player unless it is the one the camera
                     // follows.
                     if (instance.cameraController.currentPlayer != controller)
@@ -720,7 +720,7 @@ public class Level : MonoBehaviour
             }
 
             var state = controller.playerObject.state.state.value;
-            if (state != PlayerState.Dead && state != PlayerState.Hanged)
+            if (state != PlayerState.Dead && state != PlayerState.Locked)
             {
                 if (survivor == null)
                 {
@@ -783,13 +783,13 @@ public class Level : MonoBehaviour
             }
 
             var state = characters[count].playerObject.state.state.value;
-            if (state != PlayerState.Dead && state != PlayerState.Hanged && state != PlayerState.Escaped)
+            if (state != PlayerState.Dead && state != PlayerState.Locked && state != PlayerState.Escaped)
             {
                 playersFound = true;
                 break;
             }
             
-            if (state == PlayerState.Hanged)
+            if (state == PlayerState.Locked)
             {
                 if (characters[count].playerObject.freeActivityTimer.value > 0)
                 {
@@ -841,7 +841,7 @@ public class Level : MonoBehaviour
                 // go through before moving our player to a random cage.
                 ActionManager.Do(PlayerObject.ourPlayerObject, PlayerAction.SetState, PlayerState.Stunned);
                 PlayerObject.ourPlayerObject.ResetCalculationHeal();
-                ActionManager.Do(PlayerObject.ourPlayerObject, PlayerAction.SetState, PlayerState.Hanged);
+                ActionManager.Do(PlayerObject.ourPlayerObject, PlayerAction.SetState, PlayerState.Locked);
 
                 var p = GameLogic.GetRandomSpawnPoint(SpawnType.Cage, true);
                 ActionManager.Do(PlayerObject.ourPlayerObject, PlayerAction.Hang, p);
@@ -854,7 +854,7 @@ public class Level : MonoBehaviour
 
             if (Input.GetKeyDown(KeyCode.C))
             {
-                GameLogic.KillAllBots(PlayerState.Hanged);
+                GameLogic.KillAllBots(PlayerState.Locked);
             }
 
             if (Input.GetKeyDown(KeyCode.V))

@@ -229,7 +229,7 @@ public class LevelController : MonoBehaviour
 
             if (player == me)
 			{
-				if (scream.type == ScreamType.ForFear)
+				if (scream.type == ScreamType.Fear)
 				{
                     GameCore.UI.Map.UIMapTopLine.inst.SetInfo($"[A5A5A5FF]{UII2Localize.Inst.GetLocalization("Map_message_youScreamForFear")}", 3f);
 				}
@@ -426,7 +426,7 @@ public class LevelController : MonoBehaviour
 		{
 			switch (state)
 			{
-				case PlayerState.Alive:
+				case PlayerState.Normal:
 					cameraController.ShowPlayer(characterController);
 					break;
 				case PlayerState.Escaped:
@@ -451,7 +451,7 @@ public class LevelController : MonoBehaviour
                         UIMapNumericAnimationHit.inst.Init(missLoc, false);
 
 						break;
-					case HitResultTypes.Critical:
+					case HitResultTypes.CriticalHit:
                         string critLoc = UII2Localize.Inst.GetLocalization("Map_HitResult_Critical");
                         UIMapImageAnimationCriticalHit.inst.Init();
 						break;
@@ -466,7 +466,7 @@ public class LevelController : MonoBehaviour
                 if (step.position.Distance(level.maniacSpawn.position) < 7.5f)
                     return;
 				// The hunter sees footsteps of survivors who are alive or escaped.
-				if (step.player.state.value != PlayerState.Alive &&
+				if (step.player.state.value != PlayerState.Normal &&
 				    step.player.state.value != PlayerState.Escaped)
 					return;
 				if (step.player.PlayerEffects.GetEffect<AdrenalineEffect>().active.value)
@@ -500,7 +500,7 @@ public class LevelController : MonoBehaviour
                         UIMapNumericAnimationHit.inst.Init(missLoc, true);
 
 						break;
-					case HitResultTypes.Critical:
+					case HitResultTypes.CriticalHit:
                         string critLoc = UII2Localize.Inst.GetLocalization("Map_HitResult_Critical");
                         UIMapImageAnimationCriticalHit.inst.Init();
 						break;

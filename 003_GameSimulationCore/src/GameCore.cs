@@ -280,7 +280,7 @@ namespace GameSimulation.Core
                         switch (state)
                         {
                             case PlayerState.Normal:
-                            case PlayerState.Hurry:
+                            case PlayerState.Adrenaline:
                             case PlayerState.Wounded:
                                 break;
                             default:
@@ -666,12 +666,12 @@ namespace GameSimulation.Core
             {
                 switch (val)
                 {
-                    case PlayerState.Death:
+                    case PlayerState.Stunned:
                         player.PlayerEffects.CancelEffect<AdrenalineEffect>();
                         player.PlayerEffects.CancelEffect<InvisibilityEffect>();
                         player.PlayerAbilities.TryCancelCurrentAbility(false);
                         break;
-                    case PlayerState.Cage:
+                    case PlayerState.Locked:
                         if (player.wasStunned)
                         {
                             player.deathProgress.value += 0.3333f;
@@ -713,7 +713,7 @@ namespace GameSimulation.Core
                     case PlayerState.Wounded:
                         player.healProgress.value = 0f;
                         break;
-                    case PlayerState.Death:
+                    case PlayerState.Stunned:
                         player.recoverProgress.value = 0f;
                         player.teleportProgress.value = 0f;
                         break;
@@ -935,7 +935,7 @@ namespace GameSimulation.Core
             var player = players.FirstMatch(pl => pl.playerData.userId == userId);
             if (player == null) return;
 
-            if (player.state.value == PlayerState.Victory || player.state.value == PlayerState.Defeat) return;
+            if (player.state.value == PlayerState.Escaped || player.state.value == PlayerState.Dead) return;
 
             player.connected.value = false;
 

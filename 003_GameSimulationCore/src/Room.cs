@@ -70,13 +70,13 @@ namespace GameSimulation.Core {
         }
 
         /// <summary>
-        /// Caps per role: 4 Wolf plus 1 Vampire gives 5, the count IsFull checks. HasSlot indexes
+        /// Caps per role: 4 Survivor plus 1 Maniac gives 5, the count IsFull checks. HasSlot indexes
         /// this dictionary directly, so a role missing from it throws KeyNotFoundException.
         /// </summary>
         Dictionary<Role, int> slots = new Dictionary<Role, int>()
         {
-            {Role.Wolf, 4},
-            {Role.Vampire, 1},
+            {Role.Survivor, 4},
+            {Role.Maniac, 1},
         };
 
         bool _started = false;

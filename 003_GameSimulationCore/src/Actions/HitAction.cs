@@ -6,7 +6,7 @@ using GameCore.Data.Info;
 namespace GameSimulation.Core.Actions {
     public static class HitAction {
         /// <summary>
-        /// Applies hit effects by the target's current state. Only Alive and Wounded targets are
+        /// Applies hit effects by the target's current state. Only Normal and Wounded targets are
         /// handled; any other state takes no effect.
         /// </summary>
         public static IEnumerator Process(HitInfo hitInfo) {
@@ -14,7 +14,7 @@ namespace GameSimulation.Core.Actions {
             if (!hitInfo.damage) yield break;
 
             switch (hitInfo.target.state.value) {
-                case PlayerState.Alive: {
+                case PlayerState.Normal: {
                     // An instant hit on a healthy player both wounds and stuns it, while a normal
                     // hit only wounds.
                     if (hitInfo.instant) {

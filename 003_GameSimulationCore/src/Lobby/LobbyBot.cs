@@ -31,7 +31,7 @@ namespace GameSimulation.Core.Lobby
                 isBot = true,
                 aiLevel = isManiac ? random.Next(1, 9) : random.Next(1, 4),
                 aiRole = isManiac ? AIRole.Attacker : (AIRole)random.Next(1, 5),
-                ready = PlayerReadyState.Success
+                ready = PlayerReadyState.Ready
             };
             
             AddItemsToBot(playerData);
@@ -44,7 +44,7 @@ namespace GameSimulation.Core.Lobby
         /// </summary>
         public static PlayerData CreateBot(Role role, int level, int actorNr, string name, int aiLevel)
         {
-            var isManiac = role == Role.maniac;
+            var isManiac = role == Role.Maniac;
             var playerData = new PlayerData
             {
                 userId = random.Next(1, 10000),
@@ -57,7 +57,7 @@ namespace GameSimulation.Core.Lobby
                 isBot = true,
                 aiLevel = aiLevel,
                 aiRole = isManiac ? AIRole.Attacker : (AIRole)random.Next(1, 5),
-                ready = PlayerReadyState.Success
+                ready = PlayerReadyState.Ready
             };
             
             AddItemsToBot(playerData);
@@ -71,13 +71,13 @@ namespace GameSimulation.Core.Lobby
         /// </summary>
         public static PlayerData CreateBot(PlayerData playerData, int actorNr, int aiLevel)
         {
-            var isManiac = Config.Inst.Characters[playerData.characterId].role == Role.maniac;
+            var isManiac = Config.Inst.Characters[playerData.characterId].role == Role.Maniac;
             playerData.actorNr = actorNr;
             playerData.skillLevel = playerData.level / 3;
             playerData.isBot = true;
             playerData.aiLevel = aiLevel;
             playerData.aiRole = isManiac ? AIRole.Attacker : (AIRole)random.Next(1, 5);
-            playerData.ready = PlayerReadyState.Success;
+            playerData.ready = PlayerReadyState.Ready;
             
             AddItemsToBot(playerData);
             

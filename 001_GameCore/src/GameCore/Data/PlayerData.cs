@@ -86,7 +86,7 @@ namespace GameCore.Data
             get
             {
                 // Dead also counts as hanged.
-                return state.Select((val) => val == PlayerState.Hanged || val == PlayerState.Dead);
+                return state.Select((val) => val == PlayerState.Locked || val == PlayerState.Dead);
             }
         }
 

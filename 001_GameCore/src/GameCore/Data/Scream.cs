@@ -22,7 +22,7 @@ namespace GameCore.Data
             get
             {
                 MinimapNotification notification = new MinimapNotification();
-                notification.minimapEvent = type == FEAR? MinimapEvent.PLAYER_SCREAM_FEAR : MinimapEvent.PLAYER_SCREAM_PAIN;
+                notification.minimapEvent = type == FEAR? MinimapEvent.PlayerIsScared : MinimapEvent.PlayerIsTorturing;
                 notification.target = player;
                 notification.text = string.Format("{0} {1}", player.state.shortUsername, type == FEAR ? "кричит от страха" : "вопит от боли");
                 return notification;

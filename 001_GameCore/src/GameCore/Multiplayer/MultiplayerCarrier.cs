@@ -66,13 +66,13 @@ namespace GameCore.Multiplayer
 
         public void JoinLobby(string token, long userId, string username, int characterId, int rank, int level, int skillLevel)
         {
-            // Five slots are added: ids 0 to 3 for players and id 4 for AI. Disconnect clears
+            // Five slots are added: ids 0 to 3 for survivors and id 4 for the maniac. Disconnect clears
             // them, so repeated joins without it would add more slots.
             for (int i = 0; i < 5; i++)
                 slots.Add(new PlayerSlot
                 {
                     id = i,
-                    role = i >= 4 ? Role.AI : Role.Player
+                    role = i >= 4 ? Role.Maniac : Role.Survivor
                 });
 
             _multiplayer.JoinLobby(token, userId, username, characterId, rank, level, skillLevel);

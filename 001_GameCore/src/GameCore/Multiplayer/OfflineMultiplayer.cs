@@ -72,7 +72,7 @@ namespace GameCore.Multiplayer
                 ready = PlayerReadyState.Ready,
                 slots = currentChar.Slots.value,
                 aiLevel = 1,
-                aiRole = currentChar.Role != Role.FAKE ? AIRole.SURV : AIRole.FAKE
+                aiRole = currentChar.Role != Role.Maniac ? AIRole.SURV : AIRole.FAKE
             };
 
             List<IItemSlot> items = currentChar.Inventory.GetAll();
@@ -92,7 +92,7 @@ namespace GameCore.Multiplayer
             StateMachine.currentMap = _map;
             _simulation.CreateOfflineRoom((Map)_map);
 
-            bool hasManiac = currentChar.Role == Role.FAKE;
+            bool hasManiac = currentChar.Role == Role.Maniac;
             int startActorNr = 2;
             // With int arguments the upper bound is excluded: 0–2 survivors and 0–1 maniacs are
             // requested up front.
@@ -139,7 +139,7 @@ namespace GameCore.Multiplayer
                     ready = PlayerReadyState.Ready,
                     slots = currentChar.Slots.value,
                     aiLevel = 1,
-                    aiRole = currentChar.Role != Role.FAKE ? AIRole.SURV : AIRole.FAKE,
+                    aiRole = currentChar.Role != Role.Maniac ? AIRole.SURV : AIRole.FAKE,
                 };
                 MultiplayerCarrier.instance.FillSlot(_currentPlayer);
             }
@@ -152,7 +152,7 @@ namespace GameCore.Multiplayer
             _currentPlayer.ready = PlayerReadyState.Ready;
             _currentPlayer.goldLimit = Profile.Inst.value.DailyGoldAvailable.value;
             _currentPlayer.aiLevel = 1;
-            _currentPlayer.aiRole = currentChar.Role != Role.FAKE ? AIRole.SURV : AIRole.FAKE;
+            _currentPlayer.aiRole = currentChar.Role != Role.Maniac ? AIRole.SURV : AIRole.FAKE;
 
             // The item list is cleared first so that slots from the online entry are not
             // duplicated.
@@ -185,11 +185,11 @@ namespace GameCore.Multiplayer
                 }
                 else
                 {
-                    LobbyBot.CreateBot(player, nextActorNr++, GetBotLevel(_currentPlayer.role == Role.FAKE, player.role == Role.FAKE));
+                    LobbyBot.CreateBot(player, nextActorNr++, GetBotLevel(_currentPlayer.role == Role.Maniac, player.role == Role.Maniac));
                 }
 
                 occupiedUserIds.Add(player.userId);
-                if (player.role == Role.FAKE)
+                if (player.role == Role.Maniac)
                     hasManiac = true;
                 
                 _simulation.JoinRoom(player);
@@ -339,7 +339,7 @@ namespace GameCore.Multiplayer
 
                 LevelController.instance.Init(_simulation.level);
                 LevelController.instance.preparingToStart.value = true;
-                UIPrepareToStart.instance.InitScreen(LevelController.me.playerData.role == Role.FAKE,
+                UIPrepareToStart.instance.InitScreen(LevelController.me.playerData.role == Role.Maniac,
                     () => LevelController.instance.preparingToStart.value = false);
             }).AddTo(MultiplayerCarrier.instance.tails);
 
@@ -389,7 +389,7 @@ namespace GameCore.Multiplayer
             {
                 int actorNr = nextActorNr;
                 var selectedChar = Profile.Inst.value.Characters.SelectedCharacter.value;
-                bool isManiac = selectedChar.Role == Role.FAKE;
+                bool isManiac = selectedChar.Role == Role.Maniac;
                 int playerLvl = selectedChar.Level.value;
 
                 string[] names = Usernames.Instance.names;
@@ -399,7 +399,7 @@ namespace GameCore.Multiplayer
                 if (alreadyJoinedManiacs > 0 && !hasManiac)
                 {
                     hasManiac = true;
-                    var botChar = Role.FAKE;
+                    var botChar = Role.Maniac;
                     // Random.Range with int arguments excludes the upper bound. A player at level
                     // 4 therefore gets a bot at level 3 or 4. The lower bound is clamped to 1, and
                     // the upper bound is capped by the number of configured character levels.
@@ -424,7 +424,7 @@ namespace GameCore.Multiplayer
 
                 for (int i = 0; i < alreadyJoinedSurvs; i++)
                 {
-                    var botChar = Role.SURV;
+                    var botChar = Role.Survivor;
                     int botLvl = UnityEngine.Random.Range(Mathf.Max(1, playerLvl - 1), Mathf.Min(playerLvl + 1, Config.Inst.CharacterLevels.Count + 1));
                     var player = LobbyBot.CreateBot(botChar, botLvl, actorNr++, names.Random(), GetBotLevel(isManiac, false));
                     player.userId = Profile.Inst.value.UserId.value + actorNr;
@@ -461,17 +461,17 @@ namespace GameCore.Multiplayer
                     if (actorNr==5)
                     {
                         if (hasManiac)
-                            botRole = Role.SURV;
+                            botRole = Role.Survivor;
                         else
-                            botRole = Role.FAKE;
+                            botRole = Role.Maniac;
                     }
                     else
-                        botRole = UnityEngine.Random.Range(0f, 3f) < 1 || hasManiac ? Role.SURV : Role.FAKE;
+                        botRole = UnityEngine.Random.Range(0f, 3f) < 1 || hasManiac ? Role.Survivor : Role.Maniac;
                     int botLvl = UnityEngine.Random.Range(Mathf.Max(1, playerLvl - 1), Mathf.Min(playerLvl + 1, Config.Inst.CharacterLevels.Count + 1));
-                    PlayerData bot = LobbyBot.CreateBot(botRole, botLvl, actorNr++, names.Random(), GetBotLevel(isManiac, botRole == Role.FAKE));
+                    PlayerData bot = LobbyBot.CreateBot(botRole, botLvl, actorNr++, names.Random(), GetBotLevel(isManiac, botRole == Role.Maniac));
                     // This is updated after the bot is created so that the next iteration sees the
                     // new maniac.
-                    hasManiac = hasManiac || botRole == Role.FAKE;
+                    hasManiac = hasManiac || botRole == Role.Maniac;
                     bot.userId = Profile.Inst.value.UserId.value + actorNr;
                     if (occupiedUserIds != null)
                     {

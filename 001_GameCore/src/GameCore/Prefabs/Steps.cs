@@ -29,8 +29,8 @@ namespace GameCore.Prefabs
             if (stepObj.time <= 0)
                 return; 
 
-            // Hidden-state steps use the red sprite and all others the green one.
-            var isInvert = stepObj.state == PlayerState.Hide;
+            // Steps of wounded players use the red sprite and all others the green one.
+            var isInvert = stepObj.state == PlayerState.Wounded;
 
             var stepPool = PoolObject<StepPoolObject>.FromPool();
             var go = stepPool.gameObject;

@@ -114,7 +114,7 @@ namespace GameCore.Prefabs
         void ReinitializeView(View view)
         {
             // The controller is turned off once the player has escaped or died.
-            _controller.playerObject.state.Bind(state => view.CharacterController.enabled = state != PlayerState.Escaped && state != PlayerState.Died).AddTo(_currentViewConnections);
+            _controller.playerObject.state.Bind(state => view.CharacterController.enabled = state != PlayerState.Escaped && state != PlayerState.Dead).AddTo(_currentViewConnections);
 
             // Each player instance id has exactly one physics controller, the current view's.
             if (!Level.PhysicsControllers.ContainsKey(_controller.playerObject.instanceId))

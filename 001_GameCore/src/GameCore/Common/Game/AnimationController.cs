@@ -75,7 +75,7 @@ namespace GameCore.Common.Game
 			// whatever the real state is. BindHistoric passes the previous merged value, so
 			// previousState follows the same override.
 			playerObject.state
-			            .Merge(playerObject.PlayerEffects.AdrenalineEffect.active, (state, adrenaline) => adrenaline ? PlayerState.moving : state)
+			            .Merge(playerObject.PlayerEffects.AdrenalineEffect.active, (state, adrenaline) => adrenaline ? PlayerState.Adrenaline : state)
 			            .BindHistoric(OnChangeState)
 			            .AddTo(tails);
 			playerObject.activity
@@ -109,7 +109,7 @@ namespace GameCore.Common.Game
 
 			// Звуки при использовании предметов
 			_audioDisps.Dispose();
-			if (playerObject.data.role == Role.NotManiac) // role == NotManiac
+			if (playerObject.data.role == Role.Survivor)
 			{
 				playerObject.PlayerEffects.InvisibilityEffect.active
 					.ListenUpdates(val => PlaySoundOnItemUse(val, "invisibility", true))
@@ -237,19 +237,19 @@ namespace GameCore.Common.Game
 			animator.SetInteger("previousState", (int)previousState);
 			animator.SetInteger("state", (int)state);
 
-            // Dead, stunned, and moving from walking into trapped play no status sound. The sound
+            // Dead, Stunned, and moving from Normal into Locked play no status sound. The sound
             // choice compares enum order from the local player's role, not this character's. For a
             // survivor a higher state value counts as a status change, and for the hunter a lower
             // one does.
-            if (state != PlayerState.dead && state != PlayerState.stunned && (state != PlayerState.trapped || previousState != PlayerState.walking))
-			    if (LevelController.me.playerData.role == Role.NotManiac ? (int)state - (int)previousState > 0 : (int)state - (int)previousState < 0)
+            if (state != PlayerState.Dead && state != PlayerState.Stunned && (state != PlayerState.Locked || previousState != PlayerState.Normal))
+			    if (LevelController.me.playerData.role == Role.Survivor ? (int)state - (int)previousState > 0 : (int)state - (int)previousState < 0)
 			        AudioManager.Play("game_player_status_change");
                 else
 				    AudioManager.Play("menu_click");
 
             // Only a survivor falls and screams when stunned. The hunter's stun is driven by the
             // stunned bool in OnStunned.
-            if (state == PlayerState.stunned&&playerObject.playerData.role == Role.NotManiac)
+            if (state == PlayerState.Stunned&&playerObject.playerData.role == Role.Survivor)
 			{
 			    StartCoroutine(Fall());
 				PlaySoundScreamStun();
@@ -259,7 +259,7 @@ namespace GameCore.Common.Game
 		private void OnChangeActivity(PlayerActivity activity)
 		{
 			if (!active) return;
-			if (playerObject.playerData.role == Role.NotManiac)
+			if (playerObject.playerData.role == Role.Survivor)
 				animator.SetInteger("activity", (int)activity);
 		}
 
@@ -346,8 +346,8 @@ namespace GameCore.Common.Game
 		{
 			if (!active) return;
 			// A hit while walking or running resets the survivor's activity animation.
-			if (playerObject.state.value == PlayerState.walking || playerObject.state.value == PlayerState.running)
-				OnChangeActivity(PlayerActivity.none);
+			if (playerObject.state.value == PlayerState.Normal || playerObject.state.value == PlayerState.Adrenaline)
+				OnChangeActivity(PlayerActivity.Idle);
             PlaySoundScreamTakeDamage();
 
 			// Poison and electrical damage get the scream but no particle.
@@ -398,7 +398,7 @@ namespace GameCore.Common.Game
 			if (!active)
 				return;
 
-			if (playerObject.playerData.role == Role.NotManiac)
+			if (playerObject.playerData.role == Role.Survivor)
 				animator.SetBool("busy", true);
 
 			animator.Play(state);
@@ -418,7 +418,7 @@ namespace GameCore.Common.Game
 			// This waits for the first transition on layer 0 to begin, not for the clip to finish.
 			while (!animator.IsInTransition(0))
 				yield return null;
-			if (playerObject.playerData.role == Role.NotManiac)
+			if (playerObject.playerData.role == Role.Survivor)
 				animator.SetBool("busy", false);
 		}
 

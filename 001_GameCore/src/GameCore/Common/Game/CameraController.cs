@@ -72,10 +72,10 @@ namespace GameCore.Common.Game
 				// 0 is the old camera, 1 is third person, and a trapped player gets the
 				// first-person view (2). Cell only notifies when the value changes, so the copy
 				// does not happen every frame.
-				cameraState.value = GameCore.UI.Map.UIMap.oldCamera ? 0 : (currentPlayer.playerObject.state.value == PlayerState.trapped ? 2 : 1);
+				cameraState.value = GameCore.UI.Map.UIMap.oldCamera ? 0 : (currentPlayer.playerObject.state.value == PlayerState.Locked ? 2 : 1);
 				// The light depends on the local player's role, not the role of the player being
 				// watched.
-				ReactiveUI.SetActiveSafe(flashlight, SettingsController.instance.EnableFlashLight && LevelController.me.data.role == Role.NotManiac);
+				ReactiveUI.SetActiveSafe(flashlight, SettingsController.instance.EnableFlashLight && LevelController.me.data.role == Role.Survivor);
 				ReactiveUI.SetActiveSafe(pointlight, SettingsController.instance.EnableFlashLight && LevelController.me.data.role == Role.Maniac);
 			}
 		}

@@ -189,7 +189,7 @@ namespace GameCore.Common.Game
 					AudioManager.Play("Stab_Knife_01");
 					AudioManager.AddSound3D(AudioManager.lastUsedSource, transform);
 				}
-				else if (damageT == DamageType.Common)
+				else if (damageT == DamageType.Blood)
 				{
 					var obj = NGUITools.AddChild(gameObject, PrefabCollection.GetPrefab("Blood"));
 					obj.transform.localPosition = Vector3.zero;
@@ -277,7 +277,7 @@ namespace GameCore.Common.Game
 					{
 						if (isSurvival)
 						{
-							if (playerObject.state.role == Role.Survival)
+							if (playerObject.state.role == Role.Survivor)
 								UIMapNumericAnimationExp.inst.Init(value);
 						}
 						else if (playerObject.state.role == Role.Maniac)
@@ -309,7 +309,7 @@ namespace GameCore.Common.Game
 
 			SetPosition(state.position.value);
 
-			if (playerObject.state.role == Role.Survival)
+			if (playerObject.state.role == Role.Survivor)
 			{
 				// Survivors ignore collisions with exit gates so they can pass through them.
 				var _gates = GameObject.FindGameObjectsWithTag("Exit");
@@ -404,12 +404,12 @@ namespace GameCore.Common.Game
 
 			// Stunning a survivor sets timerTeleportation to 2.
 			if (st == PlayerState.Stunned)
-				if (state.role == Role.Survival)
+				if (state.role == Role.Survivor)
 					playerObject.timerTeleportation = 2;
 
 			// Escaped hides the object after 2 seconds; any other state makes it visible again
 			// after 0.1 s. The call with dt 1 makes that 0.1 timer expire at once.
-			if (state.role == Role.Survival)
+			if (state.role == Role.Survivor)
 			{
 				if (st == PlayerState.Escaped)
 				{
@@ -632,7 +632,7 @@ namespace GameCore.Common.Game
 				}
 			}
 
-			if (Level.instance.characterController == this && state.role == Role.Survival)
+			if (Level.instance.characterController == this && state.role == Role.Survivor)
 			{
 				lastManiakEvent -= Time.fixedDeltaTime;
 

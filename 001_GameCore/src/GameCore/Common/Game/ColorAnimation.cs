@@ -28,7 +28,7 @@ public class ColorAnimation : MonoBehaviour
 
         controller = LevelController.instance.characterController;
 
-        if (transform.parent.parent.parent.name == controller.transform.name && controller.playerData.role == Role.NotManiac)
+        if (transform.parent.parent.parent.name == controller.transform.name && controller.playerData.role == Role.Survivor)
         {
             isActive = true;
 
@@ -54,7 +54,7 @@ public class ColorAnimation : MonoBehaviour
 
         if (controller != null)
         {
-            if (isActive && controller.playerData.role == Role.NotManiac)
+            if (isActive && controller.playerData.role == Role.Survivor)
             {
                 // Alpha is half the fear, rounded to two decimals. A fear of 0.73 gives 36.5,
                 // which rounds to 36 and sets 0.36, assuming fear runs from 0 to 1.

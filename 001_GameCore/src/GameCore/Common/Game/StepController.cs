@@ -70,9 +70,9 @@ namespace GameCore.Common.Game
 
             }
             
-            // Offset 0 is sound only; spectators and invisible players leave no steps.
+            // Offset 0 is sound only; the maniac and invisible players leave no steps.
             if (offset == 0) return;
-            if (_player.playerData.role == Role.SPECTATOR) return;
+            if (_player.playerData.role == Role.Maniac) return;
             if (_player.PlayerProperties.invisibility.value) return;
             
             // A non-negative offset uses the right foot and a positive offset flips the mark.

@@ -33,7 +33,7 @@ namespace GameCore.Data.Pools {
 			}
 			// Any opaque, wall or transparent bit hides the mark, so a mark beyond vision range is
 			// marked transparent on purpose and fades out without a line-of-sight query.
-			bool visible = ((visibility & (VisibilityBlock.opaque | VisibilityBlock.wall | VisibilityBlock.transparent)) == VisibilityBlock.none);
+			bool visible = ((visibility & (VisibilityBlock.opaque | VisibilityBlock.wall | VisibilityBlock.transparent)) == VisibilityBlock.None);
 			this._targetAlpha = !visible ? 0f : 1f;
 		}
 

@@ -1015,9 +1015,8 @@ namespace GameCore.Net.Rest
             ulong ts = GetTimestamp();
             return (_call = () =>
             {
-                // The protocol encodes the role as a bool: true for Hero, false for every other
-                // role.
-                return _collectAllItems.Send(MakeContainer(new User.Types.Workshop.Types.CollectAllItems { Role = role == Role.Hero }, ts));
+                // The protocol encodes the role as a bool: true for Maniac, false for Survivor.
+                return _collectAllItems.Send(MakeContainer(new User.Types.Workshop.Types.CollectAllItems { Role = role == Role.Maniac }, ts));
             })();
         }
 
@@ -1026,7 +1025,7 @@ namespace GameCore.Net.Rest
             ulong ts = GetTimestamp();
             return (_call = () =>
             {
-                return _unlockWorkbench.Send(MakeContainer(new User.Types.Workshop.Types.UnlockWorkbenchSlot { Role = role == Role.Hero }, ts));
+                return _unlockWorkbench.Send(MakeContainer(new User.Types.Workshop.Types.UnlockWorkbenchSlot { Role = role == Role.Maniac }, ts));
             })();
         }
 

@@ -58,13 +58,13 @@ namespace GameCore.Server.Game
 				if(players[i].state.ai && players[i].state.role == Role.Survivor)
 				{
 					// To hang a survivor the state goes to Stunned, the heal calculation is reset,
-					// and then the state goes to Hanged, before the survivor is moved to a random
+					// and then the state goes to Locked, before the survivor is moved to a random
 					// cage point.
-					if(st == PlayerState.Hanged)
+					if(st == PlayerState.Locked)
 					{
 						ActionManager.Do(players[i], ActionManager.PlayerAction.SetState, PlayerState.Stunned);
 						players[i].ResetCalculationHeal();
-                        ActionManager.Do(players[i], ActionManager.PlayerAction.SetState, PlayerState.Hanged);
+                        ActionManager.Do(players[i], ActionManager.PlayerAction.SetState, PlayerState.Locked);
 						// Any cage point may be chosen, including one that is already in use.
 						SpawnPoint sp = GameLogic.GetRandomSpawnPoint(SpawnType.Cage, true);
 						ActionManager.Do(players[i], ActionManager.PlayerAction.Hang, sp);
@@ -92,7 +92,7 @@ namespace GameCore.Server.Game
 					{
 						ActionManager.Do(players[i], ActionManager.PlayerAction.SetState, PlayerState.Stunned);
 						players[i].ResetCalculationHeal();
-                        ActionManager.Do(players[i], ActionManager.PlayerAction.SetState, PlayerState.Hanged);
+                        ActionManager.Do(players[i], ActionManager.PlayerAction.SetState, PlayerState.Locked);
 						SpawnPoint sp = GameLogic.GetRandomSpawnPoint(SpawnType.Cage, true);
 						ActionManager.Do(players[i], ActionManager.PlayerAction.Hang, sp);
 					}

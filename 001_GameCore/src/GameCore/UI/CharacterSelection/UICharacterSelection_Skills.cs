@@ -229,7 +229,7 @@ namespace GameCore.UI.CharacterSelection
 			// Hidden first so the popup never shows a skill from the previous character.
 			popup.ForceDisable();
 
-			isManiac = _character.Role == Role.maniac;
+			isManiac = _character.Role == Role.Maniac;
 
 			// Listeners from the previous character are removed before new ones are added, so
 			// nothing is subscribed twice.

@@ -113,7 +113,7 @@ namespace GameCore.UI.CharacterSelection
 			{
 				light.SetActiveSafe(value == IconSelect.Selected);
 				Role currentRole = UICharacterSelection.CurrentRole.value;
-				if ( currentRole == Role.maniac )
+				if ( currentRole == Role.Maniac )
 				{
 					light.color = ColorCollection.inst.colorManiacLight;
 					lightIcon.color = ColorCollection.inst.colorManiacLight;

@@ -126,16 +126,16 @@ namespace GameCore.UI.LevelUp
             var i = 0;
 
             // Both role-specific interfaces are toggled every time, so exactly one set stays
-            // visible for a Human or Zombie role.
+            // visible for a survivor or a maniac.
             character = Profile.Inst.value.Characters.Get(charId);
-            survivorInterface.SetActiveSafe(character.Role == Role.Human);
-            survivorStaticInterface.SetActiveSafe(character.Role == Role.Human);
+            survivorInterface.SetActiveSafe(character.Role == Role.Survivor);
+            survivorStaticInterface.SetActiveSafe(character.Role == Role.Survivor);
 
-            maniacInterface.SetActiveSafe(character.Role == Role.Zombie);
-            maniacStaticInterface.SetActiveSafe(character.Role == Role.Zombie);
+            maniacInterface.SetActiveSafe(character.Role == Role.Maniac);
+            maniacStaticInterface.SetActiveSafe(character.Role == Role.Maniac);
 
-            survivourLight.SetActiveSafe(character.Role == Role.Human);
-            if (character.Role == Role.Human)
+            survivourLight.SetActiveSafe(character.Role == Role.Survivor);
+            if (character.Role == Role.Survivor)
             {
                 survivourLight.PlayFormStart();
                 survivorInterface.Init();

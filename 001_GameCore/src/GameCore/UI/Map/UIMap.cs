@@ -56,7 +56,7 @@ namespace GameCore.UI.Map
 
 
 			UIMapTopLine.inst.Init();
-			UIMapBottomLine.inst.Init(plRole == Role.Survival);
+			UIMapBottomLine.inst.Init(plRole == Role.Survivor);
 			joystick.Reset();
 
 			// The warning shows when either the relay reports high ping or the carrier reports a

@@ -75,7 +75,7 @@ namespace GameCore.UI.Map
 					}
 					else
 					{
-						LevelController.instance.ShowNextPlayer(Role.Survival, false);
+						LevelController.instance.ShowNextPlayer(Role.Survivor, false);
 					}
 
 					eyeObserver.SetActiveSafe(!active);
@@ -98,13 +98,13 @@ namespace GameCore.UI.Map
 			EventDelegate.Add(btnSwitch.onClick, () =>
 				{
 					GameCore.Common.AudioSystem.AudioManager.Play("menu_click");
-					LevelController.instance.ShowNextPlayer(Role.Survival, false);
+					LevelController.instance.ShowNextPlayer(Role.Survivor, false);
 				});
 
 			EventDelegate.Add(btnSwitchSurvivor.onClick, () =>
 			{
 				GameCore.Common.AudioSystem.AudioManager.Play("menu_click");
-				LevelController.instance.ShowNextPlayer(Role.Survival, true);
+				LevelController.instance.ShowNextPlayer(Role.Survivor, true);
 			});
 
 			EventDelegate.Add(btnSwitchManiac.onClick, () =>
@@ -116,7 +116,7 @@ namespace GameCore.UI.Map
 			EventDelegate.Add(btnSwitchObserverChar.onClick, () =>
 			{
 				GameCore.Common.AudioSystem.AudioManager.Play("menu_click");
-				LevelController.instance.ShowNextPlayer(Role.Survival, false);
+				LevelController.instance.ShowNextPlayer(Role.Survivor, false);
 			});
 
 			sprSurvivalEyeTemp.gameObject.SetActive(!ActionManager.Instance.isReleaseVersion);
@@ -130,7 +130,7 @@ namespace GameCore.UI.Map
 			// The watched character can differ from the locally controlled one when spectating.
 			MoveController c = LevelController.instance.cameraController.currentPlayer;
 			
-			if (c != null && c.playerData.role == Role.Survival)
+			if (c != null && c.playerData.role == Role.Survivor)
 			{
 				// Below 0.1 fear the tween settings are not updated and UpdateHeartbeat is not
 				// called. Any pulse already under way freezes as it is.
@@ -144,7 +144,7 @@ namespace GameCore.UI.Map
 					float amp = minHeartbitAmplitude + (maxHeartbitAmplitude - minHeartbitAmplitude) * x;
 					sprSurvivalHeartbit.GetComponent<TweenScale>().duration = time;
 					sprSurvivalHeartbit.GetComponent<TweenScale>().to = Vector3.one * amp;
-					UpdateHeartbeat(x > 0 && c.playerObject.CheckState(PlayerState.Free, PlayerState.Wounded, PlayerState.Locked));
+					UpdateHeartbeat(x > 0 && c.playerObject.CheckState(PlayerState.Normal, PlayerState.Wounded, PlayerState.Locked));
 				}
 				bool hardcoreRage = c != LevelController.instance.characterController;
 				

@@ -143,14 +143,14 @@ namespace GameCore.UI.Map
 				{
 					if (!IsRed)
 					{
-						// A move to a worse state turns the name red. A move back to Free is the
+						// A move to a worse state turns the name red. A move back to Normal is the
 						// only way to turn it good again.
-						UpdateTextColor(currentState != Data.PlayerState.Free);
+						UpdateTextColor(currentState != Data.PlayerState.Normal);
 					}
 				}
 				else
 				{
-					if (IsRed && currentState == Data.PlayerState.Free)
+					if (IsRed && currentState == Data.PlayerState.Normal)
 					{
 						UpdateTextColor(false);
 					}
@@ -329,7 +329,7 @@ namespace GameCore.UI.Map
 		{
 			switch (ps)
 			{
-				case GameCore.Data.PlayerState.Free:
+				case GameCore.Data.PlayerState.Normal:
 					{
 						return sprIcoNormal;
 					}
@@ -349,7 +349,7 @@ namespace GameCore.UI.Map
 					{
 						return sprIcoDead;
 					}
-				case GameCore.Data.PlayerState.Ecaped:
+				case GameCore.Data.PlayerState.Escaped:
 					{
 						return sprIcoEcaped;
 					}

@@ -98,9 +98,9 @@ namespace GameCore.UI.Map
                 NameBubble nameBub = null;
                 PlayerObject playObj = player.playerObject;
 
-                if (LevelController.me.playerData.role == Role.King)
+                if (LevelController.me.playerData.role == Role.Survivor)
                 {
-                    if (!(playObj as GameInstance).isLocal && playObj.playerData.role == Role.King)
+                    if (!(playObj as GameInstance).isLocal && playObj.playerData.role == Role.Survivor)
                     {
                         nameBub = UIMapPlayerName.Instance.InitName(playObj.playerData.username, player.transform);
                     }
@@ -134,16 +134,16 @@ namespace GameCore.UI.Map
         }
 
         /// <summary>
-        /// Roles other than King and Manyak get no card.
+        /// A survivor gets a survivor card, the maniac a maniac card.
         /// </summary>
         public void AddPlayer(MoveController player, NameBubble bubble = null)
         {
-            if (player.playerData.role == Role.King)
+            if (player.playerData.role == Role.Survivor)
             {
                 AddSurvivor(player, bubble);
                 return;
             }
-            else if (player.playerData.role == Role.Manyak)
+            else if (player.playerData.role == Role.Maniac)
             {
                 AddMAniac(player);
                 return;
@@ -152,7 +152,7 @@ namespace GameCore.UI.Map
 
         public void AddSurvivor(MoveController survivor, NameBubble bubble = null)
         {
-            if (survivor.playerData.role != Role.King)
+            if (survivor.playerData.role != Role.Survivor)
                 return;
             GameObject survGO = NGUITools.AddChild(anchor, PrefabCollection.GetPrefab<UIMapCharacterStatus>());
             var survData = survGO.GetComponent<UIMapCharacterStatus>();
@@ -223,19 +223,15 @@ namespace GameCore.UI.Map
         }
 
         /// <summary>
-        /// Maps a player state onto the three Manyak card states; any state not listed counts as
+        /// Maps a player state onto the three maniac card states; any state not listed counts as
         /// Normal.
         /// </summary>
         ManiacState convertorPlayerStateToManiacState(PlayerState survivorState)
         {
             switch (survivorState)
             {
-                case PlayerState.Rabbit:
-                case PlayerState.Stun: return ManiacState.Debuff;
-                case PlayerState.Idle:
-                case PlayerState.Jump:
-                case PlayerState.Walk:
-                case PlayerState.Run: return ManiacState.Normal;
+                case PlayerState.Stunned: return ManiacState.Debuff;
+                case PlayerState.Normal: return ManiacState.Normal;
                 case PlayerState.Disconnected: return ManiacState.Disconnected;
 
                 default: return ManiacState.Normal;

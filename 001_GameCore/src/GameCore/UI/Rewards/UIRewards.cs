@@ -269,7 +269,7 @@ namespace GameCore.UI.Rewards
 
 			var pd = LevelController.me.playerData;
 			charId = pd.characterId;
-			bool isManiak=pd.role == Role.Maniak;
+			bool isManiak=pd.role == Role.Maniac;
 
 			foreach (var res in listOfElements)
 			{

@@ -51,7 +51,7 @@ namespace GameCore.UI.Shop
         public List<int> GetItemListId(Role role)
         {
             List<int> listId = new List<int>();
-            var list = role == Role.Hiding ? inst.currentListSurvivor : inst.currentListManiac;
+            var list = role == Role.Survivor ? inst.currentListSurvivor : inst.currentListManiac;
             foreach (var item in list)
             {
                 listId.Add(item.id);
@@ -71,7 +71,7 @@ namespace GameCore.UI.Shop
         }
 
         /// <summary>
-        /// Takes the first N item offers, where N is the number of Hiding items in the config, so
+        /// Takes the first N item offers, where N is the number of survivor items in the config, so
         /// survivor offers must come first in shop order.
         /// </summary>
         public void SetSurvivorItemList()
@@ -80,7 +80,7 @@ namespace GameCore.UI.Shop
             var countSurvivorItems = 0;
             foreach (var item in Config.Inst.Items.Values)
             {
-                if (item.role == Role.Hiding)
+                if (item.role == Role.Survivor)
                 {
                     countSurvivorItems++;
                 }
@@ -109,12 +109,12 @@ namespace GameCore.UI.Shop
             var countManiacItems = 0;
             foreach (var item in Config.Inst.Items.Values)
             {
-                if (item.role == Role.Seeker)
+                if (item.role == Role.Maniac)
                 {
                     countManiacItems++;
                 }
             }
-            // Seeker offers are taken from the end of the list and are expected to be the last N
+            // Maniac offers are taken from the end of the list and are expected to be the last N
             // entries.
             var indexItem = shopItems.Count - countManiacItems;
             for (var i = 0; i < countManiacItems; ++i)

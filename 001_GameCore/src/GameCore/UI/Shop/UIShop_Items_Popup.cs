@@ -104,11 +104,11 @@ namespace GameCore.UI.Shop
 			// listId is kept.
 			if (UIShop.instance.lastStateShop == UIShop.instance.objFrameItemsManiac)
             {
-                listId = UIShop_Items.inst.GetItemListId(Role.Seeker);
+                listId = UIShop_Items.inst.GetItemListId(Role.Maniac);
             }
 			else if (UIShop.instance.lastStateShop == UIShop.instance.objFrameItemsSurvivor)
             {
-                listId = UIShop_Items.inst.GetItemListId(Role.Hiding);
+                listId = UIShop_Items.inst.GetItemListId(Role.Survivor);
             }
 
 			var reward = data.rewards.FirstMatch();

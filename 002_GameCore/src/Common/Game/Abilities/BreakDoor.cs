@@ -101,20 +101,20 @@ namespace GameCore.Common.Game.Abilities
 			// The cast yields null for non-door targets as well as null input, and both count as
 			// out of range.
 			if (t == null)
-				return HitResultTypes.MissRange;
+				return HitResultTypes.Miss;
 				
 			if (!t.opened.value
 			    && CurrentTargetStatus.value != null
 			    && CurrentTargetStatus.value.IsTargetWithinAvailableRange.value)
-				return HitResultTypes.SuccessNormal;
+				return HitResultTypes.SimpleHit;
 
-			return HitResultTypes.MissRange;
+			return HitResultTypes.Miss;
 		}
 
 		protected override void HitResult()
 		{
 			base.HitResult();
-			if (_hit.value != HitResultTypes.SuccessNormal)
+			if (_hit.value != HitResultTypes.SimpleHit)
 				return;
 
 			var t = (Door) CurrentTargetStatus.value.Target;

@@ -17,7 +17,7 @@ namespace GameCore.Common.Game.Skills
         {
             switch (eventType)
             {
-                case MinimapEvent.ScreamPain:
+                case MinimapEvent.PlayerIsTorturing:
                     return Cell.Intern(true);
             }
 

@@ -659,7 +659,7 @@ namespace GameCore.Common.Game.Abilities
 				return false;
 			}
 			// The hanged teammate must not be moving, and the carrier cannot free itself.
-			return base.CheckTarget(player, checkDistance) && player != carrier && !player.moved.value && player.CheckState(new PlayerState[]{PlayerState.Hanged});
+			return base.CheckTarget(player, checkDistance) && player != carrier && !player.moved.value && player.CheckState(new PlayerState[]{PlayerState.Locked});
 		}
 		
 		public override bool CheckDone(IMapObject target)

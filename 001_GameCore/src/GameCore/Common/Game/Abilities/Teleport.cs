@@ -67,7 +67,7 @@ namespace GameCore.Common.Game.Abilities
 
 			return
 				base.CheckDone(target) &&
-				player.CheckState(PlayerState.Hanged);
+				player.CheckState(PlayerState.Locked);
 		}
 
 		protected override List<IMapObject> GetTargets()

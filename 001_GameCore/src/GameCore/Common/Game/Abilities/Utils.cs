@@ -116,8 +116,8 @@ namespace GameCore.Common.Game.Abilities
         }
         protected override void SetAllowedStates()
         {
-            // Freeing oneself is the one action allowed while Hanged.
-            carrierAllowedStates.Add(PlayerState.Hanged);
+            // Freeing oneself is the one action allowed while Locked.
+            carrierAllowedStates.Add(PlayerState.Locked);
         }
 
         public override bool CheckTarget(IMapObject target, bool checkDistance)
@@ -127,7 +127,7 @@ namespace GameCore.Common.Game.Abilities
             if (0 < ally.timerHealByOther)
                 return false;
 
-            return ally == carrier && ally.CheckState(PlayerState.Hanged);
+            return ally == carrier && ally.CheckState(PlayerState.Locked);
         }
 
         protected override List<IMapObject> GetTargets()
@@ -463,7 +463,7 @@ namespace GameCore.Common.Game.Abilities
             if (player.HasEffect<InvisibleSurvivalEffect>())
                 return false;
 
-            // Hanged or other states cannot be struck; only Normal, Adrenaline and Wounded
+            // Locked or other states cannot be struck; only Normal, Adrenaline and Wounded
             // survivors qualify.
             return base.CheckTarget(player, checkDistance) &&
                 player.CheckState(PlayerState.Normal, PlayerState.Adrenaline, PlayerState.Wounded);

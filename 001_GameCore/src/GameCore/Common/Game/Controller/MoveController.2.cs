@@ -53,9 +53,9 @@ namespace GameCore.Common.Game.Controller.Player
             // the stick.
             playerObject.speed.Bind(val => { _active = val > 0; });
             
-            // Prisoners are walked out automatically: each time they end up behind a gate,
+            // Survivors are walked out automatically: each time they end up behind a gate,
             // movement is sent to that gate's exit.
-            if (playerObject.playerData.role == Role.Prisoner)
+            if (playerObject.playerData.role == Role.Survivor)
             {
                 playerObject.IsBehindGates
                     .ListenUpdates(gate =>

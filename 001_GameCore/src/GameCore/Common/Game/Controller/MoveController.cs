@@ -237,7 +237,7 @@ namespace GameCore.Common.Game.Controller
                     GameObject bloodGO = gameObject.AddChild(PrefabCollection.GetPrefab("Poison"));
                     bloodGO.transform.localPosition = Vector3.zero;
                 }
-                else if (damageT == DamageType.Physical)
+                else if (damageT == DamageType.Blood)
                 {
                     GameObject bloodGO = gameObject.AddChild(PrefabCollection.GetPrefab("Blood"));
                     bloodGO.transform.localPosition = Vector3.zero;

@@ -10,7 +10,7 @@ namespace GameCore.Server.Game.Actions
     {
         /// <summary>
         /// Each hit moves the target one step along: Normal to Adrenaline, then to Wounded after
-        /// the effect time, or straight to Wounded when powered; then Stunned, then Hanged.
+        /// the effect time, or straight to Wounded when powered; then Stunned, then Locked.
         /// </summary>
         public static IEnumerator Process(PlayerObject player, PlayerObject target, bool powered)
         {
@@ -73,7 +73,7 @@ namespace GameCore.Server.Game.Actions
                     RewardsController.maniakCatchCount++;
                     player.expStream.Send(50);
 
-                    ActionManager.Do(target, ActionManager.PlayerAction.SetState, PlayerState.Hanged);
+                    ActionManager.Do(target, ActionManager.PlayerAction.SetState, PlayerState.Locked);
                     // Each hanging starts one third further toward death. The third hanging starts
                     // at 2/3.
                     target.deathProgress.value = target.deathCount / 3.0f;

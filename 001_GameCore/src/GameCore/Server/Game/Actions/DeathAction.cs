@@ -11,7 +11,7 @@ namespace GameCore.Server.Game.Actions
     {
         public static void Step( PlayerObject player, float deltaTime )
         {
-            if( player.state.state.value != PlayerState.Hanged )
+            if( player.state.state.value != PlayerState.Locked )
             {
                 return;
             }

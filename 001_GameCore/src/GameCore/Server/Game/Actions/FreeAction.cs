@@ -40,7 +40,7 @@ namespace GameCore.Server.Game.Actions
 
         public static void Step(PlayerObject target)
         {
-            if(target.state.state.value != PlayerState.Hanged)
+            if(target.state.state.value != PlayerState.Locked)
             {
                 return;
             }

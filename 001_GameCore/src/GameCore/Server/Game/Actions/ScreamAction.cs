@@ -10,7 +10,7 @@ namespace GameCore.Server.Game.Actions
     {
         public static void Step(PlayerObject target, float delta)
         {
-            if (target.CheckState(PlayerState.Stunned, PlayerState.Hanged, PlayerState.Dead)) return;
+            if (target.CheckState(PlayerState.Stunned, PlayerState.Locked, PlayerState.Dead)) return;
 
             if(target.state.state.value == PlayerState.Wounded)
             {

@@ -314,7 +314,7 @@ namespace GameCore.UI.Map.Abilities
 
             if (survivalTarget != null && !follow.isFreezed)
             {
-                if (survivalTarget.state.value == PlayerState.Crawling)
+                if (survivalTarget.state.value == PlayerState.Stunned)
                 {
                     follow.offsetPosition = Vector3.up*100f;
                 }

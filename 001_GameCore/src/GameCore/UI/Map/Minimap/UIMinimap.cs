@@ -155,7 +155,7 @@ namespace GameCore.UI.Map.Minimap
 
                     switch (notification.minimapEvent)
                     {
-                        case MinimapEvent.ExplosioOrder:
+                        case MinimapEvent.Explode:
                             sound = "game_repair_generator_explosion";
                             playTime = 4f;
                             break;
