@@ -158,7 +158,7 @@ namespace GameSimulation.Core
                         var notification = new MinimapNotification
                         {
                             minimapEvent = MinimapEvent.Activation,
-                            distanceMode = MinimapDistanceMode.None,
+                            distanceMode = MinimapDistanceMode.NoDistance,
                             position = StaticCell<Point>.Intern(generator.GetPosition()),
                             tag = "Map_message_explosion"
                         };
@@ -768,7 +768,7 @@ namespace GameSimulation.Core
             player.state.BindHistoric((oldState, newState) =>
             {
                 if(oldState.Equals(PlayerState.Normal) && newState.Equals(PlayerState.Wounded))
-                    player.PlayerEffects.StartEffect<AdrenalineEffect>(player.GetProperty(CharacterPropertyEnum.HurriedSpeedMultiplier).value);
+                    player.PlayerEffects.StartEffect<AdrenalineEffect>(player.GetProperty(CharacterPropertyEnum.adrenaline_speed).value);
 
             }).AddTo(tails);
         }

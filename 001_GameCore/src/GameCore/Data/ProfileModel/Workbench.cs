@@ -1,4 +1,4 @@
-using Comparers;
+using static GameCore.Data.Comparers;
 using GameCore.Common;
 using System.Collections.Generic;
 using System.Linq;

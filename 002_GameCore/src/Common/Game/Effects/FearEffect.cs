@@ -48,12 +48,12 @@ namespace GameCore.Common.Game.Effects {
         /// </summary>
         public ICell<float> GetPropertyModifier(CharacterPropertyEnum property) {
             switch (property) {
-                case CharacterPropertyEnum.Survivor_unlock:
-                case CharacterPropertyEnum.Survivor_free:
-                case CharacterPropertyEnum.Survivor_open_gate:
-                case CharacterPropertyEnum.Survivor_repair:
-                case CharacterPropertyEnum.Survivor_heal:
-                case CharacterPropertyEnum.Survivor_heal_self:
+                case CharacterPropertyEnum.unlock:
+                case CharacterPropertyEnum.free:
+                case CharacterPropertyEnum.open_gate:
+                case CharacterPropertyEnum.repair:
+                case CharacterPropertyEnum.heal:
+                case CharacterPropertyEnum.heal_self:
                     return _actionSlowFinalFunc;
                 default:
                     return null;
@@ -66,7 +66,7 @@ namespace GameCore.Common.Game.Effects {
         /// </summary>
         public ICell<float> GetPropertyBonus(CharacterPropertyEnum property) {
             switch (property) {
-                case CharacterPropertyEnum.Survivor_fear_scream_chance:
+                case CharacterPropertyEnum.scream_fear_chance:
                     return _screamChanceFinalResult;
             }
             return null;

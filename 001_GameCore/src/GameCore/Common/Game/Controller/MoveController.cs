@@ -410,35 +410,35 @@ namespace GameCore.Common.Game.Controller
                 return;
 
             UIDebugListInfo.Inst.Clear();
-            InitPropertyDebugInfo(CharacterPropertyEnum.MaxMovementSpeed);
+            InitPropertyDebugInfo(CharacterPropertyEnum.speed);
 			if(playerObject.playerData.role == Role.Survivor)
 			{
                 StartCoroutine(UpdateToManiacDistanceDebug());
-				InitPropertyDebugInfo(CharacterPropertyEnum.FreeSelf);
-				InitPropertyDebugInfo(CharacterPropertyEnum.Gate);
+				InitPropertyDebugInfo(CharacterPropertyEnum.free);
+				InitPropertyDebugInfo(CharacterPropertyEnum.open_gate);
 				InitPropertyDebugInfo(CharacterPropertyEnum.TrailInterval);
 				InitPropertyDebugInfo(CharacterPropertyEnum.TrailWounedInterval);
-				InitPropertyDebugInfo(CharacterPropertyEnum.Generator);
-				InitPropertyDebugInfo(CharacterPropertyEnum.Heal);
-				InitPropertyDebugInfo(CharacterPropertyEnum.HealSelf);
-				InitPropertyDebugInfo(CharacterPropertyEnum.DeathInterval);
-				InitPropertyDebugInfo(CharacterPropertyEnum.StunHitPain);
-				InitPropertyDebugInfo(CharacterPropertyEnum.StunHitFear);
-				InitPropertyDebugInfo(CharacterPropertyEnum.StunBark);
+				InitPropertyDebugInfo(CharacterPropertyEnum.repair);
+				InitPropertyDebugInfo(CharacterPropertyEnum.heal);
+				InitPropertyDebugInfo(CharacterPropertyEnum.heal_self);
+				InitPropertyDebugInfo(CharacterPropertyEnum.death_time);
+				InitPropertyDebugInfo(CharacterPropertyEnum.scream_pain_chance);
+				InitPropertyDebugInfo(CharacterPropertyEnum.scream_fear_chance);
+				InitPropertyDebugInfo(CharacterPropertyEnum.explosion_chance);
 			}
 			else
 			{
-				InitPropertyDebugInfo(CharacterPropertyEnum.SpeedPluse);
+				InitPropertyDebugInfo(CharacterPropertyEnum.break_door);
 				InitPropertyDebugInfo(CharacterPropertyEnum.CriticalGen);
 				InitPropertyDebugInfo(CharacterPropertyEnum.CriticalDoor);
 
 				var sb = new System.Text.StringBuilder();
-				// The "КРИТ" row shows StunReductionCritical minus each survivor's Speed, joined
+				// The "КРИТ" row shows the maniac's speed minus each survivor's speed, joined
 				// with "/": 5 and 3, 4 gives "2/1/".
-				var maniacSpeed = playerObject.GetProperty(CharacterPropertyEnum.StunReductionCritical).value;
+				var maniacSpeed = playerObject.GetProperty(CharacterPropertyEnum.speed).value;
 				foreach (var p in playerObject.level.survivors)
 				{
-					var pSpeed = p.GetProperty(CharacterPropertyEnum.Speed).value;
+					var pSpeed = p.GetProperty(CharacterPropertyEnum.speed).value;
 					sb.Append((maniacSpeed - pSpeed).ToString() + "/");
 				}
                 UIDebugListInfo.Inst.AddOrUpdate("КРИТ", sb.ToString());
@@ -466,22 +466,22 @@ namespace GameCore.Common.Game.Controller
         /// </summary>
         private static Dictionary<CharacterPropertyEnum, string> _propNameDic = new Dictionary<CharacterPropertyEnum, string>()
         {
-            {CharacterPropertyEnum.MaxMovementSpeed, "СКОР"},
-			{CharacterPropertyEnum.Gate, "ВОРОТА"},
-			{CharacterPropertyEnum.FreeSelf, "ОСВОБОЖ"},
-			{CharacterPropertyEnum.Generator, "ПОЧИНКА"},
-			{CharacterPropertyEnum.Heal, "ЛЕЧ"},
-			{CharacterPropertyEnum.HealSelf, "САМОЛЕЧ"},
+            {CharacterPropertyEnum.speed, "СКОР"},
+			{CharacterPropertyEnum.open_gate, "ВОРОТА"},
+			{CharacterPropertyEnum.free, "ОСВОБОЖ"},
+			{CharacterPropertyEnum.repair, "ПОЧИНКА"},
+			{CharacterPropertyEnum.heal, "ЛЕЧ"},
+			{CharacterPropertyEnum.heal_self, "САМОЛЕЧ"},
 			{CharacterPropertyEnum.TrailInterval, "ВРМ СЛЕДА"},
 			{CharacterPropertyEnum.TrailWounedInterval, "ВРМ РАН СЛЕДА"},
-			{CharacterPropertyEnum.DeathInterval, "ВРМ СМЕРТИ"},
-			{CharacterPropertyEnum.StunHitPain, "ШНС КР БОЛЬ"},
-			{CharacterPropertyEnum.StunHitFear, "ШНС КР СТРХ"},
-			{CharacterPropertyEnum.StunBark, "ШНС ВЗРЫВ"},
-			{CharacterPropertyEnum.DistractionCooldown, "СКР АДРН"},
+			{CharacterPropertyEnum.death_time, "ВРМ СМЕРТИ"},
+			{CharacterPropertyEnum.scream_pain_chance, "ШНС КР БОЛЬ"},
+			{CharacterPropertyEnum.scream_fear_chance, "ШНС КР СТРХ"},
+			{CharacterPropertyEnum.explosion_chance, "ШНС ВЗРЫВ"},
+			{CharacterPropertyEnum.adrenaline_speed, "СКР АДРН"},
 			{CharacterPropertyEnum.HealHealthAmount, "СКР РАН"},
 			{CharacterPropertyEnum.GenHealthResist, "ВРМ ВОССТН"},//восстановления здоровья при починке генераторов
-			{CharacterPropertyEnum.SpeedPluse, "УДР ДВЕР"},
+			{CharacterPropertyEnum.break_door, "УДР ДВЕР"},
 			{CharacterPropertyEnum.CriticalGen, "УДР ГЕН"},
 			{CharacterPropertyEnum.CriticalDoor, "УДР ВРТ"},
 			{CharacterPropertyEnum.StunReductionCritical, "КРИТ"},

@@ -1,0 +1,53 @@
+namespace GameCore.Data
+{
+    /// <summary>
+    /// A character property; the value is the key of the property in GameConfig.characterProperties
+    /// and in a character's basicProperties.
+    /// </summary>
+    public enum CharacterPropertyEnum
+    {
+        speed,
+        adrenaline_speed,
+        heal,
+        heal_self,
+        free,
+        unlock,
+        repair,
+        open_gate,
+        break_door,
+        explosion_chance,
+        grenade_duration,
+        death_time,
+        scream_fear_chance,
+        scream_pain_chance,
+        TrailInterval,
+        TrailWounedInterval,
+        ReducedTrailInterval,
+        StealthIfNotTrail,
+        HealHealthAmount,
+        GenHealthResist,
+        CriticalGen,
+        CriticalDoor,
+        StunReductionCritical,
+        DeathIntervalBonus,
+        RepressionTime,
+        RepressionCooldown,
+        RepressionRangeMultiplier,
+        AttackCooldown,
+        HideCooldown,
+        Survivor_fear_scream_out,
+        Survivor_fear_scream_far,
+        Survivor_fear_scream_mid,
+        Survivor_fear_scream_close,
+        Survivor_fear_action_speed_far,
+        Survivor_fear_action_speed_mid,
+        Survivor_fear_action_speed_close,
+        Maniac_fear_scream_out,
+        Maniac_fear_scream_far,
+        Maniac_fear_scream_mid,
+        Maniac_fear_scream_close,
+        Maniac_fear_action_speed_far,
+        Maniac_fear_action_speed_mid,
+        Maniac_fear_action_speed_close
+    }
+}
