@@ -70,13 +70,13 @@ namespace GameSimulation.Core {
         }
 
         /// <summary>
-        /// Caps per role: 4 Wolf plus 1 Vampire gives 5, the count IsFull checks. HasSlot indexes
+        /// Caps per role: 4 Survivor plus 1 Maniac gives 5, the count IsFull checks. HasSlot indexes
         /// this dictionary directly, so a role missing from it throws KeyNotFoundException.
         /// </summary>
         Dictionary<Role, int> slots = new Dictionary<Role, int>()
         {
-            {Role.Wolf, 4},
-            {Role.Vampire, 1},
+            {Role.Survivor, 4},
+            {Role.Maniac, 1},
         };
 
         bool _started = false;
@@ -99,8 +99,8 @@ namespace GameSimulation.Core {
                 if (!IsFull)
                     return RoomState.WaitingForJoin;
                 // Ready only when the room is full and no player is NotReady. Before Start, any
-                // NotReady player keeps the room at NotReady.
-                return _players.FirstMatch(pl=>pl.ready==PlayerReadyState.NotReady) == null ? RoomState.Ready : RoomState.NotReady;
+                // NotReady player keeps the room at WaitingForReady.
+                return _players.FirstMatch(pl=>pl.ready==PlayerReadyState.NotReady) == null ? RoomState.Ready : RoomState.WaitingForReady;
             }
         }
         

@@ -1,10 +1,10 @@
-// Stand-in for the Unity engine (services): how the device reaches the internet.
+// Stand-in for the Unity engine: NetworkReachability.
 namespace UnityEngine
 {
     public enum NetworkReachability
     {
-        NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
-        ReachableViaLocalAreaNetwork = 2
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork,
     }
 }

@@ -10,16 +10,15 @@ using GameCore.Data;
 using GameCore.Tools;
 using Google.Protobuf;
 using UnityEngine;
-using Environment = GameCore.Net.Rest.Server.Environment;
+using Environment = GameCore.Net.Rest.Environment;
 using GameCore.UI;
 using GameCore.UI.Shop;
-using Market = GameCore.Net.Rest.Server.Market;
-using Payment = GameCore.Net.Rest.Server.Payment;
+using Market = GameCore.Net.Rest.Market;
+using Payment = GameCore.Net.Rest.Payment;
 using GameCore;
 
 namespace GameCore.Net.Rest
 {
-    using ApiCallUWRProcess = RestBase.ApiCall.ApiCallUWRProcess;
     
     [Serializable]
     public class RestClient : RestBase
@@ -1015,9 +1014,8 @@ namespace GameCore.Net.Rest
             ulong ts = GetTimestamp();
             return (_call = () =>
             {
-                // The protocol encodes the role as a bool: true for Hero, false for every other
-                // role.
-                return _collectAllItems.Send(MakeContainer(new User.Types.Workshop.Types.CollectAllItems { Role = role == Role.Hero }, ts));
+                // The protocol encodes the role as a bool: true for Maniac, false for Survivor.
+                return _collectAllItems.Send(MakeContainer(new User.Types.Workshop.Types.CollectAllItems { Role = role == Role.Maniac }, ts));
             })();
         }
 
@@ -1026,7 +1024,7 @@ namespace GameCore.Net.Rest
             ulong ts = GetTimestamp();
             return (_call = () =>
             {
-                return _unlockWorkbench.Send(MakeContainer(new User.Types.Workshop.Types.UnlockWorkbenchSlot { Role = role == Role.Hero }, ts));
+                return _unlockWorkbench.Send(MakeContainer(new User.Types.Workshop.Types.UnlockWorkbenchSlot { Role = role == Role.Maniac }, ts));
             })();
         }
 
@@ -1197,7 +1195,7 @@ namespace GameCore.Net.Rest
                 var oldResult = results[0];
                 // A fresh message is built here so the request carries only the listed fields plus
                 // Stats.
-                var result = new GameCore.Net.Rest.Server.Game.Types.Result { Result_ = new GameCore.Net.Rest.Server.Game.Types.Result.Types.MatchResult { BonusPercents = oldResult.BonusPercents , Force = oldResult.Force, Gold = oldResult.Gold, Quit = oldResult.Quit, Silver = oldResult.Silver, Win = oldResult.Win } };
+                var result = new GameCore.Net.Rest.Game.Types.Result { Result_ = new GameCore.Net.Rest.Game.Types.Result.Types.MatchResult { BonusPercents = oldResult.BonusPercents , Force = oldResult.Force, Gold = oldResult.Gold, Quit = oldResult.Quit, Silver = oldResult.Silver, Win = oldResult.Win } };
                 foreach (var item in oldResult.Stats)
                 {
                     result.Result_.Stats.Add(item.Key, item.Value);
@@ -1219,7 +1217,7 @@ namespace GameCore.Net.Rest
             ulong ts = GetTimestamp();
             return (_call = () =>
             {
-                var msg = new GameCore.Net.Rest.Server.Game.Types.UseItem
+                var msg = new GameCore.Net.Rest.Game.Types.UseItem
                 {
                     ItemId = data.ItemId
                 };

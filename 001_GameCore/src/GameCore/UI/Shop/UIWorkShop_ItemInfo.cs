@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Assets.Scripts.GameCore.UI.PopupManager;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
-using ClientModel.ResourceCollection;
 using GameCore.Common.AudioSystem;
 using GameCore.Common.Game.Items;
 using GameCore.Data;
@@ -128,7 +127,7 @@ namespace GameCore.UI.Shop
 
 		public void Awake()
 		{
-			IUpgrade upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Items);
+			IUpgrade upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
 			bool flag = upgrade.Type.value == 3;
 			UIUniversalButton labels = btnTimer.GetComponent<UIUniversalButton>();
 			if (flag)
@@ -217,7 +216,7 @@ namespace GameCore.UI.Shop
 					ItemLevelUpgrade l = Config.Inst.ItemUpgradeLevels[level];
 					PurchaseController.Inst.PurchaseUpgrade(l, delegate
 					{
-						UpgradesController.Inst.StartUpgrade(UpgradeType.Item, _item.id);
+						UpgradesController.Inst.StartUpgrade(UpgradeType.ItemLevelUpgradeType, _item.id);
 						PopupDialog.Destroy();
 					});
 				}
@@ -229,8 +228,8 @@ namespace GameCore.UI.Shop
 					// becomes 300.
 					PopupManager.Instance.InitializeDialog<UIOtherProgressResearch>(PopupType.Unique, PriorityOfPopupDialog.Normal, null, new OtherProgressResearchDTO
 					{
-						NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.Item, _item.id, l.UpgradeTime * 60, l.Silver),
-						UpgradeGroup = UpgradeGroup.Items
+						NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.ItemLevelUpgradeType, _item.id, l.UpgradeTime * 60, l.Silver),
+						UpgradeGroup = UpgradeGroup.WorkshopUpgradeGroup
 					});
 				}
 			});
@@ -314,7 +313,7 @@ namespace GameCore.UI.Shop
 				string text2 = string.Empty;
 				if (!flag)
 				{
-					IUpgrade upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Items);
+					IUpgrade upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
 					// Shows the in-progress controls only when the running upgrade belongs to this
 					// item.
 					State = ((upgrade.Data.value != _item.id) ? ItemState.Unlock : ItemState.Upgrade);
