@@ -248,8 +248,16 @@ namespace UnityEngine.SceneManagement
             if (first)
                 RunInitializeMethods(RuntimeInitializeLoadType.AfterSceneLoad);
             Action<Scene, LoadSceneMode> handlers = sceneLoaded;
-            if (handlers != null)
+            if (handlers == null)
+                return;
+            try
+            {
                 handlers(new Scene(record.Handle), mode);
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
         }
 
         static void DestroyScene(int handle)
