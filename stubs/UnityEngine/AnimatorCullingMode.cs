@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine (animation): AnimatorCullingMode.
+namespace UnityEngine
+{
+    public enum AnimatorCullingMode
+    {
+        AlwaysAnimate,
+        CullUpdateTransforms,
+        CullCompletely,
+    }
+}

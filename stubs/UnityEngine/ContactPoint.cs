@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine (physics): ContactPoint.
+namespace UnityEngine
+{
+    public struct ContactPoint
+    {
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public Collider thisCollider { get; internal set; }
+        public Collider otherCollider { get; internal set; }
+        public float separation { get; internal set; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the Unity engine (physics): MeshCollider.
+namespace UnityEngine
+{
+    public class MeshCollider : Collider
+    {
+        public bool convex { get; set; }
+    }
+}
