@@ -47,6 +47,21 @@ public static class CellReactiveApi
         return a.Merge(b, func);
     }
 
+    // Calls the action now with (value, value), then on every change with (previous value, new value).
+    public static IDisposable BindHistoric<T>(this ICell<T> cell, Action<T, T> action)
+    {
+        var previous = default(T);
+        var connection = cell.ListenUpdates(v =>
+        {
+            var old = previous;
+            previous = v;
+            action(old, v);
+        });
+        previous = cell.value;
+        action(previous, previous);
+        return connection;
+    }
+
     // The generic form of ICell<T>.Bind, for callers that name the type argument.
     public static IDisposable Bind<T>(this ICell<T> cell, Action<T> action, Priority p = Priority.Normal)
     {
