@@ -192,7 +192,7 @@ namespace GameCore.Tools
                 return string.Format(secStr, sec);
         }
 
-        public static string ValueToMinLocalize(int value)
+        public static string ValueToMinLocalize(this int value)
         {
             var minStr = UII2Localize.Inst.GetLocalization("TimeUnit_minutes");
             return string.Format(minStr, value);
