@@ -230,7 +230,7 @@ public class LevelController : MonoBehaviour
 
             if (player == me)
 			{
-				if (scream.type == ScreamType.ForFear)
+				if (scream.type == ScreamType.Fear)
 				{
                     GameCore.UI.Map.UIMapTopLine.inst.SetInfo($"[A5A5A5FF]{UII2Localize.Inst.GetLocalization("Map_message_youScreamForFear")}", 3f);
 				}
@@ -427,7 +427,7 @@ public class LevelController : MonoBehaviour
 		{
 			switch (state)
 			{
-				case PlayerState.Alive:
+				case PlayerState.Normal:
 					cameraController.ShowPlayer(characterController);
 					break;
 				case PlayerState.Escaped:
@@ -452,7 +452,7 @@ public class LevelController : MonoBehaviour
                         UIMapNumericAnimationHit.inst.Init(missLoc, false);
 
 						break;
-					case HitResultTypes.Critical:
+					case HitResultTypes.CriticalHit:
                         string critLoc = UII2Localize.Inst.GetLocalization("Map_HitResult_Critical");
                         UIMapImageAnimationCriticalHit.inst.Init();
 						break;
@@ -467,7 +467,7 @@ public class LevelController : MonoBehaviour
                 if (step.position.Distance(level.maniacSpawn.position) < 7.5f)
                     return;
 				// The hunter sees footsteps of survivors who are alive or escaped.
-				if (step.player.state.value != PlayerState.Alive &&
+				if (step.player.state.value != PlayerState.Normal &&
 				    step.player.state.value != PlayerState.Escaped)
 					return;
 				if (step.player.PlayerEffects.GetEffect<AdrenalineEffect>().active.value)
@@ -501,7 +501,7 @@ public class LevelController : MonoBehaviour
                         UIMapNumericAnimationHit.inst.Init(missLoc, true);
 
 						break;
-					case HitResultTypes.Critical:
+					case HitResultTypes.CriticalHit:
                         string critLoc = UII2Localize.Inst.GetLocalization("Map_HitResult_Critical");
                         UIMapImageAnimationCriticalHit.inst.Init();
 						break;
