@@ -2,7 +2,6 @@ using GameCore.Common.Game.Items;
 using GameCore.Data;
 using GameCore.Tools;
 using GameCore.UI.Shop;
-using UISlotMachine;
 using UnityEngine;
 using GameCore.Common;
 using GameCore.Data.ProfileModel;
