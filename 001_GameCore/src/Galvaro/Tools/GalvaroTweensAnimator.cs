@@ -3,7 +3,7 @@ using UnityEngine;
 
 namespace Galvaro.Tools
 {
-    public class GalvaroTweensAnimator : MonoBehaviour
+    public static class GalvaroTweensAnimator
     {
         /// <summary>
         /// Resets every tween in the list to its start pose and disables it. Unlike the Play
@@ -31,7 +31,7 @@ namespace Galvaro.Tools
         /// Sampling at 0 first applies the start pose right away. Disabling the tween then stops
         /// Update from moving it again.
         /// </summary>
-        public static void SetNull(UITweener tweensAnimation)
+        public static void SetNull(this UITweener tweensAnimation)
         {
             tweensAnimation.Sample(0f, true);
             tweensAnimation.ResetToBeginning();
@@ -58,7 +58,7 @@ namespace Galvaro.Tools
         /// Null tweens are ignored. Reset comes before the sample at 1, so the final pose is the
         /// finished one.
         /// </summary>
-        public static void SetFinish(UITweener tweensAnimation)
+        public static void SetFinish(this UITweener tweensAnimation)
         {
             if (tweensAnimation == null) return;
             tweensAnimation.ResetToBeginning();
@@ -88,7 +88,7 @@ namespace Galvaro.Tools
         /// The factor and the sample at 0 are set before PlayForward so the tween starts from the
         /// beginning whatever its previous state. It is enabled afterwards so it ticks.
         /// </summary>
-        public static void PlayFormStart(UITweener tweensAnimation)
+        public static void PlayFormStart(this UITweener tweensAnimation)
         {
             if (tweensAnimation == null) return;
             tweensAnimation.tweenFactor = 0f;
@@ -116,7 +116,7 @@ namespace Galvaro.Tools
         /// Mirror of PlayFormStart: jumps to the end pose and then plays in reverse toward the
         /// start.
         /// </summary>
-        public static void PlayFormEnd(UITweener tweensAnimation)
+        public static void PlayFormEnd(this UITweener tweensAnimation)
         {
             if (tweensAnimation == null) return;
             tweensAnimation.tweenFactor = 1f;

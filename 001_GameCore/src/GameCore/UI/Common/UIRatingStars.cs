@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Galvaro.Tools;
 
 namespace GameCore.UI.Common
 {

@@ -1,6 +1,7 @@
 using GameCore.Common;
 using GameCore.Common.AudioSystem;
 using GameCore.UI.Common;
+using Galvaro.Tools;
 using I2.Loc;
 using UnityEngine;
 
