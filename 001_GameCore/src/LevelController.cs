@@ -674,7 +674,7 @@ public class LevelController : MonoBehaviour
 				switch (entity.Type)
 				{
 					case DropEntityTypes.Item:
-						thisDrop.Item.item.name.InstantiatePrefab(view.item);
+						PrefabObject.InstantiatePrefab(thisDrop.Item.item.name, view.item);
 
 						break;
 
