@@ -6,7 +6,6 @@ using ResourceCollection;
 using GameCore.Common.Data;
 using GameCore.Group;
 using System.Text;
-using GameCore.Data.Config;
 using GameCore.Managers;
 using GameCore.Enums;
 
