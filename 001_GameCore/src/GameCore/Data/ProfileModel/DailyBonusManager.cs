@@ -29,7 +29,7 @@ namespace GameCore.Data.ProfileModel
 			OnSync(state);
 		}
 
-		public SpecialOffer Config { get { return GameCore.Data.Config.Inst.SpecialOffers[Id]; } }
+		public GameCore.Data.SpecialOffer Config { get { return GameCore.Data.Config.Inst.SpecialOffers[Id]; } }
 		public ICell<bool> IsUsed { get { return _isUsed; } }
 
 		public void OnSync(SpecialOfferInfo state)

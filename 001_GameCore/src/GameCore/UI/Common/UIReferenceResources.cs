@@ -219,7 +219,7 @@ namespace GameCore.UI.Common
                 // Cycles through 0 to 3; 0 is labelled as a random map and 1 to 3 use the Map enum
                 // names.
                 var newMap = (OfflineMultiplayer.mapDebug + 1) % 4;
-                adminChangeMap.GetComponentInChildren<UILabel>().text = newMap == 0 ? "Random map" : ((Map)newMap).ToString("G");
+                adminChangeMap.GetComponentInChildren<UILabel>().text = newMap == 0 ? "Random map" : ((Data.Map)newMap).ToString("G");
                 OfflineMultiplayer.mapDebug = newMap;
             }));
         }

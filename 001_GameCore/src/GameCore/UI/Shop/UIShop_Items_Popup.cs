@@ -1,5 +1,6 @@
 using UnityEngine;
 using GameCore.Data;
+using GameCore.Data.Shop;
 using GameCore.Tools;
 using ResourceCollection;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-namespace GameCore.Data
+namespace GameCore.Common.Game
 {
     /// <summary>
     /// The physics layers that a visibility raycast tests, one at a time (the scene's layers

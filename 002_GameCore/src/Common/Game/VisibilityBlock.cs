@@ -1,6 +1,6 @@
 using System;
 
-namespace GameCore.Data
+namespace GameCore.Common.Game
 {
     /// <summary>
     /// What stands between two points, one flag per physics layer that blocks the line
