@@ -4,7 +4,6 @@ using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
 using GameCore;
 using GameCore.Data;
 using GameCore.Net.Rest;
-using GameCore.Services;
 using GameCore.Tools;
 using GameCore.UI;
 using GameCore.UI.Common;
@@ -254,8 +253,8 @@ namespace GameCore.UI.Shop
                         timer.SetActiveSafe(val == ProfileModel.WorkbenchState.Upgrade || val == ProfileModel.WorkbenchState.Busy);
                         if (val == ProfileModel.WorkbenchState.Upgrade)
                         {
-                            _upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.Workbench);
-                            if (!_upgrade.IsMatching(UpgradeType.SpeedWorkbench, _workbench.Id) || !_upgrade.IsMatching(UpgradeType.WeightWorkbench, _workbench.Id))
+                            _upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
+                            if (!_upgrade.IsMatching(UpgradeType.WorkbenchSpeedUpgradeType, _workbench.Id) || !_upgrade.IsMatching(UpgradeType.WorkbenchWeightUpgradeType, _workbench.Id))
                                 _upgrade.TimeLeft.Bind(seconds => time.text = StringTools.SecondsToCooldownLocalize(seconds)).AddTo(_connections);
                         }
                     });
