@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ReactiveUI;
 using I2.Loc;
 using GameCore.Common.Game.Items;
 using GameCore.Data;
@@ -8,8 +7,6 @@ using GameCore.Common;
 using GameCore.UI;
 using Galvaro.Tools;
 using System.Collections;
-using GameCore.Common.Game.Slots;
-using Data;
 
 /// <summary>
 /// Singleton owning three popups: the speech bubble under anchor, the item description and the

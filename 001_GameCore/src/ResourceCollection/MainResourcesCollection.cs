@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using GameCore.Data;
 using GameCore.Common;
-using GameCore.Data.Logic;
-using GameCore.Common.Data;
 using GameCore.Common.Game.Items;
 using System;
 using GameCore.Net.Rest;
@@ -181,9 +179,9 @@ namespace ResourceCollection
         {
             Sprite sprite = null;
 
-            if (type == UpgradeType.ItemsLevelExp)
+            if (type == UpgradeType.WorkbenchWeightUpgradeType)
                 sprite = role == Role.Survivor ? uiworkbenchIcon[0] : uiworkbenchIcon[1];
-            else if (type == UpgradeType.Craft)
+            else if (type == UpgradeType.WorkbenchSpeedUpgradeType)
                 sprite = role == Role.Survivor ? uiworkbenchIcon[2] : uiworkbenchIcon[3];
 
             return sprite;

@@ -1,10 +1,8 @@
 using GameCore.Common.AudioSystem;
-using GameCore.Common.Resources;
 using GameCore.Data;
 using GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;
 using GameCore.Tools;
-using ReactiveUI;
 using UnityEngine;
 
 namespace GameCore.UI.Shop
