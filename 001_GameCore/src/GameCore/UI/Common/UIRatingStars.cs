@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Galvaro.Tools;
 using UnityEngine;
 
 namespace GameCore.UI.Common

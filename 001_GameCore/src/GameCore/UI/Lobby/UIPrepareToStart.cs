@@ -2,6 +2,7 @@ using GameSimulation.Effects.Common;
 using GameCore.Common;
 using GameCore.Common.AudioSystem;
 using GameCore.UI.Common;
+using Galvaro.Tools;
 using I2.Loc;
 using LevelPhysics;
 using UnityEngine;

@@ -1,3 +1,4 @@
+// Stand-in for NGUI: the AnimationOrTween enums (NGUI's own file, moved here from 001_GameCore/src/AnimationOrTween).
 namespace AnimationOrTween
 {
 	/// <summary>
