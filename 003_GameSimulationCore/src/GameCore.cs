@@ -10,10 +10,9 @@ using GameCore.Common.Game.Movement;
 using GameCore.Common.Game.Stats;
 using GameCore.Data;
 using GameCore.Data.Info;
-using GameCore.Data.Knowledges;
 using GameCore.Data.MapObjects;
 using GameCore.Multiplayer;
-using GameCore.Net.Rest.Server.Game.Types;
+using static GameCore.Net.Rest.Server.Game.Types;
 using GameSimulation.Core.Actions;
 using GameSimulation.Utils;
 using GameCore.Tools;
@@ -158,7 +157,7 @@ namespace GameSimulation.Core
                         var notification = new MinimapNotification
                         {
                             minimapEvent = MinimapEvent.Activation,
-                            distanceMode = MinimapDistanceMode.None,
+                            distanceMode = MinimapDistanceMode.NoDistance,
                             position = StaticCell<Point>.Intern(generator.GetPosition()),
                             tag = "Map_message_explosion"
                         };
@@ -280,7 +279,7 @@ namespace GameSimulation.Core
                         switch (state)
                         {
                             case PlayerState.Normal:
-                            case PlayerState.Hurry:
+                            case PlayerState.Adrenaline:
                             case PlayerState.Wounded:
                                 break;
                             default:
@@ -666,12 +665,12 @@ namespace GameSimulation.Core
             {
                 switch (val)
                 {
-                    case PlayerState.Death:
+                    case PlayerState.Stunned:
                         player.PlayerEffects.CancelEffect<AdrenalineEffect>();
                         player.PlayerEffects.CancelEffect<InvisibilityEffect>();
                         player.PlayerAbilities.TryCancelCurrentAbility(false);
                         break;
-                    case PlayerState.Cage:
+                    case PlayerState.Locked:
                         if (player.wasStunned)
                         {
                             player.deathProgress.value += 0.3333f;
@@ -713,7 +712,7 @@ namespace GameSimulation.Core
                     case PlayerState.Wounded:
                         player.healProgress.value = 0f;
                         break;
-                    case PlayerState.Death:
+                    case PlayerState.Stunned:
                         player.recoverProgress.value = 0f;
                         player.teleportProgress.value = 0f;
                         break;
@@ -768,7 +767,7 @@ namespace GameSimulation.Core
             player.state.BindHistoric((oldState, newState) =>
             {
                 if(oldState.Equals(PlayerState.Normal) && newState.Equals(PlayerState.Wounded))
-                    player.PlayerEffects.StartEffect<AdrenalineEffect>(player.GetProperty(CharacterPropertyEnum.HurriedSpeedMultiplier).value);
+                    player.PlayerEffects.StartEffect<AdrenalineEffect>(player.GetProperty(CharacterPropertyEnum.adrenaline_speed).value);
 
             }).AddTo(tails);
         }
@@ -935,7 +934,7 @@ namespace GameSimulation.Core
             var player = players.FirstMatch(pl => pl.playerData.userId == userId);
             if (player == null) return;
 
-            if (player.state.value == PlayerState.Victory || player.state.value == PlayerState.Defeat) return;
+            if (player.state.value == PlayerState.Escaped || player.state.value == PlayerState.Dead) return;
 
             player.connected.value = false;
 
