@@ -17,6 +17,7 @@ using GameSimulation.Core.Actions;
 using GameSimulation.Utils;
 using GameCore.Tools;
 using GameCore.Pathfinding;
+using Pathfinding;
 using Google.Protobuf;
 using UniRx;
 using UnityEngineRef;

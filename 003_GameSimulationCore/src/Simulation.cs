@@ -10,7 +10,6 @@ using GameCore.Tools;
 using GameSimulation.Utils;
 using UniRx;
 using UnityEngine;
-using LANTARIANetUtils.Services;
 
 // ReSharper disable once CheckNamespace
 namespace GameSimulation.Core

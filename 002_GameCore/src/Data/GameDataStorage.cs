@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SimpleJSON;
 using GameCore.Tools;
+using GameCore.Common.Game.Controller.AI;
 
 namespace GameCore.Data
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GameCore.Data;
+using GameCore.Common.Game.Controller.AI;
 using GameCore.Tools;
 using GameSimulation.Core;
 using UnityEngine;

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using GameCore.Common;
+using GameCore.Common.Game.Controller.AI;
 using GameCore.Data;
 using GameCore.Data.MapObjects;
 using GameCore.Net.Rest;

@@ -4,7 +4,7 @@ namespace GameCore.Common.Game.Effects
 {
     public class AdrenalineEffect : MoveSpeedEffect
     {
-        public override EffectType effectType { get { return EffectType.Adrenaline; } }
+        public override EffectType effectType { get { return EffectType.AdrenalineEffect; } }
 
         /// <summary>
         /// Speed is the only property this effect changes. Every other property gets null, meaning

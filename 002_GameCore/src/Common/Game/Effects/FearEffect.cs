@@ -23,7 +23,7 @@ namespace GameCore.Common.Game.Effects {
         private ICell<float> _screamCloseFunc;
 
         public override EffectType effectType {
-            get { return EffectType.Fear; }
+            get { return EffectType.FearEffect; }
         }
 
         public override ICell<bool> IsShown {

@@ -10,7 +10,7 @@ namespace GameCore.Common.Game.Effects
         {
             get
             {
-                return EffectType.Flashlight;
+                return EffectType.FlashlightEffect;
             }
         }
 

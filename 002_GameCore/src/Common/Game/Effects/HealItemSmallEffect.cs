@@ -10,7 +10,7 @@ namespace GameCore.Common.Game.Effects
         {
             get
             {
-                return EffectType.HealItemSmall;
+                return EffectType.HealItemSmallEffect;
             }
         }
 

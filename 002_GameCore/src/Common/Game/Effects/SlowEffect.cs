@@ -12,7 +12,7 @@ namespace GameCore.Common.Game.Effects
         {
             get
             {
-                return EffectType.Slow;
+                return EffectType.SlowEffect;
             }
         }
     }

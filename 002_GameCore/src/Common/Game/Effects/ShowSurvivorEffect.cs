@@ -1,0 +1,13 @@
+namespace GameCore.Common.Game.Effects
+{
+    /// <summary>
+    /// Shows the maniac where the survivors are.
+    /// </summary>
+    public class ShowSurvivorEffect : BaseEffect
+    {
+        public override EffectType effectType
+        {
+            get { throw new System.NotImplementedException(); }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using GameCore.Data;
+
+namespace GameCore.Common.Game
+{
+    public static class LevelDistances
+    {
+        /// <summary>
+        /// The distance between the two players, kept up to date as they move.
+        /// </summary>
+        public static ICell<float> GetDistanceCell(PlayerObject from, PlayerObject to)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}
