@@ -30,6 +30,27 @@ namespace GameCore.Data
         /// </summary>
         public readonly Dictionary<int, CharacterSkillData> skills = new Dictionary<int, CharacterSkillData>();
 
+        /// <summary>
+        /// How far the character sees: its vision_distance property.
+        /// </summary>
+        public float visionDistance
+        {
+            get
+            {
+                float value;
+                return basicProperties.TryGetValue((int) CharacterPropertyEnum.vision_distance, out value) ? value : 0f;
+            }
+        }
+
+        /// <summary>
+        /// The character has a woman's voice (Mary, 2, and Lina, 4, in AudioList); the config has no
+        /// such column.
+        /// </summary>
+        public bool isWoman
+        {
+            get { return id == 2 || id == 4; }
+        }
+
         public CharacterData(int id, GameConfig.Types.Character row)
         {
             this.id = id;

@@ -20,6 +20,7 @@ namespace GameCore.Data
         death_time,
         scream_fear_chance,
         scream_pain_chance,
+        vision_distance,
         TrailInterval,
         TrailWounedInterval,
         ReducedTrailInterval,

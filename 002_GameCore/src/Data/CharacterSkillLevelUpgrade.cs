@@ -3,7 +3,7 @@ using GameCore.Net.Rest;
 namespace GameCore.Data
 {
     /// <summary>
-    /// The price of a skill level (GameConfig.CharacterSkillLevel): silver and upgrade time in seconds.
+    /// The price of a skill level (GameConfig.CharacterSkillLevel): silver and upgrade time in minutes.
     /// </summary>
     public class CharacterSkillLevelUpgrade
     {

@@ -40,6 +40,7 @@ namespace GameCore.Data
         public bool loaded;
 
         readonly Dictionary<int, int> _commonProps = new Dictionary<int, int>();
+        readonly Dictionary<int, CharacterSkillData> _skillsById = new Dictionary<int, CharacterSkillData>();
 
         public readonly Dictionary<int, ItemData> Items = new Dictionary<int, ItemData>();
         public readonly Dictionary<int, CharacterData> Characters = new Dictionary<int, CharacterData>();
@@ -105,7 +106,20 @@ namespace GameCore.Data
             foreach (var map in System.Enum.GetValues(typeof(Map)).Cast<Map>())
                 Maps[(int) map] = new MapData((int) map);
 
+            PrepareLinksAfterLoading();
             loaded = true;
+        }
+
+        /// <summary>
+        /// Rebuilds the lookups that join rows of different tables (skills by id, whatever
+        /// character has them).
+        /// </summary>
+        public void PrepareLinksAfterLoading()
+        {
+            _skillsById.Clear();
+            foreach (var character in Characters.Values)
+                foreach (var skill in character.skills.Values)
+                    _skillsById[skill.id] = skill;
         }
 
         static void Fill<TRow, TProto>(Dictionary<int, TRow> rows, IDictionary<int, TProto> protoRows, System.Func<int, TProto, TRow> make)
@@ -138,11 +152,8 @@ namespace GameCore.Data
         /// </summary>
         public CharacterSkillData GetSkillById(int id)
         {
-            foreach (var character in Characters.Values)
-                foreach (var skill in character.skills.Values)
-                    if (skill.id == id)
-                        return skill;
-            return null;
+            CharacterSkillData skill;
+            return _skillsById.TryGetValue(id, out skill) ? skill : null;
         }
 
         /// <summary>

@@ -3,7 +3,7 @@ using GameCore.Net.Rest;
 namespace GameCore.Data
 {
     /// <summary>
-    /// The price of an item level (GameConfig.ItemUpgradeLevel): silver and upgrade time in seconds.
+    /// The price of an item level (GameConfig.ItemUpgradeLevel): silver and upgrade time in minutes.
     /// </summary>
     public class ItemLevelUpgrade
     {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GameCore.Common.Game.Controller.AI;
+using GameCore.Tools;
 
 namespace GameCore.Data
 {

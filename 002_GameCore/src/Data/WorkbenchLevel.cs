@@ -4,19 +4,17 @@ namespace GameCore.Data
 {
     /// <summary>
     /// A speed or weight level of a workbench (GameConfig.WorkbenchLevel): its value (percent of
-    /// speed, or the weight it takes), its silver price and upgrade time in seconds.
+    /// speed, or the weight it holds) and its silver price.
     /// </summary>
     public class WorkbenchLevel : IUpgradable
     {
         public readonly int value;
         public readonly int silverPrice;
-        public readonly int upgradeTime;
 
         public WorkbenchLevel(GameConfig.Types.WorkbenchLevel row)
         {
             value = row.Value;
             silverPrice = row.SilverPrice;
-            upgradeTime = row.UpgradeTime;
         }
 
         public int Silver

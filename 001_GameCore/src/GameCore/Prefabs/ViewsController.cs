@@ -83,7 +83,7 @@ namespace GameCore.Prefabs
             // Registered for level teardown, so the view is destroyed together with the level.
             LevelController.instance.toDestroy.Add(view.GameObject);
 
-            if (_controller.playerObject.playerData.role == Role.Скваттер)
+            if (_controller.playerObject.playerData.role == Role.Survivor)
             {
                 var exits = GameObject.FindGameObjectsWithTag("Exit");
                 for (int i = 0; i < exits.Length; i++)

@@ -14,7 +14,7 @@ namespace GameCore.Tools
   /// </summary>
   public static class GeomUtils
   {
-    public static Vector3 Convert2DToTopDown(Point input, float y = 0.0f)
+    public static Vector3 Convert2DToTopDown(this Point input, float y = 0.0f)
     {
       // An empty point maps to the world origin rather than to its stored coordinates.
       if (input.empty)
@@ -31,7 +31,7 @@ namespace GameCore.Tools
     /// Takes the height from the nearest pathfinding graph node. With no override the node position
     /// itself is returned, so x and z are also snapped to that node.
     /// </summary>
-    public static Vector3 HeightRaycast(Point position, Point heightOverride = default(Point))
+    public static Vector3 HeightRaycast(this Point position, Point heightOverride = default(Point))
     {
       NNInfo nnInfo;
       Vector3 position1;

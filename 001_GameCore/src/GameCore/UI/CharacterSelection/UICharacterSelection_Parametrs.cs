@@ -80,7 +80,7 @@ namespace GameCore.UI.CharacterSelection
                             null,
                             new OtherProgressResearchDTO()
                             {
-                                NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterLevelUpgradeType, _character.Id, currentUpgradeTime * 60, unit.Silver),
+                                NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterLevelUpgradeType, _character.Id, currentUpgradeTime * 60, unit.silver),
                                 UpgradeGroup = UpgradeGroup.CharacterUpgradeGroup
                             }
                         );
@@ -110,7 +110,7 @@ namespace GameCore.UI.CharacterSelection
                             null, 
                             new OtherProgressResearchDTO()
                             {
-                                NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterLevelUpgradeType, _character.Id, currentUpgradeTime * 60, unit.Silver),
+                                NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterLevelUpgradeType, _character.Id, currentUpgradeTime * 60, unit.silver),
                                 UpgradeGroup = UpgradeGroup.CharacterUpgradeGroup
                             }
                         );
@@ -277,7 +277,7 @@ namespace GameCore.UI.CharacterSelection
             else
             {
                 labelTime.SetActiveSafe(true);
-                var timeAndValue = Config.Inst.CharacterLevels[_character.Level.value].UpgradeTime;
+                var timeAndValue = Config.Inst.CharacterLevels[_character.Level.value].upgradeTime;
                 var text = UII2Localize.Inst.GetLocalization("CharacterSelection_Time");
                 labelTime.text = string.Format(text, StringTools.SecondsToCooldownLocalize(timeAndValue * 60));
             }

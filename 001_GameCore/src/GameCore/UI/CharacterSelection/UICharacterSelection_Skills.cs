@@ -128,7 +128,7 @@ namespace GameCore.UI.CharacterSelection
 									, data: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
 											{
 												NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterSkillUpgradeType,
-													_character.Id, time * 60, skillLevelUpgrage.Silver),
+													_character.Id, time * 60, skillLevelUpgrage.silver),
 												UpgradeGroup = UpgradeGroup.CharacterUpgradeGroup
 											});
 						}
@@ -163,7 +163,7 @@ namespace GameCore.UI.CharacterSelection
 								, data: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
 									    {
 										    NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterSkillUpgradeType,
-											    _character.Id, time*60, skillLevelUpgrage.Silver),
+											    _character.Id, time*60, skillLevelUpgrage.silver),
 										    UpgradeGroup = UpgradeGroup.CharacterUpgradeGroup
 									    });
 					}
@@ -407,7 +407,7 @@ namespace GameCore.UI.CharacterSelection
 			
 			// Skill levels start at 1, so level n reads config entry n-1; the time is in minutes,
 			// turned into seconds here.
-			int sec = Config.Inst.CharacterSkillLevels[icon.skill.level - 1].UpgradeTime;
+			int sec = Config.Inst.CharacterSkillLevels[icon.skill.level - 1].upgradeTime;
 			var localizeTime = UII2Localize.Inst.GetLocalization("CharacterSelection_Time");
 			popup.timeUpgrade.text = string.Format(localizeTime, StringTools.SecondsToCooldownLocalize(sec * 60));
 

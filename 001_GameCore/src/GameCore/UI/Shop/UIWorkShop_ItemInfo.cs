@@ -224,11 +224,11 @@ namespace GameCore.UI.Shop
 				{
 					int value4 = Profile.Inst.value.GetItemLevelCell(_item.id).value;
 					ItemLevelUpgrade l = Config.Inst.ItemUpgradeLevels[value4];
-					// UpgradeTime is multiplied by 60 for the queued upgrade. For example, 5
+					// upgradeTime is multiplied by 60 for the queued upgrade. For example, 5
 					// becomes 300.
 					PopupManager.Instance.InitializeDialog<UIOtherProgressResearch>(PopupType.Unique, PriorityOfPopupDialog.Normal, null, new OtherProgressResearchDTO
 					{
-						NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.ItemLevelUpgradeType, _item.id, l.UpgradeTime * 60, l.Silver),
+						NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.ItemLevelUpgradeType, _item.id, l.upgradeTime * 60, l.silver),
 						UpgradeGroup = UpgradeGroup.WorkshopUpgradeGroup
 					});
 				}
