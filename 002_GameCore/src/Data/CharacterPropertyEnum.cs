@@ -2,19 +2,20 @@ namespace GameCore.Data
 {
     /// <summary>
     /// A character property; the value is the key of the property in GameConfig.characterProperties
-    /// and in a character's basicProperties.
+    /// and in a character's basicProperties. The actions come first: their rows carry the cost of
+    /// the action (PlayerObject, Cage, Gate and Generator read the rows 1, 2, 5, 6 and 7).
     /// </summary>
     public enum CharacterPropertyEnum
     {
-        speed,
+        speed = 0,
+        free = 1,
+        open_gate = 2,
+        unlock = 3,
+        break_door = 4,
+        repair = 5,
+        heal = 6,
+        heal_self = 7,
         adrenaline_speed,
-        heal,
-        heal_self,
-        free,
-        unlock,
-        repair,
-        open_gate,
-        break_door,
         explosion_chance,
         grenade_duration,
         death_time,
