@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using Galvaro.Tools;
 using UnityEngine;
+using Galvaro.Tools;
 
 namespace GameCore.UI.Common
 {
