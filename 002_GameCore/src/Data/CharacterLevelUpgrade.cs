@@ -5,15 +5,16 @@ namespace GameCore.Data
     /// <summary>
     /// The price of a character level (GameConfig.CharacterLevel): silver and upgrade time in minutes.
     /// </summary>
-    public class CharacterLevelUpgrade
+    public class CharacterLevelUpgrade : IUpgradable
     {
-        public readonly int silver;
         public readonly int upgradeTime;
 
         public CharacterLevelUpgrade(GameConfig.Types.CharacterLevel row)
         {
-            silver = row.SilverPrice;
+            Silver = row.SilverPrice;
             upgradeTime = row.UpgradeTime;
         }
+
+        public int Silver { get; private set; }
     }
 }

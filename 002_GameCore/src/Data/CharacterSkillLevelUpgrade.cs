@@ -5,15 +5,16 @@ namespace GameCore.Data
     /// <summary>
     /// The price of a skill level (GameConfig.CharacterSkillLevel): silver and upgrade time in minutes.
     /// </summary>
-    public class CharacterSkillLevelUpgrade
+    public class CharacterSkillLevelUpgrade : IUpgradable
     {
-        public readonly int silver;
         public readonly int upgradeTime;
 
         public CharacterSkillLevelUpgrade(GameConfig.Types.CharacterSkillLevel row)
         {
-            silver = row.SilverPrice;
+            Silver = row.SilverPrice;
             upgradeTime = row.UpgradeTime;
         }
+
+        public int Silver { get; private set; }
     }
 }

@@ -5,15 +5,16 @@ namespace GameCore.Data
     /// <summary>
     /// The price of an item level (GameConfig.ItemUpgradeLevel): silver and upgrade time in minutes.
     /// </summary>
-    public class ItemLevelUpgrade
+    public class ItemLevelUpgrade : IUpgradable
     {
-        public readonly int silver;
         public readonly int upgradeTime;
 
         public ItemLevelUpgrade(GameConfig.Types.ItemUpgradeLevel row)
         {
-            silver = row.SilverPrice;
+            Silver = row.SilverPrice;
             upgradeTime = row.UpgradeTime;
         }
+
+        public int Silver { get; private set; }
     }
 }

@@ -4,22 +4,20 @@ namespace GameCore.Data
 {
     /// <summary>
     /// A speed or weight level of a workbench (GameConfig.WorkbenchLevel): its value (percent of
-    /// speed, or the weight it holds) and its silver price.
+    /// speed, or the weight it holds), its silver price and upgrade time in minutes.
     /// </summary>
     public class WorkbenchLevel : IUpgradable
     {
         public readonly int value;
-        public readonly int silverPrice;
+        public readonly int upgradeTime;
 
         public WorkbenchLevel(GameConfig.Types.WorkbenchLevel row)
         {
             value = row.Value;
-            silverPrice = row.SilverPrice;
+            Silver = row.SilverPrice;
+            upgradeTime = row.UpgradeTime;
         }
 
-        public int Silver
-        {
-            get { return silverPrice; }
-        }
+        public int Silver { get; private set; }
     }
 }

@@ -80,7 +80,7 @@ namespace GameCore.UI.CharacterSelection
                             null,
                             new OtherProgressResearchDTO()
                             {
-                                NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterLevelUpgradeType, _character.Id, currentUpgradeTime * 60, unit.silver),
+                                NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterLevelUpgradeType, _character.Id, currentUpgradeTime * 60, unit.Silver),
                                 UpgradeGroup = UpgradeGroup.CharacterUpgradeGroup
                             }
                         );
@@ -110,7 +110,7 @@ namespace GameCore.UI.CharacterSelection
                             null, 
                             new OtherProgressResearchDTO()
                             {
-                                NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterLevelUpgradeType, _character.Id, currentUpgradeTime * 60, unit.silver),
+                                NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterLevelUpgradeType, _character.Id, currentUpgradeTime * 60, unit.Silver),
                                 UpgradeGroup = UpgradeGroup.CharacterUpgradeGroup
                             }
                         );
@@ -242,7 +242,7 @@ namespace GameCore.UI.CharacterSelection
                 // its old content.
                 if (!isMaxLevel)
                 {
-                    var description = string.Empty + Config.Inst.CharacterLevels[_character.Level.value].silver;
+                    var description = string.Empty + Config.Inst.CharacterLevels[_character.Level.value].Silver;
                     btnLabels_buy.SetContent(text, description);
                 }
             }

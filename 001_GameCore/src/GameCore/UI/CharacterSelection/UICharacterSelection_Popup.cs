@@ -153,13 +153,13 @@ namespace GameCore.UI.CharacterSelection
             // CharacterSkillLevels is zero-based while skill.level starts at 1, so level 1 reads
             // entry 0. skill.level must be at least 1.
             var unit = Config.Inst.CharacterSkillLevels[skill.level - 1];
-            pricePay = unit.silver;
+            pricePay = unit.Silver;
             // When activeBtn is false the label shows the required character level. The next lines
             // hide the button and set its grey sprite.
             if (activeBtn)
             {
                 var text = UII2Localize.Inst.GetLocalization("BuySlot_BtnText");
-                btnLabels_Buy.SetContent(text, string.Empty + unit.silver);
+                btnLabels_Buy.SetContent(text, string.Empty + unit.Silver);
             }
             else
             {

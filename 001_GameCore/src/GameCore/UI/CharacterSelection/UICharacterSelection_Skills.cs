@@ -128,7 +128,7 @@ namespace GameCore.UI.CharacterSelection
 									, data: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
 											{
 												NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterSkillUpgradeType,
-													_character.Id, time * 60, skillLevelUpgrage.silver),
+													_character.Id, time * 60, skillLevelUpgrage.Silver),
 												UpgradeGroup = UpgradeGroup.CharacterUpgradeGroup
 											});
 						}
@@ -163,7 +163,7 @@ namespace GameCore.UI.CharacterSelection
 								, data: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
 									    {
 										    NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterSkillUpgradeType,
-											    _character.Id, time*60, skillLevelUpgrage.silver),
+											    _character.Id, time*60, skillLevelUpgrage.Silver),
 										    UpgradeGroup = UpgradeGroup.CharacterUpgradeGroup
 									    });
 					}

@@ -228,7 +228,7 @@ namespace GameCore.UI.Shop
 					// becomes 300.
 					PopupManager.Instance.InitializeDialog<UIOtherProgressResearch>(PopupType.Unique, PriorityOfPopupDialog.Normal, null, new OtherProgressResearchDTO
 					{
-						NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.ItemLevelUpgradeType, _item.id, l.upgradeTime * 60, l.silver),
+						NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.ItemLevelUpgradeType, _item.id, l.upgradeTime * 60, l.Silver),
 						UpgradeGroup = UpgradeGroup.WorkshopUpgradeGroup
 					});
 				}
@@ -317,7 +317,7 @@ namespace GameCore.UI.Shop
 					// Shows the in-progress controls only when the running upgrade belongs to this
 					// item.
 					State = ((upgrade.Data.value != _item.id) ? ItemState.Unlock : ItemState.Upgrade);
-					int silver = Config.Inst.ItemUpgradeLevels[num].silver;
+					int silver = Config.Inst.ItemUpgradeLevels[num].Silver;
 					string termTranslation = LocalizationManager.GetTermTranslation("Workshop_popup_UpgradeFor");
 					UIUniversalButton component2 = btnUpgrade.GetComponent<UIUniversalButton>();
 					component2.SetContent(termTranslation, $"{silver}");

@@ -69,7 +69,7 @@ namespace GameCore.UI.Shop
                 // Speed levels appear to be stored as a percentage, so a stored 130 is shown as
                 // +30.
                 currentUpgrade.text = string.Format(currentSpeed, (currentValue.value - 100));
-                uiUniversalButton.SetContent("Workshop_UpgradeWith", currentValue.silverPrice + string.Empty);
+                uiUniversalButton.SetContent("Workshop_UpgradeWith", currentValue.Silver + string.Empty);
                 _upgradable = currentValue;
                 
             }
@@ -86,7 +86,7 @@ namespace GameCore.UI.Shop
                    string.Format(color + UII2Localize.Inst.GetLocalization("Workhouse_MachineUpgrade_upgradeWeightMachine"), "[FFFFFF]", (value.value - currentWeightValue.value));
 
                 currentUpgrade.text = string.Format(currentWeig, (currentWeightValue.value));
-                uiUniversalButton.SetContent("Workshop_UpgradeWith", currentWeightValue.silverPrice + string.Empty);
+                uiUniversalButton.SetContent("Workshop_UpgradeWith", currentWeightValue.Silver + string.Empty);
                 _upgradable = currentWeightValue;
                
             }
@@ -126,7 +126,7 @@ namespace GameCore.UI.Shop
                     PopupManager.Instance.InitializeDialog<UIOtherProgressResearch>(
                        PopupType.Unique,
                        PriorityOfPopupDialog.Normal
-                       , dto: new OtherProgressResearchDTO() { NextUpgrade = ProfileModel.Upgrade.Create(currentState1, workbench.Id, upgradeLevel.UpgradeTime * 60, upgradeLevel.Silver), UpgradeGroup = UpgradeGroup.WorkshopUpgradeGroup });
+                       , dto: new OtherProgressResearchDTO() { NextUpgrade = ProfileModel.Upgrade.Create(currentState1, workbench.Id, upgradeLevel.upgradeTime * 60, upgradeLevel.Silver), UpgradeGroup = UpgradeGroup.WorkshopUpgradeGroup });
                 }
             }));
         }
