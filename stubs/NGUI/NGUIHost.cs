@@ -50,7 +50,7 @@ public static class NGUIHost
     {
         if (go == null || !go.activeInHierarchy)
             return false;
-        Collider col = go.GetComponent<Collider>();
+        Collider col = NGUITools.Existing<Collider>(go);
         return col == null || col.enabled;
     }
 }

@@ -49,6 +49,16 @@ public static class NGUITools
         go.layer = parent.layer;
     }
 
+    /// <summary>
+    /// The component of that type the object already has, or null: unlike GetComponent on a placeholder
+    /// object, it never adds one.
+    /// </summary>
+    internal static T Existing<T>(GameObject go) where T : Component
+    {
+        T[] found = go.GetComponents<T>();
+        return found.Length > 0 ? found[0] : null;
+    }
+
     public static T AddMissingComponent<T>(this GameObject go) where T : Component
     {
         T comp = go.GetComponent<T>();

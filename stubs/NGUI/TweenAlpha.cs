@@ -14,7 +14,7 @@ public class TweenAlpha : UITweener
         get
         {
             if (mRect == null)
-                mRect = GetComponent<UIRect>();
+                mRect = NGUITools.Existing<UIRect>(gameObject);
             return mRect;
         }
     }

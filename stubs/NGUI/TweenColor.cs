@@ -14,7 +14,7 @@ public class TweenColor : UITweener
         get
         {
             if (mWidget == null)
-                mWidget = GetComponent<UIWidget>();
+                mWidget = NGUITools.Existing<UIWidget>(gameObject);
             return mWidget;
         }
     }

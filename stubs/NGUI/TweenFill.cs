@@ -14,7 +14,7 @@ public class TweenFill : UITweener
         get
         {
             if (mSprite == null)
-                mSprite = GetComponent<UIBasicSprite>();
+                mSprite = NGUITools.Existing<UIBasicSprite>(gameObject);
             return mSprite;
         }
     }

@@ -35,7 +35,7 @@ public class UIButton : UIButtonColor
         {
             if (!enabled)
                 return false;
-            Collider col = GetComponent<Collider>();
+            Collider col = NGUITools.Existing<Collider>(gameObject);
             return col == null || col.enabled;
         }
     }

@@ -33,7 +33,7 @@ public class UIButtonColor : UIWidgetContainer
         get
         {
             Init();
-            return tweenTarget != null ? tweenTarget.GetComponent<UIWidget>() : null;
+            return tweenTarget != null ? NGUITools.Existing<UIWidget>(tweenTarget) : null;
         }
     }
 
@@ -44,7 +44,7 @@ public class UIButtonColor : UIWidgetContainer
         mInitDone = true;
         if (tweenTarget == null)
             tweenTarget = gameObject;
-        UIWidget widget = tweenTarget.GetComponent<UIWidget>();
+        UIWidget widget = NGUITools.Existing<UIWidget>(tweenTarget);
         if (widget != null)
             mDefaultColor = widget.color;
     }

@@ -15,7 +15,7 @@ public class UICamera : MonoBehaviour
     void Awake()
     {
         if (currentCamera == null)
-            currentCamera = GetComponent<Camera>();
+            currentCamera = NGUITools.Existing<Camera>(gameObject);
     }
 
     /// <summary>

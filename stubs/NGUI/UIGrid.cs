@@ -57,8 +57,8 @@ public class UIGrid : UIWidgetContainer
         {
             float depth = child.localPosition.z;
             child.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, depth)
-                : new Vector3(cellWidth * y, -cellHeight * x, depth);
+                ? new Vector3(cellWidth * x, cellHeight * -y, depth)
+                : new Vector3(cellWidth * y, cellHeight * -x, depth);
             if (++x >= maxPerLine && maxPerLine > 0)
             {
                 x = 0;
