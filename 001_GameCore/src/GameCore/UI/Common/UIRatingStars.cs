@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Galvaro.Tools;
 using UnityEngine;
 using Galvaro.Tools;
 
