@@ -1,5 +1,5 @@
 // Stand-in for NGUI: UIButton. A click (the OnClick message, see UICamera.Notify) runs onClick while the
-// button is enabled; normalSprite2D is the sprite shown on the target widget.
+// button is enabled; normalSprite2D is the sprite shown on its UI2DSprite.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -12,7 +12,7 @@ public class UIButton : UIButtonColor
     [SerializeField] private Sprite mNormalSprite2D;
 
     /// <summary>
-    /// The target's UI2DSprite shows a new sprite at once.
+    /// The button's UI2DSprite shows a new sprite at once.
     /// </summary>
     public Sprite normalSprite2D
     {

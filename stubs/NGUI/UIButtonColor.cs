@@ -1,15 +1,13 @@
-// Stand-in for NGUI: UIButtonColor, the colour of a button's target widget in its normal state.
+// Stand-in for NGUI: UIButtonColor, the colour of a button's widget in its normal state.
 using UnityEngine;
 
 public class UIButtonColor : UIWidgetContainer
 {
-    public GameObject tweenTarget;
-
     [SerializeField] private Color mDefaultColor = Color.white;
     private bool mInitDone;
 
     /// <summary>
-    /// Starts as the target widget's colour; a new one is given to the target widget at once.
+    /// Starts as the widget's colour; a new one is given to the widget at once.
     /// </summary>
     public Color defaultColor
     {
@@ -28,13 +26,12 @@ public class UIButtonColor : UIWidgetContainer
         }
     }
 
+    /// <summary>
+    /// The widget on the button's object, if it has one.
+    /// </summary>
     protected UIWidget targetWidget
     {
-        get
-        {
-            Init();
-            return tweenTarget != null ? NGUITools.Existing<UIWidget>(tweenTarget) : null;
-        }
+        get { return NGUITools.Existing<UIWidget>(gameObject); }
     }
 
     void Init()
@@ -42,9 +39,7 @@ public class UIButtonColor : UIWidgetContainer
         if (mInitDone)
             return;
         mInitDone = true;
-        if (tweenTarget == null)
-            tweenTarget = gameObject;
-        UIWidget widget = NGUITools.Existing<UIWidget>(tweenTarget);
+        UIWidget widget = targetWidget;
         if (widget != null)
             mDefaultColor = widget.color;
     }
