@@ -17,6 +17,12 @@ public class AstarPath : MonoBehaviour
         active = this;
     }
 
+    void OnDestroy()
+    {
+        if (ReferenceEquals(active, this))
+            active = null;
+    }
+
     /// <summary>Calculates the path on the active AstarPath and calls its callbacks before returning.</summary>
     public static void StartPath(Path p, bool pushToFront = false)
     {

@@ -14,8 +14,7 @@ namespace Pathfinding
 
         public readonly int width;
         public readonly int depth;
-        public readonly float nodeSize;
-        public readonly Vector3 center;
+        readonly float nodeSize;
         /// <summary>Node (x, z) is nodes[z * width + x].</summary>
         public readonly GridNode[] nodes;
         public readonly GraphTransform transform;
@@ -25,7 +24,6 @@ namespace Pathfinding
             this.width = width;
             this.depth = depth;
             this.nodeSize = nodeSize;
-            this.center = center;
             transform = new GraphTransform(new Vector3(center.x - width * nodeSize / 2f, center.y, center.z - depth * nodeSize / 2f), nodeSize);
             nodes = new GridNode[width * depth];
             for (int z = 0; z < depth; z++)
@@ -40,7 +38,7 @@ namespace Pathfinding
         }
 
         /// <summary>Numbers the connected walkable regions, so that a search between two of them fails at once.</summary>
-        public void FloodFill()
+        internal void FloodFill()
         {
             foreach (var node in nodes)
                 node.Area = 0;
@@ -96,7 +94,7 @@ namespace Pathfinding
         }
 
         /// <summary>The nearest walkable node, and the point of it nearest to the position (at the node's height).</summary>
-        public NNInfo GetNearest(Vector3 position)
+        internal NNInfo GetNearest(Vector3 position)
         {
             var local = transform.InverseTransform(position);
             int cx = Mathf.Clamp(Mathf.FloorToInt(local.x), 0, width - 1);
@@ -134,7 +132,7 @@ namespace Pathfinding
         }
 
         /// <summary>Sets the walkability of the nodes whose centres lie inside the bounds (seen from above).</summary>
-        public void UpdateGraph(GraphUpdateObject update)
+        internal void UpdateGraph(GraphUpdateObject update)
         {
             if (!update.modifyWalkability)
                 return;
@@ -154,7 +152,7 @@ namespace Pathfinding
         /// maxCost is left, or (with one goal) A* reaches it. Returns each node's cost (infinity if not reached)
         /// and the node it was reached from (-1 for none).
         /// </summary>
-        public float[] Search(GridNode start, ICollection<GridNode> goals, float maxCost, out int[] parents)
+        internal float[] Search(GridNode start, ICollection<GridNode> goals, float maxCost, out int[] parents)
         {
             var cost = new float[nodes.Length];
             parents = new int[nodes.Length];
@@ -198,7 +196,7 @@ namespace Pathfinding
         }
 
         /// <summary>The nodes from the start to the given node, following the parents a Search returned.</summary>
-        public List<GridNode> Trace(int[] parents, GridNode end)
+        internal List<GridNode> Trace(int[] parents, GridNode end)
         {
             var path = new List<GridNode>();
             for (int index = end.NodeIndex; index >= 0; index = parents[index])
