@@ -407,7 +407,7 @@ namespace GameCore.UI.CharacterSelection
 			
 			// Skill levels start at 1, so level n reads config entry n-1; the time is in minutes,
 			// turned into seconds here.
-			int sec = Config.Inst.CharacterSkillLevels[icon.skill.level - 1].UpgradeTime;
+			int sec = Config.Inst.CharacterSkillLevels[icon.skill.level - 1].upgradeTime;
 			var localizeTime = UII2Localize.Inst.GetLocalization("CharacterSelection_Time");
 			popup.timeUpgrade.text = string.Format(localizeTime, StringTools.SecondsToCooldownLocalize(sec * 60));
 
