@@ -3,17 +3,18 @@ using GameCore.Net.Rest;
 namespace GameCore.Data
 {
     /// <summary>
-    /// The price of a character level (GameConfig.CharacterLevel): silver and upgrade time in seconds.
+    /// The price of a character level (GameConfig.CharacterLevel): silver and upgrade time in minutes.
     /// </summary>
-    public class CharacterLevelUpgrade
+    public class CharacterLevelUpgrade : IUpgradable
     {
-        public readonly int silver;
         public readonly int upgradeTime;
 
         public CharacterLevelUpgrade(GameConfig.Types.CharacterLevel row)
         {
-            silver = row.SilverPrice;
+            Silver = row.SilverPrice;
             upgradeTime = row.UpgradeTime;
         }
+
+        public int Silver { get; private set; }
     }
 }
