@@ -23,6 +23,7 @@ namespace GameCore.Data
         private readonly Func<T, T, bool> _precisionFunc;
         private T _lastSent;
         private T _present;
+        private bool _inThePast;
         private List<DirtyPerActor> _dirtyPerActors = new List<DirtyPerActor>();
         private SortedList<uint, T> _clientHistory = new SortedList<uint, T>();
         private SortedList<uint, T> _serverHistory = new SortedList<uint, T>();
@@ -38,8 +39,6 @@ namespace GameCore.Data
         public bool UseHistory { get; set; }
         public bool UsedByInput { get; set; }
         public GameInstanceStatePhase Phase { get; private set; }
-        public int Index => index;
-        public bool InThePast { get; private set; }
 
         public IEmptyStream DirtyStream => _dirtyStream;
         public EmptyStream forceUpdate => _forceUpdate;
@@ -160,7 +159,7 @@ namespace GameCore.Data
 
         private T GetHistoryValue(SortedList<uint, T> history, uint timestamp)
         {
-            var result = InThePast ? _present : Value;
+            var result = _inThePast ? _present : Value;
             var keys = history.Keys;
             for (int i = keys.Count - 1; i >= 0; i--)
             {
@@ -208,17 +207,17 @@ namespace GameCore.Data
         /// </summary>
         public void FallBackToTimestamp(uint timeStamp)
         {
-            if (!InThePast) _present = Value;
+            if (!_inThePast) _present = Value;
             Value = GetHistoryValue(_serverHistory, timeStamp);
-            InThePast = true;
+            _inThePast = true;
         }
 
         public void ReturnToPresent()
         {
-            if (!InThePast) return;
+            if (!_inThePast) return;
             Value = _present;
             _present = default(T);
-            InThePast = false;
+            _inThePast = false;
         }
 
         bool GetDirty(int actorNr)

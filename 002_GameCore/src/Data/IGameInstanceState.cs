@@ -15,13 +15,9 @@ namespace GameCore.Data
         bool UseHistory { get; set; }
         bool UsedByInput { get; set; }
         GameInstanceStatePhase Phase { get; }
-        int Index { get; }
-        bool InThePast { get; }
 
         IEmptyStream DirtyStream { get; }
         EmptyStream forceUpdate { get; }
-        IEmptyStream ClientHistoryUpdated { get; }
-        IEmptyStream ServerHistoryUpdated { get; }
 
         void SetIndex(int index);
 
@@ -32,8 +28,6 @@ namespace GameCore.Data
         void AddDataToInfo(GameInstanceUpdateInfo info, bool force);
         void GetDataFromInfo(GameInstanceUpdateInfo info, float time);
 
-        object GetServerHistoryValue(uint timestamp);
-        object GetClientHistoryValue(uint timestamp);
         void SaveInClientHistory(uint timestamp);
         void SaveInServerHistory(uint timestamp);
         void TrimClientHistory(uint timestamp);

@@ -11,13 +11,13 @@ namespace GameCore.Pathfinding
     public class AStarCarrier
     {
         public readonly AstarPath astar;
-        public readonly RoutineScheduler scheduler;
-        public readonly string settings;
+        private readonly RoutineScheduler _scheduler;
+        private readonly string _settings;
 
         public AStarCarrier(RoutineScheduler scheduler, byte[] graph, string settings)
         {
-            this.scheduler = scheduler;
-            this.settings = settings;
+            _scheduler = scheduler;
+            _settings = settings;
             astar = new GameObject("AStarCarrier").AddComponent<AstarPath>();
             astar.data.DeserializeGraphs(graph);
         }

@@ -14,7 +14,7 @@ namespace GameCore.Tools
         internal bool waitUpdate;
         internal Coro waitCoro;
 
-        public bool IsDone { get; internal set; }
+        internal bool IsDone { get; set; }
 
         internal Coro(IEnumerator routine)
         {

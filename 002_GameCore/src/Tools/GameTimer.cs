@@ -28,16 +28,6 @@ namespace GameCore.Tools
             get { return (uint) _stopwatch.ElapsedMilliseconds; }
         }
 
-        public void Start()
-        {
-            _stopwatch.Start();
-        }
-
-        public void Stop()
-        {
-            _stopwatch.Stop();
-        }
-
         public void Reset()
         {
             _stopwatch.Restart();

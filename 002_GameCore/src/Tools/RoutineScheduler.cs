@@ -81,7 +81,9 @@ namespace GameCore.Tools
             while (coro.stack.Count > 0)
             {
                 var top = coro.stack.Peek();
-                if (!top.MoveNext())
+                var moved = top.MoveNext();
+                if (coro.IsDone) return;
+                if (!moved)
                 {
                     coro.stack.Pop();
                     continue;

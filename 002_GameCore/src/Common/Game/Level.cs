@@ -62,11 +62,6 @@ namespace GameCore.Common.Game
 
         public EmptyStream InterruptManiacStream = new EmptyStream();
 
-        public MapSize map
-        {
-            get { return _mapSize; }
-        }
-
         public override bool isServer
         {
             get { return false; }

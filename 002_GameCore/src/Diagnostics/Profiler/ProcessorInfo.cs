@@ -12,8 +12,6 @@ namespace GameCore.Diagnostics.Profiler
         public readonly Stopwatch Updates = new Stopwatch();
         public readonly Stopwatch Ticks = new Stopwatch();
 
-        public int TickCount { get; private set; }
-
         public void StartTick()
         {
             Ticks.Start();
@@ -22,7 +20,6 @@ namespace GameCore.Diagnostics.Profiler
         public void EndTick()
         {
             Ticks.Stop();
-            TickCount++;
         }
     }
 }

@@ -45,11 +45,6 @@ namespace GameCore.Common.Game.AI
             throw new NotImplementedException();
         }
 
-        public void Prepare()
-        {
-            throw new NotImplementedException();
-        }
-
         protected virtual void PrepareInner()
         {
             throw new NotImplementedException();

@@ -8,18 +8,17 @@ namespace GameCore.Common.Game.Abilities
     /// </summary>
     public class CellsGraph : IDisposable
     {
-        public readonly CellsGraph parent;
-
-        public bool Disposed { get; private set; }
+        private readonly CellsGraph _parent;
+        private bool _disposed;
 
         public CellsGraph(CellsGraph parent = null)
         {
-            this.parent = parent;
+            _parent = parent;
         }
 
         public void Dispose()
         {
-            Disposed = true;
+            _disposed = true;
         }
     }
 }
