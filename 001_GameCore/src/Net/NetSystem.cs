@@ -41,7 +41,7 @@ namespace Net
         {
             get
             {
-                return GameCore.Net.Rest.RestClient.Inst.url;
+                return GameCore.Net.Rest.RestClient.Inst.apiUrl;
             }
         }
 

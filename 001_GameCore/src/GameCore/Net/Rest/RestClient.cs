@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.IO;
 using Assets.Scripts.GameCore.UI.PopupManager;
+using PopupDialogs = Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using GameCore.Net.Rest.Binders;
 using GameCore.Net.Rest.Server;
 using GameCore.Common;
@@ -416,7 +417,7 @@ namespace GameCore.Net.Rest
         private IApiCallWithProto _collectAllItems
         {
             get { return __collectAllItems 
-                        ?? (__collectAllItems = CreateGenericCall("/user/workbench/collectAllItem ", "CollectAllItems")); }
+                        ?? (__collectAllItems = CreateGenericCall("/user/workbench/collectAllItem", "CollectAllItems")); }
         }
 
         private IApiCallWithProto __unlockWorkbench;
@@ -817,7 +818,7 @@ namespace GameCore.Net.Rest
             })();
         }
 
-        public IApiCallProcess CallSaveName(string name, Action<int,string> onError)
+        public IApiCallProcess CallSaveName(string name, Action<int,string> onError = null)
         {
             // Must be assigned before _saveName is read, because the call object captures the
             // handler value at creation time.
@@ -890,6 +891,15 @@ namespace GameCore.Net.Rest
             return (_call = () =>
             {
                 return _setItem.Send(MakeContainer(new User.Types.SetItem { Char = charId, Slot = slot, Item = itemId }, ts));
+            })();
+        }
+
+        public IApiCallProcess CallBuyItem(int id, bool forGold)
+        {
+            ulong ts = GetTimestamp();
+            return (_call = () =>
+            {
+                return _buyItem.Send(MakeContainer(new User.Types.UnlockItem { Id = id, ForGold = forGold }, ts));
             })();
         }
 
