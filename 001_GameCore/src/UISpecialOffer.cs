@@ -35,7 +35,7 @@ public class UISpecialOffer : MonoBehaviour, IUIRootNode
     ISpecialOffer _offerData;
     GameCore.Data.SpecialOffer _offer;
     private ConnectionCollector _connections = new ConnectionCollector();
-    public static UISpecialOffer instance { get { return PanelPool.Get<UISpecialOffer>(); } }
+    public static UISpecialOffer instance { get { return StateMachine.PanelPool.Get<UISpecialOffer>(); } }
     List<UILot> _lots = new List<UILot>();
 
     void Awake()

@@ -75,9 +75,9 @@ namespace GameCore.UI
             }
         }
         //только для отладки
-        public static void Log(string textValue, Tag tagValue, bool isShow)
+        public static void Log(string textValue, Tag tag, bool isShow = false)
         {
-            LogClass logValue = new LogClass(textValue, tagValue);
+            LogClass logValue = new LogClass(textValue, tag);
 
             if (isShow)
             {

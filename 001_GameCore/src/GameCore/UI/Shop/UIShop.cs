@@ -60,7 +60,7 @@ namespace GameCore.UI.Shop
 		{
 			get
 			{
-				return PanelPool.Get<UIShop>();
+				return StateMachine.PanelPool.Get<UIShop>();
 			}
 		}
 
@@ -74,7 +74,7 @@ namespace GameCore.UI.Shop
 		public static void BackButtonAction()
 		{
 			instance.Init();
-			State = lastState;
+			StateMachine.State = lastState;
 		}
 
 	    /// <summary>
@@ -156,7 +156,7 @@ namespace GameCore.UI.Shop
 		/// </summary>
 		public void OpenGoldFolderForce()
 		{
-			State = GameState.Shop;
+			StateMachine.State = GameState.Shop;
 			OpenGoldFolder();
 		}
 		public void OpenGoldFolder()
@@ -173,7 +173,7 @@ namespace GameCore.UI.Shop
 		}
 		public void OpenSilverFolderForce()
 		{
-			State = GameState.Shop;
+			StateMachine.State = GameState.Shop;
 			OpenSilverFolder();
 		}
 		public void OpenSilverFolder()
@@ -190,7 +190,7 @@ namespace GameCore.UI.Shop
 
         public void OpenSpecialOfferFolderForce()
         {
-            State = GameState.Shop;
+            StateMachine.State = GameState.Shop;
             OpenSpecialOfferFolder();
         }
 
@@ -207,7 +207,7 @@ namespace GameCore.UI.Shop
 
         public void OpenPremiumForce()
         {
-            State = GameState.Shop;
+            StateMachine.State = GameState.Shop;
             OpenPremiumFolder();
         }
 

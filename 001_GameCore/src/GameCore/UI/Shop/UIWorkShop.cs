@@ -157,13 +157,13 @@ namespace GameCore.UI.Shop
             EventDelegate.Add(btnClouseSur.onClick, () =>
             {
                 AudioManager.Play("menu_click");
-                State = GameState.MainMenu;
+                GameCore.Common.StateMachine.State = GameState.MainMenu;
             });
 
             EventDelegate.Add(btnClouseMan.onClick, () =>
             {
                 AudioManager.Play("menu_click");
-                State = GameState.MainMenu;
+                GameCore.Common.StateMachine.State = GameState.MainMenu;
             });
 
             // Every machine plays its numeric animation, even when nothing is collected. The
@@ -228,7 +228,7 @@ namespace GameCore.UI.Shop
             Items.ForEach(DisableElement);
             SetItem(role);
 
-            State = GameState.Workhouse;
+            GameCore.Common.StateMachine.State = GameState.Workhouse;
 
             StartCoroutine(WaitSсroll());
 
