@@ -1,4 +1,3 @@
-using NGUIDebug = global::NGUIDebug;
 using UnityEngine;
 
 namespace GameCore.Common

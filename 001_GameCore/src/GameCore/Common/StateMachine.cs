@@ -125,7 +125,7 @@ namespace GameCore.Common
                 case GameState.Loading:
                     return new[] { typeof(UILoadingScreen) };
                 case GameState.Game:
-                    return new[] { typeof(UIMap), typeof(UIPrepareToStart) };
+                    return new[] { typeof(UIMap) };
                 default:
                     return null;
             }
