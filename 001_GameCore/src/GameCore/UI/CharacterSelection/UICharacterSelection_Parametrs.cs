@@ -242,7 +242,7 @@ namespace GameCore.UI.CharacterSelection
                 // its old content.
                 if (!isMaxLevel)
                 {
-                    var description = string.Empty + Config.Inst.CharacterLevels[_character.Level.value].silver;
+                    var description = string.Empty + Config.Inst.CharacterLevels[_character.Level.value].Silver;
                     btnLabels_buy.SetContent(text, description);
                 }
             }
@@ -277,7 +277,7 @@ namespace GameCore.UI.CharacterSelection
             else
             {
                 labelTime.SetActiveSafe(true);
-                var timeAndValue = Config.Inst.CharacterLevels[_character.Level.value].UpgradeTime;
+                var timeAndValue = Config.Inst.CharacterLevels[_character.Level.value].upgradeTime;
                 var text = UII2Localize.Inst.GetLocalization("CharacterSelection_Time");
                 labelTime.text = string.Format(text, StringTools.SecondsToCooldownLocalize(timeAndValue * 60));
             }
