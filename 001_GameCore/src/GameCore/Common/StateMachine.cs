@@ -219,8 +219,8 @@ namespace GameCore.Common
         }
 
         /// <summary>
-        /// Loads the map scene of currentMap behind the loading screen, prepares the level and
-        /// tells the match that this player is ready.
+        /// Loads the map scene of currentMap (named after the map) behind the loading screen,
+        /// prepares the level and tells the match that this player is ready.
         /// </summary>
         public void InitGame()
         {
@@ -231,7 +231,7 @@ namespace GameCore.Common
         {
             UILoadingScreen.instance.Prepare(currentMap);
             State = GameState.Loading;
-            _mapScene = UILoadingScreen.instance.MapDatas[currentMap].name;
+            _mapScene = ((Map)currentMap).ToString("G");
             yield return SceneManager.LoadSceneAsync(_mapScene, LoadSceneMode.Additive);
 
             LevelController.instance.PreInit();
