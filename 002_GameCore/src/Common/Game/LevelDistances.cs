@@ -1,4 +1,3 @@
-using System;
 using GameCore.Data;
 
 namespace GameCore.Common.Game
@@ -10,7 +9,7 @@ namespace GameCore.Common.Game
         /// </summary>
         public static ICell<float> GetDistanceCell(PlayerObject from, PlayerObject to)
         {
-            throw new NotImplementedException();
+            return from.position.Merge(to.position, (a, b) => a.Distance(b));
         }
     }
 }
