@@ -1,4 +1,3 @@
-using System;
 using GameCore.Common.Game.Items;
 using GameCore.Data;
 
@@ -27,12 +26,15 @@ namespace GameCore.Common.Game.AI
         /// </summary>
         public virtual bool IgnoreIdleCheck
         {
-            get { throw new NotImplementedException(); }
+            get { return false; }
         }
 
+        /// <summary>
+        /// An action with nothing of its own to do is finished at once.
+        /// </summary>
         public virtual bool finished
         {
-            get { throw new NotImplementedException(); }
+            get { return true; }
         }
 
         public virtual void Init(PlayerAI player)
@@ -40,19 +42,28 @@ namespace GameCore.Common.Game.AI
             controller = player;
         }
 
+        /// <summary>
+        /// Whether the action can run now; an action with no condition always can.
+        /// </summary>
         public virtual bool Check()
         {
-            throw new NotImplementedException();
+            return true;
+        }
+
+        /// <summary>
+        /// Readies the action when PlayerAI picks it.
+        /// </summary>
+        public void Prepare()
+        {
+            PrepareInner();
         }
 
         protected virtual void PrepareInner()
         {
-            throw new NotImplementedException();
         }
 
         public virtual void Process()
         {
-            throw new NotImplementedException();
         }
 
         /// <summary>
@@ -60,7 +71,16 @@ namespace GameCore.Common.Game.AI
         /// </summary>
         protected bool UseItem<T>() where T : BaseItem
         {
-            throw new NotImplementedException();
+            var items = player.PlayerItems;
+            if (items == null) return false;
+            foreach (var slot in items.slots)
+            {
+                var item = slot.value as T;
+                if (item == null || item.GetCooldown.value > 0f) continue;
+                items.TriggerItem(item);
+                return true;
+            }
+            return false;
         }
     }
 }
