@@ -29,6 +29,14 @@ namespace GameCore.Common.Game.Items
             item = data;
         }
 
+        /// <summary>
+        /// What a drop holding the item holds.
+        /// </summary>
+        public DropEntityTypes Type
+        {
+            get { return DropEntityTypes.Item; }
+        }
+
         public ICell<PlayerObject> carrier
         {
             get { throw new NotImplementedException(); }
