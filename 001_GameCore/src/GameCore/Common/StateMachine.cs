@@ -83,17 +83,19 @@ namespace GameCore.Common
 
         /// <summary>
         /// Setting a state shows its panels and hides the other screens (pop-ups keep their
-        /// state); Settings opens over the current screen and changes none.
+        /// state); Settings opens over the current screen and changes none. The shop goes back to
+        /// the menu screen it was opened from.
         /// </summary>
         public static GameState State
         {
             get { return _state; }
             set
             {
-                if (value == GameState.Shop && _state != GameState.Shop)
-                    UIShop.lastState = _state;
                 _state = value;
                 StateHistory.UpdateState(value);
+                if (value == GameState.Shop)
+                    UIShop.lastState = StateHistory.GetLastState(GameState.MainMenu, GameState.Ready,
+                        GameState.CharacterSelection, GameState.PortalBattle, GameState.Workhouse);
 
                 var panels = Panels(value);
                 if (panels != null)
@@ -197,11 +199,11 @@ namespace GameCore.Common
 
             UpgradesController.Inst.Init();
             Statistic.SetSubscriptions();
-            NotificationConfiguration.Initialize();
             GameIsLoaded = true;
 
             if (!RejoinMatch())
                 State = GameState.MainMenu;
+            NotificationConfiguration.Initialize();
             Preloader.FinishLoadingAnim();
         }
 
