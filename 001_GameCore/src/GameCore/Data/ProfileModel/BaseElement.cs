@@ -1,5 +1,4 @@
 using System;
-using ServerClientCommon;
 using UnityEngine;
 
 namespace GameCore.Data.ProfileModel

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GameCore.Net.Rest;
-using ServerClientCommon;
 using UnityEngine;
 
 namespace GameCore.Data.ProfileModel

@@ -1,6 +1,5 @@
 using System;
 using GameCore.Net.Rest;
-using ServerClientCommon;
 using UnityEngine;
 
 namespace GameCore.Data.ProfileModel
