@@ -22,7 +22,15 @@ namespace GameCore.Common
             Quit
         }
 
-        public static ActionManager Instance { get; private set; }
+        private static ActionManager _instance;
+
+        /// <summary>
+        /// Set when the object wakes, or found in the scene by whoever asks first.
+        /// </summary>
+        public static ActionManager Instance
+        {
+            get { return _instance ?? (_instance = FindObjectOfType<ActionManager>()); }
+        }
 
         /// <summary>
         /// A release build hides the test and admin tools.
@@ -51,7 +59,7 @@ namespace GameCore.Common
 
         void Awake()
         {
-            Instance = this;
+            _instance = this;
             if (PlayerPrefs.HasKey(LanguageKey))
                 LocalizationManager.CurrentLanguageCode = PlayerPrefs.GetString(LanguageKey);
         }

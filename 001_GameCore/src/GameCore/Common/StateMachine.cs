@@ -42,7 +42,15 @@ namespace GameCore.Common
 
         private static GameState _state = GameState.Loading;
 
-        public static StateMachine Instance { get; private set; }
+        private static StateMachine _instance;
+
+        /// <summary>
+        /// Set when the object wakes, or found in the scene by whoever asks first.
+        /// </summary>
+        public static StateMachine Instance
+        {
+            get { return _instance ?? (_instance = FindObjectOfType<StateMachine>()); }
+        }
 
         /// <summary>
         /// The map of the match being joined or played (a Map value).
@@ -168,7 +176,7 @@ namespace GameCore.Common
 
         void Awake()
         {
-            Instance = this;
+            _instance = this;
             Profile.Startup();
         }
 
