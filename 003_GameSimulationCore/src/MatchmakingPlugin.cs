@@ -1,0 +1,93 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameCore.Data;
+using GameCore.Multiplayer;
+using GameCore.Net.Rest.Server;
+using GameCore.Tools;
+
+namespace GameSimulation.Core
+{
+    /// <summary>
+    /// The Photon plugin of the "Lobby" room: it runs the Lobby and passes it the lobby events of the
+    /// players (the actor's nickname is the user id).
+    /// </summary>
+    public class MatchmakingPlugin : PluginGameHost, IRoomPlugin
+    {
+        public Lobby.Lobby Lobby { get; private set; }
+
+        public void OnCreate(IPluginHost room)
+        {
+            Room = room;
+            // The bots take the names of the process's username list.
+            var nicknames = Usernames.Instance != null ? Usernames.Instance.names.ToList() : new List<string>();
+            Lobby = new Lobby.Lobby(this, new GameTimer(), EnumUtil.GetValues<Map>().ToList(), nicknames);
+        }
+
+        public void OnJoin(PluginActor actor)
+        {
+        }
+
+        public void OnLeave(PluginActor actor)
+        {
+            Lobby.RemovePlayer(long.Parse(actor.NickName));
+        }
+
+        public void OnEvent(PluginActor actor, byte eventCode, object content)
+        {
+            switch (eventCode)
+            {
+                case 3: // join lobby
+                    Lobby.AddPlayer(CreatePlayer(actor, JoinLobby.Parser.ParseFrom((byte[]) content)));
+                    break;
+                case 1: // leave lobby
+                    Lobby.TryLeave(long.Parse(actor.NickName));
+                    break;
+                case 2: // start the game now, filling the group
+                    Lobby.FillRoom(long.Parse(actor.NickName));
+                    break;
+            }
+        }
+
+        public void OnClose()
+        {
+            Lobby.DisableLobby();
+        }
+
+        /// <summary>
+        /// The player with the chosen character as the user's state has it (level 1 when the state is not
+        /// known).
+        /// </summary>
+        private PlayerData CreatePlayer(PluginActor actor, JoinLobby join)
+        {
+            var userId = long.Parse(actor.NickName);
+            var user = UsersStatesCache.Inst.Get(userId);
+            StateCharacter character = null;
+            if (user != null)
+                user.Characters.TryGetValue(join.CharacterId, out character);
+
+            var player = new PlayerData
+            {
+                userId = userId,
+                actorNr = actor.ActorNr,
+                username = user != null ? user.Name : actor.NickName,
+                characterId = join.CharacterId,
+                level = character != null ? character.Level : 1,
+                league = character != null ? character.League : 0,
+                skillLevel = character != null ? character.SkillLevel : 0,
+                slots = character != null ? character.Slots : 0,
+                goldLimit = user != null ? user.DailyGoldAvailable : 0,
+                newbie = user != null && user.Newbie
+            };
+            if (character != null)
+                foreach (var item in character.Items)
+                    player.items.Add(new ItemSlot
+                    {
+                        item = item.Id,
+                        count = item.Count,
+                        unlimited = item.Unlimited,
+                        level = user.ItemLevels.ContainsKey(item.Id) ? user.ItemLevels[item.Id] : 1
+                    });
+            return player;
+        }
+    }
+}
