@@ -1,0 +1,199 @@
+// The start of the client: does the Unity player's part. It starts the backend stand-in in this process, loads the
+// first scene, runs the player loop in real time until the loader ends, then reads commands in place of a touch
+// screen (see README.md, "Start"):
+//   tick <seconds> | show | click <path> | type <path> <text> | quit
+// With no input it prints "show" once. Each run is a new device (the backend stand-in keeps its users in memory).
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using System.Threading;
+using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
+using Backend;
+using Galvaro.Tools;
+using GameCore.UI.Common;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    public static class Program
+    {
+        const float Step = 1f / 30f;
+
+        public static int Main(string[] args)
+        {
+            Console.OutputEncoding = Encoding.UTF8;
+            var device = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+            Application.SetPersistentDataPath(device);
+            using (var backend = GameBackend.Start())
+            {
+                Scenes.Register(backend.Url);
+                SceneManager.LoadScene(0);
+                if (!Run(Scenes.LoaderDone, 120f))
+                    Console.WriteLine("> the loader has not ended");
+
+                var commands = 0;
+                string line;
+                while (!PlayerLoop.QuitRequested && (line = Console.ReadLine()) != null)
+                {
+                    if (line.Trim().Length == 0)
+                        continue;
+                    commands++;
+                    if (!Command(line.Trim()))
+                        break;
+                }
+                if (commands == 0)
+                    Show();
+            }
+            Directory.Delete(device, true);
+            return 0;
+        }
+
+        static bool Command(string line)
+        {
+            Console.WriteLine("> " + line);
+            var parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            switch (parts[0])
+            {
+                case "tick":
+                    float seconds;
+                    if (parts.Length > 1 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                        Run(() => false, seconds);
+                    else
+                        Console.WriteLine("usage: tick <seconds>");
+                    break;
+                case "show":
+                    Show();
+                    break;
+                case "click":
+                    if (parts.Length < 2 || !NGUIHost.Click(Find(parts[1])))
+                        Console.WriteLine("no active object to click at that path");
+                    Run(() => false, Step);
+                    break;
+                case "type":
+                    if (parts.Length < 2 || !NGUIHost.Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""))
+                        Console.WriteLine("no active input at that path");
+                    Run(() => false, Step);
+                    break;
+                case "quit":
+                    return false;
+                default:
+                    Console.WriteLine("commands: tick <seconds>, show, click <path>, type <path> <text>, quit");
+                    break;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Runs frames in real time until the condition holds or the seconds have passed; true if it held.
+        /// </summary>
+        static bool Run(Func<bool> until, float seconds)
+        {
+            var clock = Stopwatch.StartNew();
+            var left = seconds;
+            while (!until())
+            {
+                if (left <= 0f || PlayerLoop.QuitRequested)
+                    return false;
+                var dt = Math.Min(Step, left);
+                PlayerLoop.Tick(dt);
+                left -= dt;
+                var ahead = (seconds - left) * 1000f - clock.ElapsedMilliseconds;
+                if (ahead > 0)
+                    Thread.Sleep((int) ahead);
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// The object at a path as "show" prints it (from the UI camera), or null; nothing is made on the way.
+        /// </summary>
+        static GameObject Find(string path)
+        {
+            var t = Scenes.UICamera;
+            foreach (var name in path.Split('/'))
+            {
+                Transform next = null;
+                if (t != null)
+                {
+                    foreach (Transform child in t)
+                    {
+                        if (child.name == name)
+                            next = child;
+                    }
+                }
+                t = next;
+            }
+            return t != null ? t.gameObject : null;
+        }
+
+        /// <summary>
+        /// Prints each active screen and pop-up under the UI root with its active labels, inputs and buttons.
+        /// </summary>
+        static void Show()
+        {
+            var camera = Scenes.UICamera;
+            if (camera == null)
+            {
+                Console.WriteLine("(no UI yet)");
+                return;
+            }
+            foreach (Transform child in camera)
+                ShowScreens(child, "");
+        }
+
+        static void ShowScreens(Transform t, string path)
+        {
+            if (!t.gameObject.activeInHierarchy)
+                return;
+            path += t.name;
+            if (IsScreen(t))
+            {
+                Console.WriteLine("[" + path + "]");
+                ShowWidgets(t, path);
+                return;
+            }
+            foreach (Transform child in t)
+                ShowScreens(child, path + "/");
+        }
+
+        static void ShowWidgets(Transform t, string path)
+        {
+            foreach (Transform child in t)
+            {
+                if (!child.gameObject.activeInHierarchy)
+                    continue;
+                var childPath = path + "/" + child.name;
+                if (IsScreen(child))
+                {
+                    ShowScreens(child, path + "/");
+                    continue;
+                }
+                foreach (var c in child.GetComponents<MonoBehaviour>())
+                {
+                    if (!c.enabled)
+                        continue;
+                    if (c is UILabel)
+                        Console.WriteLine("  label  " + childPath + ": " + ((UILabel) c).text);
+                    else if (c is UIInput)
+                        Console.WriteLine("  input  " + childPath + ": " + ((UIInput) c).value);
+                    else if (c is UIButton || c is GalvaroSimpleButton)
+                        Console.WriteLine("  button " + childPath);
+                }
+                ShowWidgets(child, childPath);
+            }
+        }
+
+        static bool IsScreen(Transform t)
+        {
+            foreach (var c in t.GetComponents<MonoBehaviour>())
+            {
+                if (c is IUIRootNode || c is IUIPopUpWindow || c is IPopupDialogInfo)
+                    return true;
+            }
+            return t.parent == Scenes.PopupParent;
+        }
+    }
+}

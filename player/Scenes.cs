@@ -1,0 +1,179 @@
+// The two scenes of the client, as their scene files would list them: which objects, named as the code finds them,
+// with which of the project's components and settings. Missing art is left to the engine stand-in's placeholders.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Assets.Scripts.GameCore.UI.PopupManager;
+using GameCore.Common;
+using GameCore.Common.AudioSystem;
+using GameCore.Data;
+using GameCore.Multiplayer;
+using GameCore.Net.Rest;
+using GameCore.UI;
+using GameCore.UI.CharacterSelection;
+using GameCore.UI.Common;
+using GameCore.UI.Lobby;
+using GameCore.UI.MainMenu;
+using GameCore.UI.Map;
+using GameCore.UI.Prefab;
+using GameCore.UI.Rewards;
+using GameCore.UI.Shop;
+using Net;
+using ResourceCollection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+namespace Player
+{
+    public static class Scenes
+    {
+        public const string First = "Preloader";
+        public const string Main = "Main";
+
+        /// <summary>
+        /// The UI camera of the main scene ("UI Root/Camera"), which holds the screens, and the parent of the
+        /// pop-up dialogs; null until the main scene is built.
+        /// </summary>
+        public static Transform UICamera { get; private set; }
+
+        public static Transform PopupParent { get; private set; }
+
+        /// <summary>
+        /// True once the start is over and the loader is hidden.
+        /// </summary>
+        public static bool LoaderDone()
+        {
+            return StateMachine.GameIsLoaded && !UILoader.Inst.gameObject.activeSelf;
+        }
+
+        /// <summary>
+        /// The screens the panel pool serves (children of "UI Root/Camera"): panels, then pop-ups.
+        /// </summary>
+        static readonly Type[] Screens =
+        {
+            typeof(UIMainMenu), typeof(UIReferenceResources), typeof(UICharacterSelection), typeof(UICharacterSelection_Skills),
+            typeof(UIShop), typeof(UIWorkShop), typeof(UILobby), typeof(UILoadingScreen), typeof(UIPrepareToStart),
+            typeof(UIMap), typeof(UIConnectionMessage), typeof(UISpecialOffer), typeof(UILogList), typeof(AdsController),
+            typeof(UIRewards), typeof(UIBlocker), typeof(UIInternetConnectionError),
+        };
+
+        /// <summary>
+        /// Registers the first scene (build index 0) and the main scene, whose REST calls go to apiUrl.
+        /// </summary>
+        public static void Register(string apiUrl)
+        {
+            SceneManager.RegisterScene(First, BuildFirst);
+            SceneManager.RegisterScene(Main, () => BuildMain(apiUrl));
+        }
+
+        static void BuildFirst()
+        {
+            var preloader = Make<Preloader>(null, "Preloader");
+            Set(preloader, "_mainSceneName", Main);
+            Fill(preloader);
+            Fill(Make<UILoader>(preloader.transform, "UILoader"));
+            Fill(Make<AudioManager>(preloader.transform, "AudioManager"));
+        }
+
+        static void BuildMain(string apiUrl)
+        {
+            Fill(Make<ActionManager>(null, "ActionManager")).isReleaseVersion = true;
+            Fill(Make<NetSystem>(null, "NetSystem"));
+            var rest = Fill(Make<RestClientCarrier>(null, "RestClient"));
+            rest.RestClient.apiUrl = apiUrl;
+
+            var stateMachine = Make<StateMachine>(null, "StateMachine");
+            stateMachine.panel_pool = Fill(stateMachine.gameObject.AddComponent<PanelPool>());
+            Fill(stateMachine);
+            Fill(stateMachine.gameObject.AddComponent<SettingsController>());
+
+            var resources = Fill(Make<MainResourcesCollection>(null, "ResourceCollection"));
+            Fill(resources.gameObject.AddComponent<ColorCollection>());
+            Fill(resources.gameObject.AddComponent<CharcaterDescription>());
+            Fill(resources.gameObject.AddComponent<AttributionDescription>());
+
+            Fill(Make<MultiplayerCarrier>(null, "Multiplayer"));
+            Fill(Make<SocialPlatformsController>(null, "SocialPlatformsController"));
+            Fill(Make<UpgradesController>(null, "UpgradesController"));
+            Fill(Make<PrefabsLoader>(null, "PrefabsLoader"));
+            Fill(Make<UII2Localize>(null, "Localization"));
+
+            var uiRoot = Make<UIRoot>(null, "UI Root");
+            var camera = Make<Camera>(uiRoot.transform, "Camera").transform;
+            camera.gameObject.AddComponent<UICamera>();
+            var prefabs = new GameObject("Prefabs").transform;
+            prefabs.SetParent(camera, false);
+            new GameObject("Effects").transform.SetParent(prefabs, false);
+            new GameObject("Maniacs").transform.SetParent(Child(prefabs, "Characters"), false);
+            new GameObject("Survivors").transform.SetParent(prefabs.Find("Characters"), false);
+
+            UICamera = camera;
+            var popups = PopupParent = Child(camera, "Popups");
+            var popupManager = Make<PopupManager>(camera, "PopupManager");
+            Set(popupManager, "parentGOTransform", popups);
+            Set(popupManager, "standByScreenName", "StandbyScreen");
+            Set(popupManager, "errorDialogName", "ErrorDialog");
+            Set(popupManager, "simpleDialogTypeOneName", "SimpleDialog");
+            Fill(popupManager);
+            Fill(Make<UIDialogs>(camera, "Dialogs"));
+            Fill(Make<TooltipManager>(camera, "Tooltips"));
+
+            foreach (var screen in Screens)
+                Screen(camera, screen);
+        }
+
+        /// <summary>
+        /// A screen as its prefab makes it: a copy of the (blank) prefab under the camera, with the screen's
+        /// component; pop-ups start hidden.
+        /// </summary>
+        static void Screen(Transform camera, Type type)
+        {
+            var go = (GameObject) Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/" + type.Name), camera);
+            go.name = type.Name;
+            if (typeof(IUIPopUpWindow).IsAssignableFrom(type))
+                go.SetActive(false);
+            Fill(go.AddComponent(type));
+        }
+
+        static T Make<T>(Transform parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            if (parent != null)
+                go.transform.SetParent(parent, false);
+            return go.AddComponent<T>();
+        }
+
+        static Transform Child(Transform parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            return go.transform;
+        }
+
+        /// <summary>
+        /// Sets a serialized field, as the scene file does.
+        /// </summary>
+        static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        /// <summary>
+        /// Gives the component's unset references blank objects, made children of its object as a prefab's
+        /// widgets are.
+        /// </summary>
+        static T Fill<T>(T component) where T : Component
+        {
+            var scene = component.gameObject.scene;
+            var before = new HashSet<GameObject>(scene.GetRootGameObjects());
+            Placeholders.Fill(component);
+            foreach (var made in scene.GetRootGameObjects())
+            {
+                if (!before.Contains(made))
+                    made.transform.SetParent(component.transform, false);
+            }
+            return component;
+        }
+    }
+}
