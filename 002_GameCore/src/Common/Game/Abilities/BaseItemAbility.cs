@@ -1,5 +1,6 @@
-using System;
+using GameCore.Common.Game.Effects;
 using GameCore.Common.Game.Items;
+using GameCore.Data.MapObjects;
 
 namespace GameCore.Common.Game.Abilities
 {
@@ -22,12 +23,28 @@ namespace GameCore.Common.Game.Abilities
         /// </summary>
         public virtual bool ItemOverridesTargetValidation
         {
-            get { throw new NotImplementedException(); }
+            get { return false; }
         }
 
+        /// <summary>
+        /// Whether using the item makes an invisible carrier visible again.
+        /// </summary>
         public virtual bool willTurnOffInvisibility
         {
-            get { throw new NotImplementedException(); }
+            get { return true; }
+        }
+
+        protected override void OnTriggered(GameInstance target)
+        {
+            base.OnTriggered(target);
+            if (isServer && willTurnOffInvisibility) carrier.PlayerEffects.CancelEffect<InvisibilityEffect>();
+        }
+
+        public override void Dispose()
+        {
+            if (Disposed) return;
+            base.Dispose();
+            ItemSource.Dispose();
         }
     }
 }
