@@ -12,17 +12,36 @@ namespace GameCore.Common.Game
     {
         public static IRaycaster Raycaster { get; set; }
 
+        private bool _disposed;
+
         /// <summary>
         /// The VisibilityBlock flag that a hit on the physics layer sets.
         /// </summary>
         public static VisibilityBlock PhysicsLayersToVisibilityBlock(PhysicsLayers layer)
         {
-            throw new NotImplementedException();
+            switch (layer)
+            {
+                case PhysicsLayers.DoorsTransparent:
+                    return VisibilityBlock.transparent;
+                case PhysicsLayers.Doors:
+                    return VisibilityBlock.opaque;
+                case PhysicsLayers.Walls:
+                    return VisibilityBlock.wall;
+                case PhysicsLayers.Obstacles:
+                    return VisibilityBlock.AbilityBlockWithoutDoors;
+                default:
+                    return VisibilityBlock.None;
+            }
         }
 
+        /// <summary>
+        /// What blocks the line from the player to the target within the distance; nothing while
+        /// no raycaster is set.
+        /// </summary>
         public VisibilityBlock GetVisibility(PlayerObject seer, GameInstance target, float distance, bool useRefs)
         {
-            throw new NotImplementedException();
+            if (_disposed || Raycaster == null || seer == null || target == null) return VisibilityBlock.None;
+            return Raycaster.Raycast(seer, target, distance, useRefs);
         }
 
         /// <summary>
@@ -30,12 +49,12 @@ namespace GameCore.Common.Game
         /// </summary>
         public ICell<VisibilityBlock> GetVisibilityCell(PlayerObject seer, GameInstance target)
         {
-            throw new NotImplementedException();
+            return seer.Position.Merge(target.Position, (from, to) => GetVisibility(seer, target, from.Distance(to), false));
         }
 
         public void Dispose()
         {
-            throw new NotImplementedException();
+            _disposed = true;
         }
     }
 }
