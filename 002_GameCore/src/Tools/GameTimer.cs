@@ -25,7 +25,7 @@ namespace GameCore.Tools
         /// <summary>
         /// A timer on the given clock (milliseconds that only grow).
         /// </summary>
-        internal GameTimer(Func<long> clock)
+        public GameTimer(Func<long> clock)
         {
             _clock = clock;
             _start = clock();
