@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 // Stand-in for the collection helpers that come with the ZergRush reactive library (not available; nothing in
-// the game defines them): FirstMatch, Random, ForEach, ClearSafe, ClearAndDisposeSafe.
+// the game defines them): FirstMatch, Random, ForEach, ConvertAll, ClearSafe, ClearAndDisposeSafe.
 public static class CollectionExtensions
 {
     private static readonly System.Random Rng = new System.Random();
@@ -43,6 +43,14 @@ public static class CollectionExtensions
     public static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
     {
         foreach (var item in source) action(item);
+    }
+
+    // A new list of the elements converted, in order (the form that names both element types).
+    public static List<TOut> ConvertAll<T, TOut>(this List<T> source, Func<T, TOut> convert)
+    {
+        var result = new List<TOut>(source.Count);
+        foreach (var item in source) result.Add(convert(item));
+        return result;
     }
 
     // Clears the collection if there is one, and clears the field that holds it.

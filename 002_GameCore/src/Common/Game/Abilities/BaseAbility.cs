@@ -319,9 +319,13 @@ namespace GameCore.Common.Game.Abilities
             return new List<GameInstance> { carrier };
         }
 
+        /// <summary>
+        /// The targets, collected once the level holds them.
+        /// </summary>
         public List<GameInstance> GetTargets()
         {
-            return _targets ?? (_targets = CollectTargets());
+            if (_targets == null || _targets.Count == 0) _targets = CollectTargets();
+            return _targets;
         }
 
         protected virtual IAbilityTargetStatus CreateAbilityTargetStatus(GameInstance target, CellsGraph parentGraph = null)

@@ -193,8 +193,16 @@ namespace GameCore.Common.Game.Abilities
             }
         }
 
+        /// <summary>
+        /// The ability of type T (of that very type first, else of a type derived from it); when
+        /// the player has none, null, or an error if it is required.
+        /// </summary>
         public T GetAbility<T>(bool required = true) where T : BaseAbility
         {
+            for (var i = 0; i < _abilities.Count; i++)
+            {
+                if (_abilities[i].GetType() == typeof(T)) return (T) _abilities[i];
+            }
             for (var i = 0; i < _abilities.Count; i++)
             {
                 var ability = _abilities[i] as T;
