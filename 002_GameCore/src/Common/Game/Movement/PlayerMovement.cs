@@ -116,9 +116,12 @@ namespace GameCore.Common.Game.Movement
             get { return _player.isLocal || (_player.isServer && _player.IsBot); }
         }
 
+        /// <summary>
+        /// The player's speed (on the server its speed property, synced to the clients).
+        /// </summary>
         private float Speed
         {
-            get { return _player.PlayerProperties != null ? Math.Max(0f, _player.PlayerProperties.speed.value) : _player.speed.value; }
+            get { return Math.Max(0f, _player.speed.value); }
         }
 
         public void Start()
