@@ -34,7 +34,7 @@ namespace Game.Tests.Match
         /// <summary>
         /// 20 x 20 open nodes (map x 0..20, y 0..20).
         /// </summary>
-        private const string OpenGraph = "grid 20 20 1 10 0 -10\n";
+        private static readonly string OpenGraph = "grid 20 20 1 10 0 -10\n" + string.Concat(Enumerable.Repeat(new string('.', 20) + "\n", 20));
 
         private class ServerLevel : Level
         {
@@ -133,7 +133,7 @@ namespace Game.Tests.Match
             // more than exploring's breakability (20).
             maniac.position.value = bot.position.value + new Point(1f, 0f);
             Run(level, PlayerAI.DecisionInterval + Tick);
-            Assert.Equal("AI_FindSafePlace", ai.CurrentActionName.value);
+            Assert.Equal("SafePlace", ai.CurrentActionName.value);
             Run(level, 2f);
             Assert.True(bot.position.value.Distance(maniac.position.value) > 3f);
 
