@@ -141,8 +141,8 @@ public class SpecialOffer_lot : MonoBehaviour
             {
                 // The tooltip is placed relative to the sixth ancestor, so this depends on the
                 // exact nesting depth inside the card prefab.
-                TooltipManager.instance.ShowItemDescription(_id, transform.GetRelativeLocalPosition
-                    (transform.parent.parent.parent.parent.parent.parent));
+                TooltipManager.instance.ShowItemDescription(_id, GalvaroComonTool.GetRelativeLocalPosition
+                    (transform, transform.parent.parent.parent.parent.parent.parent));
                 TooltipManager.instance.objPressDescription = gameObject;
             }           
             else

@@ -181,7 +181,7 @@ public class TooltipManager : MonoBehaviour {
 
         instance.SetSpeachText(target, text, time, dir, Vector3.zero);
     }
-    public void SetSpeachText(UnityEngine.Object target, string text, float time, BubbleDir dir, Vector3 offset, bool isRating = false)
+    public void SetSpeachText(UnityEngine.Object target, string text, float time = 0f, BubbleDir bubbleDir = BubbleDir.Up_HorizontalAuto, Vector3 offset = default(Vector3), bool isRating = false)
     {
         // Only one popup is shown at a time. Closing the description also cancels a pending
         // delayed CloseBubble, so it cannot hide this new bubble.
@@ -216,7 +216,7 @@ public class TooltipManager : MonoBehaviour {
         }
 
 
-        mDir = dir;
+        mDir = bubbleDir;
         bubble_sprite.sprite2D = !isRating ? GreySpriteBubble : WhiteSpriteBubble;
         bubble_tail.sprite2D = !isRating ? GreySpriteTail : WhiteSpriteTail;
 

@@ -55,7 +55,7 @@ public class UIPaidOffer : UIOffer
         _connections.Dispose();
         ClearLots();
         FillInterface(offerData);
-        SpecialOffer_lot.LotSize size = SetSizeOfferLot(_offer);
+        LotSize size = SetSizeOfferLot(_offer);
         SetGridOffset(size);
         bool isActive = false;
         bool isFree = offer.IsFree;
@@ -121,7 +121,7 @@ public class UIPaidOffer : UIOffer
     private void ShowAd()
     {
         AudioManager.Play("menu_buy_item");
-        AdsController.Show(AdsPlacement.DailyBonus, watched_cb: () =>
+        AdsController.Show(AdsPlacement.DailyBonus, finish_action: () =>
         {
             GameCore.Net.Rest.RestClient.Inst.CallGetDailyOffer();
             // StartCoroutine fails on an inactive object, and the ad callback may arrive after the

@@ -87,7 +87,7 @@ public class UISpecialOffer_Stock : MonoBehaviour,IPopupDialogInfo
         EventDelegate.Add(_btnWatchADS.onClick, () =>
         {
             AudioManager.Play("menu_buy_item");
-            AdsController.Show(AdsPlacement.DailyBonus, 0, watched_cb: () => { RestClient.Inst.CallGetDailyOffer(); });
+            AdsController.Show(AdsPlacement.DailyBonus, 0, finish_action: () => { RestClient.Inst.CallGetDailyOffer(); });
         });
     }
 
@@ -101,12 +101,12 @@ public class UISpecialOffer_Stock : MonoBehaviour,IPopupDialogInfo
         _background.sprite2D = offerData.background;
         _background.transform.localPosition = offerData.iconPos_Popup;
         _header.GetComponentInChildren<Localize>().Term = offerData.tag;
-        SpecialOffer_lot.LotSize size = SetSizeOfferLot(offer);
+        LotSize size = SetSizeOfferLot(offer);
         // Fewer lots get wider cells: up to 2 lots use Big (300), 3 use Middle (240), more use
         // Small (220).
-        if (size == SpecialOffer_lot.LotSize.Small) _grid.cellWidth = 220;
-        if (size == SpecialOffer_lot.LotSize.Middle) _grid.cellWidth = 240;
-        if (size == SpecialOffer_lot.LotSize.Big) _grid.cellWidth = 300;
+        if (size == LotSize.Small) _grid.cellWidth = 220;
+        if (size == LotSize.Middle) _grid.cellWidth = 240;
+        if (size == LotSize.Big) _grid.cellWidth = 300;
         // Removes the previous IsUsed binding so a reused popup does not react to the old offer.
         _tails.Dispose();
        
@@ -162,9 +162,9 @@ public class UISpecialOffer_Stock : MonoBehaviour,IPopupDialogInfo
     /// Counts one line per positive currency amount, plus each character and each item. Example:
     /// gold 100, silver 0, exp 50 and 2 items gives 4 lines, so Small.
     /// </summary>
-    private SpecialOffer_lot.LotSize SetSizeOfferLot(GameCore.Data.ISpecialOffer offer)
+    private LotSize SetSizeOfferLot(GameCore.Data.ISpecialOffer offer)
     {
-        SpecialOffer_lot.LotSize size;
+        LotSize size;
         GameCore.Data.SpecialOffer value = offer.Config;
         int linesCount = 0;
         linesCount += (value.gold <= 0) ? 0 : 1;
@@ -175,11 +175,11 @@ public class UISpecialOffer_Stock : MonoBehaviour,IPopupDialogInfo
         linesCount += value.items.Count;
 
         if (linesCount <= _maxBigLotsNumber)
-            size = SpecialOffer_lot.LotSize.Big;
+            size = LotSize.Big;
         else if (linesCount <= _maxMiddleLotsNumber)
-            size = SpecialOffer_lot.LotSize.Middle;
+            size = LotSize.Middle;
         else
-            size = SpecialOffer_lot.LotSize.Small;
+            size = LotSize.Small;
         return size;
     }
 
@@ -205,7 +205,7 @@ public class UISpecialOffer_Stock : MonoBehaviour,IPopupDialogInfo
         return newLot;
     }
 
-    private void SetLotCurrency(int value, SpecialOffer_lot.LotSize size, Content content)
+    private void SetLotCurrency(int value, LotSize size, Content content)
     {
         if (value > 0)
         {

@@ -125,7 +125,7 @@ namespace GameCore.UI.CharacterSelection
 								InitializeDialog<UI.Common.UIOtherProgressResearch>
 									(PopupManager.PopupDialogs.PopupType.Unique
 									, PopupManager.PriorityOfPopupDialog.Normal
-									, data: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
+									, dto: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
 											{
 												NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterSkillUpgradeType,
 													_character.Id, time * 60, skillLevelUpgrage.Silver),
@@ -160,7 +160,7 @@ namespace GameCore.UI.CharacterSelection
 							InitializeDialog<global::GameCore.UI.Common.UIOtherProgressResearch>
 								(PopupManager.PopupDialogs.PopupType.Unique
 								, PopupManager.PriorityOfPopupDialog.Normal
-								, data: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
+								, dto: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
 									    {
 										    NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterSkillUpgradeType,
 											    _character.Id, time*60, skillLevelUpgrage.Silver),

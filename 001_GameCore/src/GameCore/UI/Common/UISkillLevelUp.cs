@@ -65,7 +65,7 @@ namespace GameCore.UI.Common
 
         private void Init(ICharacter character)
         {
-            AudioManager.Play("menu_buy_skill", waitSeconds: 0.2f);
+            AudioManager.Play("menu_buy_skill", 0.2f);
             GalvaroTweensAnimator.PlayFormStart(tweenScale);
             ReactiveUI.SetActiveSafe(gameObject, true);
             var level = character.SkillLevel.value;

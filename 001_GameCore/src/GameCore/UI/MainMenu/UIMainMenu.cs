@@ -297,7 +297,7 @@ namespace GameCore.UI.MainMenu
         {
             var instance = PopupManager.Instance;
             var data = new Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO.LimitOfferDTO {SpecialOffer = offer};
-            instance.InitializeDialog<UILimitOffer>(Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.PopupType.Unique, data: data);
+            instance.InitializeDialog<UILimitOffer>(Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.PopupType.Unique, dto: data);
         }
 
         /// <summary>

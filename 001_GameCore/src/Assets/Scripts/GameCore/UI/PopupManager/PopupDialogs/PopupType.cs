@@ -25,5 +25,7 @@ namespace Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs
 		HelpOfLevel,
 		HelpOfRank,
 		Unique,
+		WorkshopItemInfo,
+		WorkShopUpgradeMachine,
 	}
 }
