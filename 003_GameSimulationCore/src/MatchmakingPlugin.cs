@@ -4,6 +4,7 @@ using GameCore.Data;
 using GameCore.Multiplayer;
 using GameCore.Net.Rest.Server;
 using GameCore.Tools;
+using GameSimulation.Core.Lobby;
 
 namespace GameSimulation.Core
 {
@@ -38,6 +39,14 @@ namespace GameSimulation.Core
             {
                 case 3: // join lobby
                     Lobby.AddPlayer(CreatePlayer(actor, JoinLobby.Parser.ParseFrom((byte[]) content)));
+                    // The client watches its ping while it waits, and leaves when it stays too high.
+                    BroadcastEvent(new List<int> { actor.ActorNr }, 4, new PingMonitoringParameters
+                    {
+                        TimeToPingMonitoring = LobbyParameters.TimeToPingMonitoring,
+                        CapasityOfPingsLinkedList = LobbyParameters.CapasityOfPingsLinkedList,
+                        MaxAveragePing = LobbyParameters.MaxAveragePing,
+                        MaxCountOfExceeding = LobbyParameters.MaxCountOfExceeding
+                    });
                     break;
                 case 1: // leave lobby
                     Lobby.TryLeave(long.Parse(actor.NickName));
