@@ -1,4 +1,3 @@
-using System;
 using GameCore.Common.Game.Items;
 using GameCore.Data.MapObjects;
 
@@ -6,10 +5,10 @@ namespace GameCore.Data
 {
     /// <summary>
     /// What a player brings (an item, count and level) as a game instance of the level: shown on the
-    /// ground until collected, carried by the player who holds its item.
+    /// ground until collected, carried by the player who holds its item. On each tick it takes the
+    /// position of that player and counts as collected while one holds it. It goes to the clients
+    /// as an instance of no type whose sub type is its item's id.
     /// </summary>
-    // Rules: see 001_GameCore/src/GameCore/Data/DropObject.cs:5 (the older version, on IMapObject);
-    // port them onto this form.
     public class DropObject : GameInstance
     {
         public GameInstanceState<int> count = new GameInstanceState<int>();
@@ -21,19 +20,46 @@ namespace GameCore.Data
             get { return entity.value; }
         }
 
+        private readonly Cell<bool> _collected = new Cell<bool>();
+        private readonly Cell<Point> _position = new Cell<Point>();
+
         public ICell<bool> collected
         {
-            get { throw new NotImplementedException(); }
+            get { return _collected; }
         }
 
         public ICell<Point> position
         {
-            get { throw new NotImplementedException(); }
+            get { return _position; }
         }
 
         public override ICell<Point> Position
         {
             get { return position; }
+        }
+
+        public override Point GetPosition()
+        {
+            return _position.value;
+        }
+
+        public override int GetInstanceSubType()
+        {
+            return Item != null ? Item.item.id : 0;
+        }
+
+        public override int GetInstanceCount()
+        {
+            return count.value;
+        }
+
+        public override void Update(float delta)
+        {
+            if (Disposed) return;
+            base.Update(delta);
+            var holder = Item != null && Item.carrier != null ? Item.carrier.value : null;
+            _collected.value = holder != null;
+            if (holder != null && !holder.Disposed) _position.value = holder.position.value;
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 
 namespace GameCore.Data
 {
@@ -7,8 +6,6 @@ namespace GameCore.Data
     /// how long it shows after its delay, its text term, and the direction and distance from the
     /// player who sees it.
     /// </summary>
-    // Rules: see 001_GameCore/src/GameCore/Data/MinimapNotification.cs:8 (the older version, on
-    // IMapObject); port them onto this form.
     public class MinimapNotification
     {
         public MinimapEvent minimapEvent;
@@ -25,21 +22,31 @@ namespace GameCore.Data
         public float delay;
 
         /// <summary>
-        /// The higher, the sooner it shows among the alerts.
+        /// Distances below NearDistance are band 0, below MiddleDistance band 1, beyond band 2.
+        /// </summary>
+        public const float NearDistance = 15f;
+        public const float MiddleDistance = 30f;
+
+        /// <summary>
+        /// The higher, the sooner it shows among the alerts: the later events of MinimapEvent (a
+        /// survivor's screams, an activation, an explosion) before the earlier ones (gates, doors).
         /// </summary>
         public int Priority
         {
-            get { throw new NotImplementedException(); }
+            get { return (int) minimapEvent; }
         }
 
+        /// <summary>
+        /// The yaw from the player to the alert, kept up to date as the player moves.
+        /// </summary>
         public ICell<float> GetDirectionCell(PlayerObject player)
         {
-            throw new NotImplementedException();
+            return player.Position.Merge(position, (from, to) => from.Direction(to));
         }
 
         public ICell<float> GetDistanceCell(PlayerObject player)
         {
-            throw new NotImplementedException();
+            return player.Position.Merge(position, (from, to) => from.Distance(to));
         }
 
         /// <summary>
@@ -47,7 +54,7 @@ namespace GameCore.Data
         /// </summary>
         public ICell<int> GetMinimapDistanceCell(PlayerObject player)
         {
-            throw new NotImplementedException();
+            return GetDistanceCell(player).Map(distance => distance < NearDistance ? 0 : distance < MiddleDistance ? 1 : 2);
         }
     }
 }

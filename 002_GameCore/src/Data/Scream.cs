@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 
 namespace GameCore.Data
@@ -32,12 +31,22 @@ namespace GameCore.Data
         }
 
         /// <summary>
-        /// The minimap alert the scream raises.
+        /// The minimap alert the scream raises where it was heard, with the screamer's character
+        /// (its voice); a new one on every read.
         /// </summary>
-        // Rules: see 001_GameCore/src/GameCore/Data/Scream.cs:12 (the older version's notification).
         public MinimapNotification notification
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                return new MinimapNotification
+                {
+                    minimapEvent = type == ScreamType.Fear ? MinimapEvent.PlayerIsScared : MinimapEvent.PlayerIsTorturing,
+                    distanceMode = MinimapDistanceMode.MinimapDistance,
+                    position = new StaticCell<Point>(position),
+                    tag = type == ScreamType.Fear ? "Map_message_survivorScreamFear" : "Map_message_survivorScreamPain",
+                    info = player != null && player.playerData != null ? player.playerData.characterId : 0
+                };
+            }
         }
     }
 }
