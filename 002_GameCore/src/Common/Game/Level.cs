@@ -400,7 +400,9 @@ namespace GameCore.Common.Game
         }
 
         /// <summary>
-        /// Applies the server's changed states to the instances and the events that come with them.
+        /// Applies the server's changed states to the instances, then the events that come with
+        /// them that the level's instances show (emotions, explosions, broken doors, hit results,
+        /// screams at the point sent in tenths of a unit).
         /// </summary>
         public void ApplyUpdate(UpdateStateMessage message)
         {
@@ -434,6 +436,33 @@ namespace GameCore.Common.Game
                     evnt.Deserialize(info);
                     var generator = GetTarget(evnt.instanceId) as Generator;
                     if (generator != null) generator.Explode(evnt.notify.value);
+                    break;
+                }
+                case GameEventType.DoorBroken:
+                {
+                    var evnt = new DoorBrokenEvent();
+                    evnt.Deserialize(info);
+                    var door = GetTarget(evnt.instanceId) as Door;
+                    if (door != null) door.brokenStream.Send(evnt.direction.value);
+                    break;
+                }
+                case GameEventType.HitResult:
+                {
+                    var evnt = new HitResultEvent();
+                    evnt.Deserialize(info);
+                    var carrier = GetTarget(evnt.instanceId) as PlayerObject;
+                    var target = GetTarget(evnt.targetId.value) as PlayerObject;
+                    if (carrier != null) carrier.successAttack.Send(evnt.HitResultType);
+                    if (target != null) target.attackedStream.Send(evnt.HitResultType);
+                    break;
+                }
+                case GameEventType.Scream:
+                {
+                    var evnt = new ScreamEvent();
+                    evnt.Deserialize(info);
+                    var player = GetTarget(evnt.instanceId) as PlayerObject;
+                    if (player != null)
+                        player.screamStream.Send(Scream.Create(player, (ScreamType)evnt.type.value, new Point(evnt.x.value / 10f, evnt.y.value / 10f)));
                     break;
                 }
             }
