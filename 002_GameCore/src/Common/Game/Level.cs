@@ -370,6 +370,7 @@ namespace GameCore.Common.Game
             {
                 var instance = GetTarget(info.InstanceId) ?? CreateInstance(info);
                 if (instance == null) continue;
+                instance.level = this;
                 instance.Create(info);
                 AddInstance(instance);
             }
