@@ -7,6 +7,7 @@ using GameCore.Common.Game.Objects;
 using GameCore.Data;
 using GameCore.Data.MapObjects;
 using GameCore.Tools;
+using Galvaro.Tools;
 using ZergRush.ReactiveUI;
 using Pathfinding;
 

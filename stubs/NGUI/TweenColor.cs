@@ -20,6 +20,15 @@ public class TweenColor : UITweener
     }
 
     /// <summary>
+    /// The older name of value.
+    /// </summary>
+    public Color color
+    {
+        get { return value; }
+        set { this.value = value; }
+    }
+
+    /// <summary>
     /// The widget's colour; kept here when the object has no widget.
     /// </summary>
     public Color value

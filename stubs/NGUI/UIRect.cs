@@ -49,6 +49,12 @@ public abstract class UIRect : MonoBehaviour
     {
     }
 
+    // NGUI updates a rect's anchors every frame; nothing is laid out here.
+    public void Update()
+    {
+        UpdateAnchors();
+    }
+
     public void ResetAndUpdateAnchors()
     {
         UpdateAnchors();

@@ -31,7 +31,7 @@ public static class CellReactiveApi
     }
 
     // A cell computed from a list of cells of one type.
-    public static ICell<TR> Merge<T, TR>(Func<IEnumerable<ICell<T>>, TR> func, IEnumerable<ICell<T>> cells)
+    public static ICell<TR> Merge<T, TR>(Func<IList<ICell<T>>, TR> func, IEnumerable<ICell<T>> cells)
     {
         var sources = new List<ICell<T>>(cells);
         return new DerivedCell<TR>(() => func(sources), sources.ToArray());

@@ -37,5 +37,17 @@ namespace UnityEngine
         {
             m_Floats[name] = value;
         }
+
+        // Interpolates the float values of two materials into this one (t clamped to 0..1).
+        public void Lerp(Material start, Material end, float t)
+        {
+            t = Mathf.Clamp01(t);
+            foreach (KeyValuePair<string, float> pair in end.m_Floats)
+            {
+                float from;
+                if (!start.m_Floats.TryGetValue(pair.Key, out from)) from = pair.Value;
+                m_Floats[pair.Key] = from + (pair.Value - from) * t;
+            }
+        }
     }
 }

@@ -427,25 +427,25 @@ namespace GameCore.Common.Game
 			// These scream sounds are sent through soundStream rather than played locally. The
 			// character id must exist in the config table, or the lookup throws.
 			var config = Profile.Inst.value.Config.Characters[playerObject.playerData.characterId];
-			playerObject.soundStream.Send(string.Format("{0}_pain", AudioList.GetCharacterString(config.id)));
+			playerObject.soundStream.Send(string.Format("{0}_pain", AudioList.GetCharacterString(config.id)), 0f);
 		}
 
 		private void PlaySoundScreamFear()
 		{
 			var config = Profile.Inst.value.Config.Characters[playerObject.playerData.characterId];
-			playerObject.soundStream.Send(string.Format("{0}_fear", AudioList.GetCharacterString(config.id)));
+			playerObject.soundStream.Send(string.Format("{0}_fear", AudioList.GetCharacterString(config.id)), 0f);
 		}
 
         private void PlaySoundScreamTakeDamage()
         {
             var config = Profile.Inst.value.Config.Characters[playerObject.playerData.characterId];
-            playerObject.soundStream.Send(string.Format("{0}_take_damage", AudioList.GetCharacterString(config.id)));
+            playerObject.soundStream.Send(string.Format("{0}_take_damage", AudioList.GetCharacterString(config.id)), 0f);
         }
 
         private void PlaySoundScreamStun()
         {
             var config = Profile.Inst.value.Config.Characters[playerObject.playerData.characterId];
-            playerObject.soundStream.Send(string.Format("{0}_stun", AudioList.GetCharacterString(config.id)));
+            playerObject.soundStream.Send(string.Format("{0}_stun", AudioList.GetCharacterString(config.id)), 0f);
         }
 	}
 }

@@ -46,7 +46,7 @@ namespace GameCore.UI.Map
         /// </summary>
         public static void Init(DropObject d, DropView dv)
         {
-            GameObject p = PlayerStatusbarManager.inst.anchor;
+            Transform p = PlayerStatusbarManager.inst.anchor;
             var g = GameCore.UI.Prefab.PrefabObject.InstantiatePrefab("ObjectMoveToButton", p);
             g.GetComponent<GoToButton>().drop = d;
             g.GetComponent<GoToButton>().dropView = dv;
