@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using GameCore.Common.Game.Movement;
 using GameCore.Data;
 using GameCore.Data.MapObjects;
+using UnityEngine;
 
 namespace GameCore.Common.Game.AI
 {
@@ -86,10 +87,16 @@ namespace GameCore.Common.Game.AI
         }
 
         /// <summary>
-        /// The actions of the bot's AI level that its role weighs, highest priority first.
+        /// The actions of the bot's AI level that its role weighs, highest priority first. A client
+        /// whose player turns bot reads the AI config the way an offline match does.
         /// </summary>
         private List<Entry> CreateEntries()
         {
+            if (!GameDataStorage.isInited)
+            {
+                GameDataStorage.Init(Resources.Load<TextAsset>("config/ai").text);
+            }
+
             var entries = new List<Entry>();
             var data = Player.playerData;
             var aiLevel = GameDataStorage.GetAILevel(data.role, data.aiLevel);
