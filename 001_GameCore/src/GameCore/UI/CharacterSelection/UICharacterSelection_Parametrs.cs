@@ -1,4 +1,5 @@
 using GameCore.Data;
+using ProfileModel = GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;
 using GameCore.UI.Common;
 using GameCore.UI.LevelUp;

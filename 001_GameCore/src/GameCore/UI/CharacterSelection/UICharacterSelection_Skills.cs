@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GameCore.Common.AudioSystem;
 using GameCore.Data;
+using ProfileModel = GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;
 using GameCore.Tools;
 using GameCore.UI.Common;

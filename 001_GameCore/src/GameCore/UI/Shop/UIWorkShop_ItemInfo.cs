@@ -5,6 +5,7 @@ using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
 using GameCore.Common.AudioSystem;
 using GameCore.Common.Game.Items;
 using GameCore.Data;
+using ProfileModel = GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;
 using GameCore.Tools;
 using GameCore.UI.CharacterSelection;

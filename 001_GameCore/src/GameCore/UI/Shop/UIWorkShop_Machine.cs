@@ -3,6 +3,7 @@ using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
 using GameCore;
 using GameCore.Data;
+using ProfileModel = GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;
 using GameCore.Tools;
 using GameCore.UI;

@@ -2,6 +2,7 @@ using Assets.Scripts.GameCore.UI.PopupManager;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
 using GameCore.Data;
+using ProfileModel = GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;
 using GameCore.UI.Common;
 using ModestTree;
