@@ -12,8 +12,9 @@ namespace Game.Tests.Match
 {
     /// <summary>
     /// Abilities on a small server level: two survivors, a maniac and a cage, on a clock the test
-    /// moves by hand.
+    /// moves by hand. The match tests share the config (Config.Inst), so they run one at a time.
     /// </summary>
+    [Collection("Match")]
     public class AbilitiesTests
     {
         const int SurvivorId = 1;
@@ -42,12 +43,13 @@ namespace Game.Tests.Match
             }
         }
 
-        static AbilitiesTests()
+        public AbilitiesTests()
         {
             var config = new GameConfig();
             config.Characters[SurvivorId] = Character(GameConfig.Types.CharacterRole.Survivor,
                 (CharacterPropertyEnum.heal, 2f), (CharacterPropertyEnum.free, 4f), (CharacterPropertyEnum.death_time, 60f));
             config.Characters[ManiacId] = Character(GameConfig.Types.CharacterRole.Maniac, (CharacterPropertyEnum.AttackCooldown, 1f));
+            // The costs of the backend's config (the match keeps the first costs it reads).
             config.CharacterProperties[(int) CharacterPropertyEnum.free] = new GameConfig.Types.CharacterProperty { Name = "free", Cost = 20 };
             config.CharacterProperties[(int) CharacterPropertyEnum.heal] = new GameConfig.Types.CharacterProperty { Name = "heal", Cost = 20 };
             config.CharacterProperties[(int) CharacterPropertyEnum.heal_self] = new GameConfig.Types.CharacterProperty { Name = "heal_self", Cost = 30 };

@@ -52,7 +52,7 @@ namespace GameCore.Common.Game.Abilities
             return StaticCell<float>.Intern(0f);
         }
 
-        public ICell<bool> IsTargetValid
+        public virtual ICell<bool> IsTargetValid
         {
             get { return _isTargetValid ?? (_isTargetValid = Check_IsTargetValid()); }
         }

@@ -1,3 +1,4 @@
+using System.Collections;
 using GameCore.Common.Game.Effects;
 using GameCore.Common.Game.Items;
 using GameCore.Data.MapObjects;
@@ -34,10 +35,51 @@ namespace GameCore.Common.Game.Abilities
             get { return true; }
         }
 
+        /// <summary>
+        /// The item used now: the one handed to the ability, or the one its run started with.
+        /// </summary>
+        public BaseItem ItemInUse
+        {
+            get { return ItemSource.value ?? _usedItem; }
+        }
+
+        private BaseItem _usedItem;
+
+        protected override IAbilityTargetStatus CreateAbilityTargetStatus(GameInstance target, CellsGraph parentGraph = null)
+        {
+            return new ItemTargetStatus(this, target, parentGraph);
+        }
+
         protected override void OnTriggered(GameInstance target)
         {
             base.OnTriggered(target);
+            _usedItem = ItemSource.value;
             if (isServer && willTurnOffInvisibility) carrier.PlayerEffects.CancelEffect<InvisibilityEffect>();
+        }
+
+        protected override void OnStopped(GameInstance target)
+        {
+            base.OnStopped(target);
+            _usedItem = null;
+        }
+
+        /// <summary>
+        /// The use: the ability's wind-up, then the item takes effect on the target.
+        /// </summary>
+        protected override IEnumerator ProcessInner()
+        {
+            var target = CurrentTargetStatus.value.Target;
+            yield return base.ProcessInner();
+            ApplyItem(target);
+        }
+
+        /// <summary>
+        /// On the server, the item in use takes effect on the target.
+        /// </summary>
+        protected void ApplyItem(GameInstance target)
+        {
+            var item = ItemInUse;
+            if (isServer && item != null) item.Apply(target);
         }
 
         public override void Dispose()
@@ -45,6 +87,13 @@ namespace GameCore.Common.Game.Abilities
             if (Disposed) return;
             base.Dispose();
             ItemSource.Dispose();
+        }
+
+        private class ItemTargetStatus : BaseItemAbilityTargetStatus
+        {
+            public ItemTargetStatus(BaseAbility ability, GameInstance target, CellsGraph parentGraph) : base(ability, target, parentGraph)
+            {
+            }
         }
     }
 }

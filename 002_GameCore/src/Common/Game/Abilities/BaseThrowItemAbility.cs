@@ -40,13 +40,13 @@ namespace GameCore.Common.Game.Abilities
         {
             base.OnTriggered(target);
             // The item source is cleared right after the trigger, so its name is kept for the throw.
-            var item = ItemSource.value;
+            var item = ItemInUse;
             _missile = item != null ? item.item.name : ability.name;
         }
 
         /// <summary>
-        /// The throw: the wind-up of PrepareTime, then the missile leaves (throwStream) and the
-        /// ability waits while it flies to the target.
+        /// The throw: the wind-up of PrepareTime, then the missile leaves (throwStream), flies to
+        /// the target, and the item takes effect where it lands.
         /// </summary>
         protected override IEnumerator ProcessInner()
         {
@@ -58,6 +58,7 @@ namespace GameCore.Common.Game.Abilities
             carrier.throwStream.Send(new ThrowInfo {prefab = _missile, explosion = Explosion, from = carrier, to = target});
             carrier.PlayerAbilities.SetState(this, PlayerAbilities.AbilityStates.CastingFinish);
             if (MissileSpeed > 0) yield return level.scheduler.WaitSeconds(carrier.Distance(target) / MissileSpeed);
+            ApplyItem(target);
         }
     }
 }
