@@ -42,7 +42,15 @@ namespace GameCore.Common
 
         private static GameState _state = GameState.Loading;
 
-        public static StateMachine Instance { get; private set; }
+        private static StateMachine _instance;
+
+        /// <summary>
+        /// Set when the object wakes, or found in the scene by whoever asks first.
+        /// </summary>
+        public static StateMachine Instance
+        {
+            get { return _instance ?? (_instance = FindObjectOfType<StateMachine>()); }
+        }
 
         /// <summary>
         /// The map of the match being joined or played (a Map value).
@@ -83,17 +91,19 @@ namespace GameCore.Common
 
         /// <summary>
         /// Setting a state shows its panels and hides the other screens (pop-ups keep their
-        /// state); Settings opens over the current screen and changes none.
+        /// state); Settings opens over the current screen and changes none. The shop goes back to
+        /// the menu screen it was opened from.
         /// </summary>
         public static GameState State
         {
             get { return _state; }
             set
             {
-                if (value == GameState.Shop && _state != GameState.Shop)
-                    UIShop.lastState = _state;
                 _state = value;
                 StateHistory.UpdateState(value);
+                if (value == GameState.Shop)
+                    UIShop.lastState = StateHistory.GetLastState(GameState.MainMenu, GameState.Ready,
+                        GameState.CharacterSelection, GameState.PortalBattle, GameState.Workhouse);
 
                 var panels = Panels(value);
                 if (panels != null)
@@ -166,7 +176,7 @@ namespace GameCore.Common
 
         void Awake()
         {
-            Instance = this;
+            _instance = this;
             Profile.Startup();
         }
 
@@ -197,11 +207,11 @@ namespace GameCore.Common
 
             UpgradesController.Inst.Init();
             Statistic.SetSubscriptions();
-            NotificationConfiguration.Initialize();
             GameIsLoaded = true;
 
             if (!RejoinMatch())
                 State = GameState.MainMenu;
+            NotificationConfiguration.Initialize();
             Preloader.FinishLoadingAnim();
         }
 
