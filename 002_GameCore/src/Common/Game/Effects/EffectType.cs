@@ -2,7 +2,7 @@ namespace GameCore.Common.Game.Effects
 {
     /// <summary>
     /// What an effect is, as the match HUD shows it (UIMapEffectsIcons keys its icons, colours and
-    /// texts by it).
+    /// texts by it; the kinds it has no row for are not shown).
     /// </summary>
     public enum EffectType
     {
@@ -14,6 +14,7 @@ namespace GameCore.Common.Game.Effects
         Dead,
         EnergyDrinkEffect,
         Escaped,
+        FacesOfDeath,
         FearEffect,
         FlashlightEffect,
         FuryEffect,
@@ -28,8 +29,11 @@ namespace GameCore.Common.Game.Effects
         ManiacSlowdown,
         MaskEffect,
         RepeairEffect,
+        ShowManiac,
+        ShowSurvivor,
         SlowEffect,
         StunnedEffect,
-        UnlockEffect
+        UnlockEffect,
+        Wounded
     }
 }

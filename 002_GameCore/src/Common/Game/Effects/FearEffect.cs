@@ -54,7 +54,7 @@ namespace GameCore.Common.Game.Effects {
                 case CharacterPropertyEnum.repair:
                 case CharacterPropertyEnum.heal:
                 case CharacterPropertyEnum.heal_self:
-                    return _actionSlowFinalFunc;
+                    return _actionSlowResult;
                 default:
                     return null;
             }

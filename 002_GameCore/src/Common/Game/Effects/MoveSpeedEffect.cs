@@ -1,10 +1,10 @@
-using System;
 using GameCore.Data;
 
 namespace GameCore.Common.Game.Effects
 {
     /// <summary>
-    /// An effect that changes its carrier's movement speed by speed (a factor).
+    /// An effect that changes its carrier's movement speed by speed (a factor added to 1: 0.3 runs
+    /// 30% faster, -0.3 30% slower).
     /// </summary>
     public abstract class MoveSpeedEffect : BaseEffect, IPropertyModifierProperty
     {
@@ -13,7 +13,7 @@ namespace GameCore.Common.Game.Effects
 
         public virtual ICell<float> GetPropertyModifier(CharacterPropertyEnum property)
         {
-            throw new NotImplementedException();
+            return property == CharacterPropertyEnum.speed ? speed : null;
         }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
+using GameCore.Common.Game.Properties;
 using GameCore.Data;
 
 namespace GameCore.Common.Game.Effects
@@ -8,10 +10,13 @@ namespace GameCore.Common.Game.Effects
     /// <summary>
     /// A player's effects, one of each kind (its state fields, synced with it): started, cancelled
     /// and looked up by type; bound to a condition; and the property carriers among the active
-    /// ones.
+    /// ones. Every side holds every kind of effect, in the same order (the named fields by name,
+    /// then the others by their type's name), so the synced states line up.
     /// </summary>
     public class PlayerEffects : GameInstanceStateComplex, IEnumerable<BaseEffect>
     {
+        private static List<Type> _effectTypes;
+
         public AdrenalineEffect AdrenalineEffect;
         public AncientMaskEffect AncientMaskEffect;
         public BrokenHeartEffect BrokenHeartEffect;
@@ -29,14 +34,95 @@ namespace GameCore.Common.Game.Effects
         public SlowEffect SlowEffect;
         public WoundedEffect WoundedEffect;
 
+        private readonly PlayerObject _carrier;
+        private Dictionary<Type, BaseEffect> _effects;
+        private List<BaseEffect> _ordered;
+        private EmptyStream _carriersChanged = new EmptyStream();
+        private ConnectionCollector _connections = new ConnectionCollector();
+
         public PlayerEffects(PlayerObject carrier)
         {
-            throw new NotImplementedException();
+            _carrier = carrier;
+            foreach (var effect in _ordered)
+            {
+                effect.carrier = carrier;
+                if (!_states.Contains(effect)) AddState(effect);
+                effect.active.ListenUpdates(_ => _carriersChanged.Send()).AddTo(_connections);
+            }
         }
 
+        /// <summary>
+        /// Every kind of effect is made here, before the base gathers the named fields.
+        /// </summary>
+        protected override void PreInit()
+        {
+            _effects = new Dictionary<Type, BaseEffect>();
+            _ordered = new List<BaseEffect>();
+            foreach (var type in EffectTypes)
+            {
+                var effect = (BaseEffect) Activator.CreateInstance(type);
+                _effects[type] = effect;
+                _ordered.Add(effect);
+            }
+
+            AdrenalineEffect = Get<AdrenalineEffect>();
+            AncientMaskEffect = Get<AncientMaskEffect>();
+            BrokenHeartEffect = Get<BrokenHeartEffect>();
+            DrakulaCloakEffect = Get<DrakulaCloakEffect>();
+            EnergyDrinkEffect = Get<EnergyDrinkEffect>();
+            FuryEffect = Get<FuryEffect>();
+            GrenadeStunEffect = Get<GrenadeStunEffect>();
+            HealItemEffect = Get<HealItemEffect>();
+            HolyWaterEffect = Get<HolyWaterEffect>();
+            InvisibilityEffect = Get<InvisibilityEffect>();
+            MadnessEffect = Get<MadnessEffect>();
+            RepairItemEffect = Get<RepairItemEffect>();
+            ShowManiacEffect = Get<ShowManiacEffect>();
+            ShowSurvivorEffect = Get<ShowSurvivorEffect>();
+            SlowEffect = Get<SlowEffect>();
+            WoundedEffect = Get<WoundedEffect>();
+        }
+
+        /// <summary>
+        /// The kinds of effect: the concrete effect classes of the game, by name.
+        /// </summary>
+        private static List<Type> EffectTypes
+        {
+            get
+            {
+                return _effectTypes ?? (_effectTypes = typeof(BaseEffect).Assembly.GetTypes()
+                    .Where(type => !type.IsAbstract && typeof(BaseEffect).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+                    .OrderBy(type => type.FullName, StringComparer.Ordinal)
+                    .ToList());
+            }
+        }
+
+        private T Get<T>() where T : BaseEffect
+        {
+            return (T) _effects[typeof(T)];
+        }
+
+        /// <summary>
+        /// Hooks the local client's part of the effects (for the player of this client), and on the
+        /// server starts a survivor's fear, which runs all match long and shows itself by the
+        /// maniac's distance.
+        /// </summary>
         public void Start()
         {
-            throw new NotImplementedException();
+            if (_carrier.isLocal)
+            {
+                foreach (var effect in _ordered)
+                {
+                    var localEffect = effect;
+                    localEffect.active.Bind(act =>
+                    {
+                        if (act) localEffect.LocalStart();
+                    }).AddTo(_connections);
+                }
+            }
+
+            if (_carrier.isServer && _carrier.data.role == Role.Survivor && _carrier.level.maniacs.Count > 0)
+                StartEffect<FearEffect>();
         }
 
         /// <summary>
@@ -44,7 +130,7 @@ namespace GameCore.Common.Game.Effects
         /// </summary>
         public void StartEffect<T>(float duration = 0f) where T : BaseEffect
         {
-            throw new NotImplementedException();
+            StartEffect<T>(null, duration);
         }
 
         /// <summary>
@@ -52,43 +138,86 @@ namespace GameCore.Common.Game.Effects
         /// </summary>
         public void StartEffect<T>(Action<T> setup, float duration = 0f) where T : BaseEffect
         {
-            throw new NotImplementedException();
+            var effect = GetEffect<T>();
+            if (setup != null) setup(effect);
+            effect.Start(duration);
         }
 
         public void CancelEffect<T>() where T : BaseEffect
         {
-            throw new NotImplementedException();
-        }
-
-        public T GetEffect<T>() where T : BaseEffect
-        {
-            throw new NotImplementedException();
-        }
-
-        public bool HasEffect<T>() where T : BaseEffect
-        {
-            throw new NotImplementedException();
+            GetEffect<T>().Cancel();
         }
 
         /// <summary>
-        /// Keeps the effect started (set up, for duration seconds) while the condition is true.
+        /// The player's effect of type T (active or not); for a type that is no kind of its own,
+        /// the first kind that is one.
+        /// </summary>
+        public T GetEffect<T>() where T : BaseEffect
+        {
+            BaseEffect effect;
+            if (_effects.TryGetValue(typeof(T), out effect)) return (T) effect;
+            return _ordered.OfType<T>().First();
+        }
+
+        /// <summary>
+        /// Whether an effect of type T (or of a kind derived from it) is active.
+        /// </summary>
+        public bool HasEffect<T>() where T : BaseEffect
+        {
+            for (int i = 0, l = _ordered.Count; i < l; i++)
+            {
+                if (_ordered[i] is T && _ordered[i].active.value) return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Keeps the effect started (set up, for duration seconds) while the condition is true, and
+        /// cancels it when the condition turns false.
         /// </summary>
         public IDisposable BindEffect<T>(ICell<bool> condition, Action<T> setup, float duration) where T : BaseEffect
         {
-            throw new NotImplementedException();
+            return condition.Bind(on =>
+            {
+                if (on) StartEffect(setup, duration);
+                else CancelEffect<T>();
+            });
         }
 
         /// <summary>
         /// The active effects that carry the property interface T.
         /// </summary>
-        public IEnumerable<T> GetPropertyCarriers<T>() where T : class, IPropertyCarrier
+        public PropertyCarriers<T> GetPropertyCarriers<T>() where T : class, IPropertyCarrier
         {
-            throw new NotImplementedException();
+            return new PropertyCarriers<T>(() => ActiveCarriers, _carriersChanged);
+        }
+
+        /// <summary>
+        /// The active effects that are property carriers.
+        /// </summary>
+        internal IEnumerable<IPropertyCarrier> ActiveCarriers
+        {
+            get
+            {
+                for (int i = 0, l = _ordered.Count; i < l; i++)
+                {
+                    var carrier = _ordered[i] as IPropertyCarrier;
+                    if (carrier != null && _ordered[i].active.value) yield return carrier;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sent whenever an effect starts or ends.
+        /// </summary>
+        internal IEmptyStream CarriersChanged
+        {
+            get { return _carriersChanged; }
         }
 
         public IEnumerator<BaseEffect> GetEnumerator()
         {
-            throw new NotImplementedException();
+            return _ordered.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
@@ -98,7 +227,12 @@ namespace GameCore.Common.Game.Effects
 
         public override void Dispose()
         {
-            throw new NotImplementedException();
+            if (Disposed) return;
+            _connections.DisposeSafe(ref _connections);
+            _carriersChanged.DisposeSafe(ref _carriersChanged);
+            _ordered = null;
+            _effects = null;
+            base.Dispose();
         }
     }
 }

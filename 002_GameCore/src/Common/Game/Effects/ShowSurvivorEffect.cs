@@ -7,7 +7,7 @@ namespace GameCore.Common.Game.Effects
     {
         public override EffectType effectType
         {
-            get { throw new System.NotImplementedException(); }
+            get { return EffectType.ShowSurvivor; }
         }
     }
 }

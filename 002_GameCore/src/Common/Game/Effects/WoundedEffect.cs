@@ -9,7 +9,7 @@ namespace GameCore.Common.Game.Effects
     {
         public override EffectType effectType
         {
-            get { throw new System.NotImplementedException(); }
+            get { return EffectType.Wounded; }
         }
 
         public ICell<PlayerState> State

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using GameCore.Data;
 
 namespace GameCore.Common.Game.Skills
@@ -19,17 +20,33 @@ namespace GameCore.Common.Game.Skills
         /// </summary>
         public float Value
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                var attribute = GetType().GetCustomAttribute<SkillAttribute>();
+                var percents = attribute != null && attribute.ValueType == SkillValueType.Percents;
+                return percents ? skill.value * 0.01f : skill.value;
+            }
+        }
+
+        /// <summary>
+        /// Gives the skill to the player (PlayerSkills, when the player starts).
+        /// </summary>
+        internal void Activate(PlayerObject player, CharacterSkillData data)
+        {
+            carrier = player;
+            skill = data;
+            ActivateInner();
         }
 
         protected virtual void ActivateInner()
         {
-            throw new NotImplementedException();
         }
 
         public virtual void Dispose()
         {
-            throw new NotImplementedException();
+            if (connections == null) return;
+            connections.DisposeSafe(ref connections);
+            carrier = null;
         }
     }
 }
