@@ -172,8 +172,10 @@ namespace GameCore.Common.Game
         }
 
         /// <summary>
-        /// Initialises what was added: the players' components that need the level's objects, the
-        /// abilities' targets, each instance on the level's clock, then the players start.
+        /// Initialises what was added: the map objects' spawn points (by their unique id), the
+        /// maniac's spawn (the maniac spawn point where it stands), the players' components that
+        /// need the level's objects, the abilities' targets, each instance on the level's clock,
+        /// then the players start.
         /// </summary>
         public void InitAll()
         {
@@ -182,6 +184,9 @@ namespace GameCore.Common.Game
                 if (instance.spawnPoint == null && instance.IsMapObject)
                     instance.spawnPoint = spawnPoints.Find(sp => sp.instanceId == instance.uniqueId);
             }
+
+            if (maniacSpawn == null && maniac != null)
+                maniacSpawn = NearestSpawnPoint(SpawnType.Maniac, maniac.position.value);
 
             foreach (var player in players)
                 player.InitDependingOnLevelObjects();
@@ -301,6 +306,20 @@ namespace GameCore.Common.Game
             var free = spawnPoints.FindAll(sp => sp.type == type && !sp.ignore);
             if (free.Count == 0) return null;
             return free[random.GetRandomFromRange(free.Count)];
+        }
+
+        /// <summary>
+        /// The spawn point of the type nearest to the point; null when the level has none.
+        /// </summary>
+        private SpawnData NearestSpawnPoint(SpawnType type, Point point)
+        {
+            SpawnData nearest = null;
+            foreach (var spawn in spawnPoints)
+            {
+                if (spawn.type != type) continue;
+                if (nearest == null || spawn.position.Distance(point) < nearest.position.Distance(point)) nearest = spawn;
+            }
+            return nearest;
         }
 
         /// <summary>
