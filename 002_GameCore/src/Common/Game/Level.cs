@@ -172,8 +172,10 @@ namespace GameCore.Common.Game
         }
 
         /// <summary>
-        /// Initialises what was added: the players' components that need the level's objects, the
-        /// abilities' targets, each instance on the level's clock, then the players start.
+        /// Initialises what was added: the map objects' spawn points (by their unique id), the
+        /// maniac's spawn (the maniac spawn point where it stands), the players' components that
+        /// need the level's objects, the abilities' targets, each instance on the level's clock,
+        /// then the players start.
         /// </summary>
         public void InitAll()
         {
@@ -182,6 +184,9 @@ namespace GameCore.Common.Game
                 if (instance.spawnPoint == null && instance.IsMapObject)
                     instance.spawnPoint = spawnPoints.Find(sp => sp.instanceId == instance.uniqueId);
             }
+
+            if (maniacSpawn == null && maniac != null)
+                maniacSpawn = NearestSpawnPoint(SpawnType.Maniac, maniac.position.value);
 
             foreach (var player in players)
                 player.InitDependingOnLevelObjects();
@@ -304,6 +309,20 @@ namespace GameCore.Common.Game
         }
 
         /// <summary>
+        /// The spawn point of the type nearest to the point; null when the level has none.
+        /// </summary>
+        private SpawnData NearestSpawnPoint(SpawnType type, Point point)
+        {
+            SpawnData nearest = null;
+            foreach (var spawn in spawnPoints)
+            {
+                if (spawn.type != type) continue;
+                if (nearest == null || spawn.position.Distance(point) < nearest.position.Distance(point)) nearest = spawn;
+            }
+            return nearest;
+        }
+
+        /// <summary>
         /// A point of the map to walk to: a walkable node of the walk graph when the level has
         /// one, or else a point within the map bounds.
         /// </summary>
@@ -370,6 +389,7 @@ namespace GameCore.Common.Game
             {
                 var instance = GetTarget(info.InstanceId) ?? CreateInstance(info);
                 if (instance == null) continue;
+                instance.level = this;
                 instance.Create(info);
                 AddInstance(instance);
             }
@@ -400,7 +420,9 @@ namespace GameCore.Common.Game
         }
 
         /// <summary>
-        /// Applies the server's changed states to the instances and the events that come with them.
+        /// Applies the server's changed states to the instances, then the events that come with
+        /// them that the level's instances show (emotions, explosions, broken doors, hit results,
+        /// screams at the point sent in tenths of a unit).
         /// </summary>
         public void ApplyUpdate(UpdateStateMessage message)
         {
@@ -434,6 +456,33 @@ namespace GameCore.Common.Game
                     evnt.Deserialize(info);
                     var generator = GetTarget(evnt.instanceId) as Generator;
                     if (generator != null) generator.Explode(evnt.notify.value);
+                    break;
+                }
+                case GameEventType.DoorBroken:
+                {
+                    var evnt = new DoorBrokenEvent();
+                    evnt.Deserialize(info);
+                    var door = GetTarget(evnt.instanceId) as Door;
+                    if (door != null) door.brokenStream.Send(evnt.direction.value);
+                    break;
+                }
+                case GameEventType.HitResult:
+                {
+                    var evnt = new HitResultEvent();
+                    evnt.Deserialize(info);
+                    var carrier = GetTarget(evnt.instanceId) as PlayerObject;
+                    var target = GetTarget(evnt.targetId.value) as PlayerObject;
+                    if (carrier != null) carrier.successAttack.Send(evnt.HitResultType);
+                    if (target != null) target.attackedStream.Send(evnt.HitResultType);
+                    break;
+                }
+                case GameEventType.Scream:
+                {
+                    var evnt = new ScreamEvent();
+                    evnt.Deserialize(info);
+                    var player = GetTarget(evnt.instanceId) as PlayerObject;
+                    if (player != null)
+                        player.screamStream.Send(Scream.Create(player, (ScreamType)evnt.type.value, new Point(evnt.x.value / 10f, evnt.y.value / 10f)));
                     break;
                 }
             }
