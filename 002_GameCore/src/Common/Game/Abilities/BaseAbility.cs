@@ -382,7 +382,7 @@ namespace GameCore.Common.Game.Abilities
         /// </summary>
         public void Trigger(GameInstance target)
         {
-            if (Disposed || target == null) return;
+            if (Disposed || target == null || level == null || level.Disposing) return;
             if (_runningTarget == target) return;
             var status = GetAbilityTargetStatus(target);
             if (status == null) return;

@@ -324,6 +324,7 @@ namespace GameCore.Common.Game.Abilities
         {
             if (Disposed) return;
             if (_carrier.level != null) Stop();
+            ResetFirstTrigger();
             _tails.Dispose();
             foreach (var ability in _abilities) ability.Dispose();
             Disposed = true;
