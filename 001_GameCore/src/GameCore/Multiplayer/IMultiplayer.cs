@@ -8,7 +8,7 @@ namespace GameCore.Multiplayer
 	/// </summary>
 	public interface IMultiplayer : IDisposable
 	{
-		void Connect(long userId, bool reconnect);
+		void Connect(long userId, bool reconnect = false);
 		void JoinLobby(string token, long userId, string username, int characterId, int league, int level, int skillLevel);
 		void LeaveRoom();
 		void PlayerReady();

@@ -489,9 +489,9 @@ namespace GameCore.Multiplayer
 
                     PopupManager.Instance.InitializeErrorDialog(
                         PopupType.ErrorOfBreakConnection,
-                        buttonText: titleText,
+                        customButtonLabel: titleText,
                         priority: PriorityOfPopupDialog.ErrorDialog,
-                        buttonClickCallback: () =>
+                        action: () =>
                         {
                             MultiplayerCarrier.instance.SwitchToOffline();
                             // Read by the loop after its next wait, so the loop stops
@@ -759,7 +759,7 @@ namespace GameCore.Multiplayer
             {
                 PopupManager.Instance.InitializeErrorDialog(
                     PopupType.ErrorOfReloadServer,
-                    description: msg,
+                    customDescriptionLabel: msg,
                     priority: PriorityOfPopupDialog.ErrorDialog);
             }
         }
