@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GameCore.Common.AudioSystem;
 using GameCore.Data;
+using ProfileModel = GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;
 using GameCore.Tools;
 using GameCore.UI.Common;
@@ -125,7 +126,7 @@ namespace GameCore.UI.CharacterSelection
 								InitializeDialog<UI.Common.UIOtherProgressResearch>
 									(PopupManager.PopupDialogs.PopupType.Unique
 									, PopupManager.PriorityOfPopupDialog.Normal
-									, data: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
+									, dto: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
 											{
 												NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterSkillUpgradeType,
 													_character.Id, time * 60, skillLevelUpgrage.Silver),
@@ -160,7 +161,7 @@ namespace GameCore.UI.CharacterSelection
 							InitializeDialog<global::GameCore.UI.Common.UIOtherProgressResearch>
 								(PopupManager.PopupDialogs.PopupType.Unique
 								, PopupManager.PriorityOfPopupDialog.Normal
-								, data: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
+								, dto: new PopupManager.PopupDialogs.DTO.OtherProgressResearchDTO
 									    {
 										    NextUpgrade = ProfileModel.Upgrade.Create(UpgradeType.CharacterSkillUpgradeType,
 											    _character.Id, time*60, skillLevelUpgrage.Silver),
