@@ -75,7 +75,7 @@ namespace GameCore.Multiplayer
                 aiRole = currentChar.Role != Role.Maniac ? AIRole.SURV : AIRole.FAKE
             };
 
-            List<IItemSlot> items = currentChar.Inventory.GetAll();
+            ICollection<IItemSlot> items = currentChar.Inventory.GetAll();
             foreach (var iSlot in items)
             {
                 IItem item = iSlot.Object.value;
@@ -157,7 +157,7 @@ namespace GameCore.Multiplayer
             // The item list is cleared first so that slots from the online entry are not
             // duplicated.
             _currentPlayer.items.Clear();
-            List<IItemSlot> items = currentChar.Inventory.GetAll();
+            ICollection<IItemSlot> items = currentChar.Inventory.GetAll();
             foreach (var iSlot in items)
             {
                 IItem item = iSlot.Object.value;

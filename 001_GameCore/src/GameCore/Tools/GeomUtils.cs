@@ -14,6 +14,14 @@ namespace GameCore.Tools
   /// </summary>
   public static class GeomUtils
   {
+    /// <summary>
+    /// Project layers that code sets by number (the user layers run from 8 to 31).
+    /// </summary>
+    public enum CollisionLayers
+    {
+      pathfindingObstacle = 31,
+    }
+
     public static Vector3 Convert2DToTopDown(this Point input, float y = 0.0f)
     {
       // An empty point maps to the world origin rather than to its stored coordinates.

@@ -3,6 +3,7 @@ using GameCore.Common;
 using GameCore.Common.AudioSystem;
 using GameCore.Common.Game.Items;
 using Galvaro.Tools;
+using ResourceCollection;
 using UnityEngine;
 
 namespace GameCore.UI.Map.Abilities
@@ -100,6 +101,28 @@ namespace GameCore.UI.Map.Abilities
 
         private void Update()
         {
+        }
+
+        /// <summary>
+        /// Shows the item of the slot: its icon and quality back, its count (hidden when unlimited) and
+        /// its cooldown; an empty slot is cleared.
+        /// </summary>
+        private void Fill(BaseItem newItem)
+        {
+            Clear();
+            if (newItem == null)
+            {
+                return;
+            }
+            item = newItem;
+            backFrame.alpha = 1f;
+            back.sprite2D = MainResourcesCollection.GetItem_BackGround(newItem.level, newItem.item.role);
+            back.SetActiveSafe(true);
+            icon.sprite2D = MainResourcesCollection.GetItem_Icon(newItem.item);
+            button.SetActiveSafe(true);
+            amount.SetActiveSafe(!newItem.unlimited.value);
+            newItem.count.Bind(Fill).AddTo(tails);
+            newItem.GetCooldown.Bind(Fill).AddTo(tails);
         }
 
         private void Fill(float val)

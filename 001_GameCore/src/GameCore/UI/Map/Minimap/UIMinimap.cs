@@ -178,7 +178,7 @@ namespace GameCore.UI.Map.Minimap
                         MoveController mc = LevelController.instance.characterController;
                         // direction holds the value set by the binding above, which runs before
                         // this line if the cell gives a value at once.
-                        AudioManager.PlayInPseudo3D(sound, mc.transform, direction: direction, playTime: playTime);
+                        AudioManager.PlayInPseudo3D(sound, mc.transform, direction, notification.GetDistanceCell(_player).value);
                     }
 
                     notification.GetDistanceCell(_player).Bind(dist =>
