@@ -125,14 +125,14 @@ namespace Player
 
         /// <summary>
         /// A screen as its prefab makes it: a copy of the (blank) prefab under the camera, with the screen's
-        /// component; pop-ups start hidden.
+        /// component. Screens start hidden (they wake when the panel pool first shows them, once the profile is
+        /// there), but for those the pool never switches.
         /// </summary>
         static void Screen(Transform camera, Type type)
         {
             var go = (GameObject) Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/" + type.Name), camera);
             go.name = type.Name;
-            if (typeof(IUIPopUpWindow).IsAssignableFrom(type))
-                go.SetActive(false);
+            go.SetActive(Array.IndexOf(PanelPool.not_deactivate, type) >= 0);
             Fill(go.AddComponent(type));
         }
 
