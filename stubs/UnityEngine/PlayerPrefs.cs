@@ -101,10 +101,11 @@ namespace UnityEngine
             return GetString(key, "");
         }
 
+        /// <summary>A null default comes back as "", as from Unity's native side.</summary>
         public static string GetString(string key, string defaultValue)
         {
             string s;
-            return TryGet(key, 's', out s) ? s : defaultValue;
+            return TryGet(key, 's', out s) ? s : defaultValue ?? "";
         }
 
         public static bool HasKey(string key)
