@@ -46,6 +46,7 @@ namespace Player
                 }
                 if (commands == 0)
                     Show();
+                Application.Quit();
             }
             Directory.Delete(device, true);
             return 0;
