@@ -185,6 +185,12 @@ namespace GameCore.Common
             StartCoroutine(Load());
         }
 
+        void OnDestroy()
+        {
+            if (_instance == this)
+                GameIsLoaded = false;
+        }
+
         /// <summary>
         /// The start after the main scene has woken: sprites, pop-ups and screens are loaded, the
         /// device logs in, and once the profile has come the main menu is shown (or the match the
