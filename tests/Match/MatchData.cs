@@ -5,6 +5,11 @@ using GameCore.Net.Rest;
 using GameSimulation.Utils;
 using Google.Protobuf;
 using ServerGame = GameCore.Net.Rest.Server.Game;
+using Xunit;
+
+// A match reads the process-wide Config.Inst (and keeps some costs from it for the process), so no two tests
+// may change it at the same time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Game.Tests.Match
 {
@@ -23,16 +28,17 @@ namespace Game.Tests.Match
             for (var id = 1; id <= 6; id++)
                 config.Characters.Add(id, Character(GameConfig.Types.CharacterRole.Survivor, new Dictionary<CharacterPropertyEnum, float>
                 {
-                    { CharacterPropertyEnum.speed, 3.5f }, { CharacterPropertyEnum.free, 1 }, { CharacterPropertyEnum.open_gate, 1 },
-                    { CharacterPropertyEnum.unlock, 1 }, { CharacterPropertyEnum.repair, 1 }, { CharacterPropertyEnum.heal, 1 },
+                    { CharacterPropertyEnum.speed, 3.5f }, { CharacterPropertyEnum.free, 4 }, { CharacterPropertyEnum.open_gate, 1 },
+                    { CharacterPropertyEnum.unlock, 1 }, { CharacterPropertyEnum.repair, 1 }, { CharacterPropertyEnum.heal, 2 },
                     { CharacterPropertyEnum.heal_self, 0.5f }, { CharacterPropertyEnum.adrenaline_speed, 1.5f },
-                    { CharacterPropertyEnum.death_time, 30 }, { CharacterPropertyEnum.vision_distance, 15 },
+                    { CharacterPropertyEnum.death_time, 60 }, { CharacterPropertyEnum.vision_distance, 15 },
                     { CharacterPropertyEnum.scream_fear_chance, 0.05f }, { CharacterPropertyEnum.scream_pain_chance, 0.1f }
                 }));
             for (var id = 101; id <= 102; id++)
                 config.Characters.Add(id, Character(GameConfig.Types.CharacterRole.Maniac, new Dictionary<CharacterPropertyEnum, float>
                 {
-                    { CharacterPropertyEnum.speed, 4f }, { CharacterPropertyEnum.break_door, 1 }, { CharacterPropertyEnum.vision_distance, 15 }
+                    { CharacterPropertyEnum.speed, 4f }, { CharacterPropertyEnum.break_door, 1 }, { CharacterPropertyEnum.vision_distance, 15 },
+                    { CharacterPropertyEnum.AttackCooldown, 1 }
                 }));
             return config;
         }

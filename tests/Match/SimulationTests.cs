@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using GameCore.Common.Game.Abilities;
 using GameCore.Common.Game.Controller.AI;
 using GameCore.Common.Game.Stats;
 using GameCore.Data;
@@ -15,7 +17,7 @@ namespace Game.Tests.Match
     /// <summary>
     /// An offline match as OfflineMultiplayer runs it: one player and four bots in a room on a map
     /// of Resources, started with the map's level file and walk graph, ticked until the player's
-    /// match ends.
+    /// match ends. The player repairs generators until the maniac bot catches it.
     /// </summary>
     [Collection("Match")]
     public class SimulationTests
@@ -85,27 +87,33 @@ namespace Game.Tests.Match
             Assert.Equal(7, level.generators.Count);
             Assert.True(level.players.Where(p => p != player).All(p => p.IsBot));
 
-            var wounded = false;
-            var locked = false;
+            var states = new List<PlayerState>();
+            player.state.ListenUpdates(states.Add);
+            var repair = player.PlayerAbilities.GetAbility<Repair>();
             var repaired = 0f;
             while (end == null && clock < MaxMinutes * 60 * 1000)
             {
                 clock += TickMilliseconds;
+                if (clock % 1000 == 0) RepairNearestGenerator(simulation, player, repair);
                 simulation.Tick();
-                wounded |= player.state.value == PlayerState.Wounded;
-                locked |= player.state.value == PlayerState.Locked;
                 repaired = level.generators.Sum(g => g.repairProgress.value);
                 if (clock % 10000 == 0)
                     _output.WriteLine("{0} s: {1}", clock / 1000, string.Join(", ", level.players.Select(p => p.playerData.username + " " + p.state.value + " " + p.aiAction.value + " at " + p.position.value)));
             }
-            _output.WriteLine("generators repaired: {0}, player wounded: {1}, locked: {2}", repaired, wounded, locked);
+            _output.WriteLine("generators repaired: {0}, the player's states: {1}; end: {2}", repaired, string.Join(", ", states), end);
 
             Assert.NotNull(end);
             Assert.False(end.Win);
             Assert.Equal((int)EndGameReason.Dead, end.Reason);
-            Assert.True(wounded);
-            Assert.True(locked);
+            Assert.Contains(PlayerState.Wounded, states);
+            Assert.Contains(PlayerState.Stunned, states);
+            Assert.Contains(PlayerState.Locked, states);
+            Assert.Equal(PlayerState.Dead, states.Last());
             Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, end.Stats.Keys.OrderBy(k => k));
+            Assert.True(repaired > 0);
+            Assert.True(end.Stats[(int)PlayerStat.SurvivorRepair].Exp > 0);
+            Assert.Equal(Math.Min(50, end.Stats.Sum(s => s.Value.Gold)), end.Gold);
+            Assert.Equal(end.Stats.Sum(s => s.Value.Exp) / 2, end.Silver);
             var result = Assert.Single(host.Results);
             Assert.Equal(UserId, result.UserId);
             Assert.Equal(end.Gold, result.Gold);
@@ -114,6 +122,20 @@ namespace Game.Tests.Match
 
             simulation.Dispose();
             Assert.True(timerStopped);
+        }
+
+        /// <summary>
+        /// What the player does, as its client would have it do (a tap on a generator): while it may
+        /// act and is neither repairing nor on its way, it walks to the nearest generator not yet
+        /// repaired to repair it.
+        /// </summary>
+        private static void RepairNearestGenerator(Simulation simulation, PlayerObject player, Repair repair)
+        {
+            if (player.startTimer.value > 0 || !player.CheckState(PlayerState.Normal, PlayerState.Adrenaline, PlayerState.Wounded)) return;
+            if (player.PlayerAbilities.CurrentAbility.value == repair || player.PlayerMovement.followingPath) return;
+
+            var generator = simulation.level.generators.Where(g => !g.repaired.value).OrderBy(g => g.Distance(player)).FirstOrDefault();
+            if (generator != null) player.PlayerMovement.Input(repair, generator);
         }
     }
 }

@@ -152,8 +152,8 @@ namespace GameCore.Data.MapObjects
 
         public void RemoveActor(PlayerObject player, CharacterPropertyEnum property)
         {
-            var actorGroup = this._actorsCollection.GetAbilityActors(property);
-            // When no group exists yet, nothing happens and OnActorRemoved is not called.
+            var actorGroup = this._actorsCollection?.GetAbilityActors(property);
+            // When no group exists yet (or the instance is disposed), nothing happens and OnActorRemoved is not called.
             if (actorGroup != null)
             {
                 actorGroup.RemoveActor(player);
