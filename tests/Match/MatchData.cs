@@ -5,11 +5,6 @@ using GameCore.Net.Rest;
 using GameSimulation.Utils;
 using Google.Protobuf;
 using ServerGame = GameCore.Net.Rest.Server.Game;
-using Xunit;
-
-// A match reads the process-wide Config.Inst (and keeps some costs from it for the process), so no two tests
-// may change it at the same time.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Game.Tests.Match
 {
