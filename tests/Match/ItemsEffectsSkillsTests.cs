@@ -20,25 +20,6 @@ namespace Game.Tests.Match
         const int ManiacId = 101;
         const int EnergyDrinkId = 4;
 
-        class ServerLevel : Level
-        {
-            public ServerLevel()
-            {
-                timer.tickStream.Listen(delta => scheduler.Update(delta), Priority.Higher);
-            }
-
-            public override bool isServer
-            {
-                get { return true; }
-            }
-
-            public void Run(float seconds)
-            {
-                for (var ticks = (int) (seconds * 10 + 0.5f); ticks > 0; ticks--)
-                    timer.tickStream.Send(0.1f);
-            }
-        }
-
         public ItemsEffectsSkillsTests()
         {
             var config = new GameConfig();
