@@ -23,6 +23,7 @@ namespace Game.Tests.Server
     /// their JoinLobby event. The lobby's own threads match them (a pass a second); the waits that take
     /// seconds are sent on the lobby's timer.
     /// </summary>
+    [Collection("Match")]
     public class MatchmakingPluginTests : IDisposable
     {
         const int Survivor = 1;
@@ -101,7 +102,7 @@ namespace Game.Tests.Server
             TheLobby.Timer.tickStream.Send(seconds);
         }
 
-        static bool WaitFor(Func<bool> condition, float seconds)
+        internal static bool WaitFor(Func<bool> condition, float seconds)
         {
             var end = DateTime.UtcNow.AddSeconds(seconds);
             while (!condition())

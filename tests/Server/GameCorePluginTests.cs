@@ -1,0 +1,88 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using ExitGames.Client.Photon;
+using Game.Tests.Match;
+using GameCore.Data;
+using GameCore.Multiplayer;
+using GameSimulation.Core;
+using Google.Protobuf;
+using UnityEngine;
+using Xunit;
+using GameConfig = GameCore.Net.Rest.GameConfig;
+using StateCharacter = GameCore.Net.Rest.Server.StateCharacter;
+using StateUser = GameCore.Net.Rest.Server.StateUser;
+using Lobby = GameSimulation.Core.Lobby.Lobby;
+
+namespace Game.Tests.Server
+{
+    /// <summary>
+    /// A match as the Photon server runs it: the lobby (MatchmakingPlugin) makes a room of the player and bots,
+    /// the player's actor joins the match room (GameCorePlugin) with its token and sends ready, and the
+    /// plugin's Simulation, ticked by the plugin's own timer, runs the match until the player ends it.
+    /// </summary>
+    [Collection("Match")]
+    public class GameCorePluginTests
+    {
+        const long UserId = 8001;
+        const int Maniac = 101;
+        const byte PlayerReady = 101;
+        const byte EndGame = 105;
+        const byte EndGameMessageCode = 3;
+
+        static PluginActor Join(string roomName, string plugin, Hashtable properties, ConcurrentQueue<Tuple<byte, byte[]>> events)
+        {
+            PluginActor actor;
+            Assert.Equal(0, PhotonServer.JoinOrCreateRoom(roomName, new RoomOptions { Plugins = new[] { plugin }, PlayerTtl = 1000, EmptyRoomTtl = 0 },
+                UserId.ToString(), properties, (to, code, content, sender) => events.Enqueue(Tuple.Create(code, (byte[]) content)), out actor));
+            return actor;
+        }
+
+        [Fact]
+        public void APlayerAndTheLobbysBots_PlayAMatchInTheRoomOfGameCorePlugin_UntilThePlayerEndsIt()
+        {
+            Config.IsOfflineSimulation = false;
+            Config.BotsOff = false;
+            // The lobby's survivor bots carry items of these ids.
+            var config = MatchData.MakeConfig();
+            foreach (var itemId in new[] { 2, 3, 4, 5, 7, 8 })
+            {
+                config.Items[itemId] = new GameConfig.Types.Item { Name = "EnergyDrink", Role = GameConfig.Types.CharacterRole.Survivor, Ready = true };
+                for (var level = 1; level <= 15; level++)
+                    config.Items[itemId].Levels[level] = new GameConfig.Types.ItemLevel { Duration = 5, Cooldown = 10, Param1 = 50 };
+            }
+            Config.Inst.OnSync(config);
+            Lobby.AllowBots = true;
+            new GameObject("Usernames").AddComponent<Usernames>().names = new[] { "Bot" };
+            UsersStatesCache.Inst.Set(UserId, new StateUser
+            {
+                Id = UserId, Name = "Player", Characters = { { Maniac, new StateCharacter { Id = Maniac, Level = 1 } } }
+            });
+
+            var lobbyEvents = new ConcurrentQueue<Tuple<byte, byte[]>>();
+            var lobbyName = "Lobby-" + Guid.NewGuid().ToString("N");
+            var inLobby = Join(lobbyName, "MatchmakingPlugin", new Hashtable(), lobbyEvents);
+            PhotonServer.RaiseEvent(inLobby, 3, new JoinLobby { Token = "token", CharacterId = Maniac, Build = 1 }.ToByteArray());
+            var timer = ((MatchmakingPlugin) PhotonServer.FindPlugin(lobbyName)).Lobby.Timer;
+            timer.tickStream.Send(10);
+            timer.tickStream.Send(2);
+            Assert.True(MatchmakingPluginTests.WaitFor(() => lobbyEvents.Any(e => e.Item1 == 2), 2), string.Join(",", lobbyEvents.Select(e => e.Item1)));
+            var join = JoinRoom.Parser.ParseFrom(lobbyEvents.First(e => e.Item1 == 2).Item2);
+            Lobby.AllowBots = false;
+            PhotonServer.LeaveRoom(inLobby, false);
+
+            var matchEvents = new ConcurrentQueue<Tuple<byte, byte[]>>();
+            var inMatch = Join(join.RoomId, "GameCorePlugin", new Hashtable { { "token", join.Token } }, matchEvents);
+            PhotonServer.RaiseEvent(inMatch, PlayerReady, null);
+            // The match runs: the state of the level (event 1), then its updates (event 2) tick by tick.
+            Assert.True(MatchmakingPluginTests.WaitFor(() => matchEvents.Any(e => e.Item1 == 1) && matchEvents.Count(e => e.Item1 == 2) >= 10, 5));
+            PhotonServer.RaiseEvent(inMatch, EndGame, null);
+
+            Assert.True(MatchmakingPluginTests.WaitFor(() => matchEvents.Any(e => e.Item1 == EndGameMessageCode), 5));
+            var end = EndGameMessage.Parser.ParseFrom(matchEvents.First(e => e.Item1 == EndGameMessageCode).Item2);
+            Assert.False(end.Win);
+            Assert.Equal((int) EndGameReason.PlayerLeft, end.Reason);
+            PhotonServer.LeaveRoom(inMatch, false);
+        }
+    }
+}
