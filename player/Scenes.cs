@@ -14,7 +14,10 @@ using GameCore.UI.CharacterSelection;
 using GameCore.UI.Common;
 using GameCore.UI.Lobby;
 using GameCore.UI.MainMenu;
+using GameCore.UI.LevelUp;
 using GameCore.UI.Map;
+using GameCore.UI.PlayerProfile;
+using GameCore.UI.Shop.LimitOffer;
 using GameCore.UI.Prefab;
 using GameCore.UI.Rewards;
 using GameCore.UI.Shop;
@@ -56,6 +59,18 @@ namespace Player
             typeof(UIShop), typeof(UIWorkShop), typeof(UILobby), typeof(UILoadingScreen), typeof(UIPrepareToStart),
             typeof(UIMap), typeof(UIConnectionMessage), typeof(UISpecialOffer), typeof(UILogList), typeof(AdsController),
             typeof(UIRewards), typeof(UIBlocker), typeof(UIInternetConnectionError),
+        };
+
+        /// <summary>
+        /// The unique pop-up dialogs PopupManager loads by name (its prefab list), each prefab with its dialog.
+        /// </summary>
+        static readonly Type[] Popups =
+        {
+            typeof(UIPlayerProfile), typeof(UIHelp), typeof(UIHelpReference), typeof(UIRateUs), typeof(UIFeedback),
+            typeof(UIPremiumPopup), typeof(UILimitOffer), typeof(UISpecialOffer_Stock), typeof(UIDialog_BuyGold),
+            typeof(UIDialog_NeedGold), typeof(UIDialog_NeedSilver), typeof(UIUnlockPopup), typeof(UILevelUp_Character),
+            typeof(UIOtherProgressResearch), typeof(UISpeedLevelUp), typeof(UISpeedSkillUp), typeof(UISpeedItemUp),
+            typeof(UISpeedMachineUp), typeof(UIWorkShop_ItemInfo), typeof(UIWorkShop_UpgradeMachine),
         };
 
         /// <summary>
@@ -115,6 +130,14 @@ namespace Player
             Set(popupManager, "standByScreenName", "StandbyScreen");
             Set(popupManager, "errorDialogName", "ErrorDialog");
             Set(popupManager, "simpleDialogTypeOneName", "SimpleDialog");
+            var popupNames = new List<string> { "SettingsAndroid" };
+            Resources.RegisterPrefab("Prefabs/UI/Popups/Unique/SettingsAndroid", typeof(UISettings));
+            foreach (var popup in Popups)
+            {
+                popupNames.Add(popup.Name);
+                Resources.RegisterPrefab("Prefabs/UI/Popups/Unique/" + popup.Name, popup);
+            }
+            Set(popupManager, "prefabsOfUniquePopupDialogsNames", popupNames);
             Fill(popupManager);
             Fill(Make<UIDialogs>(camera, "Dialogs"));
             Fill(Make<TooltipManager>(camera, "Tooltips"));

@@ -68,13 +68,15 @@ namespace UnityEngine
             LogException(exception, null);
         }
 
-        /// <summary>The exception's type and message and where it was thrown, on one line.</summary>
+        /// <summary>The exception's type and message and where it was thrown, on one line (the whole stack
+        /// when the environment variable UNITY_STACKTRACE is set).</summary>
         public static void LogException(Exception exception, Object context)
         {
             string where = "";
             if (exception.StackTrace != null)
             {
-                string first = exception.StackTrace.TrimStart().Split('\n')[0].Trim();
+                string first = System.Environment.GetEnvironmentVariable("UNITY_STACKTRACE") != null
+                    ? exception.ToString() : exception.StackTrace.TrimStart().Split('\n')[0].Trim();
                 where = " (" + first + ")";
             }
             string on = (object)context == null ? "" : " [" + context.GetType().Name + "]";

@@ -17,6 +17,7 @@ namespace UnityEngine
         internal int m_SceneHandle;
         internal bool m_IsPlaceholder;
         internal bool m_IsAsset;
+        internal bool m_OwnComponentsOnly;
 
         public GameObject() : this("New Game Object")
         {
@@ -190,7 +191,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             Component found = FindOwn(type);
-            if ((object)found == null && m_IsPlaceholder && IsConcreteComponent(type))
+            if ((object)found == null && m_IsPlaceholder && !m_OwnComponentsOnly && IsConcreteComponent(type))
                 found = Placeholders.AddFilled(this, type);
             return found;
         }

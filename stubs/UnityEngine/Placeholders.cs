@@ -181,5 +181,23 @@ namespace UnityEngine
             go.MakeAsset();
             return go;
         }
+
+        /// <summary>A placeholder prefab that carries the given components (filled) and answers GetComponent with
+        /// those alone; its copies are live placeholders.</summary>
+        internal static GameObject MakePrefab(string name, Type[] components)
+        {
+            GameObject go = MakePrefab(name);
+            SceneManagement.Scene scene = SceneManagement.SceneManager.GetActiveScene();
+            HashSet<GameObject> before = new HashSet<GameObject>(scene.GetRootGameObjects());
+            foreach (Type t in components)
+                AddFilled(go, t);
+            foreach (GameObject made in scene.GetRootGameObjects())
+            {
+                if (!before.Contains(made))
+                    made.transform.SetParent(go.transform, false);
+            }
+            go.m_OwnComponentsOnly = true;
+            return go;
+        }
     }
 }

@@ -3,6 +3,8 @@
 // with the extension .txt, .json, .bytes or none, the path matched without regard to case as Unity does; an
 // absent TextAsset is null. The art is not shipped: any other asset (GameObject prefab, Sprite, Texture2D,
 // Material, AudioClip, a ScriptableObject, ...) is a blank placeholder, the same object for the same path.
+// RegisterPrefab is a stand-in-only call the start makes in place of a prefab file: the prefab at that path
+// carries the given components, and only those answer GetComponent on it (its copies are live placeholders).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,6 +15,13 @@ namespace UnityEngine
     {
         static readonly string[] s_TextExtensions = { ".txt", ".json", ".bytes", "" };
         static readonly Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+        static readonly Dictionary<string, Type[]> s_Prefabs = new Dictionary<string, Type[]>();
+
+        /// <summary>Stand-in only: the prefab at the path carries these components (the start's scene data).</summary>
+        public static void RegisterPrefab(string path, params Type[] components)
+        {
+            s_Prefabs[path.ToLowerInvariant()] = components;
+        }
 
         /// <summary>The folder the assets are read from.</summary>
         public static string Folder
@@ -56,6 +65,9 @@ namespace UnityEngine
                 return null;
             }
             string name = Path.GetFileName(path);
+            Type[] components;
+            if (type == typeof(GameObject) && s_Prefabs.TryGetValue(path.ToLowerInvariant(), out components))
+                return Placeholders.MakePrefab(name, components);
             if (type == typeof(GameObject))
                 return Placeholders.MakePrefab(name);
             return Placeholders.BlankAsset(type, name);

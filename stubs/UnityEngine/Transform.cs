@@ -87,8 +87,11 @@ namespace UnityEngine
             Lifecycle.HierarchyActivationChanged(gameObject, wasActive);
         }
 
+        /// <summary>On a blank placeholder, missing children up to the index are made as placeholder children.</summary>
         public Transform GetChild(int index)
         {
+            while (index >= m_Children.Count && index >= 0 && gameObject.m_IsPlaceholder)
+                Placeholders.MakeGameObject("Child" + m_Children.Count).transform.SetParent(this, false);
             if (index < 0 || index >= m_Children.Count)
                 throw new UnityException("Transform child out of bounds");
             return m_Children[index];

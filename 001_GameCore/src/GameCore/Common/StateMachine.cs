@@ -202,7 +202,8 @@ namespace GameCore.Common
             yield return PopupManager.Instance.LoadPrefabsAsync(progress => UILoader.SetStage(UILoader.Stages.LoadingPopupsPrefabs, progress));
             yield return PrefabsLoader.Inst.LoadMenuPrefabs(progress => UILoader.SetStage(UILoader.Stages.LoadingPrefabs, progress * 0.5f));
             yield return PrefabsLoader.Inst.LoadGamePrefabs(progress => UILoader.SetStage(UILoader.Stages.LoadingPrefabs, 0.5f + progress * 0.5f));
-            panel_pool.RegisterAll(FindObjectOfType<UIRoot>().transform.Find("Camera").gameObject);
+            var screens = FindObjectOfType<UIRoot>().transform.Find("Camera");
+            panel_pool.RegisterAll(screens.gameObject);
 
             UILoader.SetStage(UILoader.Stages.WaitingProfile);
             SocialPlatformsController.Init();
@@ -213,6 +214,12 @@ namespace GameCore.Common
 
             UpgradesController.Inst.Init();
             Statistic.SetSubscriptions();
+            // The screens bind to the profile when they wake, so they wake now; the state then shows its own.
+            foreach (Transform screen in screens)
+            {
+                if (screen.GetComponent<IUIRootNode>() != null)
+                    screen.gameObject.SetActive(true);
+            }
             GameIsLoaded = true;
 
             if (!RejoinMatch())
