@@ -111,7 +111,7 @@ namespace Player
         /// <summary>
         /// The object at a path as "show" prints it (from the UI camera), or null; nothing is made on the way.
         /// </summary>
-        static GameObject Find(string path)
+        public static GameObject Find(string path)
         {
             var t = Scenes.UICamera;
             foreach (var name in path.Split('/'))

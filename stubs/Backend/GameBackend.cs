@@ -32,6 +32,11 @@ namespace Backend
 
         public int Port { get; private set; }
 
+        /// <summary>
+        /// The lines printed so far, one a request, for a test to read (lock it while reading).
+        /// </summary>
+        public readonly System.Collections.Generic.List<string> Log = new System.Collections.Generic.List<string>();
+
         GameBackend(int port, string dataFile)
         {
             _state = new BackendState(dataFile ?? DefaultDataFile);
@@ -141,6 +146,8 @@ namespace Backend
             if (answer.Error != 0)
                 line += " -> error " + answer.Error + " (" + answer.Descript + ")";
             Console.WriteLine(line);
+            lock (Log)
+                Log.Add(line);
 
             var bytes = answer.ToByteArray();
             context.Response.StatusCode = 200;

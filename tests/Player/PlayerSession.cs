@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Backend;
+using GameCore.Data;
+using Player;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests.Player
+{
+    /// <summary>
+    /// The client as the player starts it (the scenes of player/, the backend stand-in in this process), booted to
+    /// the main menu, with the player's commands: click, type and tick by object path.
+    /// </summary>
+    public class PlayerSession : IDisposable
+    {
+        readonly string _dir = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
+        public readonly GameBackend Backend = GameBackend.Start();
+
+        public PlayerSession()
+        {
+            PlayerLoop.Reset();
+            // A profile that an earlier test synced in this process ends, as the app's quit ends it.
+            (Profile.Inst.value as Profile)?.Dispose();
+            Application.SetPersistentDataPath(_dir);
+            Scenes.Register(Backend.Url);
+            SceneManager.LoadScene(Scenes.First);
+            Assert.True(RunUntil(Scenes.LoaderDone, 120f), "the loader has not ended");
+        }
+
+        public void Dispose()
+        {
+            PlayerLoop.Reset();
+            Backend.Stop();
+            Application.SetPersistentDataPath(null);
+            if (Directory.Exists(_dir)) Directory.Delete(_dir, true);
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds; the REST calls are real HTTP, so each frame waits a little.
+        /// </summary>
+        public static bool RunUntil(Func<bool> until, float seconds)
+        {
+            return PlayerLoop.RunUntil(() =>
+            {
+                if (until())
+                    return true;
+                Thread.Sleep(2);
+                return false;
+            }, seconds, 0.05f);
+        }
+
+        public void Tick(float seconds)
+        {
+            RunUntil(() => false, seconds);
+        }
+
+        public GameObject Find(string path)
+        {
+            var go = global::Player.Program.Find(path);
+            Assert.True(go != null && go.activeInHierarchy, "no active object at " + path);
+            return go;
+        }
+
+        public void Click(string path)
+        {
+            Assert.True(NGUIHost.Click(Find(path)), "nothing to click at " + path);
+            Tick(0.05f);
+        }
+
+        public void Type(string path, string text)
+        {
+            Assert.True(NGUIHost.Type(Find(path), text), "no input at " + path);
+            Tick(0.05f);
+        }
+
+        /// <summary>
+        /// Waits for the backend's log line of a request to the path, and returns it.
+        /// </summary>
+        public string Request(string path, float seconds = 10f)
+        {
+            string line = null;
+            RunUntil(() =>
+            {
+                lock (Backend.Log)
+                    line = Backend.Log.LastOrDefault(l => l.StartsWith("[backend] POST " + path + " "));
+                return line != null;
+            }, seconds);
+            Assert.True(line != null, "no request to " + path);
+            return line;
+        }
+    }
+}
