@@ -104,6 +104,11 @@ namespace Player
             Fill(stateMachine.gameObject.AddComponent<SettingsController>());
 
             var resources = Fill(Make<MainResourcesCollection>(null, "ResourceCollection"));
+            Art(resources.defaultSurvivalsAvatars, 3);
+            Art(resources.defaultManiaksAvatars, 2);
+            Art(resources.uiMapCharacterStatusManiac, 4);
+            Art(resources.uiMapCharacterStatusSurvivor, 6);
+            Art(resources.uiworkbenchIcon, 4);
             Fill(resources.gameObject.AddComponent<ColorCollection>());
             Fill(resources.gameObject.AddComponent<CharcaterDescription>());
             Fill(resources.gameObject.AddComponent<AttributionDescription>());
@@ -172,6 +177,15 @@ namespace Player
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
             return go.transform;
+        }
+
+        /// <summary>
+        /// Fills a list of art that the scene file held with blank sprites.
+        /// </summary>
+        static void Art(List<Sprite> list, int count)
+        {
+            for (var i = 0; i < count; i++)
+                list.Add(Resources.Load<Sprite>("Art/" + i));
         }
 
         /// <summary>
