@@ -2,7 +2,9 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading;
+using GameCore.Common.Game.Multiplayer;
 using GameCore.Data;
+using GameCore.Tools;
 using UnityEngine;
 
 namespace GameSimulation.Core
@@ -10,26 +12,21 @@ namespace GameSimulation.Core
     /// <summary>
     /// The Photon plugin of a match room (the room the lobby made, by its id): it runs the room's match in a
     /// Simulation ticked by a timer, joins each actor by its room token, and passes the players' events to
-    /// the match. Events are queued and taken by the Simulation at the start of each tick.
+    /// the match. Events are queued and taken by the Simulation at the start of each tick. The ticks are the
+    /// server's timer, and the match's clock is the server's clock.
     /// </summary>
     public class GameCorePlugin : PluginGameHost, IRoomPlugin
     {
         private const int TickMilliseconds = 50;
 
-        // Client events of the match; the inputs are what PlayerRelay.SendInput sends.
+        // Client events of the match, as PhotonMultiplayer sends them; the inputs are PlayerRelay's.
         private const byte PlayerReadyCode = 101;
-        private const byte MoveInputCode = 102;
-        private const byte UseAbilityInputCode = 103;
-        private const byte CancelAbilityInputCode = 104;
         private const byte EndGameCode = 105;
-        private const byte InspectPlayerInputCode = 106;
         private const byte ForceUpdateCode = 107;
-        private const byte EmotionInputCode = 108;
 
         private readonly object _sync = new object();
         private readonly ConcurrentQueue<Action> _messages = new ConcurrentQueue<Action>();
         private Simulation _simulation;
-        private Timer _timer;
         private bool _starting;
 
         public void OnCreate(IPluginHost room)
@@ -44,13 +41,15 @@ namespace GameSimulation.Core
             }
 
             var map = _simulation.Map;
-            _timer = new Timer(Tick);
-            _simulation.StartGame(_timer, timer => ((Timer) timer).Dispose(), FetchMessages,
-                JsonUtility.FromJson<LevelData>(Resources.Load<TextAsset>("Config/" + map).text),
-                Resources.Load<TextAsset>("Config/" + map + "-graph").bytes,
-                Resources.Load<TextAsset>("Config/" + map + "-graph-settings").text,
-                !Config.BotsOff, false);
-            _timer.Change(0, TickMilliseconds);
+            lock (_sync)
+            {
+                _simulation.StartGame(room.CreateTimer(Tick, TickMilliseconds, TickMilliseconds), room.StopTimer, FetchMessages,
+                    JsonUtility.FromJson<LevelData>(Resources.Load<TextAsset>("Config/" + map).text),
+                    Resources.Load<TextAsset>("Config/" + map + "-graph").bytes,
+                    Resources.Load<TextAsset>("Config/" + map + "-graph-settings").text,
+                    !Config.BotsOff, false);
+                _simulation.level.timer = new GameTimer(() => room.ServerTime);
+            }
         }
 
         public void OnJoin(PluginActor actor)
@@ -85,19 +84,19 @@ namespace GameSimulation.Core
                 case ForceUpdateCode:
                     _messages.Enqueue(() => _simulation.ForceUpdate(actorNr));
                     break;
-                case MoveInputCode:
+                case PlayerRelay.MoveInputCode:
                     _messages.Enqueue(() => _simulation.GameMoveInput(actorNr, MoveInput.Parser.ParseFrom(bytes)));
                     break;
-                case UseAbilityInputCode:
+                case PlayerRelay.UseAbilityInputCode:
                     _messages.Enqueue(() => _simulation.GameUseAbilityInput(actorNr, UseAbilityInput.Parser.ParseFrom(bytes)));
                     break;
-                case CancelAbilityInputCode:
+                case PlayerRelay.CancelAbilityInputCode:
                     _messages.Enqueue(() => _simulation.GameCancelAbilityInput(actorNr, CancelAbilityInput.Parser.ParseFrom(bytes)));
                     break;
-                case InspectPlayerInputCode:
+                case PlayerRelay.InspectPlayerInputCode:
                     _messages.Enqueue(() => _simulation.GameInpectPlayerInput(actorNr, InspectPlayerInput.Parser.ParseFrom(bytes)));
                     break;
-                case EmotionInputCode:
+                case PlayerRelay.EmotionInputCode:
                     _messages.Enqueue(() => _simulation.GameEmotionInput(actorNr, EmotionInput.Parser.ParseFrom(bytes)));
                     break;
             }
@@ -134,7 +133,7 @@ namespace GameSimulation.Core
                 message();
         }
 
-        private void Tick(object timer)
+        private void Tick()
         {
             // A tick that comes while the previous one still runs is skipped.
             if (!Monitor.TryEnter(_sync))

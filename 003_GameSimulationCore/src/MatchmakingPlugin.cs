@@ -21,7 +21,8 @@ namespace GameSimulation.Core
             Room = room;
             // The bots take the names of the process's username list.
             var nicknames = Usernames.Instance != null ? Usernames.Instance.names.ToList() : new List<string>();
-            Lobby = new Lobby.Lobby(this, new GameTimer(), EnumUtil.GetValues<Map>().ToList(), nicknames);
+            // The lobby's waits run on the server's clock.
+            Lobby = new Lobby.Lobby(this, new GameTimer(() => room.ServerTime), EnumUtil.GetValues<Map>().ToList(), nicknames);
         }
 
         public void OnJoin(PluginActor actor)

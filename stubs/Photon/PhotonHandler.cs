@@ -1,7 +1,8 @@
 // Stand-in for PUN (Photon Unity Networking), as the project customised it: the behaviour that services the
 // connection from the Unity loop. Each frame it takes what the in-process server sent to this client (events
 // and answers to joins, queued from any thread) and hands it on, unless PhotonNetwork.isMessageQueueRunning is
-// off; BeforeSendStream fires sendRate times a second, before the client's outgoing data would be sent.
+// off; BeforeSendStream fires sendRate times a second, before the client's outgoing data would be sent. A paused
+// app services no connection: the server drops it, and the app finds itself disconnected when it comes back.
 using System;
 using System.Collections.Concurrent;
 using UnityEngine;
@@ -63,6 +64,13 @@ public class PhotonHandler : MonoBehaviour
             return;
         _sinceSend %= interval;
         BeforeSendStream.Send();
+    }
+
+    void OnApplicationPause(bool pause)
+    {
+        // In a room the actor stays inactive for the room's PlayerTtl, so the app may rejoin.
+        if (pause && PhotonNetwork.connected)
+            PhotonNetwork.Disconnect();
     }
 
     void OnDestroy()

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using ExitGames.Client.Photon;
 using Game.Tests.Match;
@@ -28,6 +29,7 @@ namespace Game.Tests.Server
         const int Maniac = 101;
         const byte PlayerReady = 101;
         const byte EndGame = 105;
+        const byte ForceUpdate = 107;
         const byte EndGameMessageCode = 3;
 
         static PluginActor Join(string roomName, string plugin, Hashtable properties, ConcurrentQueue<Tuple<byte, byte[]>> events)
@@ -38,8 +40,11 @@ namespace Game.Tests.Server
             return actor;
         }
 
-        [Fact]
-        public void APlayerAndTheLobbysBots_PlayAMatchInTheRoomOfGameCorePlugin_UntilThePlayerEndsIt()
+        /// <summary>
+        /// The lobby's room of the player (a maniac) and four bots: the player's actor joins the lobby, whose
+        /// wait the test passes on the lobby's timer, and is sent to the room.
+        /// </summary>
+        static JoinRoom RoomOfThePlayerAndBots()
         {
             Config.IsOfflineSimulation = false;
             Config.BotsOff = false;
@@ -67,9 +72,15 @@ namespace Game.Tests.Server
             timer.tickStream.Send(10);
             timer.tickStream.Send(2);
             Assert.True(MatchmakingPluginTests.WaitFor(() => lobbyEvents.Any(e => e.Item1 == 2), 2), string.Join(",", lobbyEvents.Select(e => e.Item1)));
-            var join = JoinRoom.Parser.ParseFrom(lobbyEvents.First(e => e.Item1 == 2).Item2);
             Lobby.AllowBots = false;
             PhotonServer.LeaveRoom(inLobby, false);
+            return JoinRoom.Parser.ParseFrom(lobbyEvents.First(e => e.Item1 == 2).Item2);
+        }
+
+        [Fact]
+        public void APlayerAndTheLobbysBots_PlayAMatchInTheRoomOfGameCorePlugin_UntilThePlayerEndsIt()
+        {
+            var join = RoomOfThePlayerAndBots();
 
             var matchEvents = new ConcurrentQueue<Tuple<byte, byte[]>>();
             var inMatch = Join(join.RoomId, "GameCorePlugin", new Hashtable { { "token", join.Token } }, matchEvents);
@@ -83,6 +94,45 @@ namespace Game.Tests.Server
             Assert.False(end.Win);
             Assert.Equal((int) EndGameReason.PlayerLeft, end.Reason);
             PhotonServer.LeaveRoom(inMatch, false);
+        }
+    
+        [Fact]
+        public void AnActorBackInTheRunningMatch_GetsTheStateOfEveryObjectOnForceUpdate()
+        {
+            var join = RoomOfThePlayerAndBots();
+            PhotonServer.ClockByHost = true;
+            try
+            {
+                var events = new ConcurrentQueue<Tuple<byte, byte[]>>();
+                var inMatch = Join(join.RoomId, "GameCorePlugin", new Hashtable { { "token", join.Token } }, events);
+                PhotonServer.RaiseEvent(inMatch, PlayerReady, null);
+                PhotonServer.RunTimers(2000);
+                var start = StartGameMessage.Parser.ParseFrom(events.Single(e => e.Item1 == 1).Item2);
+                var updates = events.Where(e => e.Item1 == 2).Select(e => UpdateStateMessage.Parser.ParseFrom(e.Item2)).ToList();
+                Assert.NotEmpty(updates);
+
+                // The connection drops; the actor comes back within the room's PlayerTtl and asks for the state.
+                PhotonServer.LeaveRoom(inMatch, true);
+                PhotonServer.RunTimers(3000);
+                PluginActor back;
+                Assert.Equal(0, PhotonServer.ReJoinRoom(join.RoomId, UserId.ToString(), (to, code, content, sender) => events.Enqueue(Tuple.Create(code, (byte[]) content)), out back));
+                while (events.TryDequeue(out _))
+                {
+                }
+                PhotonServer.RaiseEvent(back, ForceUpdate, null);
+                PhotonServer.RunTimers(50);
+
+                var forced = events.Where(e => e.Item1 == 2).Select(e => UpdateStateMessage.Parser.ParseFrom(e.Item2)).ToList();
+                // An ordinary update holds what changed; the forced one every object that has a state.
+                var forcedIds = forced.First().UpdatedObjects.Select(info => info.InstanceId).ToList();
+                Assert.True(forcedIds.Count > updates.Skip(2).Max(update => update.UpdatedObjects.Count));
+                Assert.Superset(new HashSet<int>(start.Instances.Where(info => info.Data.Count > 0).Select(info => info.InstanceId)), new HashSet<int>(forcedIds));
+                PhotonServer.LeaveRoom(back, false);
+            }
+            finally
+            {
+                PhotonServer.ClockByHost = false;
+            }
         }
     }
 }

@@ -181,6 +181,29 @@ namespace Game.Tests.Server
         }
 
         [Fact]
+        public void ALoneSurvivor_FoundsAGroupOnceItsWaitsAreOver_ThatBotsFill()
+        {
+            Lobby.AllowBots = true;
+            new GameObject("Usernames").AddComponent<Usernames>().names = new[] { "Bot" };
+            var survivor = Enter(Survivor, 5);
+
+            // 10 s in the queue, 5 s in the priority queue, then a group of its own that waits 5 s for players.
+            Pass(10);
+            Pass(5);
+            Thread.Sleep(1300);
+            Assert.Null(survivor.Join);
+            Pass(5);
+            Pass(2);
+
+            Assert.True(WaitFor(() => survivor.Join != null, 1));
+            var room = Room.GetRoomByRoomId(survivor.Join.RoomId);
+            Assert.Equal(5, room.players.Count);
+            Assert.Single(room.players, player => player.isBot && player.role == Role.Maniac);
+            Assert.Equal(survivor.UserId, room.players.Single(player => !player.isBot).userId);
+            room.Dispose();
+        }
+
+        [Fact]
         public void AnUnfilledGroup_WithoutBots_SendsItsPlayersOffline()
         {
             var maniac = Enter(Maniac, 5);

@@ -2,7 +2,8 @@
 // (PhotonNetwork, or a test's actors): rooms by name, each with the plugin its RoomOptions name, actors that
 // join, leave, stay inactive for the room's PlayerTtl and rejoin, and events from an actor to the room's plugin.
 // An empty room goes after its EmptyRoomTtl. The plugins are called on the caller's thread (or a timer's),
-// never under the server's lock.
+// never under the server's lock. The plugins' timers run on the server's clock (ServerClock), which a host may
+// drive itself (ClockByHost, RunTimers).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -120,6 +121,24 @@ public static class PhotonServer
             }
         }
         Remove(actor);
+    }
+
+    /// <summary>
+    /// While set, the server's clock stands still and the timers made from then on fire only in RunTimers.
+    /// </summary>
+    public static bool ClockByHost
+    {
+        get { return ServerClock.ByHost; }
+        set { ServerClock.ByHost = value; }
+    }
+
+    /// <summary>
+    /// Moves the server's clock on by the milliseconds (ClockByHost), running the plugins' timers that come due
+    /// on the way, on the caller's thread.
+    /// </summary>
+    public static void RunTimers(int milliseconds)
+    {
+        ServerClock.Run(milliseconds);
     }
 
     /// <summary>

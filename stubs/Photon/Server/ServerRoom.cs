@@ -53,4 +53,19 @@ internal class ServerRoom : IPluginHost
         foreach (var actor in targets)
             actor.Receive(actor, eventCode, content, 0);
     }
+
+    public long ServerTime
+    {
+        get { return ServerClock.Now; }
+    }
+
+    public object CreateTimer(Action callback, int dueTimeMs, int intervalMs)
+    {
+        return ServerClock.CreateTimer(callback, dueTimeMs, intervalMs);
+    }
+
+    public void StopTimer(object timer)
+    {
+        ServerClock.StopTimer(timer);
+    }
 }
