@@ -32,10 +32,13 @@ namespace Game.Tests.Server
         const byte ForceUpdate = 107;
         const byte EndGameMessageCode = 3;
 
+        /// <summary>
+        /// Joins as the client does: a match room keeps an actor that went away for 15 s.
+        /// </summary>
         static PluginActor Join(string roomName, string plugin, Hashtable properties, ConcurrentQueue<Tuple<byte, byte[]>> events)
         {
             PluginActor actor;
-            Assert.Equal(0, PhotonServer.JoinOrCreateRoom(roomName, new RoomOptions { Plugins = new[] { plugin }, PlayerTtl = 1000, EmptyRoomTtl = 0 },
+            Assert.Equal(0, PhotonServer.JoinOrCreateRoom(roomName, new RoomOptions { Plugins = new[] { plugin }, PlayerTtl = plugin == "GameCorePlugin" ? 15000 : 1000, EmptyRoomTtl = 0 },
                 UserId.ToString(), properties, (to, code, content, sender) => events.Enqueue(Tuple.Create(code, (byte[]) content)), out actor));
             return actor;
         }

@@ -206,9 +206,15 @@ public static class PhotonServer
         Call(room, () => room.Plugin.OnClose());
     }
 
+    /// <summary>
+    /// Runs the action once the server's clock has moved on by the milliseconds.
+    /// </summary>
     static void After(int milliseconds, Action action)
     {
-        Task.Delay(Math.Max(0, milliseconds)).ContinueWith(done => action());
+        if (ServerClock.ByHost)
+            ServerClock.CreateTimer(action, milliseconds, 0);
+        else
+            Task.Delay(Math.Max(0, milliseconds)).ContinueWith(done => action());
     }
 
     /// <summary>
