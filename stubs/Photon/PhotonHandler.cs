@@ -3,6 +3,7 @@
 // and answers to joins, queued from any thread) and hands it on, unless PhotonNetwork.isMessageQueueRunning is
 // off; BeforeSendStream fires sendRate times a second, before the client's outgoing data would be sent. A paused
 // app services no connection: the server drops it, and the app finds itself disconnected when it comes back.
+// The connection ends with the app (the handler's end).
 using System;
 using System.Collections.Concurrent;
 using UnityEngine;
@@ -75,7 +76,11 @@ public class PhotonHandler : MonoBehaviour
 
     void OnDestroy()
     {
+        // The connection lives with the app.
         if (_sp == this)
+        {
             _sp = null;
+            PhotonNetwork.Disconnect();
+        }
     }
 }
