@@ -1,7 +1,7 @@
 // The start of the client: does the Unity player's part. It starts the backend stand-in in this process, loads the
 // first scene, runs the player loop in real time until the loader ends, then reads commands in place of a touch
 // screen (see README.md, "Start"):
-//   tick <seconds> | show | click <path> | type <path> <text> | quit
+//   tick <seconds> | show | click <path> | type <path> <text> | move <x> <y> | quit
 // With no input it prints "show" once. Each run is a new device (the backend stand-in keeps its users in memory).
 using System;
 using System.Diagnostics;
@@ -13,6 +13,7 @@ using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using Backend;
 using Galvaro.Tools;
 using GameCore.UI.Common;
+using GameCore.UI.Map;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -78,11 +79,41 @@ namespace Player
                         Console.WriteLine("no active input at that path");
                     Run(() => false, Step);
                     break;
+                case "move":
+                    float x, y;
+                    if (parts.Length > 2 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+                        && float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+                    {
+                        if (!Move(x, y))
+                            Console.WriteLine("no joystick on the screen");
+                        Run(() => false, Step);
+                    }
+                    else
+                        Console.WriteLine("usage: move <x> <y>");
+                    break;
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("commands: tick <seconds>, show, click <path>, type <path> <text>, quit");
+                    Console.WriteLine("commands: tick <seconds>, show, click <path>, type <path> <text>, move <x> <y>, quit");
                     break;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// A finger on the match screen's joystick, in place of the touch: pressed and dragged to (x, y) of its radius
+        /// (x to the right, y up, as the drag's screen delta), held until the next move; "move 0 0" lifts it.
+        /// </summary>
+        public static bool Move(float x, float y)
+        {
+            var stick = UnityEngine.Object.FindObjectOfType<UIJoyStick>();
+            if (stick == null || !stick.gameObject.activeInHierarchy)
+                return false;
+            stick.SendMessage("OnPress", false);
+            if (x != 0f || y != 0f)
+            {
+                stick.SendMessage("OnPress", true);
+                stick.SendMessage("OnDrag", new Vector2(x, y) * stick.radius);
             }
             return true;
         }

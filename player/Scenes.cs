@@ -2,12 +2,22 @@
 // with which of the project's components and settings. Missing art is left to the engine stand-in's placeholders.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 using Assets.Scripts.GameCore.UI.PopupManager;
 using GameCore.Common;
+using GameCore.Common.Game;
+using GameCore.Common.Game.Controller;
+using GameCore.Common.Game.Items;
+using GameCore.Common.Game.Objects;
+using GameCore.Data;
+using Particles;
 using GameCore.Common.AudioSystem;
 using GameCore.Data;
 using GameCore.Multiplayer;
+using GameCore.Tools;
+using GameCore.Tools.Physic;
 using GameCore.Net.Rest;
 using GameCore.UI;
 using GameCore.UI.CharacterSelection;
@@ -16,6 +26,8 @@ using GameCore.UI.Lobby;
 using GameCore.UI.MainMenu;
 using GameCore.UI.LevelUp;
 using GameCore.UI.Map;
+using GameCore.UI.Map.Abilities;
+using GameCore.UI.Map.Minimap;
 using GameCore.UI.PlayerProfile;
 using GameCore.UI.Shop.LimitOffer;
 using GameCore.UI.Prefab;
@@ -80,6 +92,11 @@ namespace Player
         {
             SceneManager.RegisterScene(First, BuildFirst);
             SceneManager.RegisterScene(Main, () => BuildMain(apiUrl));
+            foreach (var map in EnumUtil.GetValues<Map>())
+            {
+                var name = map.ToString("G");
+                SceneManager.RegisterScene(name, () => BuildMap(name));
+            }
         }
 
         static void BuildFirst()
@@ -149,6 +166,175 @@ namespace Player
 
             foreach (var screen in Screens)
                 Screen(camera, screen);
+            BuildMatch(camera);
+        }
+
+        // ---- The match (lobby, map scenes, match screen, rewards) ----
+
+        /// <summary>
+        /// The parts of the match screen (UIMap's object) that the views find on it.
+        /// </summary>
+        static readonly Type[] MatchScreenParts =
+        {
+            typeof(PlayerStatusbarManager), typeof(EmotionController), typeof(UIMapEffectsIcons), typeof(UIMapEmotionAnimation),
+            typeof(UIMapImageAnimationCriticalHit), typeof(UIMapNumericAnimation), typeof(UIMapNumericAnimationExp),
+            typeof(UIMapNumericAnimationHit), typeof(UIMapPlayerName), typeof(UIMapTopLine), typeof(UIMapBottomLine), typeof(UIMinimap),
+        };
+
+        /// <summary>
+        /// What the match screens hold in their prefabs and the match's prefabs: the lobby's four survivor places,
+        /// the match screen's parts, the bots' names.
+        /// </summary>
+        static void BuildMatch(Transform camera)
+        {
+            Make<Usernames>(null, "Usernames").names = new[] { "Hunter", "Shadow", "Lucky", "Raven", "Ghost", "Fox", "Mole", "Sparrow" };
+            var lobby = camera.Find("UILobby").GetComponent<UILobby>();
+            for (var i = 0; i < lobby.playerSurvivals.Length; i++)
+                lobby.playerSurvivals[i] = Fill(Make<UILobby_CharAnimator>(lobby.transform, "Survivor" + i));
+            var map = camera.Find("UIMap");
+            foreach (var part in MatchScreenParts)
+                Fill(map.gameObject.AddComponent(part));
+            // The minimap's two alert places, and a colour and an icon for each kind of alert.
+            var minimap = map.GetComponent<UIMinimap>();
+            minimap.actions = new[] { Fill(Make<ArrowAngleDistancer>(map, "Alert0")), Fill(Make<ArrowAngleDistancer>(map, "Alert1")) };
+            minimap.texts = minimap.actions.Select(alert => Make<UILabel>(alert.transform, "Text")).ToArray();
+            foreach (var text in minimap.texts)
+                Make<UI2DSprite>(text.transform, "Ico");
+            foreach (var alert in EnumUtil.GetValues<MinimapEvent>())
+                minimap.colors.Add(Color.white);
+            Art(minimap.icons, EnumUtil.GetValues<MinimapEvent>().Count());
+
+            Fill(Object.FindObjectOfType<MainResourcesCollection>().gameObject.AddComponent<ShadersCollection>());
+
+            // The match's prefabs that PrefabsLoader loads, each with its id: effects, characters, match widgets,
+            // kept in the prefab collection.
+            Make<PrefabCollection>(camera.Find("Prefabs"), "Collection");
+            var loader = Object.FindObjectOfType<PrefabsLoader>();
+            var sparks = GamePrefab(loader, "_effectPrefabNames", "Prefabs/Effects/", "effect_GeneratorNotWorking", typeof(GeneratorEffectsController));
+            sparks.GetComponent<GeneratorEffectsController>().listOfEffects.Add(Make<ParticleSystem>(sparks.transform, "Sparks"));
+            foreach (var effect in new[] { "effect_Explode", "HighEnergyEffect", "effect_HolyWaterFireMain", "Flashbang" })
+                GamePrefab(loader, "_effectPrefabNames", "Prefabs/Effects/", effect);
+            foreach (var view in EnumUtil.GetValues<CharacterViewTypes>())
+            {
+                if (view == CharacterViewTypes.None)
+                    continue;
+                var maniac = (int) view > 100;
+                GamePrefab(loader, maniac ? "_maniacPrefabNames" : "_survivorPrefabNames", maniac ? "Prefabs/Characters/Maniacs/" : "Prefabs/Characters/Survivors/",
+                    view.ToPrefabTag(), typeof(CharacterController), typeof(AnimationController), typeof(Animator), typeof(SkinnedMeshRenderer));
+            }
+            GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "ObjectStatusbarPlayer", typeof(UIStatusBarPlayer));
+            GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "ObjectMoveToButton", typeof(GoToButton));
+            GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "Gold");
+            // Each item's model, shown as a drop and as a thrown thing, is named after the item.
+            foreach (var item in typeof(BaseItem).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(BaseItem)) && !t.IsAbstract))
+                GamePrefab(loader, "_effectPrefabNames", "Prefabs/Effects/", item.Name);
+            GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "ObjectAbilityButton", typeof(UIAbilityButton));
+            GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "ObjectItemButton", typeof(UIItemButton));
+            GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "ObjectCharacterStatus", typeof(UIMapCharacterStatus));
+            var popup = GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "Popup", typeof(TweenAlpha));
+            Make<UILabel>(popup.transform, "Text");
+            foreach (var widget in new[] { "Poison", "Blood" })
+                GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", widget);
+        }
+
+        /// <summary>
+        /// A prefab of the match that PrefabsLoader loads by name from its folder, carrying its PrefabObject id.
+        /// </summary>
+        static GameObject GamePrefab(PrefabsLoader loader, string list, string folder, string name, params Type[] components)
+        {
+            Resources.RegisterPrefab(folder + name, new[] { typeof(PrefabObject) }.Concat(components).ToArray());
+            var prefab = Resources.Load<GameObject>(folder + name);
+            prefab.GetComponent<PrefabObject>().id = name;
+            var names = (List<string>) loader.GetType().GetField(list, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(loader);
+            names.Add(name);
+            return prefab;
+        }
+
+        /// <summary>
+        /// Leaves the component's references of type T unset, as the scene file has them (set at run time).
+        /// </summary>
+        static T Unset<T>(T component, Type type) where T : Component
+        {
+            foreach (var field in component.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                var placeholder = field.FieldType == type ? field.GetValue(component) as Component : null;
+                if (placeholder == null)
+                    continue;
+                field.SetValue(component, null);
+                Object.DestroyImmediate(placeholder.gameObject);
+            }
+            return component;
+        }
+
+        /// <summary>
+        /// A map scene, named after the map: "/Map" with the level's views (LevelController, its LevelBehaviour and
+        /// camera), the spawn points and the map objects' controllers where the map's level file (exported from this
+        /// scene) puts them; each object's id is the hash of its spawn point's path, as in the level file.
+        /// </summary>
+        static void BuildMap(string map)
+        {
+            // The scene holds no character yet: the controllers of players are made when the match starts.
+            var level = Make<LevelController>(null, "Map");
+            level.levelData = Fill(level.gameObject.AddComponent<LevelBehaviour>());
+            level.cameraController = Unset(Fill(Make<CameraController>(level.transform, "Camera")), typeof(MoveController));
+            level.container = Child(level.transform, "Container");
+            Unset(Fill(level), typeof(MoveController));
+
+            using (var file = JsonDocument.Parse(Resources.Load<TextAsset>("Config/" + map).text))
+            {
+                var data = file.RootElement;
+                var counts = new Dictionary<SpawnType, int>();
+                var points = Child(level.transform, "SpawnPoints");
+                foreach (var spawn in data.GetProperty("spawnPoints").EnumerateArray())
+                {
+                    var type = (SpawnType) spawn.GetProperty("type").GetInt32();
+                    counts[type] = counts.TryGetValue(type, out var n) ? n + 1 : 1;
+                    Spawn(points, type.ToString("G") + counts[type], type, spawn);
+                }
+                MapObjects<GeneratorController>(level.transform, data, "generators", "Generator", SpawnType.Generator);
+                MapObjects<DoorController>(level.transform, data, "doors", "Door", SpawnType.Door);
+                MapObjects<CageController>(level.transform, data, "cages", "Cage", SpawnType.Cage);
+                MapObjects<GateController>(level.transform, data, "gates", "Gate", SpawnType.Gate);
+                MapObjects<ExitController>(level.transform, data, "exits", "Exit", SpawnType.Exit);
+            }
+        }
+
+        /// <summary>
+        /// The map objects of one kind: "/Map/Doors/Door1" with its controller, its spawn point "SpawnPoint" and
+        /// its anchor points.
+        /// </summary>
+        static void MapObjects<T>(Transform map, JsonElement data, string list, string name, SpawnType type) where T : MonoBehaviour
+        {
+            var parent = Child(map, name + "s");
+            var i = 0;
+            foreach (var item in data.GetProperty(list).EnumerateArray())
+            {
+                var spawn = item.GetProperty("spawnPoint");
+                var controller = Make<T>(parent, name + ++i);
+                controller.transform.position = Position(spawn);
+                Set(controller, "spawnPoint", Spawn(controller.transform, "SpawnPoint", type, spawn));
+                var anchors = spawn.GetProperty("anchorsRaw").EnumerateArray().Select(a => a.GetSingle()).ToList();
+                for (var a = 0; a + 1 < anchors.Count; a += 2)
+                    Make<AnchorPoint>(controller.transform, "Anchor" + a / 2).transform.position = new Vector3(anchors[a], 0f, -anchors[a + 1]);
+                Fill(controller);
+            }
+        }
+
+        static SpawnPoint Spawn(Transform parent, string name, SpawnType type, JsonElement spawn)
+        {
+            var point = Make<SpawnPoint>(parent, name);
+            point.transform.position = Position(spawn);
+            point.type = type;
+            return point;
+        }
+
+        /// <summary>
+        /// A spawn point's place in the scene: the level's 2D point (x, y) lies at (x, 0, -y).
+        /// </summary>
+        static Vector3 Position(JsonElement spawn)
+        {
+            var position = spawn.GetProperty("position");
+            return new Vector3(position.GetProperty("x").GetSingle(), 0f, -position.GetProperty("y").GetSingle());
         }
 
         /// <summary>

@@ -155,12 +155,9 @@ public class LevelController : MonoBehaviour
         LevelVisibility.Raycaster = _raycaster;
         level.spawnPoints = FindObjectsOfType<SpawnPoint>().Select(val => val.spawnData).ToList();
 		// isLocal must be set before SpawnPlayer, because that is what decides whether the player
-		// becomes me.
-		level.players.ForEach(player =>
-		{
-			player.isLocal = player.playerData.userId == Profile.Inst.value.UserId.value;
-			SpawnPlayer(player);
-		});
+		// becomes me; me spawns first, as the other players' views read it.
+		level.players.ForEach(player => player.isLocal = player.playerData.userId == Profile.Inst.value.UserId.value);
+		level.players.OrderByDescending(player => player.isLocal).ToList().ForEach(SpawnPlayer);
 
 		level.doors.ForEach(door =>
 		{
