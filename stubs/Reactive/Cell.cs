@@ -23,6 +23,12 @@ public class Cell<T> : ICell<T>
         Value = value;
     }
 
+    /// <summary>The value as text: the game writes cells into labels ("Level " + profile.Level).</summary>
+    public override string ToString()
+    {
+        return value != null ? value.ToString() : "";
+    }
+
     public EqualityChecker<T> EqualityChecker { get; set; } = EqualityChecker<T>.Default;
 
     public bool Disposed { get; private set; }
