@@ -161,7 +161,14 @@ namespace Player
             var go = (GameObject) Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/" + type.Name), camera);
             go.name = type.Name;
             go.SetActive(Array.IndexOf(PanelPool.not_deactivate, type) >= 0);
-            Fill(go.AddComponent(type));
+            var screen = Fill(go.AddComponent(type));
+            // The admin widgets (named so) carry HideAdminElements, which hides them in a release build.
+            foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                var widget = field.GetValue(screen) as Component;
+                if (widget != null && field.Name.IndexOf("admin", StringComparison.OrdinalIgnoreCase) >= 0)
+                    widget.gameObject.AddComponent<HideAdminElements>();
+            }
         }
 
         static T Make<T>(Transform parent, string name) where T : Component
