@@ -121,7 +121,8 @@ namespace Player
                 {
                     foreach (Transform child in t)
                     {
-                        if (child.name == name)
+                        // Copies of one prefab share a name: the first active one is taken.
+                        if (child.name == name && (next == null || !next.gameObject.activeInHierarchy))
                             next = child;
                     }
                 }

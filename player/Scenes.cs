@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Assets.Scripts.GameCore.UI.PopupManager;
+using Galvaro.Tools;
 using GameCore.Common;
 using GameCore.Common.AudioSystem;
 using GameCore.Data;
@@ -149,6 +150,85 @@ namespace Player
 
             foreach (var screen in Screens)
                 Screen(camera, screen);
+            BuildShop(camera);
+        }
+
+        /// <summary>
+        /// The shop screen's tabs, as its prefab held them: on the screen's object the silver and gold tabs, each
+        /// laying its pack tiles (a tile prefab, an icon per product) in its frame; the premium panel prefab with
+        /// its three lots.
+        /// </summary>
+        static void BuildShop(Transform camera)
+        {
+            var shop = camera.Find(nameof(UIShop)).GetComponent<UIShop>();
+            var silver = shop.GetComponent<UIShop_Silver>();
+            Set(silver, "GoldParent", shop.objFrameSilver);
+            Set(silver, "GoldElevemntPrefab", Prefab("Prefabs/UI/Shop/SilverElement", typeof(UIShop_SilverElement)));
+            Set(silver, "ShopIcon", Sprites(3));
+            var gold = shop.GetComponent<UIShop_Gold>();
+            gold.GoldParent = shop.objFrameGold;
+            gold.GoldElevemntPrefab = Prefab("Prefabs/UI/Shop/GoldElement", typeof(UIShop_GoldElement));
+            gold.ShopIcon = Sprites(3);
+            Object.DestroyImmediate(shop.Premium_pref.gameObject);
+            Object.DestroyImmediate(shop.UIShop_CurrentPremium.gameObject);
+            shop.Premium_pref = Prefab("Prefabs/UI/Shop/Premium", typeof(UIShop_Premium)).GetComponent<UIShop_Premium>();
+            foreach (var lot in new[] { shop.Premium_pref._btnDayPremium, shop.Premium_pref._btnWeekPremium, shop.Premium_pref._btnMonthPremium })
+            {
+                lot.btn = lot.gameObject.AddComponent<UIButton>();
+                lot.UniversalButton = lot.gameObject.AddComponent<UIUniversalButton>();
+                Set(lot.UniversalButton, "firstLabel", Make<UILabel>(lot.transform, "firstLabel"));
+                Set(lot.UniversalButton, "secondLabel", Make<UILabel>(lot.transform, "secondLabel"));
+                Set(lot.UniversalButton, "icon", Make<UI2DSprite>(lot.transform, "icon"));
+            }
+
+            // The special offer tab: the daily bonus card and the paid offer cards, laid in a grid in its frame, with
+            // the art of each offer group.
+            var offers = shop.GetComponent<Shop_SpecialOffer>();
+            Set(offers, "_prefab", Prefab("Prefabs/UI/Shop/PaidOffer", typeof(UIPaidOffer)));
+            Set(offers, "_prefabDaily", Prefab("Prefabs/UI/Shop/DailyOffer", typeof(UIDailyOffer)));
+            Set(offers, "_grid", Make<UIGrid>(shop.objSpecialOffer.transform, "grid").gameObject);
+            var images = new List<Shop_SpecialOffer.ShopOfferData>();
+            for (var group = 0; group < 3; group++)
+                images.Add(new Shop_SpecialOffer.ShopOfferData { background = Sprites(1)[0], gradient = Sprites(1)[0] });
+            Set(offers, "_images", images);
+            // The pool of the rising reward numbers: a template with its number and icon.
+            var pool = Make<SimpleObjectPool>(shop.objSpecialOffer.transform, "numericAnimations");
+            pool.anchor = pool.gameObject;
+            pool.prefab = Child(pool.transform, "numeric").gameObject;
+            Make<UILabel>(pool.prefab.transform, "NumericAnimation");
+            Make<UI2DSprite>(pool.prefab.transform, "Icon");
+            shop.GetComponent<UIShopNumericAnimation>().pool = pool;
+
+            // The universal pop-ups (the store's standby screen, error and simple dialogs) as their prefabs held
+            // them: a header and a description label and, but for the standby screen, the exit, positive and
+            // negative buttons, which PopupDialogBase finds by tag.
+            foreach (var name in new[] { "StandbyScreen", "ErrorDialog", "SimpleDialog" })
+            {
+                var dialog = Resources.Load<GameObject>("Prefabs/UI/Popups/Universal/" + name).transform;
+                Make<UILabel>(dialog, "header").tag = "PopupDialogHeader";
+                Make<UILabel>(dialog, "description").tag = "PopupDialogDescription";
+                if (name == "StandbyScreen")
+                    continue;
+                foreach (var tag in new[] { "ButtonExit", "ButtonPositive", "ButtonNegative" })
+                {
+                    var button = Make<UIButton>(dialog, tag);
+                    button.tag = tag;
+                    Make<UILabel>(button.transform, "label");
+                }
+            }
+        }
+
+        static GameObject Prefab(string path, params Type[] components)
+        {
+            Resources.RegisterPrefab(path, components);
+            return Resources.Load<GameObject>(path);
+        }
+
+        static Sprite[] Sprites(int count)
+        {
+            var list = new List<Sprite>();
+            Art(list, count);
+            return list.ToArray();
         }
 
         /// <summary>

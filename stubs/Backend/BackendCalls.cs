@@ -34,6 +34,7 @@ namespace Backend
             { "/user/workbench/collectItem", User.Types.Workshop.Types.CollectItem.Parser },
             { "/user/workbench/collectAllItem", User.Types.Workshop.Types.CollectAllItems.Parser },
             { "/user/workbench/unlockWorkbench", User.Types.Workshop.Types.UnlockWorkbenchSlot.Parser },
+            { "/shop/buyItem", User.Types.UnlockItem.Parser },
             { "/shop/buySilver", Shop.Types.BuySilver.Parser },
             { "/shop/exchangeSilver", Shop.Types.ExchangeSilver.Parser },
             { "/shop/getDailyOffer", Shop.Types.GetDailyOffer.Parser },

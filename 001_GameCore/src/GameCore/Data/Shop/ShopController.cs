@@ -7,6 +7,8 @@ using GameCore.UI;
 using GameCore.UI.Common;
 using UnityEngine;
 using GameCore.Common.AudioSystem;
+using Assets.Scripts.GameCore.UI.PopupManager;
+using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 
 
 namespace GameCore.Data.Shop
@@ -57,7 +59,7 @@ namespace GameCore.Data.Shop
 			if (Profile.Inst.value.Gold.value < item.price)
 			{
 				AudioManager.Play("login_error");
-				UIDialogs_Standart.inst.InitDialogNotEnoughGold();
+				PopupManager.Instance.InitializeDialog<UIDialog_NeedGold>(PopupType.Unique, PriorityOfPopupDialog.High, null, null);
 				return false;
 			}
 

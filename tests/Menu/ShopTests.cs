@@ -1,0 +1,128 @@
+using System;
+using System.Linq;
+using Game.Tests.Player;
+using GameCore.Data;
+using GameCore.Data.Shop;
+using GameCore.UI;
+using Prime31;
+using Xunit;
+
+namespace Game.Tests.Menu
+{
+    /// <summary>
+    /// The shop, from the player's start: packs of silver and gold, premium, the offers; then the rules its
+    /// purchases rest on (not enough gold or silver, the store's refusal).
+    /// </summary>
+    public class ShopTests
+    {
+        [Fact]
+        public void SilverPackIsBoughtForGoldFromTheShopsSilverTab()
+        {
+            using (var player = new PlayerSession())
+            {
+                player.Click("UIReferenceResources/silverButton");
+                player.Find("UIShop/objFrameSilver");
+                player.Click("UIShop/objFrameSilver/SilverElement(Clone)/btnBuy");
+                Assert.Contains("{ \"id\": 1 }", player.Request("/shop/buySilver"));
+            }
+        }
+
+        [Fact]
+        public void GoldForMoneyRunsUpToTheStoresRefusalWhichTheClientLogsAndEndsTheWait()
+        {
+            using (var player = new PlayerSession())
+            {
+                player.Click("UIReferenceResources/goldButton");
+                player.Click("UIShop/objFrameGold/GoldElement(Clone)/btnBuy");
+                Assert.Contains("\"productId\": \"gold_100\"", player.Request("/shop/checkPayment"));
+                player.Tick(0.5f);
+                Assert.Contains(UILogList.listOfLogs, log => log.text.Contains("purchaseFailedEvent") && log.text.Contains("unavailable"));
+                Assert.True(GameCore.UI.Shop.UIShop.instance.ResponseReceivedFromStore.value);
+                Assert.DoesNotContain(player.Backend.Log.ToArray(), line => line.StartsWith("[backend] POST /payment "));
+            }
+        }
+
+        [Fact]
+        public void PremiumDearerThanTheGoldOffersTheGoldPackAndBuysThePremiumAsThePackIsAsked()
+        {
+            using (var player = new PlayerSession())
+            {
+                player.Click("UIReferenceResources/goldButton");
+                player.Click("UIShop/folderPremium");
+                player.Click("UIShop/objPremium/Premium(Clone)/_btnDayPremium");
+                player.Tick(0.2f);
+                // 200 gold against 100: the smallest pack that covers the 100 missing is offered.
+                Assert.Equal("DialogWindow_Text_BuyGold", player.Find("Popups/UIDialog_BuyGold(Clone)/text").GetComponent<UILabel>().text);
+                player.Click("Popups/UIDialog_BuyGold(Clone)/btnMain");
+                Assert.Contains("gold_100", player.Request("/shop/checkPayment"));
+                Assert.Contains("{ \"id\": 1 }", player.Request("/shop/buyPremium"));
+            }
+        }
+
+        [Fact]
+        public void LimitedOfferShowsTheStoresPriceAndItsPurchaseEndsAtTheStoresRefusal()
+        {
+            try
+            {
+                using (var player = new PlayerSession())
+                {
+                    // The store lists the offer's product (so the offer has a price), then refuses to sell.
+                    GoogleIAB.SetBillingForTest(true, new GoogleSkuInfo { productId = "offer_survivor_pack", priceCurrencyCode = "USD", priceAmountMicros = 1490000 });
+                    IAPModule_v02.RequestProductData(new[] { "offer_survivor_pack" }, null);
+                    GoogleIAB.SetBillingForTest(false);
+                    player.Click("UIMainMenu/limitOffer");
+                    player.Tick(0.2f);
+                    player.Click("Popups/UILimitOffer(Clone)/_button");
+                    Assert.Contains("offer_survivor_pack", player.Request("/shop/checkPayment"));
+                    player.Tick(0.5f);
+                    Assert.Contains(UILogList.listOfLogs, log => log.text.Contains("purchaseFailedEvent"));
+                    Assert.DoesNotContain(player.Backend.Log.ToArray(), line => line.StartsWith("[backend] POST /payment "));
+                }
+            }
+            finally
+            {
+                GoogleIAB.SetBillingForTest(false);
+            }
+        }
+
+        [Fact]
+        public void CatalogItemAndSilverExchangeAskForWhatIsMissing()
+        {
+            using (var player = new PlayerSession())
+            {
+                var gold = Profile.Inst.value.Gold.value;
+
+                // A catalog item dearer than the gold: the not-enough-gold dialog, no request.
+                Assert.False(ShopController.VerifyBuyItem(new ShopItem { id = 7, price = gold + 1 }));
+                player.Tick(0.2f);
+                player.Find("Popups/UIDialog_NeedGold(Clone)");
+                player.Click("Popups/UIDialog_NeedGold(Clone)/btnSecond");
+
+                // One the gold covers is sent to the backend.
+                var item = new ShopItem { id = 7, price = gold };
+                Assert.True(ShopController.VerifyBuyItem(item));
+                ShopController.BuyItem(item);
+                Assert.Contains("\"id\": 7", player.Request("/shop/buyItem"));
+
+                // An upgrade dearer than the silver: the exchange offers the missing silver for gold.
+                var upgraded = false;
+                PurchaseController.Inst.PurchaseUpgrade(new Upgradable(Profile.Inst.value.Silver.value + 250), () => upgraded = true);
+                player.Tick(0.2f);
+                player.Click("Popups/UIDialog_NeedSilver(Clone)/btnMain");
+                Assert.Contains("{ \"count\": 250 }", player.Request("/shop/exchangeSilver"));
+                player.Tick(0.5f);
+                Assert.True(upgraded);
+            }
+        }
+
+        class Upgradable : IUpgradable
+        {
+            public Upgradable(int silver)
+            {
+                Silver = silver;
+            }
+
+            public int Silver { get; private set; }
+        }
+    }
+}
