@@ -17,6 +17,9 @@ namespace Game.Tests.Menu
             using (var player = new PlayerSession())
             {
                 player.Click("UIMainMenu/specialOffer");
+                // The daily bonus waits out its time (a day in the backend's data): its timer, no ad to watch.
+                player.Find("UIShop/objSpecialOffer/grid/DailyOffer(Clone)/_timer");
+                Assert.False(global::Player.Program.Find("UIShop/objSpecialOffer/grid/DailyOffer(Clone)/_btnADS").activeInHierarchy);
                 player.Click("UIShop/objSpecialOffer/grid/PaidOffer(Clone)/_btnADS");
                 player.Request("/shop/getDailyOffer");
                 player.Tick(1f);
