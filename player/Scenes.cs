@@ -156,7 +156,7 @@ namespace Player
         /// <summary>
         /// The shop screen's tabs, as its prefab held them: on the screen's object the silver and gold tabs, each
         /// laying its pack tiles (a tile prefab, an icon per product) in its frame; the premium panel prefab with
-        /// its three lots.
+        /// its three lots; the special offer tab; and the universal pop-ups that the store's purchases open.
         /// </summary>
         static void BuildShop(Transform camera)
         {
@@ -169,6 +169,7 @@ namespace Player
             gold.GoldParent = shop.objFrameGold;
             gold.GoldElevemntPrefab = Prefab("Prefabs/UI/Shop/GoldElement", typeof(UIShop_GoldElement));
             gold.ShopIcon = Sprites(3);
+            // The premium panel is a prefab, copied into its frame at Awake: no blank panel stands in the scene.
             Object.DestroyImmediate(shop.Premium_pref.gameObject);
             Object.DestroyImmediate(shop.UIShop_CurrentPremium.gameObject);
             shop.Premium_pref = Prefab("Prefabs/UI/Shop/Premium", typeof(UIShop_Premium)).GetComponent<UIShop_Premium>();
