@@ -149,6 +149,52 @@ namespace Player
 
             foreach (var screen in Screens)
                 Screen(camera, screen);
+            BuildWorkshop(camera);
+        }
+
+        /// <summary>
+        /// The workshop screen's prefab: its recipe and workbench templates carry their components with their
+        /// widgets (the screen copies a template for each recipe and workbench slot and fills the copy at once).
+        /// </summary>
+        static void BuildWorkshop(Transform camera)
+        {
+            var workshop = camera.Find(typeof(UIWorkShop).Name).GetComponent<UIWorkShop>();
+            Fill(Get<GameObject>(workshop, "itemPref").AddComponent<UIWorkShop_Item>());
+            Fill(Get<GameObject>(workshop, "workbenchPref").AddComponent<UIWorkShop_Machine>());
+            Fill(workshop.gameObject.AddComponent<UIWorkshopAnimation>());
+            // The pop-up prefabs are made in the main scene (the one being built), as the loads made later are.
+            var active = SceneManager.GetActiveScene();
+            SceneManager.SetActiveScene(camera.gameObject.scene);
+            PopupParts<UIWorkShop_UpgradeMachine>("speedUpgrade", "weightUpgrade");
+            PopupParts<UIOtherProgressResearch>("currentResearch", "nextResearch");
+            SceneManager.SetActiveScene(active);
+        }
+
+        /// <summary>
+        /// The parts of a pop-up prefab (components of its children) get their blank widgets, made children of
+        /// each part.
+        /// </summary>
+        static void PopupParts<T>(params string[] parts) where T : Component
+        {
+            var prefab = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + typeof(T).Name);
+            var dialog = prefab.GetComponent<T>();
+            var scene = SceneManager.GetActiveScene();
+            foreach (var part in parts)
+            {
+                var component = Get<Component>(dialog, part);
+                var before = new HashSet<GameObject>(scene.GetRootGameObjects());
+                Placeholders.Fill(component);
+                foreach (var made in scene.GetRootGameObjects())
+                {
+                    if (!before.Contains(made))
+                        made.transform.SetParent(component.transform, false);
+                }
+            }
+        }
+
+        static T Get<T>(object target, string field)
+        {
+            return (T) target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
         }
 
         /// <summary>

@@ -316,7 +316,7 @@ namespace GameCore.UI.Shop
             for (int y = 0; y <= 1; y++)
                 for (int x = 0; x <= 2; x++)
                 {
-                    GameObject workbench = AddNewWorkbench(x + y);
+                    GameObject workbench = AddNewWorkbench(x + 3 * y);
                     workbench.transform.localPosition = workbenchPref.transform.localPosition +
                                                         new Vector3(offsetX * x, -offsetY * y);
                 }

@@ -1,0 +1,64 @@
+using System.Linq;
+using Game.Tests.Player;
+using GameCore.Data;
+using GameCore.Net.Rest;
+using Xunit;
+
+namespace Game.Tests.Menu
+{
+    /// <summary>
+    /// The workshop (job 5): unlocking an item or a workbench, collecting what a workbench made, making an
+    /// item for an ad; then the rules of a workbench's production.
+    /// </summary>
+    public class WorkshopTests
+    {
+        const string Bench = "UIWorkShop/parentWorkbench/Slot_0/";
+
+        [Fact]
+        public void WorkshopUnlocksCollectsAndMakesForAnAd()
+        {
+            using (var player = new PlayerSession())
+            {
+                player.Click("UIMainMenu/workshopSurvivorButton");
+                Assert.Equal("Item_title_1", Label(player, "UIWorkShop/parentRecipe/Item_0/name"));
+
+                // A locked workbench opens the unlock pop-up.
+                player.Click("UIWorkShop/parentWorkbench/Slot_1/btnIcon");
+                player.Tick(0.5f);
+                player.Click("Popups/UIUnlockPopup(Clone)/BuySlotBtn");
+                player.Request("/user/workbench/unlockWorkbench");
+
+                // Bandages (5 min, weight 1) put on the first workbench an hour ago: it holds its six.
+                MenuData.Settle(player);
+                MenuData.Answer(user => { user.SurvivorWorkbenches[1].ItemId = 1; user.SurvivorWorkbenches[1].StartTime = MenuData.Now() - 3600; });
+                player.Tick(0.1f);
+                Assert.Equal("6", Label(player, Bench + "count"));
+                player.Click("UIWorkShop/btnTakeToWarehouse");
+                player.Request("/user/workbench/collectAllItem");
+                MenuData.Settle(player);
+                MenuData.Answer(user => { user.SurvivorWorkbenches[1].ItemId = 1; user.SurvivorWorkbenches[1].StartTime = MenuData.Now() - 3600; });
+                player.Click(Bench + "btnIcon");
+                Assert.Contains("{ \"workbenchId\": 1 }", player.Request("/user/workbench/collectItem"));
+
+                // Just put on: nothing made yet, so the workbench offers to make the item for an ad.
+                MenuData.Settle(player);
+                MenuData.Answer(user => { user.SurvivorWorkbenches[1].ItemId = 1; user.SurvivorWorkbenches[1].StartTime = MenuData.Now(); });
+                player.Click(Bench + "btnIcon");
+                player.Tick(0.5f);
+                player.Click("Popups/UISpeedItemUp(Clone)/btnWatchADS");
+                Assert.Contains("{ \"workbenchId\": 1 }", player.Request("/user/workbench/buildItemForAds"));
+
+                // A locked item unlocks for gold from its info pop-up.
+                player.Click("UIWorkShop/parentRecipe/Item_3/btnOpenInfo");
+                player.Tick(0.5f);
+                player.Click("Popups/UIWorkShop_ItemInfo(Clone)/btnUnlockForGold");
+                Assert.Contains("{ \"id\": 2, \"forGold\": true }", player.Request("/user/unlockItem"));
+            }
+        }
+
+        static string Label(PlayerSession player, string path)
+        {
+            return player.Find(path).GetComponent<UILabel>().text;
+        }
+    }
+}
