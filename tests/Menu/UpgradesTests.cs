@@ -1,0 +1,100 @@
+using Assets.Scripts.GameCore.UI.PopupManager;
+using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
+using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
+using Game.Tests.Player;
+using GameCore.Common;
+using GameCore.Data;
+using GameCore.Data.ProfileModel;
+using GameCore.Net.Rest;
+using GameCore.UI.Common;
+using Google.Protobuf;
+using Xunit;
+
+namespace Game.Tests.Menu
+{
+    /// <summary>
+    /// Timed upgrades (job 4): starting a workbench upgrade and an item research, speeding them up with gold or
+    /// an ad, the research of another one meanwhile, a character's level sped up; then the rules they rest on.
+    /// </summary>
+    public class UpgradesTests
+    {
+        const string Bench = "UIWorkShop/parentWorkbench/Slot_0/";
+
+        [Fact]
+        public void UpgradesStartAndSpeedUpWithGoldOrAnAd()
+        {
+            using (var player = new PlayerSession())
+            {
+                player.Click("UIMainMenu/workshopSurvivorButton");
+                player.Click(Bench + "machineUpgrade");
+                player.Tick(0.5f);
+                player.Click("Popups/UIWorkShop_UpgradeMachine(Clone)/speedUpgrade/btnUpgrade");
+                Assert.Contains("{ \"type\": \"WorkbenchSpeedUpgradeType\", \"data\": 1 }", player.Request("/user/upgrade"));
+
+                // The server's answer: the speed upgrade runs for ten minutes; the workbench shows it, and its
+                // pop-up speeds it up for gold.
+                MenuData.Settle(player);
+                Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.WorkbenchSpeedUpgradeType, 1);
+                player.Tick(0.1f);
+                player.Find(Bench + "upgrade");
+                Assert.Equal("TimeUnit_minutes TimeUnit_seconds", player.Find(Bench + "time").GetComponent<UILabel>().text);
+                player.Click(Bench + "btnIcon");
+                player.Tick(0.5f);
+                player.Click("Popups/UISpeedMachineUp(Clone)/btnSkipTime");
+                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"WorkbenchSpeedUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+
+                // Done: the pop-up closes. An item's research starts from its info pop-up.
+                MenuData.Settle(player);
+                Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
+                player.Tick(0.5f);
+                Assert.Null(global::Player.Program.Find("Popups/UISpeedMachineUp(Clone)"));
+                player.Click("UIWorkShop/parentRecipe/Item_0/btnOpenInfo");
+                player.Tick(0.5f);
+                player.Click("Popups/UIWorkShop_ItemInfo(Clone)/btnUpgrade");
+                Assert.Contains("{ \"type\": \"ItemLevelUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+
+                // While it runs, the item opens the research's own pop-up, which speeds it up for an ad.
+                Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.ItemLevelUpgradeType, 1);
+                player.Tick(0.5f);
+                player.Click("UIWorkShop/parentRecipe/Item_0/btnOpenInfo");
+                player.Tick(0.5f);
+                player.Click("Popups/UISpeedItemUp(Clone)/btnWatchADS");
+                Assert.Contains("{ \"operation\": \"SpeedUpAds\", \"type\": \"ItemLevelUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+
+                // A workbench upgrade asked for meanwhile shows beside the running research (opened as the workbench's
+                // upgrade pop-up opens it, here over the research's pop-up) and is finished at once for gold.
+                PopupManager.Instance.InitializeDialog<UIOtherProgressResearch>(PopupType.Unique, PriorityOfPopupDialog.High, null, new OtherProgressResearchDTO
+                {
+                    NextUpgrade = Upgrade.Create(UpgradeType.WorkbenchWeightUpgradeType, 1, 600, 500),
+                    UpgradeGroup = UpgradeGroup.WorkshopUpgradeGroup
+                });
+                player.Tick(0.5f);
+                player.Click("Popups/UIOtherProgressResearch(Clone)/nextResearch/btnForceResearch");
+                Assert.Contains("{ \"operation\": \"ForceComplete\", \"type\": \"WorkbenchWeightUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+
+                // A character's level: its pop-up (the character screen opens it) speeds it up for gold.
+                Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
+                Running(UpgradeGroup.CharacterUpgradeGroup, UpgradeType.CharacterLevelUpgradeType, 1);
+                player.Tick(0.5f);
+                PopupManager.Instance.InitializeDialog<UISpeedLevelUp>(PopupType.Unique, PriorityOfPopupDialog.Normal);
+                player.Tick(0.5f);
+                player.Click("Popups/UISpeedLevelUp(Clone)/btnSkipTime");
+                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"CharacterLevelUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+            }
+        }
+
+        /// <summary>
+        /// The answer of a server with this upgrade running for ten minutes in the group (type 0: none).
+        /// </summary>
+        static void Running(UpgradeGroup group, UpgradeType type, int data)
+        {
+            MenuData.Answer(user => user.Upgrades[(int) group] = new StateUpgrade { Type = type, Data = data, TimeLeft = type == UpgradeType.DefaultUpgradeType ? 0 : 600 });
+        }
+
+        static string LastUpgrade(PlayerSession player)
+        {
+            MenuData.Settle(player);
+            return player.Request("/user/upgrade");
+        }
+    }
+}
