@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Game.Tests.Player;
 using Backend;
@@ -16,6 +17,16 @@ namespace Game.Tests.Menu
     /// </summary>
     static class MenuData
     {
+        /// <summary>
+        /// The client as the player starts it. The upgrades controller that an earlier client in this process
+        /// found (a static of the app) ends first, as the app's quit ends it.
+        /// </summary>
+        public static PlayerSession Start()
+        {
+            typeof(UpgradesController).GetField("_inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            return new PlayerSession();
+        }
+
         public static StateMain Starting()
         {
             var json = string.Join("\n", File.ReadAllLines(GameBackend.DefaultDataFile).SkipWhile(line => line.StartsWith("//")));

@@ -7,7 +7,7 @@ using GameCore.Data;
 using GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;
 using GameCore.UI.Common;
-using Google.Protobuf;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Menu
@@ -23,7 +23,7 @@ namespace Game.Tests.Menu
         [Fact]
         public void UpgradesStartAndSpeedUpWithGoldOrAnAd()
         {
-            using (var player = new PlayerSession())
+            using (var player = MenuData.Start())
             {
                 player.Click("UIMainMenu/workshopSurvivorButton");
                 player.Click(Bench + "machineUpgrade");
@@ -83,12 +83,64 @@ namespace Game.Tests.Menu
             }
         }
 
+        [Fact]
+        public void SkipPrice_IsTheHourlyPriceOfTheTimeLeftAndAtLeastOne_AForcedUpgradeAddsItsStartPriceInGold()
+        {
+            using (new MenuRules())
+            {
+                TimerInstance.Inst.SetServerTime(1000);
+
+                // 10 gold an hour: a quarter of an hour costs 2.5, so 3; a minute costs 1.
+                Assert.Equal(3, new Upgrade(2, State(UpgradeType.ItemLevelUpgradeType, 1, 900)).SkipPrice.value);
+                Assert.Equal(1, new Upgrade(2, State(UpgradeType.ItemLevelUpgradeType, 1, 60)).SkipPrice.value);
+                // 250 silver at 100 silver a gold starts at 3 gold.
+                Assert.Equal(3 + 3, Upgrade.Create(UpgradeType.WorkbenchSpeedUpgradeType, 1, 900, 250).SkipPrice.value);
+            }
+        }
+
+        [Fact]
+        public void TimeLeft_RunsOnFromTheSync_AndAnActiveUpgradeOutOfTimeIsReady()
+        {
+            using (new MenuRules())
+            {
+                TimerInstance.Inst.SetServerTime(1000);
+                var synced = new Upgrade(2, State(UpgradeType.ItemLevelUpgradeType, 1, 2));
+                var forced = Upgrade.Create(UpgradeType.ItemLevelUpgradeType, 1, 2, 0);
+                var none = new Upgrade(2, State(UpgradeType.DefaultUpgradeType, 0, 0));
+                Assert.False(synced.IsReady.value);
+
+                PlayerLoop.RunUntil(() => false, 2.5f, 0.1f);
+
+                Assert.Equal(0, synced.TimeLeft.value);
+                Assert.True(synced.IsReady.value);
+                Assert.Equal(2, forced.TimeLeft.value);
+                Assert.False(none.IsReady.value);
+            }
+        }
+
+        [Fact]
+        public void AnUpgradeThatRunsOut_IsCompletedOnTheServer()
+        {
+            using (var player = MenuData.Start())
+            {
+                MenuData.Answer(user => user.Upgrades[(int) UpgradeGroup.CharacterUpgradeGroup] = State(UpgradeType.CharacterSkillUpgradeType, 1, 1));
+                player.Tick(1.5f);
+
+                Assert.Contains("{ \"operation\": \"Complete\", \"type\": \"CharacterSkillUpgradeType\", \"data\": 1 }", player.Request("/user/upgrade"));
+            }
+        }
+
+        static StateUpgrade State(UpgradeType type, int data, int timeLeft)
+        {
+            return new StateUpgrade { Type = type, Data = data, TimeLeft = timeLeft };
+        }
+
         /// <summary>
         /// The answer of a server with this upgrade running for ten minutes in the group (type 0: none).
         /// </summary>
         static void Running(UpgradeGroup group, UpgradeType type, int data)
         {
-            MenuData.Answer(user => user.Upgrades[(int) group] = new StateUpgrade { Type = type, Data = data, TimeLeft = type == UpgradeType.DefaultUpgradeType ? 0 : 600 });
+            MenuData.Answer(user => user.Upgrades[(int) group] = State(type, data, type == UpgradeType.DefaultUpgradeType ? 0 : 600));
         }
 
         static string LastUpgrade(PlayerSession player)

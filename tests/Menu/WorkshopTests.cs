@@ -1,6 +1,7 @@
-using System.Linq;
 using Game.Tests.Player;
+using GameCore.Common;
 using GameCore.Data;
+using GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;
 using Xunit;
 
@@ -17,10 +18,12 @@ namespace Game.Tests.Menu
         [Fact]
         public void WorkshopUnlocksCollectsAndMakesForAnAd()
         {
-            using (var player = new PlayerSession())
+            using (var player = MenuData.Start())
             {
                 player.Click("UIMainMenu/workshopSurvivorButton");
                 Assert.Equal("Item_title_1", Label(player, "UIWorkShop/parentRecipe/Item_0/name"));
+                // Nothing made yet: collecting all asks the server nothing.
+                player.Click("UIWorkShop/btnTakeToWarehouse");
 
                 // A locked workbench opens the unlock pop-up.
                 player.Click("UIWorkShop/parentWorkbench/Slot_1/btnIcon");
@@ -33,6 +36,8 @@ namespace Game.Tests.Menu
                 MenuData.Answer(user => { user.SurvivorWorkbenches[1].ItemId = 1; user.SurvivorWorkbenches[1].StartTime = MenuData.Now() - 3600; });
                 player.Tick(0.1f);
                 Assert.Equal("6", Label(player, Bench + "count"));
+                lock (player.Backend.Log)
+                    Assert.DoesNotContain(player.Backend.Log, line => line.Contains("/user/workbench/collectAllItem"));
                 player.Click("UIWorkShop/btnTakeToWarehouse");
                 player.Request("/user/workbench/collectAllItem");
                 MenuData.Settle(player);
@@ -53,6 +58,29 @@ namespace Game.Tests.Menu
                 player.Tick(0.5f);
                 player.Click("Popups/UIWorkShop_ItemInfo(Clone)/btnUnlockForGold");
                 Assert.Contains("{ \"id\": 2, \"forGold\": true }", player.Request("/user/unlockItem"));
+            }
+        }
+
+        [Fact]
+        public void AWorkbenchMakesAnItemEachCreationTimeScaledBySpeed_UpToWhatItsWeightHolds()
+        {
+            using (new MenuRules())
+            {
+                TimerInstance.Inst.SetServerTime(1000);
+                var bench = new Workbench(1, new StateWorkbench { ItemId = 3, SpeedLevel = 2, WeightLevel = 1, StartTime = 0 });
+
+                // A toolbox: 8 minutes at 125% speed is 384 s; at weight 2, a bench that holds 6 keeps three.
+                Assert.Equal(384, bench.CreateTime.value);
+                Assert.Equal(3, bench.MaxCount.value);
+                Assert.Equal(2, bench.ItemsCount.value);
+                Assert.Equal(384 - 1000 % 384, bench.TimeLeft.value);
+                Assert.True(bench.IsProducingItem.value);
+
+                TimerInstance.Inst.SetServerTime(5000);
+
+                Assert.Equal(3, bench.ItemsCount.value);
+                Assert.True(bench.AtMaxCapacity.value);
+                Assert.False(bench.IsProducingItem.value);
             }
         }
 
