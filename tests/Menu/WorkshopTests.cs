@@ -1,15 +1,19 @@
+using Assets.Scripts.GameCore.UI.PopupManager;
+using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
+using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
 using Game.Tests.Player;
 using GameCore.Common;
 using GameCore.Data;
 using GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;
+using GameCore.UI.Common;
 using Xunit;
 
 namespace Game.Tests.Menu
 {
     /// <summary>
-    /// The workshop (job 5): unlocking an item or a workbench, collecting what a workbench made, making an
-    /// item for an ad; then the rules of a workbench's production.
+    /// The workshop (job 5): unlocking an item, a workbench or a character slot, collecting what a workbench
+    /// made, making an item for an ad; then the rules of a workbench's production.
     /// </summary>
     public class WorkshopTests
     {
@@ -20,8 +24,12 @@ namespace Game.Tests.Menu
         {
             using (var player = MenuData.Start())
             {
+                // The maniac's three recipes, then the survivor's seven (the list grows from its hidden template).
+                player.Click("UIMainMenu/workshopManiacButton");
+                Assert.Equal("Item_title_101", Label(player, "UIWorkShop/parentRecipe/Item_0/name"));
+                player.Click("UIWorkShop/btnClouseMan");
                 player.Click("UIMainMenu/workshopSurvivorButton");
-                Assert.Equal("Item_title_1", Label(player, "UIWorkShop/parentRecipe/Item_0/name"));
+                Assert.Equal("Item_title_6", Label(player, "UIWorkShop/parentRecipe/Item_6/name"));
                 // Nothing made yet: collecting all asks the server nothing.
                 player.Click("UIWorkShop/btnTakeToWarehouse");
 
@@ -58,6 +66,12 @@ namespace Game.Tests.Menu
                 player.Tick(0.5f);
                 player.Click("Popups/UIWorkShop_ItemInfo(Clone)/btnUnlockForGold");
                 Assert.Contains("{ \"id\": 2, \"forGold\": true }", player.Request("/user/unlockItem"));
+
+                // A character's third slot, from the same pop-up (a locked slot of the character screen opens it).
+                PopupManager.Instance.InitializeDialog<UIUnlockPopup>(PopupType.Unique, PriorityOfPopupDialog.High, null, new UnlockPopupDTO { CharId = 1 });
+                player.Tick(0.5f);
+                player.Click("Popups/UIUnlockPopup(Clone)/BuySlotBtn");
+                Assert.Contains("{ \"id\": 1 }", player.Request("/user/unlockCharacterSlot"));
             }
         }
 

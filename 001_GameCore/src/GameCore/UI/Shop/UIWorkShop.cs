@@ -237,11 +237,12 @@ namespace GameCore.UI.Shop
         }
 
         /// <summary>
-        /// The element pool only ever grows: extra elements stay hidden. The template is turned off
-        /// at the end so it never shows as an item.
+        /// The element pool only ever grows: extra elements stay hidden. The template is switched on
+        /// for cloning and turned off at the end so it never shows as an item.
         /// </summary>
         private void SetItem(Role role)
         {
+            itemPref.SetActiveSafe(true);
             var isFavoriteUi = (role == Role.Maniac);
             var list = (isFavoriteUi) ? maniacItems : survivorItems;
             list = Sort(list);
