@@ -25,6 +25,8 @@ namespace Game.Tests.Player
             PlayerLoop.Reset();
             // A profile that an earlier test synced in this process ends, as the app's quit ends it.
             (Profile.Inst.value as Profile)?.Dispose();
+            // A new start has no config yet: it takes the backend's (match tests sync their own into this process).
+            Config.Inst.loaded = false;
             Application.SetPersistentDataPath(_dir);
             Scenes.Register(Backend.Url);
             SceneManager.LoadScene(Scenes.First);
