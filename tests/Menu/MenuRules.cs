@@ -8,8 +8,7 @@ namespace Game.Tests.Menu
 {
     /// <summary>
     /// A blank scene on the player loop and a config of its own, for the rules of the upgrades and the
-    /// workbenches (their timers run on the profile's server clock, which the player loop moves). The config ends
-    /// with the test (a client started next syncs its own from the server).
+    /// workbenches (their timers run on the profile's server clock, which the player loop moves).
     /// </summary>
     class MenuRules : IDisposable
     {
@@ -30,7 +29,6 @@ namespace Game.Tests.Menu
 
         public void Dispose()
         {
-            Config.Inst.loaded = false;
             PlayerLoop.Reset();
         }
     }
