@@ -223,7 +223,8 @@ namespace Player
 
         /// <summary>
         /// The workshop screen's prefab: its recipe and workbench templates carry their components with their
-        /// widgets (the screen copies a template for each recipe and workbench slot and fills the copy at once).
+        /// widgets (the screen copies a template for each recipe and workbench slot and fills the copy at once), and
+        /// the pop-ups of the workshop and the upgrades as their prefabs held them.
         /// </summary>
         static void BuildWorkshop(Transform camera)
         {
@@ -233,6 +234,15 @@ namespace Player
             Fill(workshop.gameObject.AddComponent<UIWorkshopAnimation>());
             PopupParts<UIWorkShop_UpgradeMachine>(camera.gameObject.scene, "speedUpgrade", "weightUpgrade");
             PopupParts<UIOtherProgressResearch>(camera.gameObject.scene, "currentResearch", "nextResearch");
+            // Their close buttons, which PopupDialogBase finds by tag (UISpeedSkillUp closes itself with its own).
+            foreach (var popup in new[] { typeof(UIWorkShop_ItemInfo), typeof(UISpeedLevelUp), typeof(UISpeedItemUp), typeof(UISpeedMachineUp),
+                typeof(UIUnlockPopup), typeof(UIWorkShop_UpgradeMachine), typeof(UIOtherProgressResearch) })
+            {
+                var prefab = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + popup.Name);
+                var own = popup.GetField("btnClouse", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                var close = own != null ? (UIButton) own.GetValue(prefab.GetComponent(popup)) : Make<UIButton>(prefab.transform, "btnClouse");
+                close.tag = "ButtonExit";
+            }
         }
 
         /// <summary>
