@@ -232,8 +232,17 @@ namespace Player
             Fill(Get<GameObject>(workshop, "itemPref").AddComponent<UIWorkShop_Item>());
             Fill(Get<GameObject>(workshop, "workbenchPref").AddComponent<UIWorkShop_Machine>());
             Fill(workshop.gameObject.AddComponent<UIWorkshopAnimation>());
-            PopupParts<UIWorkShop_UpgradeMachine>(camera.gameObject.scene, "speedUpgrade", "weightUpgrade");
-            PopupParts<UIOtherProgressResearch>(camera.gameObject.scene, "currentResearch", "nextResearch");
+            var scene = camera.gameObject.scene;
+            PopupParts<UIWorkShop_UpgradeMachine>(scene, "speedUpgrade", "weightUpgrade");
+            PopupParts<UIOtherProgressResearch>(scene, "currentResearch", "nextResearch");
+            // The character level pop-up's attribute cells, as many as the character screen's parameters tab has.
+            var levelUp = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + nameof(UISpeedLevelUp)).GetComponent<UISpeedLevelUp>();
+            for (var i = 0; i < 3; i++)
+            {
+                var cell = Make<UICharacterSelection_Parametr_InvetarCell>(levelUp.transform, "Parametr_" + i);
+                cell.btn = cell.gameObject.AddComponent<GalvaroSimpleButton>();
+                levelUp.paramsCells.Add(FillPart(scene, cell));
+            }
             // Their close buttons, which PopupDialogBase finds by tag (UISpeedSkillUp closes itself with its own).
             foreach (var popup in new[] { typeof(UIWorkShop_ItemInfo), typeof(UISpeedLevelUp), typeof(UISpeedItemUp), typeof(UISpeedMachineUp),
                 typeof(UIUnlockPopup), typeof(UIWorkShop_UpgradeMachine), typeof(UIOtherProgressResearch) })
@@ -253,16 +262,22 @@ namespace Player
         {
             var dialog = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + typeof(T).Name).GetComponent<T>();
             foreach (var part in parts)
+                FillPart(scene, Get<Component>(dialog, part));
+        }
+
+        /// <summary>
+        /// Gives a part of a prefab its blank widgets, made in the scene being built and made children of the part.
+        /// </summary>
+        static T FillPart<T>(Scene scene, T part) where T : Component
+        {
+            var before = new HashSet<GameObject>(scene.GetRootGameObjects());
+            Placeholders.Fill(part);
+            foreach (var made in scene.GetRootGameObjects())
             {
-                var component = Get<Component>(dialog, part);
-                var before = new HashSet<GameObject>(scene.GetRootGameObjects());
-                Placeholders.Fill(component);
-                foreach (var made in scene.GetRootGameObjects())
-                {
-                    if (!before.Contains(made))
-                        made.transform.SetParent(component.transform, false);
-                }
+                if (!before.Contains(made))
+                    made.transform.SetParent(part.transform, false);
             }
+            return part;
         }
 
         static T Get<T>(object target, string field)

@@ -14,7 +14,8 @@ namespace Game.Tests.Menu
 {
     /// <summary>
     /// Timed upgrades (job 4): starting a workbench upgrade and an item research, speeding them up with gold or
-    /// an ad, the research of another one meanwhile, a character's level sped up; then the rules they rest on.
+    /// an ad, the research of another one meanwhile, a character's level and skill sped up; then the rules they
+    /// rest on.
     /// </summary>
     public class UpgradesTests
     {
@@ -72,8 +73,17 @@ namespace Game.Tests.Menu
                 player.Click("Popups/UIOtherProgressResearch(Clone)/nextResearch/btnForceResearch");
                 Assert.Contains("{ \"operation\": \"ForceComplete\", \"type\": \"WorkbenchWeightUpgradeType\", \"data\": 1 }", LastUpgrade(player));
 
-                // A character's level: its pop-up (the character screen opens it) speeds it up for gold.
+                // A character's next skill: its pop-up (the character screen opens it) closes, then speeds it up for gold.
                 Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
+                Running(UpgradeGroup.CharacterUpgradeGroup, UpgradeType.CharacterSkillUpgradeType, 1);
+                player.Tick(0.5f);
+                PopupManager.Instance.InitializeDialog<UISpeedSkillUp>(PopupType.Unique, PriorityOfPopupDialog.Normal);
+                player.Tick(0.5f);
+                player.Click("Popups/UISpeedSkillUp(Clone)/btnSkipTime");
+                player.Tick(1f);
+                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"CharacterSkillUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+
+                // Its level, from its own pop-up.
                 Running(UpgradeGroup.CharacterUpgradeGroup, UpgradeType.CharacterLevelUpgradeType, 1);
                 player.Tick(0.5f);
                 PopupManager.Instance.InitializeDialog<UISpeedLevelUp>(PopupType.Unique, PriorityOfPopupDialog.Normal);
