@@ -241,7 +241,7 @@ namespace Player
             {
                 var cell = Make<UICharacterSelection_Parametr_InvetarCell>(levelUp.transform, "Parametr_" + i);
                 cell.btn = cell.gameObject.AddComponent<GalvaroSimpleButton>();
-                levelUp.paramsCells.Add(FillPart(scene, cell));
+                levelUp.paramsCells.Add(Fill(cell, scene));
             }
             // Their close buttons, which PopupDialogBase finds by tag (UISpeedSkillUp closes itself with its own).
             foreach (var popup in new[] { typeof(UIWorkShop_ItemInfo), typeof(UISpeedLevelUp), typeof(UISpeedItemUp), typeof(UISpeedMachineUp),
@@ -262,22 +262,7 @@ namespace Player
         {
             var dialog = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + typeof(T).Name).GetComponent<T>();
             foreach (var part in parts)
-                FillPart(scene, Get<Component>(dialog, part));
-        }
-
-        /// <summary>
-        /// Gives a part of a prefab its blank widgets, made in the scene being built and made children of the part.
-        /// </summary>
-        static T FillPart<T>(Scene scene, T part) where T : Component
-        {
-            var before = new HashSet<GameObject>(scene.GetRootGameObjects());
-            Placeholders.Fill(part);
-            foreach (var made in scene.GetRootGameObjects())
-            {
-                if (!before.Contains(made))
-                    made.transform.SetParent(part.transform, false);
-            }
-            return part;
+                Fill(Get<Component>(dialog, part), scene);
         }
 
         static T Get<T>(object target, string field)
@@ -356,7 +341,15 @@ namespace Player
         /// </summary>
         static T Fill<T>(T component) where T : Component
         {
-            var scene = component.gameObject.scene;
+            return Fill(component, component.gameObject.scene);
+        }
+
+        /// <summary>
+        /// Gives the component's unset references blank objects made in the scene (the scene being built, for a
+        /// part of a prefab, which is in no scene), made children of its object.
+        /// </summary>
+        static T Fill<T>(T component, Scene scene) where T : Component
+        {
             var before = new HashSet<GameObject>(scene.GetRootGameObjects());
             Placeholders.Fill(component);
             foreach (var made in scene.GetRootGameObjects())
