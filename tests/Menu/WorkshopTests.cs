@@ -7,13 +7,14 @@ using GameCore.Data;
 using GameCore.Data.ProfileModel;
 using GameCore.Net.Rest;
 using GameCore.UI.Common;
+using GameCore.UI.Shop;
 using Xunit;
 
 namespace Game.Tests.Menu
 {
     /// <summary>
     /// The workshop (job 5): unlocking an item, a workbench or a character slot, collecting what a workbench
-    /// made, making an item for an ad; then the rules of a workbench's production.
+    /// made, moving it to another workbench, making an item for an ad; then the rules of a workbench's production.
     /// </summary>
     public class WorkshopTests
     {
@@ -52,6 +53,21 @@ namespace Game.Tests.Menu
                 MenuData.Answer(user => { user.SurvivorWorkbenches[1].ItemId = 1; user.SurvivorWorkbenches[1].StartTime = MenuData.Now() - 3600; });
                 player.Click(Bench + "btnIcon");
                 Assert.Contains("{ \"workbenchId\": 1 }", player.Request("/user/workbench/collectItem"));
+
+                // Two workbenches: a finger drags the first one's bandages onto the second.
+                MenuData.Settle(player);
+                MenuData.Answer(user =>
+                {
+                    user.SurvivorWorkbenches[1].ItemId = 1;
+                    user.SurvivorWorkbenches[2] = new StateWorkbench { SpeedLevel = 1, WeightLevel = 1 };
+                });
+                player.Tick(0.1f);
+                var drag = player.Find(Bench + "dragndropObj");
+                UICamera.Notify(drag, "OnDragStart", null);
+                UIWorkShop.instance.dragObj.transform.position = player.Find("UIWorkShop/parentWorkbench/Slot_1").transform.position;
+                player.Tick(0.1f);
+                UICamera.Notify(drag, "OnDragEnd", null);
+                Assert.Contains("{ \"from\": 1, \"to\": 2 }", player.Request("/user/workbench/moveItem"));
 
                 // Just put on: nothing made yet, so the workbench offers to make the item for an ad.
                 MenuData.Settle(player);
