@@ -21,6 +21,8 @@ using GameCore.UI.Shop.LimitOffer;
 using GameCore.UI.Prefab;
 using GameCore.UI.Rewards;
 using GameCore.UI.Shop;
+using Galvaro.Tools;
+using I2.Loc;
 using Net;
 using ResourceCollection;
 using UnityEngine;
@@ -55,7 +57,7 @@ namespace Player
         /// </summary>
         static readonly Type[] Screens =
         {
-            typeof(UIMainMenu), typeof(UIReferenceResources), typeof(UICharacterSelection), typeof(UICharacterSelection_Skills),
+            typeof(UIMainMenu), typeof(UIReferenceResources),
             typeof(UIShop), typeof(UIWorkShop), typeof(UILobby), typeof(UILoadingScreen), typeof(UIPrepareToStart),
             typeof(UIMap), typeof(UIConnectionMessage), typeof(UISpecialOffer), typeof(UILogList), typeof(AdsController),
             typeof(UIRewards), typeof(UIBlocker), typeof(UIInternetConnectionError),
@@ -149,6 +151,7 @@ namespace Player
 
             foreach (var screen in Screens)
                 Screen(camera, screen);
+            BuildCharacterSelection(camera);
         }
 
         /// <summary>
@@ -163,6 +166,144 @@ namespace Player
             go.SetActive(Array.IndexOf(PanelPool.not_deactivate, type) >= 0);
             Fill(go.AddComponent(type));
         }
+
+        // ---- Character selection: UICharacterSelection as its prefab held it ----
+
+        /// <summary>
+        /// The character screen (hidden until the panel pool shows it): the character frame that it copies into
+        /// seven, the two rating panels, and the tab switcher on the screen with its four tabs and their objects:
+        /// items (the inventory cell it copies into a 4x4 grid, the four equipment anchors), parameters (the
+        /// attribute cells), skills (the skill tree panel, tagged as UIWorkShop_ItemInfo finds it) and info;
+        /// and the item element prefab that the cells and anchors copy.
+        /// </summary>
+        static void BuildCharacterSelection(Transform camera)
+        {
+            var go = (GameObject) Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/" + nameof(UICharacterSelection)), camera);
+            go.name = nameof(UICharacterSelection);
+            go.SetActive(false);
+            var screen = go.AddComponent<UICharacterSelection>();
+            var t = go.transform;
+
+            var frame = Make<UIWidget>(Child(t, "Frames"), "CharFrame");
+            frame.gameObject.AddComponent<GalvaroSimpleButton>();
+            Fill(frame.gameObject.AddComponent<UICharacterSelection_CharacterFrame>());
+            screen.wgtFrameSelection = frame;
+            screen.ratingSurvivor = Fill(Make<UICharacterSelection_Rating>(t, "RatingSurvivor"));
+            screen.ratingManiac = Fill(Make<UICharacterSelection_Rating>(t, "RatingManiac"));
+            screen.objPrefabItemElement = ItemElementPrefab();
+
+            // Items tab: the cells in a grid and the anchors in a column beside it, further apart than the
+            // 100 units within which a dragged item counts as dropped on them.
+            var inventory = Make<UIGrid>(t, "Inventory");
+            inventory.maxPerLine = 4;
+            inventory.cellWidth = inventory.cellHeight = 150f;
+            inventory.transform.localPosition = new Vector3(200f, 0f, 0f);
+            screen.objItemFrameElement = Make<UICharacterSelection_InventoryElement>(inventory.transform, "InventoryElement").gameObject;
+            var anchors = Child(t, "ItemAnchors");
+            anchors.localPosition = new Vector3(-600f, 0f, 0f);
+            for (var i = 0; i < 4; i++)
+            {
+                var anchor = Make<UICharacterSelection_ItemAnchor>(anchors, "ItemAnchor");
+                anchor.transform.localPosition = new Vector3(0f, -150f * i, 0f);
+                Child(anchor.transform, "LockIcon");
+                Make<UILabel>(anchor.transform, "LabelLevel");
+                Child(anchor.transform, "PlusIcon");
+                Fill(anchor);
+            }
+
+            // Parameters tab: a cell for each attribute a role has (one each in the config), and spares.
+            var parametrs = Make<UICharacterSelection_Parametrs>(t, "Parametrs");
+            for (var i = 0; i < 3; i++)
+            {
+                var cell = Make<UICharacterSelection_Parametr_InvetarCell>(parametrs.transform, "Parametr_" + i);
+                cell.btn = cell.gameObject.AddComponent<GalvaroSimpleButton>();
+                parametrs.listLabelItems.Add(Fill(cell));
+            }
+            Fill(parametrs);
+
+            var skills = Make<UICharacterSelection_Skills>(t, nameof(UICharacterSelection_Skills));
+            skills.gameObject.tag = "CharacterSkills";
+            var popup = Make<UICharacterSelection_Popup>(skills.transform, "Popup");
+            popup._tweeners.Add(popup.gameObject.AddComponent<TweenScale>());
+            skills.popup = Fill(popup);
+            popup.gameObject.SetActive(false);
+            var icons = Child(skills.transform, "Icons");
+            for (var i = 0; i < 10; i++)
+            {
+                var icon = Make<UICharacterSelection_SkillsIcon>(icons, "Skill_" + (i + 1));
+                icon.gameObject.AddComponent<GalvaroSimpleButton>();
+                icon.gameObject.AddComponent<TweenScale>();
+                skills.listSkillIcons.Add(Fill(icon));
+            }
+            Fill(skills);
+
+            var info = Fill(Make<UICharacterSelection_Info>(t, "Info"));
+
+            // The attribute names and texts the parameter cells look up (the attributes of the config).
+            var attributes = GameObject.Find("ResourceCollection").GetComponent<AttributionDescription>();
+            attributes.survivorAttribution.Add(new AttributionDescription.Description("SurvivorMedicine",
+                "CharacterAttribute_SurvivorMedicine", "CharacterAttribute_SurvivorMedicine_description"));
+            attributes.maniacAttribution.Add(new AttributionDescription.Description("ManiacStrength",
+                "CharacterAttribute_ManiacStrength", "CharacterAttribute_ManiacStrength_description"));
+
+            var switcher = go.AddComponent<UICharacterSelection_CategorySwitcher>();
+            var tabs = Child(t, "Tabs");
+            switcher.btnItems = Tab(tabs, "Items");
+            switcher.btnParameters = Tab(tabs, "Parameters");
+            switcher.btnSkills = Tab(tabs, "Skills");
+            switcher.btnInfo = Tab(tabs, "Info");
+            switcher.headerLabel = Make<UILabel>(t, "Header");
+            switcher.headerLabel.gameObject.AddComponent<Localize>();
+            switcher.listElementsItems.Add(inventory.gameObject);
+            switcher.listElementsItems.Add(anchors.gameObject);
+            switcher.listElementsParametrs.Add(parametrs.gameObject);
+            switcher.listElementsSkills.Add(skills.gameObject);
+            switcher.listElementsInfo.Add(info.gameObject);
+            // The tabs' objects start hidden: the switcher shows those of the tab it opens.
+            foreach (var element in new[] { inventory.gameObject, anchors.gameObject, parametrs.gameObject, skills.gameObject, info.gameObject })
+                element.SetActive(false);
+            Fill(switcher);
+            Fill(screen);
+        }
+
+        /// <summary>
+        /// A tab of the switcher: its folder sprite with the two icons and the label, and the button in it.
+        /// </summary>
+        static GalvaroSimpleButton Tab(Transform tabs, string name)
+        {
+            var tab = Make<UI2DSprite>(tabs, name);
+            Child(tab.transform, "EnableIco");
+            Child(tab.transform, "DisableIco");
+            Make<UILabel>(tab.transform, "Label").text = name;
+            return Make<GalvaroSimpleButton>(tab.transform, "Button");
+        }
+
+        /// <summary>
+        /// The item element prefab (kept in an inactive holder outside the UI, so only its copies wake): the
+        /// icon that is pressed and dragged (dragging moves Ico_drag), its frame, progress bar, counter and
+        /// background.
+        /// </summary>
+        static GameObject ItemElementPrefab()
+        {
+            var holder = new GameObject("CharacterSelectionPrefabs");
+            holder.SetActive(false);
+            var item = Child(holder.transform, "ItemElement");
+            var ico = Make<UI2DSprite>(item, "Ico");
+            var drag = Make<UI2DSprite>(item, "Ico_drag");
+            ico.gameObject.AddComponent<UIDragObject>().target = drag.transform;
+            ico.gameObject.AddComponent<Galvaro_SimpleDragObject>();
+            ico.gameObject.AddComponent<GalvaroSimpleButton>();
+            ico.gameObject.AddComponent<GalvaroLongPress>();
+            ico.gameObject.AddComponent<BoxCollider>();
+            Make<UI2DSprite>(item, "Frame");
+            Make<UI2DSprite>(item, "ProgressBar");
+            Child(item, "CounterBg");
+            Make<UILabel>(item, "CounterLabel");
+            Make<UI2DSprite>(item, "BG");
+            return item.gameObject;
+        }
+
+        // ---- end of character selection ----
 
         static T Make<T>(Transform parent, string name) where T : Component
         {

@@ -1,0 +1,101 @@
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using Game.Tests.Player;
+using GameCore.Data;
+using GameCore.UI.CharacterSelection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Menu
+{
+    /// <summary>
+    /// What the character screen's tests share: a boot with the screen's statics as a fresh start of the app
+    /// has them, label texts by path, the log of a few steps, and a drag as the finger gives it.
+    /// </summary>
+    static class CharacterScreen
+    {
+        /// <summary>
+        /// Boots the client after giving the statics of the screen's classes the values a fresh start gives
+        /// them (the engine starts each run with fresh statics; in this process they still hold the frames,
+        /// cells and anchors of an earlier boot, and listeners of its destroyed objects): lists emptied,
+        /// cells with their first value and no listeners, other references null; and no config yet (an
+        /// earlier test may have loaded another, which the client would keep, as it loads one per run).
+        /// </summary>
+        public static PlayerSession Boot()
+        {
+            typeof(Config).GetField("_inst", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            foreach (var type in new[] { typeof(UICharacterSelection), typeof(UICharacterSelection_InventoryElement), typeof(UICharacterSelection_ItemAnchor) })
+            {
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    var value = field.GetValue(null);
+                    if (field.IsLiteral || value == null || field.FieldType.IsValueType)
+                        continue;
+                    if (value is IList)
+                        ((IList) value).Clear();
+                    else if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(Cell<>))
+                    {
+                        var cell = field.FieldType;
+                        cell.GetField("update", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(value, null);
+                        var stored = cell.GetField("Value", BindingFlags.Instance | BindingFlags.NonPublic);
+                        stored.SetValue(value, stored.FieldType.IsValueType ? System.Activator.CreateInstance(stored.FieldType) : null);
+                    }
+                    else if (!field.IsInitOnly)
+                        field.SetValue(null, null);
+                }
+            }
+            return new PlayerSession();
+        }
+
+        public static string Label(this PlayerSession player, string path)
+        {
+            return player.Find(path).GetComponent<UILabel>().text;
+        }
+
+        /// <summary>
+        /// Runs the steps and returns what they logged (the engine stand-in logs to the console).
+        /// </summary>
+        public static string Logged(System.Action steps)
+        {
+            var console = System.Console.Out;
+            var log = new StringWriter();
+            System.Console.SetOut(log);
+            try
+            {
+                steps();
+            }
+            finally
+            {
+                System.Console.SetOut(console);
+            }
+            return log.ToString();
+        }
+
+        /// <summary>
+        /// Fails with the logged exceptions, if there are any.
+        /// </summary>
+        public static void NoExceptions(string log)
+        {
+            var exceptions = System.Linq.Enumerable.Where(log.Split('\n'), line => line.StartsWith("[Exception]"));
+            Assert.False(System.Linq.Enumerable.Any(exceptions), string.Join("\n", exceptions));
+        }
+
+        /// <summary>
+        /// Drags the item of a cell or anchor onto another cell or anchor, as NGUI does it for a finger: the
+        /// icon gets OnDragStart, its drag object's target is moved onto the place, a frame runs (the anchors
+        /// see what is dragged near them) and the icon gets OnDragEnd. No frame runs after the drop, so the
+        /// answer to what it sends is not handled yet.
+        /// </summary>
+        public static void Drag(this PlayerSession player, string from, string to)
+        {
+            var ico = player.Find(from + "/ItemElement(Clone)/Ico");
+            var place = player.Find(to).transform;
+            UICamera.Notify(ico, "OnDragStart", null);
+            var dragged = ico.GetComponent<UIDragObject>().target;
+            dragged.localPosition += UICharacterSelection.GetRelativeLocalPosition(place) - UICharacterSelection.GetRelativeLocalPosition(dragged);
+            player.Tick(0.05f);
+            UICamera.Notify(ico, "OnDragEnd", null);
+        }
+    }
+}
