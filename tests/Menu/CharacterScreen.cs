@@ -19,12 +19,12 @@ namespace Game.Tests.Menu
         /// Boots the client after giving the statics of the screen's classes the values a fresh start gives
         /// them (the engine starts each run with fresh statics; in this process they still hold the frames,
         /// cells and anchors of an earlier boot, and listeners of its destroyed objects): lists emptied,
-        /// cells with their first value and no listeners, other references null; and no config yet (an
-        /// earlier test may have loaded another, which the client would keep, as it loads one per run).
+        /// cells with their first value and no listeners, other references null; the profile's cell without
+        /// the listeners of destroyed screens; and no config yet (an earlier test may have loaded another,
+        /// which the client would keep, as it loads one per run).
         /// </summary>
         public static PlayerSession Boot()
         {
-            typeof(Config).GetField("_inst", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             foreach (var type in new[] { typeof(UICharacterSelection), typeof(UICharacterSelection_InventoryElement), typeof(UICharacterSelection_ItemAnchor) })
             {
                 foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
@@ -34,18 +34,31 @@ namespace Game.Tests.Menu
                         continue;
                     if (value is IList)
                         ((IList) value).Clear();
-                    else if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(Cell<>))
-                    {
-                        var cell = field.FieldType;
-                        cell.GetField("update", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(value, null);
-                        var stored = cell.GetField("Value", BindingFlags.Instance | BindingFlags.NonPublic);
-                        stored.SetValue(value, stored.FieldType.IsValueType ? System.Activator.CreateInstance(stored.FieldType) : null);
-                    }
+                    else if (IsCell(field.FieldType))
+                        Fresh(value);
                     else if (!field.IsInitOnly)
                         field.SetValue(null, null);
                 }
             }
+            Fresh(typeof(Profile).GetField("_inst", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
+            typeof(Config).GetField("_inst", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             return new PlayerSession();
+        }
+
+        static bool IsCell(System.Type type)
+        {
+            return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Cell<>);
+        }
+
+        /// <summary>
+        /// Gives a cell its first value (the default) and drops its listeners.
+        /// </summary>
+        static void Fresh(object cell)
+        {
+            var type = cell.GetType();
+            type.GetField("update", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cell, null);
+            var stored = type.GetField("Value", BindingFlags.Instance | BindingFlags.NonPublic);
+            stored.SetValue(cell, stored.FieldType.IsValueType ? System.Activator.CreateInstance(stored.FieldType) : null);
         }
 
         public static string Label(this PlayerSession player, string path)
