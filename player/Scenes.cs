@@ -225,6 +225,8 @@ namespace Player
             skills.gameObject.tag = "CharacterSkills";
             var popup = Make<UICharacterSelection_Popup>(skills.transform, "Popup");
             popup._tweeners.Add(popup.gameObject.AddComponent<TweenScale>());
+            // The skill the popup shows is a serialized field: a blank one until an icon is pressed.
+            popup.skill = new CharacterSkillData(0, 0, new GameConfig.Types.Character.Types.CharacterSkill());
             skills.popup = Fill(popup);
             popup.gameObject.SetActive(false);
             var icons = Child(skills.transform, "Icons");

@@ -4,6 +4,7 @@ using Backend;
 using Game.Tests.Player;
 using GameCore.Data;
 using GameCore.Net.Rest;
+using GameCore.UI.CharacterSelection;
 using Google.Protobuf;
 using Xunit;
 
@@ -72,12 +73,58 @@ namespace Game.Tests.Menu
         }
 
         /// <summary>
+        /// The skill tree shows the skills learned up to the character's skill level, each next one learnable
+        /// from three character levels a skill on (the first of them with a plus), the others locked; a
+        /// learnable skill opens with its price, a skill whose previous one is not learned is not bought.
+        /// The tree has ten skills, so the config is given ten (the backend's data has three).
+        /// </summary>
+        [Fact]
+        public void TheSkillTreeShowsLearnedLearnableAndLockedSkills()
+        {
+            using (var player = CharacterScreen.Boot())
+            {
+                var config = Data().Config;
+                for (var level = 4; level <= 10; level++)
+                    config.Characters[1].Skills[level] = new GameConfig.Types.Character.Types.CharacterSkill { Type = 2, Value = level, CharLevel = level, Id = 100 + level };
+                for (var level = 3; level < 10; level++)
+                    config.CharacterSkillLevels[level] = new GameConfig.Types.CharacterSkillLevel { SilverPrice = 1000 * level, UpgradeTime = level };
+                Config.Inst.OnSync(config);
+                Sync(user => user.Characters[1].Level = 3);
+                var log = CharacterScreen.Logged(() =>
+                {
+                    player.Click("UIMainMenu/playSurvivorButton");
+                    player.Click("UICharacterSelection/Tabs/Skills/Button");
+
+                    const string Tree = "UICharacterSelection/UICharacterSelection_Skills/";
+                    var skills = player.Find(Tree.TrimEnd('/')).GetComponent<UICharacterSelection_Skills>().listSkillIcons;
+                    Assert.True(skills[0].isAvailable && !skills[0].studied && skills[0].plusIcon.gameObject.activeSelf);
+                    Assert.All(skills.Skip(1), icon => Assert.False(icon.plusIcon.gameObject.activeSelf));
+                    Assert.Equal("+10%", player.Label(Tree + "Icons/Skill_2/label"));
+
+                    player.Click(Tree + "Icons/Skill_1");
+                    player.Find(Tree + "Popup/skillUpBtn_buy");
+                    Assert.Equal(300, player.Find(Tree + "Popup").GetComponent<UICharacterSelection_Popup>().pricePay);
+                    player.Click(Tree + "Icons/Skill_2");
+                    player.Click(Tree + "Popup/skillUpBtn_buy");
+                    lock (player.Backend.Log)
+                        Assert.DoesNotContain(player.Backend.Log, line => line.StartsWith("[backend] POST /user/upgrade "));
+                });
+                CharacterScreen.NoExceptions(log);
+            }
+        }
+
+        static StateMain Data()
+        {
+            var json = string.Join("\n", File.ReadAllLines(GameBackend.DefaultDataFile).SkipWhile(line => line.StartsWith("//")));
+            return JsonParser.Default.Parse<StateMain>(json);
+        }
+
+        /// <summary>
         /// Syncs the profile with the starting user of the backend's data, changed, as an answer would.
         /// </summary>
         static void Sync(System.Action<StateUser> change)
         {
-            var json = string.Join("\n", File.ReadAllLines(GameBackend.DefaultDataFile).SkipWhile(line => line.StartsWith("//")));
-            var user = JsonParser.Default.Parse<StateMain>(json).User;
+            var user = Data().User;
             user.Id = Profile.Inst.value.UserId.value;
             change(user);
             Profile.OnSync(new StateMain { User = user });
