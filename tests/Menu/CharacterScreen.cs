@@ -19,9 +19,8 @@ namespace Game.Tests.Menu
         /// Boots the client after giving the statics of the screen's classes the values a fresh start gives
         /// them (the engine starts each run with fresh statics; in this process they still hold the frames,
         /// cells and anchors of an earlier boot, and listeners of its destroyed objects): lists emptied,
-        /// cells with their first value and no listeners, other references null; the profile's cell without
-        /// the listeners of destroyed screens; and no config yet (an earlier test may have loaded another,
-        /// which the client would keep, as it loads one per run).
+        /// cells with their first value and no listeners, other references null; and the profile's cell
+        /// without the listeners of destroyed screens.
         /// </summary>
         public static PlayerSession Boot()
         {
@@ -41,7 +40,6 @@ namespace Game.Tests.Menu
                 }
             }
             Fresh(typeof(Profile).GetField("_inst", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
-            typeof(Config).GetField("_inst", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
             return new PlayerSession();
         }
 
