@@ -1,6 +1,5 @@
 using System.Collections;
 using System.IO;
-using System.Reflection;
 using Game.Tests.Player;
 using GameCore.Data;
 using GameCore.UI.CharacterSelection;
@@ -16,47 +15,11 @@ namespace Game.Tests.Menu
     static class CharacterScreen
     {
         /// <summary>
-        /// Boots the client after giving the statics of the screen's classes the values a fresh start gives
-        /// them (the engine starts each run with fresh statics; in this process they still hold the frames,
-        /// cells and anchors of an earlier boot, and listeners of its destroyed objects): lists emptied,
-        /// cells with their first value and no listeners, other references null; and the profile's cell
-        /// without the listeners of destroyed screens.
+        /// Boots the client with the statics of the screen's classes as a fresh start of the app has them.
         /// </summary>
         public static PlayerSession Boot()
         {
-            foreach (var type in new[] { typeof(UICharacterSelection), typeof(UICharacterSelection_InventoryElement), typeof(UICharacterSelection_ItemAnchor) })
-            {
-                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    var value = field.GetValue(null);
-                    if (field.IsLiteral || value == null || field.FieldType.IsValueType)
-                        continue;
-                    if (value is IList)
-                        ((IList) value).Clear();
-                    else if (IsCell(field.FieldType))
-                        Fresh(value);
-                    else if (!field.IsInitOnly)
-                        field.SetValue(null, null);
-                }
-            }
-            Fresh(typeof(Profile).GetField("_inst", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
-            return new PlayerSession();
-        }
-
-        static bool IsCell(System.Type type)
-        {
-            return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Cell<>);
-        }
-
-        /// <summary>
-        /// Gives a cell its first value (the default) and drops its listeners.
-        /// </summary>
-        static void Fresh(object cell)
-        {
-            var type = cell.GetType();
-            type.GetField("update", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cell, null);
-            var stored = type.GetField("Value", BindingFlags.Instance | BindingFlags.NonPublic);
-            stored.SetValue(cell, stored.FieldType.IsValueType ? System.Activator.CreateInstance(stored.FieldType) : null);
+            return new PlayerSession(typeof(UICharacterSelection), typeof(UICharacterSelection_InventoryElement), typeof(UICharacterSelection_ItemAnchor));
         }
 
         public static string Label(this PlayerSession player, string path)

@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using Backend;
 using GameCore.Data;
@@ -20,17 +22,50 @@ namespace Game.Tests.Player
         readonly string _dir = Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
         public readonly GameBackend Backend = GameBackend.Start();
 
-        public PlayerSession()
+        /// <summary>
+        /// Boots the client. The engine starts each run with fresh statics; in this process they still hold what
+        /// an earlier boot left (lists of destroyed objects, listeners of them), so the statics of the given
+        /// classes and the profile's cell get the values a fresh start gives them: lists emptied, cells with their
+        /// first value and no listeners, other references null.
+        /// </summary>
+        public PlayerSession(params Type[] freshStatics)
         {
             PlayerLoop.Reset();
             // A profile that an earlier test synced in this process ends, as the app's quit ends it.
             (Profile.Inst.value as Profile)?.Dispose();
+            foreach (var type in freshStatics)
+            {
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    var value = field.GetValue(null);
+                    if (field.IsLiteral || value == null || field.FieldType.IsValueType)
+                        continue;
+                    if (value is IList)
+                        ((IList) value).Clear();
+                    else if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(Cell<>))
+                        Fresh(value);
+                    else if (!field.IsInitOnly)
+                        field.SetValue(null, null);
+                }
+            }
+            Fresh(typeof(Profile).GetField("_inst", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
             // A new start has no config yet: it takes the backend's (match tests sync their own into this process).
             Config.Inst.loaded = false;
             Application.SetPersistentDataPath(_dir);
             Scenes.Register(Backend.Url);
             SceneManager.LoadScene(Scenes.First);
             Assert.True(RunUntil(Scenes.LoaderDone, 120f), "the loader has not ended");
+        }
+
+        /// <summary>
+        /// Gives a cell its first value (the default) and drops its listeners.
+        /// </summary>
+        static void Fresh(object cell)
+        {
+            var type = cell.GetType();
+            type.GetField("update", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(cell, null);
+            var stored = type.GetField("Value", BindingFlags.Instance | BindingFlags.NonPublic);
+            stored.SetValue(cell, stored.FieldType.IsValueType ? Activator.CreateInstance(stored.FieldType) : null);
         }
 
         public void Dispose()
