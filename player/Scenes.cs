@@ -223,7 +223,6 @@ namespace Player
             }
         }
 
-
         /// <summary>
         /// The workshop screen's prefab: its recipe and workbench templates carry their components with their
         /// widgets (the screen copies a template for each recipe and workbench slot and fills the copy at once), and

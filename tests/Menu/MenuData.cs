@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using Game.Tests.Player;
 using Backend;
@@ -18,13 +17,11 @@ namespace Game.Tests.Menu
     static class MenuData
     {
         /// <summary>
-        /// The client as the player starts it. The upgrades controller that an earlier client in this process
-        /// found (a static of the app) ends first, as the app's quit ends it.
+        /// The client as the player starts it, with a fresh upgrades controller (its static instance).
         /// </summary>
         public static PlayerSession Start()
         {
-            typeof(UpgradesController).GetField("_inst", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            return new PlayerSession();
+            return new PlayerSession(typeof(UpgradesController));
         }
 
         public static StateMain Starting()
