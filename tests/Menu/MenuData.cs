@@ -6,6 +6,7 @@ using Game.Tests.Player;
 using Backend;
 using GameCore.Data;
 using GameCore.Net.Rest;
+using GameCore.UI.CharacterSelection;
 using Google.Protobuf;
 
 namespace Game.Tests.Menu
@@ -17,11 +18,13 @@ namespace Game.Tests.Menu
     static class MenuData
     {
         /// <summary>
-        /// The client as the player starts it, with a fresh upgrades controller (its static instance).
+        /// The client as the player starts it, with the statics of the upgrades controller and the character
+        /// screen as a fresh start of the app has them.
         /// </summary>
         public static PlayerSession Start()
         {
-            return new PlayerSession(typeof(UpgradesController));
+            return new PlayerSession(typeof(UpgradesController), typeof(UICharacterSelection), typeof(UICharacterSelection_InventoryElement),
+                typeof(UICharacterSelection_ItemAnchor));
         }
 
         public static StateMain Starting()

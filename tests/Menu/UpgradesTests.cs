@@ -13,13 +13,13 @@ using Xunit;
 namespace Game.Tests.Menu
 {
     /// <summary>
-    /// Timed upgrades (job 4): starting a workbench upgrade and an item research, speeding them up with gold or
-    /// an ad, the research of another one meanwhile, a character's level and skill sped up; then the rules they
-    /// rest on.
+    /// Timed upgrades (job 4): starting a workbench upgrade, an item research, a character's level and skill, and
+    /// speeding them up with gold or an ad, the research of another one meanwhile; then the rules they rest on.
     /// </summary>
     public class UpgradesTests
     {
         const string Bench = "UIWorkShop/parentWorkbench/Slot_0/";
+        const string Skills = "UICharacterSelection/UICharacterSelection_Skills/";
 
         [Fact]
         public void UpgradesStartAndSpeedUpWithGoldOrAnAd()
@@ -73,23 +73,35 @@ namespace Game.Tests.Menu
                 player.Click("Popups/UIOtherProgressResearch(Clone)/nextResearch/btnForceResearch");
                 Assert.Contains("{ \"operation\": \"ForceComplete\", \"type\": \"WorkbenchWeightUpgradeType\", \"data\": 1 }", LastUpgrade(player));
 
-                // A character's next skill: its pop-up (the character screen opens it) closes, then speeds it up for gold.
+                // A character's level, from the character screen: started, then sped up for gold from its pop-up.
                 Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
+                player.Click("UIWorkShop/btnClouseSur");
+                player.Click("UIMainMenu/playSurvivorButton");
+                player.Click("UICharacterSelection/Tabs/Parameters/Button");
+                player.Click("UICharacterSelection/Parametrs/levelUpBtn_buy");
+                Assert.Contains("{ \"type\": \"CharacterLevelUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+                Running(UpgradeGroup.CharacterUpgradeGroup, UpgradeType.CharacterLevelUpgradeType, 1);
+                player.Tick(0.5f);
+                player.Click("UICharacterSelection/Parametrs/levelUpBtn_timer");
+                player.Tick(0.5f);
+                player.Click("Popups/UISpeedLevelUp(Clone)/btnSkipTime");
+                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"CharacterLevelUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+
+                // Its next skill: started from the skill tree, sped up from the skill's pop-up (which closes first).
+                Running(UpgradeGroup.CharacterUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
+                player.Tick(0.5f);
+                Assert.Null(global::Player.Program.Find("Popups/UISpeedLevelUp(Clone)"));
+                player.Click("UICharacterSelection/Tabs/Skills/Button");
+                player.Click(Skills + "Icons/Skill_1");
+                player.Click(Skills + "Popup/skillUpBtn_buy");
+                Assert.Contains("{ \"type\": \"CharacterSkillUpgradeType\", \"data\": 1 }", LastUpgrade(player));
                 Running(UpgradeGroup.CharacterUpgradeGroup, UpgradeType.CharacterSkillUpgradeType, 1);
                 player.Tick(0.5f);
-                PopupManager.Instance.InitializeDialog<UISpeedSkillUp>(PopupType.Unique, PriorityOfPopupDialog.Normal);
+                player.Click(Skills + "Popup/skillUpBtn_timer");
                 player.Tick(0.5f);
                 player.Click("Popups/UISpeedSkillUp(Clone)/btnSkipTime");
                 player.Tick(1f);
                 Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"CharacterSkillUpgradeType\", \"data\": 1 }", LastUpgrade(player));
-
-                // Its level, from its own pop-up.
-                Running(UpgradeGroup.CharacterUpgradeGroup, UpgradeType.CharacterLevelUpgradeType, 1);
-                player.Tick(0.5f);
-                PopupManager.Instance.InitializeDialog<UISpeedLevelUp>(PopupType.Unique, PriorityOfPopupDialog.Normal);
-                player.Tick(0.5f);
-                player.Click("Popups/UISpeedLevelUp(Clone)/btnSkipTime");
-                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"CharacterLevelUpgradeType\", \"data\": 1 }", LastUpgrade(player));
             }
         }
 
