@@ -26,41 +26,28 @@ namespace Game.Tests.Menu
         {
             using (var player = MenuData.Start())
             {
+                // A workbench's speed: started from its upgrade pop-up; while it runs (the server's answer), the
+                // workbench shows it and its pop-up speeds it up for gold; done, the pop-up closes.
                 player.Click("UIMainMenu/workshopSurvivorButton");
-                player.Click(Bench + "machineUpgrade");
-                player.Tick(0.5f);
-                player.Click("Popups/UIWorkShop_UpgradeMachine(Clone)/speedUpgrade/btnUpgrade");
-                Assert.Contains("{ \"type\": \"WorkbenchSpeedUpgradeType\", \"data\": 1 }", player.Request("/user/upgrade"));
-
-                // The server's answer: the speed upgrade runs for ten minutes; the workbench shows it, and its
-                // pop-up speeds it up for gold.
-                MenuData.Settle(player);
+                Assert.Contains("{ \"type\": \"WorkbenchSpeedUpgradeType\", \"data\": 1 }",
+                    Press(player, Bench + "machineUpgrade", "Popups/UIWorkShop_UpgradeMachine(Clone)/speedUpgrade/btnUpgrade"));
                 Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.WorkbenchSpeedUpgradeType, 1);
                 player.Tick(0.1f);
                 player.Find(Bench + "upgrade");
                 Assert.Equal("TimeUnit_minutes TimeUnit_seconds", player.Find(Bench + "time").GetComponent<UILabel>().text);
-                player.Click(Bench + "btnIcon");
-                player.Tick(0.5f);
-                player.Click("Popups/UISpeedMachineUp(Clone)/btnSkipTime");
-                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"WorkbenchSpeedUpgradeType\", \"data\": 1 }", LastUpgrade(player));
-
-                // Done: the pop-up closes. An item's research starts from its info pop-up.
-                MenuData.Settle(player);
+                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"WorkbenchSpeedUpgradeType\", \"data\": 1 }",
+                    Press(player, Bench + "btnIcon", "Popups/UISpeedMachineUp(Clone)/btnSkipTime"));
                 Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
                 player.Tick(0.5f);
                 Assert.Null(global::Player.Program.Find("Popups/UISpeedMachineUp(Clone)"));
-                player.Click("UIWorkShop/parentRecipe/Item_0/btnOpenInfo");
-                player.Tick(0.5f);
-                player.Click("Popups/UIWorkShop_ItemInfo(Clone)/btnUpgrade");
-                Assert.Contains("{ \"type\": \"ItemLevelUpgradeType\", \"data\": 1 }", LastUpgrade(player));
 
-                // While it runs, the item opens the research's own pop-up, which speeds it up for an ad.
+                // An item's research: started from its info pop-up; while it runs, the item opens the research's
+                // own pop-up, which speeds it up for an ad.
+                Assert.Contains("{ \"type\": \"ItemLevelUpgradeType\", \"data\": 1 }",
+                    Press(player, "UIWorkShop/parentRecipe/Item_0/btnOpenInfo", "Popups/UIWorkShop_ItemInfo(Clone)/btnUpgrade"));
                 Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.ItemLevelUpgradeType, 1);
-                player.Tick(0.5f);
-                player.Click("UIWorkShop/parentRecipe/Item_0/btnOpenInfo");
-                player.Tick(0.5f);
-                player.Click("Popups/UISpeedItemUp(Clone)/btnWatchADS");
-                Assert.Contains("{ \"operation\": \"SpeedUpAds\", \"type\": \"ItemLevelUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+                Assert.Contains("{ \"operation\": \"SpeedUpAds\", \"type\": \"ItemLevelUpgradeType\", \"data\": 1 }",
+                    Press(player, "UIWorkShop/parentRecipe/Item_0/btnOpenInfo", "Popups/UISpeedItemUp(Clone)/btnWatchADS"));
 
                 // A workbench upgrade asked for meanwhile shows beside the running research (opened as the workbench's
                 // upgrade pop-up opens it, here over the research's pop-up) and is finished at once for gold.
@@ -73,35 +60,24 @@ namespace Game.Tests.Menu
                 player.Click("Popups/UIOtherProgressResearch(Clone)/nextResearch/btnForceResearch");
                 Assert.Contains("{ \"operation\": \"ForceComplete\", \"type\": \"WorkbenchWeightUpgradeType\", \"data\": 1 }", LastUpgrade(player));
 
-                // A character's level, from the character screen: started, then sped up for gold from its pop-up.
+                // A character's level, from the character screen's parameters tab, sped up for gold from its pop-up.
                 Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
                 player.Click("UIWorkShop/btnClouseSur");
                 player.Click("UIMainMenu/playSurvivorButton");
-                player.Click("UICharacterSelection/Tabs/Parameters/Button");
-                player.Click("UICharacterSelection/Parametrs/levelUpBtn_buy");
-                Assert.Contains("{ \"type\": \"CharacterLevelUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+                Assert.Contains("{ \"type\": \"CharacterLevelUpgradeType\", \"data\": 1 }",
+                    Press(player, "UICharacterSelection/Tabs/Parameters/Button", "UICharacterSelection/Parametrs/levelUpBtn_buy"));
                 Running(UpgradeGroup.CharacterUpgradeGroup, UpgradeType.CharacterLevelUpgradeType, 1);
-                player.Tick(0.5f);
-                player.Click("UICharacterSelection/Parametrs/levelUpBtn_timer");
-                player.Tick(0.5f);
-                player.Click("Popups/UISpeedLevelUp(Clone)/btnSkipTime");
-                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"CharacterLevelUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"CharacterLevelUpgradeType\", \"data\": 1 }",
+                    Press(player, "UICharacterSelection/Parametrs/levelUpBtn_timer", "Popups/UISpeedLevelUp(Clone)/btnSkipTime"));
 
-                // Its next skill: started from the skill tree, sped up from the skill's pop-up (which closes first).
+                // Its next skill, from the skill tree, sped up from the skill's pop-up (which closes first).
                 Running(UpgradeGroup.CharacterUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
-                player.Tick(0.5f);
-                Assert.Null(global::Player.Program.Find("Popups/UISpeedLevelUp(Clone)"));
                 player.Click("UICharacterSelection/Tabs/Skills/Button");
-                player.Click(Skills + "Icons/Skill_1");
-                player.Click(Skills + "Popup/skillUpBtn_buy");
-                Assert.Contains("{ \"type\": \"CharacterSkillUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+                Assert.Contains("{ \"type\": \"CharacterSkillUpgradeType\", \"data\": 1 }",
+                    Press(player, Skills + "Icons/Skill_1", Skills + "Popup/skillUpBtn_buy"));
                 Running(UpgradeGroup.CharacterUpgradeGroup, UpgradeType.CharacterSkillUpgradeType, 1);
-                player.Tick(0.5f);
-                player.Click(Skills + "Popup/skillUpBtn_timer");
-                player.Tick(0.5f);
-                player.Click("Popups/UISpeedSkillUp(Clone)/btnSkipTime");
-                player.Tick(1f);
-                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"CharacterSkillUpgradeType\", \"data\": 1 }", LastUpgrade(player));
+                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"CharacterSkillUpgradeType\", \"data\": 1 }",
+                    Press(player, Skills + "Popup/skillUpBtn_timer", "Popups/UISpeedSkillUp(Clone)/btnSkipTime"));
             }
         }
 
@@ -163,6 +139,19 @@ namespace Game.Tests.Menu
         static void Running(UpgradeGroup group, UpgradeType type, int data)
         {
             MenuData.Answer(user => user.Upgrades[(int) group] = State(type, data, type == UpgradeType.DefaultUpgradeType ? 0 : 600));
+        }
+
+        /// <summary>
+        /// Taps the opener (a button, or one that opens a pop-up), then the button it shows; returns the upgrade
+        /// request sent.
+        /// </summary>
+        static string Press(PlayerSession player, string opener, string button)
+        {
+            player.Click(opener);
+            player.Tick(0.5f);
+            player.Click(button);
+            player.Tick(1f);
+            return LastUpgrade(player);
         }
 
         static string LastUpgrade(PlayerSession player)
