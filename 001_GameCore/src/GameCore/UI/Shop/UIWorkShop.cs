@@ -237,11 +237,12 @@ namespace GameCore.UI.Shop
         }
 
         /// <summary>
-        /// The element pool only ever grows: extra elements stay hidden. The template is turned off
-        /// at the end so it never shows as an item.
+        /// The element pool only ever grows: extra elements stay hidden. The template is switched on
+        /// for cloning and turned off at the end so it never shows as an item.
         /// </summary>
         private void SetItem(Role role)
         {
+            itemPref.SetActiveSafe(true);
             var isFavoriteUi = (role == Role.Maniac);
             var list = (isFavoriteUi) ? maniacItems : survivorItems;
             list = Sort(list);
@@ -316,7 +317,7 @@ namespace GameCore.UI.Shop
             for (int y = 0; y <= 1; y++)
                 for (int x = 0; x <= 2; x++)
                 {
-                    GameObject workbench = AddNewWorkbench(x + y);
+                    GameObject workbench = AddNewWorkbench(x + 3 * y);
                     workbench.transform.localPosition = workbenchPref.transform.localPosition +
                                                         new Vector3(offsetX * x, -offsetY * y);
                 }

@@ -1,0 +1,122 @@
+using Assets.Scripts.GameCore.UI.PopupManager;
+using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
+using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
+using Game.Tests.Player;
+using GameCore.Common;
+using GameCore.Data;
+using GameCore.Data.ProfileModel;
+using GameCore.Net.Rest;
+using GameCore.UI.Common;
+using GameCore.UI.Shop;
+using Xunit;
+
+namespace Game.Tests.Menu
+{
+    /// <summary>
+    /// The workshop (job 5): unlocking an item, a workbench or a character slot, collecting what a workbench
+    /// made, moving it to another workbench, making an item for an ad; then the rules of a workbench's production.
+    /// </summary>
+    public class WorkshopTests
+    {
+        const string Bench = "UIWorkShop/parentWorkbench/Slot_0/";
+
+        [Fact]
+        public void WorkshopUnlocksCollectsAndMakesForAnAd()
+        {
+            using (var player = MenuData.Start())
+            {
+                // The maniac's three recipes, then the survivor's seven (the list grows from its hidden template).
+                player.Click("UIMainMenu/workshopManiacButton");
+                Assert.Equal("Item_title_101", Label(player, "UIWorkShop/parentRecipe/Item_0/name"));
+                player.Click("UIWorkShop/btnClouseMan");
+                player.Click("UIMainMenu/workshopSurvivorButton");
+                Assert.Equal("Item_title_6", Label(player, "UIWorkShop/parentRecipe/Item_6/name"));
+                // Nothing made yet: collecting all asks the server nothing.
+                player.Click("UIWorkShop/btnTakeToWarehouse");
+
+                // A locked workbench opens the unlock pop-up.
+                player.Click("UIWorkShop/parentWorkbench/Slot_1/btnIcon");
+                player.Tick(0.5f);
+                player.Click("Popups/UIUnlockPopup(Clone)/BuySlotBtn");
+                player.Request("/user/workbench/unlockWorkbench");
+
+                // Bandages (5 min, weight 1) put on the first workbench an hour ago: it holds its six.
+                MenuData.Settle(player);
+                MenuData.Answer(user => { user.SurvivorWorkbenches[1].ItemId = 1; user.SurvivorWorkbenches[1].StartTime = MenuData.Now() - 3600; });
+                player.Tick(0.1f);
+                Assert.Equal("6", Label(player, Bench + "count"));
+                lock (player.Backend.Log)
+                    Assert.DoesNotContain(player.Backend.Log, line => line.Contains("/user/workbench/collectAllItem"));
+                player.Click("UIWorkShop/btnTakeToWarehouse");
+                player.Request("/user/workbench/collectAllItem");
+                MenuData.Settle(player);
+                MenuData.Answer(user => { user.SurvivorWorkbenches[1].ItemId = 1; user.SurvivorWorkbenches[1].StartTime = MenuData.Now() - 3600; });
+                player.Click(Bench + "btnIcon");
+                Assert.Contains("{ \"workbenchId\": 1 }", player.Request("/user/workbench/collectItem"));
+
+                // Two workbenches: a finger drags the first one's bandages onto the second.
+                MenuData.Settle(player);
+                MenuData.Answer(user =>
+                {
+                    user.SurvivorWorkbenches[1].ItemId = 1;
+                    user.SurvivorWorkbenches[2] = new StateWorkbench { SpeedLevel = 1, WeightLevel = 1 };
+                });
+                player.Tick(0.1f);
+                var drag = player.Find(Bench + "dragndropObj");
+                UICamera.Notify(drag, "OnDragStart", null);
+                UIWorkShop.instance.dragObj.transform.position = player.Find("UIWorkShop/parentWorkbench/Slot_1").transform.position;
+                player.Tick(0.1f);
+                UICamera.Notify(drag, "OnDragEnd", null);
+                Assert.Contains("{ \"from\": 1, \"to\": 2 }", player.Request("/user/workbench/moveItem"));
+
+                // Just put on: nothing made yet, so the workbench offers to make the item for an ad.
+                MenuData.Settle(player);
+                MenuData.Answer(user => { user.SurvivorWorkbenches[1].ItemId = 1; user.SurvivorWorkbenches[1].StartTime = MenuData.Now(); });
+                player.Click(Bench + "btnIcon");
+                player.Tick(0.5f);
+                player.Click("Popups/UISpeedItemUp(Clone)/btnWatchADS");
+                Assert.Contains("{ \"workbenchId\": 1 }", player.Request("/user/workbench/buildItemForAds"));
+
+                // A locked item unlocks for gold from its info pop-up.
+                player.Click("UIWorkShop/parentRecipe/Item_3/btnOpenInfo");
+                player.Tick(0.5f);
+                player.Click("Popups/UIWorkShop_ItemInfo(Clone)/btnUnlockForGold");
+                Assert.Contains("{ \"id\": 2, \"forGold\": true }", player.Request("/user/unlockItem"));
+
+                // A character's third slot, from the same pop-up (a locked slot of the character screen opens it).
+                PopupManager.Instance.InitializeDialog<UIUnlockPopup>(PopupType.Unique, PriorityOfPopupDialog.High, null, new UnlockPopupDTO { CharId = 1 });
+                player.Tick(0.5f);
+                player.Click("Popups/UIUnlockPopup(Clone)/BuySlotBtn");
+                Assert.Contains("{ \"id\": 1 }", player.Request("/user/unlockCharacterSlot"));
+            }
+        }
+
+        [Fact]
+        public void AWorkbenchMakesAnItemEachCreationTimeScaledBySpeed_UpToWhatItsWeightHolds()
+        {
+            using (new MenuRules())
+            {
+                TimerInstance.Inst.SetServerTime(1000);
+                var bench = new Workbench(1, new StateWorkbench { ItemId = 3, SpeedLevel = 2, WeightLevel = 1, StartTime = 0 });
+
+                // A toolbox: 8 minutes at 125% speed is 384 s; at weight 2, a bench that holds 6 keeps three.
+                Assert.Equal(384, bench.CreateTime.value);
+                Assert.Equal(3, bench.MaxCount.value);
+                Assert.Equal(2, bench.ItemsCount.value);
+                Assert.Equal(384 - 1000 % 384, bench.TimeLeft.value);
+                Assert.True(bench.IsProducingItem.value);
+
+                TimerInstance.Inst.SetServerTime(5000);
+
+                Assert.Equal(3, bench.ItemsCount.value);
+                Assert.True(bench.AtMaxCapacity.value);
+                Assert.False(bench.IsProducingItem.value);
+            }
+        }
+
+        static string Label(PlayerSession player, string path)
+        {
+            return player.Find(path).GetComponent<UILabel>().text;
+        }
+    }
+}
