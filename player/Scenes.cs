@@ -229,7 +229,7 @@ namespace Player
                     view.ToPrefabTag(), typeof(CharacterController), typeof(AnimationController), typeof(Animator), typeof(SkinnedMeshRenderer));
             }
             GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "ObjectStatusbarPlayer", typeof(UIStatusBarPlayer));
-            GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "ObjectMoveToButton", typeof(GoToButton));
+            GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "ObjectMoveToButton", typeof(GoToButton)).SetActive(false);
             GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "Gold");
             // Each item's model, shown as a drop and as a thrown thing, is named after the item.
             foreach (var item in typeof(BaseItem).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(BaseItem)) && !t.IsAbstract))
@@ -284,6 +284,7 @@ namespace Player
             level.levelData = Fill(level.gameObject.AddComponent<LevelBehaviour>());
             level.cameraController = Unset(Fill(Make<CameraController>(level.transform, "Camera")), typeof(MoveController));
             level.container = Child(level.transform, "Container");
+            Make<GameSceneInitializator>(level.transform, "GameSceneInitializator");
             Unset(Fill(level), typeof(MoveController));
 
             using (var file = JsonDocument.Parse(Resources.Load<TextAsset>("Config/" + map).text))

@@ -17,9 +17,9 @@ namespace GameCore.UI
         private static PrefabsLoader _inst;
         public static PrefabsLoader Inst
         {
-            // Cached after the first scene lookup; if no instance exists the lookup is repeated on
-            // every access.
-            get { return _inst ?? (_inst = FindObjectOfType<PrefabsLoader>()); }
+            // Cached after the first scene lookup; if no instance exists (or the cached one was
+            // destroyed with its scene) the lookup is repeated on every access.
+            get { return _inst != null ? _inst : (_inst = FindObjectOfType<PrefabsLoader>()); }
         }
 
         [Header("UI")]

@@ -71,9 +71,10 @@ namespace GameCore.UI.Prefab
 
         public void InitInstance()
         {
-            if (prefabs.ContainsKey(id))
+            // A template destroyed with its scene gives way to the new one.
+            if (prefabs.ContainsKey(id) && prefabs[id] != null)
                 return;
-            prefabs.Add(id, gameObject);
+            prefabs[id] = gameObject;
             // Registers in PrefabCollection too, so ids stay in step between the two lookups.
             PrefabCollection.Inst.AddPrefab(id, gameObject);
         }

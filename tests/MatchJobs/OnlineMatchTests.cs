@@ -1,0 +1,153 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Game.Tests.Player;
+using GameCore.Common;
+using GameCore.Data;
+using GameCore.Multiplayer;
+using GameCore.Tools;
+using GameCore.UI.Lobby;
+using GameCore.UI.Map;
+using GameSimulation.Core;
+using UnityEngine;
+using Xunit;
+using Lobby = GameSimulation.Core.Lobby.Lobby;
+
+namespace Game.Tests.MatchJobs
+{
+    /// <summary>
+    /// The online match as the player plays it: the lobby screen connects the client (MultiplayerCarrier,
+    /// PhotonMultiplayer) to the Photon stand-in, whose MatchmakingPlugin groups the player with bots and whose
+    /// GameCorePlugin runs the match. The server's clock moves with the client's frames (50 ms a frame).
+    /// </summary>
+    [Collection("Match")]
+    public class OnlineMatchTests : IDisposable
+    {
+        const int FrameMilliseconds = 50;
+
+        public OnlineMatchTests()
+        {
+            PhotonServer.ClockByHost = true;
+            Lobby.AllowBots = true;
+        }
+
+        public void Dispose()
+        {
+            // The app has ended: the rooms let the player's place go (their PlayerTtl) and, empty, close (their
+            // EmptyRoomTtl), the lobby's threads and the match with them.
+            PhotonServer.RunTimers(61000);
+            Lobby.AllowBots = false;
+            PhotonServer.ClockByHost = false;
+        }
+
+        /// <summary>
+        /// Runs client frames, the server's timers running the frame's time after each. The lobby matches on
+        /// threads of its own, a pass a second of real time: while in the lobby each frame waits a little.
+        /// </summary>
+        static bool Run(Func<bool> until, float seconds)
+        {
+            return PlayerSession.RunUntil(() =>
+            {
+                PhotonServer.RunTimers(FrameMilliseconds);
+                if (PhotonNetwork.inRoom && PhotonNetwork.room.Name == "Lobby")
+                    Thread.Sleep(10);
+                return until();
+            }, seconds);
+        }
+
+        /// <summary>
+        /// What the character selection's start button does (the lobby screen), until the match has started in
+        /// the client: the lobby's seats filled with the player and bots, the match room joined, the level made.
+        /// </summary>
+        static void StartOnlineMatch(PlayerSession player)
+        {
+            // The backend's user is a newbie, whom a release build sends offline: a developer build with the
+            // settings' offline switch off plays online.
+            ActionManager.Instance.isReleaseVersion = false;
+            PlayerPrefs.SetInt("isOffline", 0);
+            // The result of a match an earlier session of this process played.
+            LevelController.gameResult = null;
+            UILobby.instance.InitScreen();
+            player.Request("/game/reserveSlot");
+
+            Assert.True(Run(() => MultiplayerCarrier.instance.total == 5, 60), "seats filled: " + MultiplayerCarrier.instance.total);
+            Assert.True(Run(() => GameObject.Find("/Map") != null && LevelController.instance.inited, 30), "the match has not started");
+            Assert.Equal(PhotonMultiplayer.roomId, PhotonNetwork.room.Name);
+        }
+
+        [Fact]
+        public void ThePlayer_GoesThroughTheLobbyWithBots_IntoAMatchThatGameCorePluginRuns_RejoinsItAfterAPause_AndGetsItsEnd()
+        {
+            using (var player = new PlayerSession())
+            {
+                StartOnlineMatch(player);
+                var level = LevelController.level;
+                Assert.Equal(5, level.players.Count);
+                Assert.Equal(Profile.Inst.value.UserId.value, LevelController.me.playerData.userId);
+                var bot = level.players.Single(p => p.playerData.role == Role.Maniac);
+                var botView = LevelController.instance.characters[bot];
+                var from = bot.position.value;
+
+                // The server's updates move the maniac bot in the client's level, and its view follows.
+                Assert.True(Run(() => bot.position.value.Distance(from) > 3, 60), "the bot has not moved");
+                Run(() => false, 0.5f);
+                var at = bot.PlayerMovement.localPosition.value.HeightRaycast();
+                Assert.True(new Vector2(botView.transform.position.x - at.x, botView.transform.position.z - at.z).magnitude <= 1f);
+
+                // The app goes to the background for 3 s: its connection drops, the match goes on without it. Back, it
+                // rejoins its place in the room and asks for the whole state (ForceUpdate); the first update takes
+                // the blocker off.
+                var me = LevelController.me;
+                var actorNr = PhotonNetwork.player.ID;
+                PlayerLoop.Pause(true);
+                Assert.False(PhotonNetwork.inRoom);
+                PhotonServer.RunTimers(3000);
+                PlayerLoop.Pause(false);
+                Assert.True(MultiplayerCarrier.instance.badConnection.value);
+                Assert.True(UIMap.inst.blockerUI.activeSelf);
+                Assert.True(Run(() => !MultiplayerCarrier.instance.badConnection.value && !UIMap.inst.blockerUI.activeSelf, 5));
+                Assert.Equal(PhotonMultiplayer.roomId, PhotonNetwork.room.Name);
+                Assert.Equal(actorNr, PhotonNetwork.player.ID);
+                Assert.Same(me, LevelController.me);
+                from = bot.position.value;
+                Assert.True(Run(() => bot.position.value.Distance(from) > 1, 20), "no state after the rejoin");
+                Assert.Null(LevelController.gameResult);
+
+                // The player quits the match (the match screen's quit): the server ends its match and sends the end
+                // message, which ends the match in the client.
+                UIMap.inst.Quit();
+                Assert.True(Run(() => LevelController.gameResult != null, 10), "no end message");
+                var end = LevelController.gameResult;
+                Assert.False(end.Win);
+                Assert.Equal((int) EndGameReason.PlayerLeft, end.Reason);
+                Assert.True(end.Time > 0);
+                Assert.Equal(7, end.Stats.Count);
+                player.Request("/user/info");
+                Assert.True(Run(() => StateMachine.State == StateMachine.GameState.PortalBattle, 5));
+                Assert.False(PhotonNetwork.inRoom);
+                Assert.Equal(string.Empty, PhotonMultiplayer.roomId);
+            }
+        }
+
+        [Fact]
+        public void WithoutBots_ThePlayerAloneInTheLobbyIsSentOffline()
+        {
+            Lobby.AllowBots = false;
+            using (var player = new PlayerSession())
+            {
+                ActionManager.Instance.isReleaseVersion = false;
+                PlayerPrefs.SetInt("isOffline", 0);
+                UILobby.instance.InitScreen();
+                player.Request("/game/reserveSlot");
+                Assert.True(Run(() => MultiplayerCarrier.instance.total == 1, 30));
+                // A release build answers the lobby's message by going offline.
+                ActionManager.Instance.isReleaseVersion = true;
+
+                Assert.True(Run(() => MultiplayerCarrier.instance.GetComponent<OfflineMultiplayer>() != null, 60), "still online");
+                Assert.True(Config.IsOfflineSimulation);
+                Assert.Null(MultiplayerCarrier.instance.GetComponent<PhotonMultiplayer>());
+                Assert.False(PhotonNetwork.connected);
+            }
+        }
+    }
+}
