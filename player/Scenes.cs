@@ -149,6 +149,37 @@ namespace Player
 
             foreach (var screen in Screens)
                 Screen(camera, screen);
+            BuildMenuExtras(resources);
+        }
+
+        /// <summary>
+        /// Menu scene data: the grey shader the locked buttons take; the pop-up prefabs' tagged buttons and labels
+        /// (PopupDialogBase wires "ButtonExit", "ButtonPositive", "ButtonNegative"), the help's scroll bars, the
+        /// settings' language button and the rate-us stars.
+        /// </summary>
+        static void BuildMenuExtras(MainResourcesCollection resources)
+        {
+            Fill(resources.gameObject.AddComponent<ShadersCollection>());
+            const string unique = "Prefabs/UI/Popups/Unique/";
+            var settings = Resources.Load<GameObject>(unique + "SettingsAndroid").GetComponent<UISettings>();
+            Make<UIButton>(settings.transform, "btnClose").tag = "ButtonExit";
+            Fill(settings.bntPref);
+            var help = Resources.Load<GameObject>(unique + "UIHelp").GetComponent<UIHelp>();
+            help.closeBtn.tag = "ButtonExit";
+            Fill(help.GetComponentInChildren<UIScrollView>(true));
+            const string universal = "Prefabs/UI/Popups/Universal/";
+            foreach (var name in new[] { "SimpleDialog", "ErrorDialog" })
+            {
+                var dialog = Resources.Load<GameObject>(universal + name).transform;
+                foreach (var tag in new[] { "PopupDialogHeader", "PopupDialogDescription" })
+                    Make<UILabel>(dialog, tag).tag = tag;
+                foreach (var tag in name == "ErrorDialog" ? new[] { "ButtonExit" } : new[] { "ButtonPositive", "ButtonNegative", "ButtonExit" })
+                    Make<UIButton>(dialog, tag).tag = tag;
+            }
+            var rateUs = Resources.Load<GameObject>(unique + "UIRateUs").GetComponent<UIRateUs>();
+            rateUs.btnStars = new UIRateUsBtn[5];
+            for (var i = 0; i < rateUs.btnStars.Length; i++)
+                rateUs.btnStars[i] = Fill(Make<UIRateUsBtn>(rateUs.transform, "star" + (i + 1)));
         }
 
         /// <summary>

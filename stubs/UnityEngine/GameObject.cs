@@ -236,7 +236,10 @@ namespace UnityEngine
 
         void CollectInChildren(Type type, bool includeInactive, List<Component> results, bool firstOnly)
         {
-            if (!includeInactive && !activeInHierarchy)
+            // GetComponentInChildren looks on active objects only; GetComponentsInChildren skips the inactive
+            // objects below the one it is called on, whose own state it does not look at (a pop-up finds the
+            // buttons of its hidden copy).
+            if (!includeInactive && firstOnly && !activeInHierarchy)
                 return;
             foreach (Component c in m_Components)
             {
@@ -249,6 +252,8 @@ namespace UnityEngine
             }
             foreach (Transform child in new List<Transform>(m_Transform.m_Children))
             {
+                if (!includeInactive && !child.m_GameObject.m_ActiveSelf)
+                    continue;
                 child.m_GameObject.CollectInChildren(type, includeInactive, results, firstOnly);
                 if (firstOnly && results.Count > 0)
                     return;

@@ -187,7 +187,7 @@ namespace UnityEngine
         internal static GameObject MakePrefab(string name, Type[] components)
         {
             GameObject go = MakePrefab(name);
-            SceneManagement.Scene scene = SceneManagement.SceneManager.GetActiveScene();
+            SceneManagement.Scene scene = SceneManagement.SceneManager.SceneOfHandle(SceneManagement.SceneManager.HandleForNewObjects());
             HashSet<GameObject> before = new HashSet<GameObject>(scene.GetRootGameObjects());
             foreach (Type t in components)
                 AddFilled(go, t);

@@ -1,0 +1,125 @@
+using Assets.Scripts.GameCore.UI.PopupManager;
+using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
+using Game.Tests.Player;
+using GameCore.Common;
+using GameCore.UI;
+using UnityEngine;
+using Xunit;
+using GameState = GameCore.Common.StateMachine.GameState;
+
+namespace Game.Tests.Menu
+{
+    /// <summary>
+    /// The main menu's buttons, the screens' back, the pop-ups and the device's back key.
+    /// </summary>
+    public class NavigationTests
+    {
+        static bool Shown(string path)
+        {
+            var go = global::Player.Program.Find(path);
+            return go != null && go.activeInHierarchy;
+        }
+
+        [Fact]
+        public void MenuButtonsOpenScreensAndPopupsAndBackReturns()
+        {
+            using (var player = new PlayerSession())
+            {
+                player.Click("UIMainMenu/playManiacButton");
+                Assert.Equal(GameState.CharacterSelection, StateMachine.State);
+                Assert.True(Shown("UICharacterSelection") && !Shown("UIMainMenu"));
+                player.Click("UICharacterSelection/btnBack");
+                Assert.Equal(GameState.MainMenu, StateMachine.State);
+                Assert.True(Shown("UIMainMenu") && !Shown("UICharacterSelection"));
+
+                player.Click("UIMainMenu/settingsButton");
+                player.Find("Popups/SettingsAndroid(Clone)");
+                player.Click("Popups/SettingsAndroid(Clone)/btnClose");
+                player.Tick(0.3f);
+                Assert.False(Shown("Popups/SettingsAndroid(Clone)"));
+
+                player.Click("UIMainMenu/helpButton");
+                player.Find("Popups/UIHelp(Clone)");
+                player.Click("Popups/UIHelp(Clone)/closeBtn");
+                player.Tick(0.3f);
+                Assert.False(Shown("Popups/UIHelp(Clone)"));
+
+                player.Click("UIMainMenu/exitButton");
+                player.Find("Popups/SimpleDialog(Clone)");
+                player.Click("Popups/SimpleDialog(Clone)/ButtonPositive");
+                player.Tick(0.3f);
+                Assert.False(Shown("Popups/SimpleDialog(Clone)"));
+                Assert.True(Shown("UIMainMenu"));
+            }
+        }
+
+        [Fact]
+        public void BackKeyClosesTheTopPopupThenDoesTheScreensBack()
+        {
+            using (var player = new PlayerSession())
+            {
+                // The device's back key: PopupManager's top pop-up first, then the state machine's back.
+                player.Click("UIMainMenu/helpButton");
+                player.Find("Popups/UIHelp(Clone)");
+                StateMachine.BackButtonAction();
+                StateMachine.BackButtonAction();
+                player.Tick(0.3f);
+                // The quit dialog (High) hides the help (Normal); a second one is not queued.
+                Assert.True(Shown("Popups/SimpleDialog(Clone)") && !Shown("Popups/UIHelp(Clone)"));
+                Assert.Equal(1, Count("Popups", "SimpleDialog(Clone)"));
+                Assert.True(PopupManager.Instance.CloseNonPriorityPopupDialog());
+                player.Tick(0.3f);
+                Assert.True(Shown("Popups/UIHelp(Clone)") && !Shown("Popups/SimpleDialog(Clone)"));
+
+                // An error dialog outranks the help and the back key leaves it open.
+                PopupManager.Instance.InitializeErrorDialog(PopupType.Error);
+                player.Tick(0.3f);
+                Assert.True(Shown("Popups/ErrorDialog(Clone)") && !Shown("Popups/UIHelp(Clone)"));
+                Assert.False(PopupManager.Instance.CloseNonPriorityPopupDialog());
+                player.Click("Popups/ErrorDialog(Clone)/ButtonExit");
+                player.Tick(0.3f);
+                Assert.True(PopupManager.Instance.CloseNonPriorityPopupDialog());
+                player.Tick(0.3f);
+                Assert.Equal(0, Count("Popups", "UIHelp(Clone)"));
+
+                // A screen's state takes the back key to the main menu.
+                StateMachine.State = GameState.Workhouse;
+                Assert.False(Shown("UIMainMenu"));
+                StateMachine.BackButtonAction();
+                Assert.Equal(GameState.MainMenu, StateMachine.State);
+                Assert.True(Shown("UIMainMenu"));
+            }
+        }
+
+        static int Count(string parent, string name)
+        {
+            var count = 0;
+            foreach (Transform child in global::Player.Program.Find(parent).transform)
+            {
+                if (child.name == name)
+                    count++;
+            }
+            return count;
+        }
+
+        [Fact]
+        public void StateHistoryKeepsEachStateOnceAndFindsTheLastOfAFilter()
+        {
+            // The main menu starts the history over; coming back to a state cuts what followed it.
+            StateHistory.UpdateState(GameState.MainMenu);
+            StateHistory.UpdateState(GameState.CharacterSelection);
+            StateHistory.UpdateState(GameState.Shop);
+            StateHistory.UpdateState(GameState.Workhouse);
+            StateHistory.UpdateState(GameState.Shop);
+            Assert.Equal(GameState.CharacterSelection, StateHistory.GetLastState());
+            Assert.Equal(GameState.CharacterSelection, StateHistory.GetLastState(GameState.Workhouse, GameState.CharacterSelection));
+            Assert.Equal(GameState.Shop, StateHistory.GetLastState(GameState.Shop, GameState.CharacterSelection));
+
+            // A filter that matches nothing falls back to the main menu.
+            StateHistory.UpdateState(GameState.MainMenu);
+            StateHistory.UpdateState(GameState.Workhouse);
+            Assert.Equal(GameState.MainMenu, StateHistory.GetLastState(GameState.Lobby));
+            Assert.Equal(GameState.MainMenu, StateHistory.GetLastState());
+        }
+    }
+}
