@@ -114,12 +114,6 @@ public class Cell<T> : ICell<T>
         _input = input == null ? null : input.Bind(v => value = v, CellReactiveApi.First);
     }
 
-    // A cell written into a text reads as its value ("Level " + profile.Level).
-    public override string ToString()
-    {
-        return Convert.ToString(value);
-    }
-
     public virtual void Dispose()
     {
         if (Disposed) return;
