@@ -25,12 +25,17 @@ namespace Game.Tests.Menu
         {
             using (var player = new PlayerSession())
             {
-                player.Click("UIMainMenu/playManiacButton");
-                Assert.Equal(GameState.CharacterSelection, StateMachine.State);
-                Assert.True(Shown("UICharacterSelection") && !Shown("UIMainMenu"));
-                player.Click("UICharacterSelection/btnBack");
-                Assert.Equal(GameState.MainMenu, StateMachine.State);
-                Assert.True(Shown("UIMainMenu") && !Shown("UICharacterSelection"));
+                // The hidden button opens the log list on the sixth tap in a row; its back hides it.
+                for (var i = 0; i < 6; i++)
+                {
+                    Assert.False(Shown("UILogList"));
+                    player.Click("UIMainMenu/secretBtn");
+                    player.Tick(0.1f);
+                }
+                Assert.Contains("[Purchase]", player.Find("UILogList/labelForLogs").GetComponent<UILabel>().text);
+                player.Click("UILogList/btnBack");
+                Assert.False(Shown("UILogList"));
+                Assert.True(Shown("UIMainMenu"));
 
                 player.Click("UIMainMenu/settingsButton");
                 player.Find("Popups/SettingsAndroid(Clone)");
