@@ -236,11 +236,11 @@ namespace Player
 
         /// <summary>
         /// Gives the component's unset references blank objects, made children of its object as a prefab's
-        /// widgets are.
+        /// widgets are (a prefab's part is in no scene: its blanks are made in the main scene).
         /// </summary>
         static T Fill<T>(T component) where T : Component
         {
-            var scene = component.gameObject.scene;
+            var scene = component.gameObject.scene.IsValid() ? component.gameObject.scene : SceneManager.GetSceneByName(Main);
             var before = new HashSet<GameObject>(scene.GetRootGameObjects());
             Placeholders.Fill(component);
             foreach (var made in scene.GetRootGameObjects())

@@ -1,0 +1,75 @@
+using Game.Tests.Player;
+using GameCore.Common;
+using GameCore.Common.AudioSystem;
+using GameCore.Data;
+using GameCore.UI.Common;
+using Xunit;
+
+namespace Game.Tests.Menu
+{
+    /// <summary>
+    /// The settings pop-up (main menu's settings button): language, sound, the admin toggles, sign-in to
+    /// Google Play (refused on this host) and the account reset.
+    /// </summary>
+    public class SettingsTests
+    {
+        const string Settings = "Popups/SettingsAndroid(Clone)";
+
+        static string Label(PlayerSession player, string path)
+        {
+            return player.Find(path).GetComponent<UILabel>().text;
+        }
+
+        [Fact]
+        public void SettingsChangeLanguageSoundAndTogglesSignInIsRefusedAndResetIsSent()
+        {
+            using (var player = new PlayerSession())
+            {
+                try
+                {
+                    player.Click("UIMainMenu/settingsButton");
+                    Assert.Equal("Russian", Label(player, Settings + "/languageCurrentLabel"));
+                    player.Click(Settings + "/bntOpenLanguageList");
+                    // The list's second button is English.
+                    Assert.Equal("English", Label(player, Settings + "/grid/bntPref(Clone)/languageField"));
+                    player.Click(Settings + "/grid/bntPref(Clone)/btn");
+                    Assert.Equal("English", Label(player, Settings + "/languageCurrentLabel"));
+                    Assert.Equal("en", ActionManager.Language);
+
+                    player.Find(Settings + "/sliderMusicBackground").GetComponent<UISlider>().value = 0.25f;
+                    Assert.Equal(0.25f, AudioManager.BackgroundVolume, 3);
+
+                    // A release build keeps the bots on and plays offline while the player is a newbie, whatever
+                    // the toggles stored.
+                    player.Click(Settings + "/btnBotsOn");
+                    Assert.Equal("X", Label(player, Settings + "/btnBotsOn/Child0"));
+                    Assert.True(SettingsController.instance.isBotsOn);
+                    Assert.Equal(Profile.Inst.value.IsNewbie.value, SettingsController.instance.isOffline);
+                    // A test build takes them as toggled.
+                    ActionManager.Instance.isReleaseVersion = false;
+                    player.Tick(0.1f);
+                    player.Click(Settings + "/btnOffline");
+                    Assert.Equal(" ", Label(player, Settings + "/btnOffline/Child0"));
+                    Assert.False(SettingsController.instance.isOffline);
+                    Assert.False(SettingsController.instance.isBotsOn);
+
+                    player.Click(Settings + "/btnLogin");
+                    player.Tick(0.5f);
+                    Assert.False(StateMachine.Instance.ConnectedSN.value);
+                    Assert.Equal("Settings_BintToSocial_ButtonLabel", Label(player, Settings + "/btnLogin"));
+
+                    player.Click(Settings + "/btnReset");
+                    player.Request("/auth/reset");
+
+                    player.Click(Settings + "/btnClose");
+                    player.Tick(0.3f);
+                    Assert.Null(global::Player.Program.Find(Settings));
+                }
+                finally
+                {
+                    ActionManager.Language = "ru";
+                }
+            }
+        }
+    }
+}
