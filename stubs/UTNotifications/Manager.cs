@@ -1,5 +1,5 @@
 // Stand-in for UTNotifications' Manager (local notifications). There is no device notification centre:
-// scheduled notifications are kept until cancelled; none is ever shown or clicked.
+// scheduled notifications are kept until cancelled and printed when scheduled; none is ever shown or clicked.
 using System;
 using System.Collections.Generic;
 
@@ -28,6 +28,7 @@ namespace UTNotifications
         public void ScheduleNotification(int triggerInSeconds, string title, string text, int id, IDictionary<string, string> userData = null, string notificationProfile = null, int badgeNumber = -1, object buttons = null)
         {
             scheduled[id] = new ReceivedNotification(title, text, id, userData);
+            Console.Out.WriteLine("[Notification] #" + id + " in " + triggerInSeconds + " s: " + title + " / " + text);
         }
 
         public void CancelNotification(int id)
