@@ -1,8 +1,10 @@
+using System.Reflection;
 using Assets.Scripts.GameCore.UI.PopupManager;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using Game.Tests.Player;
 using GameCore.Common;
 using GameCore.UI;
+using GameCore.UI.MainMenu;
 using UnityEngine;
 using Xunit;
 using GameState = GameCore.Common.StateMachine.GameState;
@@ -14,6 +16,16 @@ namespace Game.Tests.Menu
     /// </summary>
     public class NavigationTests
     {
+        /// <summary>
+        /// Boots with the main menu's static as a fresh start has it (in this process it may still hold the
+        /// destroyed menu of an earlier boot).
+        /// </summary>
+        static PlayerSession Boot()
+        {
+            typeof(UIMainMenu).GetField("_inst", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+            return new PlayerSession();
+        }
+
         static bool Shown(string path)
         {
             var go = global::Player.Program.Find(path);
@@ -23,7 +35,7 @@ namespace Game.Tests.Menu
         [Fact]
         public void MenuButtonsOpenScreensAndPopupsAndBackReturns()
         {
-            using (var player = new PlayerSession())
+            using (var player = Boot())
             {
                 // The hidden button opens the log list on the sixth tap in a row; its back hides it.
                 for (var i = 0; i < 6; i++)
@@ -61,7 +73,7 @@ namespace Game.Tests.Menu
         [Fact]
         public void BackKeyClosesTheTopPopupThenDoesTheScreensBack()
         {
-            using (var player = new PlayerSession())
+            using (var player = Boot())
             {
                 // The device's back key: PopupManager's top pop-up first, then the state machine's back.
                 player.Click("UIMainMenu/helpButton");

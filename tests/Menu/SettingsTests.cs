@@ -27,14 +27,15 @@ namespace Game.Tests.Menu
             {
                 try
                 {
+                    // A device that chose English before; the list's first button (the path's) is Russian.
+                    ActionManager.Language = "en";
                     player.Click("UIMainMenu/settingsButton");
-                    Assert.Equal("Russian", Label(player, Settings + "/languageCurrentLabel"));
-                    player.Click(Settings + "/bntOpenLanguageList");
-                    // The list's second button is English.
-                    Assert.Equal("English", Label(player, Settings + "/grid/bntPref(Clone)/languageField"));
-                    player.Click(Settings + "/grid/bntPref(Clone)/btn");
                     Assert.Equal("English", Label(player, Settings + "/languageCurrentLabel"));
-                    Assert.Equal("en", ActionManager.Language);
+                    player.Click(Settings + "/bntOpenLanguageList");
+                    Assert.Equal("Russian", Label(player, Settings + "/grid/bntPref(Clone)/languageField"));
+                    player.Click(Settings + "/grid/bntPref(Clone)/btn");
+                    Assert.Equal("Russian", Label(player, Settings + "/languageCurrentLabel"));
+                    Assert.Equal("ru", ActionManager.Language);
 
                     player.Find(Settings + "/sliderMusicBackground").GetComponent<UISlider>().value = 0.25f;
                     Assert.Equal(0.25f, AudioManager.BackgroundVolume, 3);
