@@ -49,6 +49,14 @@ namespace Game.Tests.Menu
                 Assert.False(Shown("UILogList"));
                 Assert.True(Shown("UIMainMenu"));
 
+                // The shop (from the gold counter) goes back to the screen it came from.
+                player.Click("UIReferenceResources/goldButton");
+                Assert.Equal(GameState.Shop, StateMachine.State);
+                Assert.True(Shown("UIShop") && !Shown("UIMainMenu"));
+                player.Click("UIShop/btnBack");
+                Assert.Equal(GameState.MainMenu, StateMachine.State);
+                Assert.True(Shown("UIMainMenu") && !Shown("UIShop"));
+
                 player.Click("UIMainMenu/settingsButton");
                 player.Find("Popups/SettingsAndroid(Clone)");
                 player.Click("Popups/SettingsAndroid(Clone)/btnClose");
