@@ -151,7 +151,7 @@ namespace Player
             foreach (var screen in Screens)
                 Screen(camera, screen);
             BuildShop(camera);
-            BuildMenuExtras(resources);
+            BuildMenuExtras(camera, resources);
         }
 
         /// <summary>
@@ -236,9 +236,10 @@ namespace Player
         /// <summary>
         /// Menu scene data: the grey shader the locked buttons take; the unique pop-ups' exit buttons (tagged
         /// "ButtonExit", which PopupDialogBase wires to close), the help's scroll bars, the settings' language button
-        /// and the rate-us stars.
+        /// and the rate-us stars; the tooltips' speech bubble (its sprite, tail and text under its anchor, hidden until
+        /// a bubble is shown), which stands with the pop-ups.
         /// </summary>
-        static void BuildMenuExtras(MainResourcesCollection resources)
+        static void BuildMenuExtras(Transform camera, MainResourcesCollection resources)
         {
             Fill(resources.gameObject.AddComponent<ShadersCollection>());
             const string unique = "Prefabs/UI/Popups/Unique/";
@@ -252,6 +253,13 @@ namespace Player
             rateUs.btnStars = new UIRateUsBtn[5];
             for (var i = 0; i < rateUs.btnStars.Length; i++)
                 rateUs.btnStars[i] = Fill(Make<UIRateUsBtn>(rateUs.transform, "star" + (i + 1)));
+            var tooltips = camera.Find("Tooltips").GetComponent<TooltipManager>();
+            tooltips.anchor.name = "Tooltip";
+            tooltips.anchor.SetParent(PopupParent, false);
+            tooltips.bubble_sprite.transform.SetParent(tooltips.anchor, false);
+            tooltips.bubble_tail.transform.SetParent(tooltips.anchor, false);
+            tooltips.bubble_text.transform.SetParent(tooltips.bubble_sprite.transform, false);
+            tooltips.anchor.gameObject.SetActive(false);
         }
 
         /// <summary>

@@ -35,7 +35,7 @@ namespace Game.Tests.Menu
                 // Too short: refused with the validator's message, nothing sent.
                 player.Type(Profile + "/inputField", "A");
                 player.Tick(0.3f);
-                Assert.Equal("Setting_Error_Long", TooltipManager.instance.bubble_text.text);
+                Assert.Equal("Setting_Error_Long", player.Find("Popups/Tooltip/bubble_sprite/bubble_text").GetComponent<UILabel>().text);
                 lock (player.Backend.Log)
                     Assert.DoesNotContain(player.Backend.Log, line => line.Contains("/user/saveName"));
 
