@@ -9,7 +9,7 @@ namespace Game.Tests.Menu
 {
     /// <summary>
     /// The settings pop-up (main menu's settings button): language, sound, the admin toggles, sign-in to
-    /// Google Play (refused on this host) and the account reset.
+    /// Google Play (refused on this host) and the account reset (after which the backend refuses the old account).
     /// </summary>
     public class SettingsTests
     {
@@ -65,6 +65,13 @@ namespace Game.Tests.Menu
                     player.Click(Settings + "/btnClose");
                     player.Tick(0.3f);
                     Assert.Null(global::Player.Program.Find(Settings));
+
+                    // The reset drops the account's token: the next call is refused and the rename says so.
+                    player.Click("UIReferenceResources/levelButton");
+                    player.Type("Popups/UIPlayerProfile(Clone)/inputField", "Hero");
+                    Assert.Contains("error 400", player.Request("/user/saveName"));
+                    player.Tick(0.5f);
+                    Assert.Equal("Setting_Error_WithSave", Label(player, "Popups/Tooltip/bubble_sprite/bubble_text"));
                 }
                 finally
                 {
