@@ -1,9 +1,9 @@
-using System.Reflection;
 using Assets.Scripts.GameCore.UI.PopupManager;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using Game.Tests.Player;
 using GameCore.Common;
 using GameCore.UI;
+using GameCore.UI.CharacterSelection;
 using GameCore.UI.MainMenu;
 using UnityEngine;
 using Xunit;
@@ -17,13 +17,11 @@ namespace Game.Tests.Menu
     public class NavigationTests
     {
         /// <summary>
-        /// Boots with the main menu's static as a fresh start has it (in this process it may still hold the
-        /// destroyed menu of an earlier boot).
+        /// Boots with the statics of the main menu and of the character screen as a fresh start has them.
         /// </summary>
         static PlayerSession Boot()
         {
-            typeof(UIMainMenu).GetField("_inst", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            return new PlayerSession();
+            return new PlayerSession(typeof(UIMainMenu), typeof(UICharacterSelection), typeof(UICharacterSelection_InventoryElement), typeof(UICharacterSelection_ItemAnchor));
         }
 
         static bool Shown(string path)
@@ -48,6 +46,13 @@ namespace Game.Tests.Menu
                 player.Click("UILogList/btnBack");
                 Assert.False(Shown("UILogList"));
                 Assert.True(Shown("UIMainMenu"));
+
+                player.Click("UIMainMenu/playManiacButton");
+                Assert.Equal(GameState.CharacterSelection, StateMachine.State);
+                Assert.True(Shown("UICharacterSelection") && !Shown("UIMainMenu"));
+                player.Click("UICharacterSelection/btnBack");
+                Assert.Equal(GameState.MainMenu, StateMachine.State);
+                Assert.True(Shown("UIMainMenu") && !Shown("UICharacterSelection"));
 
                 // The shop (from the gold counter) goes back to the screen it came from.
                 player.Click("UIReferenceResources/goldButton");

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Assets.Scripts.GameCore.NotificationManager;
 using Assets.Scripts.GameCore.NotificationManager.NotificationCenter;
@@ -77,8 +76,7 @@ namespace Game.Tests.Menu
         public void DailyOfferAndUpgradesInProgressScheduleTheirNotifications()
         {
             // A fresh start of the app: the notification centres are set up by this boot.
-            typeof(NotificationConfiguration).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-            using (var player = new PlayerSession())
+            using (var player = new PlayerSession(typeof(NotificationConfiguration)))
             {
                 // An answer with the day's offer and upgrades running, then one with a new daily bonus.
                 var state = BackendUser();
