@@ -2,7 +2,6 @@ using Assets.Scripts.GameCore.UI.PopupManager;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using Game.Tests.Player;
 using GameCore.Common;
-using GameCore.UI;
 using GameCore.UI.CharacterSelection;
 using GameCore.UI.MainMenu;
 using UnityEngine;

@@ -2,7 +2,6 @@ using Game.Tests.Player;
 using GameCore.Common;
 using GameCore.Common.AudioSystem;
 using GameCore.Data;
-using GameCore.UI.Common;
 using Xunit;
 
 namespace Game.Tests.Menu
