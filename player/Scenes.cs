@@ -152,6 +152,7 @@ namespace Player
 
             foreach (var screen in Screens)
                 Screen(camera, screen);
+            BuildWorkshop(camera);
             BuildShop(camera);
             BuildCharacterSelection(camera);
             BuildMenuExtras(camera, resources);
@@ -223,6 +224,55 @@ namespace Player
             }
         }
 
+        /// <summary>
+        /// The workshop screen's prefab: its recipe and workbench templates carry their components with their
+        /// widgets (the screen copies a template for each recipe and workbench slot and fills the copy at once), and
+        /// the pop-ups of the workshop and the upgrades as their prefabs held them.
+        /// </summary>
+        static void BuildWorkshop(Transform camera)
+        {
+            var workshop = camera.Find(typeof(UIWorkShop).Name).GetComponent<UIWorkShop>();
+            Fill(Get<GameObject>(workshop, "itemPref").AddComponent<UIWorkShop_Item>());
+            Fill(Get<GameObject>(workshop, "workbenchPref").AddComponent<UIWorkShop_Machine>());
+            Fill(workshop.gameObject.AddComponent<UIWorkshopAnimation>());
+            var scene = camera.gameObject.scene;
+            PopupParts<UIWorkShop_UpgradeMachine>(scene, "speedUpgrade", "weightUpgrade");
+            PopupParts<UIOtherProgressResearch>(scene, "currentResearch", "nextResearch");
+            // The character level pop-up's attribute cells, as many as the character screen's parameters tab has.
+            var levelUp = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + nameof(UISpeedLevelUp)).GetComponent<UISpeedLevelUp>();
+            for (var i = 0; i < 3; i++)
+            {
+                var cell = Make<UICharacterSelection_Parametr_InvetarCell>(levelUp.transform, "Parametr_" + i);
+                cell.btn = cell.gameObject.AddComponent<GalvaroSimpleButton>();
+                levelUp.paramsCells.Add(Fill(cell, scene));
+            }
+            // Their close buttons, which PopupDialogBase finds by tag (UISpeedSkillUp closes itself with its own).
+            foreach (var popup in new[] { typeof(UIWorkShop_ItemInfo), typeof(UISpeedLevelUp), typeof(UISpeedItemUp), typeof(UISpeedMachineUp),
+                typeof(UIUnlockPopup), typeof(UIWorkShop_UpgradeMachine), typeof(UIOtherProgressResearch) })
+            {
+                var prefab = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + popup.Name);
+                var own = popup.GetField("btnClouse", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                var close = own != null ? (UIButton) own.GetValue(prefab.GetComponent(popup)) : Make<UIButton>(prefab.transform, "btnClouse");
+                close.tag = "ButtonExit";
+            }
+        }
+
+        /// <summary>
+        /// The parts of a pop-up prefab (components of its children) get their blank widgets, made in the scene
+        /// being built and made children of each part.
+        /// </summary>
+        static void PopupParts<T>(Scene scene, params string[] parts) where T : Component
+        {
+            var dialog = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + typeof(T).Name).GetComponent<T>();
+            foreach (var part in parts)
+                Fill(Get<Component>(dialog, part), scene);
+        }
+
+        static T Get<T>(object target, string field)
+        {
+            return (T) target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+        }
+
         static GameObject Prefab(string path, params Type[] components)
         {
             Resources.RegisterPrefab(path, components);
@@ -245,17 +295,18 @@ namespace Player
         static void BuildMenuExtras(Transform camera, MainResourcesCollection resources)
         {
             Fill(resources.gameObject.AddComponent<ShadersCollection>());
+            var scene = camera.gameObject.scene;
             const string unique = "Prefabs/UI/Popups/Unique/";
             var settings = Resources.Load<GameObject>(unique + "SettingsAndroid").GetComponent<UISettings>();
             Make<UIButton>(settings.transform, "btnClose").tag = "ButtonExit";
-            Fill(settings.bntPref);
+            Fill(settings.bntPref, scene);
             var help = Resources.Load<GameObject>(unique + "UIHelp").GetComponent<UIHelp>();
             help.closeBtn.tag = "ButtonExit";
-            Fill(help.GetComponentInChildren<UIScrollView>(true));
+            Fill(help.GetComponentInChildren<UIScrollView>(true), scene);
             var rateUs = Resources.Load<GameObject>(unique + "UIRateUs").GetComponent<UIRateUs>();
             rateUs.btnStars = new UIRateUsBtn[5];
             for (var i = 0; i < rateUs.btnStars.Length; i++)
-                rateUs.btnStars[i] = Fill(Make<UIRateUsBtn>(rateUs.transform, "star" + (i + 1)));
+                rateUs.btnStars[i] = Fill(Make<UIRateUsBtn>(rateUs.transform, "star" + (i + 1)), scene);
             var tooltips = camera.Find("Tooltips").GetComponent<TooltipManager>();
             tooltips.anchor.name = "Tooltip";
             tooltips.anchor.SetParent(PopupParent, false);
@@ -465,11 +516,19 @@ namespace Player
 
         /// <summary>
         /// Gives the component's unset references blank objects, made children of its object as a prefab's
-        /// widgets are (a prefab's part is in no scene: its blanks are made in the main scene).
+        /// widgets are.
         /// </summary>
         static T Fill<T>(T component) where T : Component
         {
-            var scene = component.gameObject.scene.IsValid() ? component.gameObject.scene : SceneManager.GetSceneByName(Main);
+            return Fill(component, component.gameObject.scene);
+        }
+
+        /// <summary>
+        /// Gives the component's unset references blank objects made in the scene (the scene being built, for a
+        /// part of a prefab, which is in no scene), made children of its object.
+        /// </summary>
+        static T Fill<T>(T component, Scene scene) where T : Component
+        {
             var before = new HashSet<GameObject>(scene.GetRootGameObjects());
             Placeholders.Fill(component);
             foreach (var made in scene.GetRootGameObjects())
