@@ -29,6 +29,19 @@ namespace Game.Tests.Menu
             return go != null && go.activeInHierarchy;
         }
 
+        /// <summary>
+        /// The button opens the screen of the state in place of the menu; the screen's back button returns to it.
+        /// </summary>
+        static void OpensAndGoesBack(PlayerSession player, string button, string screen, GameState state, string back)
+        {
+            player.Click(button);
+            Assert.Equal(state, StateMachine.State);
+            Assert.True(Shown(screen) && !Shown("UIMainMenu"));
+            player.Click(screen + "/" + back);
+            Assert.Equal(GameState.MainMenu, StateMachine.State);
+            Assert.True(Shown("UIMainMenu") && !Shown(screen));
+        }
+
         [Fact]
         public void MenuButtonsOpenScreensAndPopupsAndBackReturns()
         {
@@ -41,26 +54,16 @@ namespace Game.Tests.Menu
                     player.Click("UIMainMenu/secretBtn");
                     player.Tick(0.1f);
                 }
-                Assert.Contains("[Purchase]", player.Find("UILogList/labelForLogs").GetComponent<UILabel>().text);
+                Assert.Contains("[Purchase]", player.Label("UILogList/labelForLogs"));
                 player.Click("UILogList/btnBack");
                 Assert.False(Shown("UILogList"));
                 Assert.True(Shown("UIMainMenu"));
 
-                player.Click("UIMainMenu/playManiacButton");
-                Assert.Equal(GameState.CharacterSelection, StateMachine.State);
-                Assert.True(Shown("UICharacterSelection") && !Shown("UIMainMenu"));
-                player.Click("UICharacterSelection/btnBack");
-                Assert.Equal(GameState.MainMenu, StateMachine.State);
-                Assert.True(Shown("UIMainMenu") && !Shown("UICharacterSelection"));
-
+                OpensAndGoesBack(player, "UIMainMenu/playManiacButton", "UICharacterSelection", GameState.CharacterSelection, "btnBack");
+                OpensAndGoesBack(player, "UIMainMenu/workshopManiacButton", "UIWorkShop", GameState.Workhouse, "btnClouseMan");
                 // The shop (from the gold counter) goes back to the screen it came from.
-                player.Click("UIReferenceResources/goldButton");
-                Assert.Equal(GameState.Shop, StateMachine.State);
-                Assert.True(Shown("UIShop") && !Shown("UIMainMenu"));
-                player.Click("UIShop/btnBack");
-                Assert.Equal(GameState.MainMenu, StateMachine.State);
-                Assert.True(Shown("UIMainMenu") && !Shown("UIShop"));
-
+                OpensAndGoesBack(player, "UIReferenceResources/goldButton", "UIShop", GameState.Shop, "btnBack");
+                // Pop-ups close with their exit buttons.
                 player.Click("UIMainMenu/settingsButton");
                 player.Find("Popups/SettingsAndroid(Clone)");
                 player.Click("Popups/SettingsAndroid(Clone)/btnClose");

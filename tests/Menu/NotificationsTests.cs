@@ -1,16 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Assets.Scripts.GameCore.NotificationManager;
 using Assets.Scripts.GameCore.NotificationManager.NotificationCenter;
-using Backend;
 using Game.Tests.Player;
 using GameCore.Data;
 using GameCore.Net.Rest;
 using GameCore.UI;
-using Google.Protobuf;
 using UnityEngine;
 using Xunit;
 
@@ -40,28 +37,6 @@ namespace Game.Tests.Menu
             }
         }
 
-        static StateMain BackendUser()
-        {
-            var json = string.Join("\n", File.ReadAllLines(GameBackend.DefaultDataFile).SkipWhile(line => line.StartsWith("//")));
-            return new StateMain { User = JsonParser.Default.Parse<StateMain>(json).User };
-        }
-
-        static string Printed(Action steps)
-        {
-            var console = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try
-            {
-                steps();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            return log.ToString();
-        }
-
         /// <summary>
         /// The delay of the notification printed with that id.
         /// </summary>
@@ -79,7 +54,7 @@ namespace Game.Tests.Menu
             using (var player = new PlayerSession(typeof(NotificationConfiguration)))
             {
                 // An answer with the day's offer and upgrades running, then one with a new daily bonus.
-                var state = BackendUser();
+                var state = new StateMain { User = MenuData.Starting().User };
                 state.User.DailySpecialOffers[0] = new StateUser.Types.StateSpecialOffer { TimeRemaining = 3 * 3600 };
                 state.User.Upgrades[1] = new StateUpgrade { Type = UpgradeType.CharacterLevelUpgradeType, Data = 1, TimeLeft = 600 };
                 state.User.Upgrades[2] = new StateUpgrade { Type = UpgradeType.ItemLevelUpgradeType, Data = 3, TimeLeft = 0 };
@@ -88,7 +63,7 @@ namespace Game.Tests.Menu
                 state.User.DailyBonuses.Add(new StateUser.Types.StateDailyBonus { Id = 1 });
 
                 // The offer's expiry is scheduled as the bonus comes (the first daily bonus, code 100 + 0).
-                var printed = Printed(() => Profile.OnSync(state));
+                var printed = CharacterScreen.Logged(() => Profile.OnSync(state));
                 Assert.True(Delay(printed, (int) NotificationCode.SpecialOffersUpdated) >= TimeSpan.FromHours(1));
 
                 // Each upgrade still running gets its type's notification at its time left; a finished one none.
@@ -108,7 +83,7 @@ namespace Game.Tests.Menu
 
             // Sooner than an hour: in an hour, or the next morning when that hour is at night.
             var now = DateTime.Now;
-            var printed = Printed(() => NotificationManager.Instance.Send(60, NotificationCode.ItemUpgraded));
+            var printed = CharacterScreen.Logged(() => NotificationManager.Instance.Send(60, NotificationCode.ItemUpgraded));
             var at = now + Delay(printed, (int) NotificationCode.ItemUpgraded);
             var inAnHour = now.AddHours(1);
             var expected = inAnHour.TimeOfDay >= day && inAnHour.TimeOfDay <= night ? inAnHour
@@ -118,7 +93,7 @@ namespace Game.Tests.Menu
             // Due at 23:00 tomorrow: moved to 8:00 the day after.
             now = DateTime.Now;
             var seconds = (int) (now.Date.AddDays(1).AddHours(23) - now).TotalSeconds;
-            printed = Printed(() => NotificationManager.Instance.Send(seconds, NotificationCode.SkillReceived));
+            printed = CharacterScreen.Logged(() => NotificationManager.Instance.Send(seconds, NotificationCode.SkillReceived));
             at = now + Delay(printed, (int) NotificationCode.SkillReceived);
             Assert.InRange((at - (now.Date.AddDays(2) + day)).TotalSeconds, -5, 5);
         }

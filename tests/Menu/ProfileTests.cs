@@ -28,14 +28,14 @@ namespace Game.Tests.Menu
             {
                 player.Click("UIReferenceResources/levelButton");
                 player.Tick(0.1f);
-                Assert.EndsWith(" 1", player.Find(Profile + "/labelPlayerID").GetComponent<UILabel>().text);
-                Assert.Equal("Profile_Level 1", player.Find(Profile + "/labelPlayerLevel").GetComponent<UILabel>().text);
+                Assert.EndsWith(" 1", player.Label(Profile + "/labelPlayerID"));
+                Assert.Equal("Profile_Level 1", player.Label(Profile + "/labelPlayerLevel"));
                 Assert.Equal("Player", player.Find(Profile + "/inputField").GetComponent<UIInput>().value);
 
                 // Too short: refused with the validator's message, nothing sent.
                 player.Type(Profile + "/inputField", "A");
                 player.Tick(0.3f);
-                Assert.Equal("Setting_Error_Long", player.Find("Popups/Tooltip/bubble_sprite/bubble_text").GetComponent<UILabel>().text);
+                Assert.Equal("Setting_Error_Long", player.Label("Popups/Tooltip/bubble_sprite/bubble_text"));
                 lock (player.Backend.Log)
                     Assert.DoesNotContain(player.Backend.Log, line => line.Contains("/user/saveName"));
 

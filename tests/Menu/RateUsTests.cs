@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Game.Tests.Player;
 using GameCore.RateUs;
 using Xunit;
@@ -59,18 +57,8 @@ namespace Game.Tests.Menu
                 player.Click("Popups/SettingsAndroid(Clone)/btnOpenRateUs");
                 player.Tick(0.3f);
                 player.Click(RateUs + "/star5/Button");
-                var console = Console.Out;
-                var printed = new StringWriter();
-                Console.SetOut(printed);
-                try
-                {
-                    player.Click(RateUs + "/_sendBtn");
-                }
-                finally
-                {
-                    Console.SetOut(console);
-                }
-                Assert.Contains("[OpenURL] market://details?id=", printed.ToString());
+                var printed = CharacterScreen.Logged(() => player.Click(RateUs + "/_sendBtn"));
+                Assert.Contains("[OpenURL] market://details?id=", printed);
                 Assert.True(RateUsController.RateUsShown);
 
                 // The prompt after a match is not shown again once answered.

@@ -14,11 +14,6 @@ namespace Game.Tests.Menu
     {
         const string Settings = "Popups/SettingsAndroid(Clone)";
 
-        static string Label(PlayerSession player, string path)
-        {
-            return player.Find(path).GetComponent<UILabel>().text;
-        }
-
         [Fact]
         public void SettingsChangeLanguageSoundAndTogglesSignInIsRefusedAndResetIsSent()
         {
@@ -29,11 +24,11 @@ namespace Game.Tests.Menu
                     // A device that chose English before; the list's first button (the path's) is Russian.
                     ActionManager.Language = "en";
                     player.Click("UIMainMenu/settingsButton");
-                    Assert.Equal("English", Label(player, Settings + "/languageCurrentLabel"));
+                    Assert.Equal("English", player.Label(Settings + "/languageCurrentLabel"));
                     player.Click(Settings + "/bntOpenLanguageList");
-                    Assert.Equal("Russian", Label(player, Settings + "/grid/bntPref(Clone)/languageField"));
+                    Assert.Equal("Russian", player.Label(Settings + "/grid/bntPref(Clone)/languageField"));
                     player.Click(Settings + "/grid/bntPref(Clone)/btn");
-                    Assert.Equal("Russian", Label(player, Settings + "/languageCurrentLabel"));
+                    Assert.Equal("Russian", player.Label(Settings + "/languageCurrentLabel"));
                     Assert.Equal("ru", ActionManager.Language);
 
                     player.Find(Settings + "/sliderMusicBackground").GetComponent<UISlider>().value = 0.25f;
@@ -42,21 +37,21 @@ namespace Game.Tests.Menu
                     // A release build keeps the bots on and plays offline while the player is a newbie, whatever
                     // the toggles stored.
                     player.Click(Settings + "/btnBotsOn");
-                    Assert.Equal("X", Label(player, Settings + "/btnBotsOn/Child0"));
+                    Assert.Equal("X", player.Label(Settings + "/btnBotsOn/Child0"));
                     Assert.True(SettingsController.instance.isBotsOn);
                     Assert.Equal(Profile.Inst.value.IsNewbie.value, SettingsController.instance.isOffline);
                     // A test build takes them as toggled.
                     ActionManager.Instance.isReleaseVersion = false;
                     player.Tick(0.1f);
                     player.Click(Settings + "/btnOffline");
-                    Assert.Equal(" ", Label(player, Settings + "/btnOffline/Child0"));
+                    Assert.Equal(" ", player.Label(Settings + "/btnOffline/Child0"));
                     Assert.False(SettingsController.instance.isOffline);
                     Assert.False(SettingsController.instance.isBotsOn);
 
                     player.Click(Settings + "/btnLogin");
                     player.Tick(0.5f);
                     Assert.False(StateMachine.Instance.ConnectedSN.value);
-                    Assert.Equal("Settings_BintToSocial_ButtonLabel", Label(player, Settings + "/btnLogin"));
+                    Assert.Equal("Settings_BintToSocial_ButtonLabel", player.Label(Settings + "/btnLogin"));
 
                     player.Click(Settings + "/btnReset");
                     player.Request("/auth/reset");
@@ -70,7 +65,7 @@ namespace Game.Tests.Menu
                     player.Type("Popups/UIPlayerProfile(Clone)/inputField", "Hero");
                     Assert.Contains("error 400", player.Request("/user/saveName"));
                     player.Tick(0.5f);
-                    Assert.Equal("Setting_Error_WithSave", Label(player, "Popups/Tooltip/bubble_sprite/bubble_text"));
+                    Assert.Equal("Setting_Error_WithSave", player.Label("Popups/Tooltip/bubble_sprite/bubble_text"));
                 }
                 finally
                 {
