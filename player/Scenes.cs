@@ -173,6 +173,7 @@ namespace Player
             BuildWorkshop(camera);
             BuildShop(camera);
             BuildCharacterSelection(camera);
+            BuildMenuExtras(camera, resources);
         }
 
         // ---- The match (lobby, map scenes, match screen, rewards) ----
@@ -470,6 +471,36 @@ namespace Player
             var list = new List<Sprite>();
             Art(list, count);
             return list.ToArray();
+        }
+
+        /// <summary>
+        /// Menu scene data: the grey shader the locked buttons take; the unique pop-ups' exit buttons (tagged
+        /// "ButtonExit", which PopupDialogBase wires to close), the help's scroll bars, the settings' language button
+        /// and the rate-us stars; the tooltips' speech bubble (its sprite, tail and text under its anchor, hidden until
+        /// a bubble is shown), which stands with the pop-ups.
+        /// </summary>
+        static void BuildMenuExtras(Transform camera, MainResourcesCollection resources)
+        {
+            Fill(resources.gameObject.AddComponent<ShadersCollection>());
+            var scene = camera.gameObject.scene;
+            const string unique = "Prefabs/UI/Popups/Unique/";
+            var settings = Resources.Load<GameObject>(unique + "SettingsAndroid").GetComponent<UISettings>();
+            Make<UIButton>(settings.transform, "btnClose").tag = "ButtonExit";
+            Fill(settings.bntPref, scene);
+            var help = Resources.Load<GameObject>(unique + "UIHelp").GetComponent<UIHelp>();
+            help.closeBtn.tag = "ButtonExit";
+            Fill(help.GetComponentInChildren<UIScrollView>(true), scene);
+            var rateUs = Resources.Load<GameObject>(unique + "UIRateUs").GetComponent<UIRateUs>();
+            rateUs.btnStars = new UIRateUsBtn[5];
+            for (var i = 0; i < rateUs.btnStars.Length; i++)
+                rateUs.btnStars[i] = Fill(Make<UIRateUsBtn>(rateUs.transform, "star" + (i + 1)), scene);
+            var tooltips = camera.Find("Tooltips").GetComponent<TooltipManager>();
+            tooltips.anchor.name = "Tooltip";
+            tooltips.anchor.SetParent(PopupParent, false);
+            tooltips.bubble_sprite.transform.SetParent(tooltips.anchor, false);
+            tooltips.bubble_tail.transform.SetParent(tooltips.anchor, false);
+            tooltips.bubble_text.transform.SetParent(tooltips.bubble_sprite.transform, false);
+            tooltips.anchor.gameObject.SetActive(false);
         }
 
         /// <summary>
