@@ -199,6 +199,17 @@ namespace Player
             var map = camera.Find("UIMap");
             foreach (var part in MatchScreenParts)
                 Fill(map.gameObject.AddComponent(part));
+            // The emotions the survivor can show, each a button of the emotion panel.
+            var emotions = map.GetComponent<EmotionController>();
+            for (var id = 1; id <= 4; id++)
+            {
+                var emotion = Make<Emotion>(map, "Emotion" + id);
+                emotion.emotionId = id;
+                emotion.str = "Emotion_" + id;
+                emotion.gameObject.AddComponent<GalvaroSimpleButton>();
+                emotion.gameObject.AddComponent<TweenScale>();
+                emotions.emotionsData.Add(Fill(emotion));
+            }
             // The minimap's two alert places, and a colour and an icon for each kind of alert.
             var minimap = map.GetComponent<UIMinimap>();
             minimap.actions = new[] { Fill(Make<ArrowAngleDistancer>(map, "Alert0")), Fill(Make<ArrowAngleDistancer>(map, "Alert1")) };
