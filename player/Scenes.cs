@@ -109,6 +109,7 @@ namespace Player
             Fill(preloader);
             Fill(Make<UILoader>(preloader.transform, "UILoader"));
             Fill(Make<AudioManager>(preloader.transform, "AudioManager"));
+            BuildMatchSounds(preloader.transform.Find("AudioManager"));
         }
 
         static void BuildMain(string apiUrl)
@@ -170,8 +171,10 @@ namespace Player
             foreach (var screen in Screens)
                 Screen(camera, screen);
             BuildMatch(camera);
+            BuildWorkshop(camera);
             BuildShop(camera);
             BuildCharacterSelection(camera);
+            BuildMenuExtras(camera, resources);
         }
 
         // ---- The match (lobby, map scenes, match screen, rewards) ----
@@ -219,8 +222,6 @@ namespace Player
             foreach (var alert in EnumUtil.GetValues<MinimapEvent>())
                 minimap.colors.Add(Color.white);
             Art(minimap.icons, EnumUtil.GetValues<MinimapEvent>().Count());
-
-            Fill(Object.FindObjectOfType<MainResourcesCollection>().gameObject.AddComponent<ShadersCollection>());
 
             // The match's prefabs that PrefabsLoader loads, each with its id: effects, characters, match widgets,
             // kept in the prefab collection.
@@ -280,6 +281,25 @@ namespace Player
                 Object.DestroyImmediate(placeholder.gameObject);
             }
             return component;
+        }
+
+        /// <summary>
+        /// The sounds the audio manager holds (blank clips named as the game plays them): the sound list's names and
+        /// the match's sounds named by item and footstep, whose playing source the match views go on to set.
+        /// </summary>
+        static void BuildMatchSounds(Transform audioManager)
+        {
+            var names = typeof(AudioList).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Where(f => f.IsLiteral && f.FieldType == typeof(string)).Select(f => (string) f.GetRawConstantValue())
+                .Where(name => !name.Contains("{") && !name.EndsWith("_music")).ToList();
+            names.Add("game_item_holywater_hit_fireloop");
+            foreach (var item in new[] { "heart", "cloak", "mask", "maniac_compass" })
+                names.Add("game_item_" + item + "_use");
+            foreach (var walker in new[] { "mary", "jack" })
+                foreach (var ground in new[] { "wood", "grass", "stone", "ground" })
+                    names.Add(walker + "_foot_" + ground);
+            var sounds = audioManager.gameObject.AddComponent<AudioGroup>();
+            sounds.sounds = names.Distinct().Select(name => Resources.Load<AudioClip>("Sounds/" + name)).ToArray();
         }
 
         /// <summary>
@@ -419,6 +439,55 @@ namespace Player
             }
         }
 
+        /// <summary>
+        /// The workshop screen's prefab: its recipe and workbench templates carry their components with their
+        /// widgets (the screen copies a template for each recipe and workbench slot and fills the copy at once), and
+        /// the pop-ups of the workshop and the upgrades as their prefabs held them.
+        /// </summary>
+        static void BuildWorkshop(Transform camera)
+        {
+            var workshop = camera.Find(typeof(UIWorkShop).Name).GetComponent<UIWorkShop>();
+            Fill(Get<GameObject>(workshop, "itemPref").AddComponent<UIWorkShop_Item>());
+            Fill(Get<GameObject>(workshop, "workbenchPref").AddComponent<UIWorkShop_Machine>());
+            Fill(workshop.gameObject.AddComponent<UIWorkshopAnimation>());
+            var scene = camera.gameObject.scene;
+            PopupParts<UIWorkShop_UpgradeMachine>(scene, "speedUpgrade", "weightUpgrade");
+            PopupParts<UIOtherProgressResearch>(scene, "currentResearch", "nextResearch");
+            // The character level pop-up's attribute cells, as many as the character screen's parameters tab has.
+            var levelUp = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + nameof(UISpeedLevelUp)).GetComponent<UISpeedLevelUp>();
+            for (var i = 0; i < 3; i++)
+            {
+                var cell = Make<UICharacterSelection_Parametr_InvetarCell>(levelUp.transform, "Parametr_" + i);
+                cell.btn = cell.gameObject.AddComponent<GalvaroSimpleButton>();
+                levelUp.paramsCells.Add(Fill(cell, scene));
+            }
+            // Their close buttons, which PopupDialogBase finds by tag (UISpeedSkillUp closes itself with its own).
+            foreach (var popup in new[] { typeof(UIWorkShop_ItemInfo), typeof(UISpeedLevelUp), typeof(UISpeedItemUp), typeof(UISpeedMachineUp),
+                typeof(UIUnlockPopup), typeof(UIWorkShop_UpgradeMachine), typeof(UIOtherProgressResearch) })
+            {
+                var prefab = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + popup.Name);
+                var own = popup.GetField("btnClouse", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                var close = own != null ? (UIButton) own.GetValue(prefab.GetComponent(popup)) : Make<UIButton>(prefab.transform, "btnClouse");
+                close.tag = "ButtonExit";
+            }
+        }
+
+        /// <summary>
+        /// The parts of a pop-up prefab (components of its children) get their blank widgets, made in the scene
+        /// being built and made children of each part.
+        /// </summary>
+        static void PopupParts<T>(Scene scene, params string[] parts) where T : Component
+        {
+            var dialog = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + typeof(T).Name).GetComponent<T>();
+            foreach (var part in parts)
+                Fill(Get<Component>(dialog, part), scene);
+        }
+
+        static T Get<T>(object target, string field)
+        {
+            return (T) target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+        }
+
         static GameObject Prefab(string path, params Type[] components)
         {
             Resources.RegisterPrefab(path, components);
@@ -430,6 +499,36 @@ namespace Player
             var list = new List<Sprite>();
             Art(list, count);
             return list.ToArray();
+        }
+
+        /// <summary>
+        /// Menu scene data: the grey shader the locked buttons take; the unique pop-ups' exit buttons (tagged
+        /// "ButtonExit", which PopupDialogBase wires to close), the help's scroll bars, the settings' language button
+        /// and the rate-us stars; the tooltips' speech bubble (its sprite, tail and text under its anchor, hidden until
+        /// a bubble is shown), which stands with the pop-ups.
+        /// </summary>
+        static void BuildMenuExtras(Transform camera, MainResourcesCollection resources)
+        {
+            Fill(resources.gameObject.AddComponent<ShadersCollection>());
+            var scene = camera.gameObject.scene;
+            const string unique = "Prefabs/UI/Popups/Unique/";
+            var settings = Resources.Load<GameObject>(unique + "SettingsAndroid").GetComponent<UISettings>();
+            Make<UIButton>(settings.transform, "btnClose").tag = "ButtonExit";
+            Fill(settings.bntPref, scene);
+            var help = Resources.Load<GameObject>(unique + "UIHelp").GetComponent<UIHelp>();
+            help.closeBtn.tag = "ButtonExit";
+            Fill(help.GetComponentInChildren<UIScrollView>(true), scene);
+            var rateUs = Resources.Load<GameObject>(unique + "UIRateUs").GetComponent<UIRateUs>();
+            rateUs.btnStars = new UIRateUsBtn[5];
+            for (var i = 0; i < rateUs.btnStars.Length; i++)
+                rateUs.btnStars[i] = Fill(Make<UIRateUsBtn>(rateUs.transform, "star" + (i + 1)), scene);
+            var tooltips = camera.Find("Tooltips").GetComponent<TooltipManager>();
+            tooltips.anchor.name = "Tooltip";
+            tooltips.anchor.SetParent(PopupParent, false);
+            tooltips.bubble_sprite.transform.SetParent(tooltips.anchor, false);
+            tooltips.bubble_tail.transform.SetParent(tooltips.anchor, false);
+            tooltips.bubble_text.transform.SetParent(tooltips.bubble_sprite.transform, false);
+            tooltips.anchor.gameObject.SetActive(false);
         }
 
         /// <summary>
@@ -636,7 +735,15 @@ namespace Player
         /// </summary>
         static T Fill<T>(T component) where T : Component
         {
-            var scene = component.gameObject.scene;
+            return Fill(component, component.gameObject.scene);
+        }
+
+        /// <summary>
+        /// Gives the component's unset references blank objects made in the scene (the scene being built, for a
+        /// part of a prefab, which is in no scene), made children of its object.
+        /// </summary>
+        static T Fill<T>(T component, Scene scene) where T : Component
+        {
             var before = new HashSet<GameObject>(scene.GetRootGameObjects());
             Placeholders.Fill(component);
             foreach (var made in scene.GetRootGameObjects())
