@@ -109,6 +109,7 @@ namespace Player
             Fill(preloader);
             Fill(Make<UILoader>(preloader.transform, "UILoader"));
             Fill(Make<AudioManager>(preloader.transform, "AudioManager"));
+            BuildMatchSounds(preloader.transform.Find("AudioManager"));
         }
 
         static void BuildMain(string apiUrl)
@@ -201,6 +202,17 @@ namespace Player
             var map = camera.Find("UIMap");
             foreach (var part in MatchScreenParts)
                 Fill(map.gameObject.AddComponent(part));
+            // The emotions the survivor can show, each a button of the emotion panel.
+            var emotions = map.GetComponent<EmotionController>();
+            for (var id = 1; id <= 4; id++)
+            {
+                var emotion = Make<Emotion>(map, "Emotion" + id);
+                emotion.emotionId = id;
+                emotion.str = "Emotion_" + id;
+                emotion.gameObject.AddComponent<GalvaroSimpleButton>();
+                emotion.gameObject.AddComponent<TweenScale>();
+                emotions.emotionsData.Add(Fill(emotion));
+            }
             // The minimap's two alert places, and a colour and an icon for each kind of alert.
             var minimap = map.GetComponent<UIMinimap>();
             minimap.actions = new[] { Fill(Make<ArrowAngleDistancer>(map, "Alert0")), Fill(Make<ArrowAngleDistancer>(map, "Alert1")) };
@@ -210,8 +222,6 @@ namespace Player
             foreach (var alert in EnumUtil.GetValues<MinimapEvent>())
                 minimap.colors.Add(Color.white);
             Art(minimap.icons, EnumUtil.GetValues<MinimapEvent>().Count());
-
-            Fill(Object.FindObjectOfType<MainResourcesCollection>().gameObject.AddComponent<ShadersCollection>());
 
             // The match's prefabs that PrefabsLoader loads, each with its id: effects, characters, match widgets,
             // kept in the prefab collection.
@@ -271,6 +281,25 @@ namespace Player
                 Object.DestroyImmediate(placeholder.gameObject);
             }
             return component;
+        }
+
+        /// <summary>
+        /// The sounds the audio manager holds (blank clips named as the game plays them): the sound list's names and
+        /// the match's sounds named by item and footstep, whose playing source the match views go on to set.
+        /// </summary>
+        static void BuildMatchSounds(Transform audioManager)
+        {
+            var names = typeof(AudioList).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Where(f => f.IsLiteral && f.FieldType == typeof(string)).Select(f => (string) f.GetRawConstantValue())
+                .Where(name => !name.Contains("{") && !name.EndsWith("_music")).ToList();
+            names.Add("game_item_holywater_hit_fireloop");
+            foreach (var item in new[] { "heart", "cloak", "mask", "maniac_compass" })
+                names.Add("game_item_" + item + "_use");
+            foreach (var walker in new[] { "mary", "jack" })
+                foreach (var ground in new[] { "wood", "grass", "stone", "ground" })
+                    names.Add(walker + "_foot_" + ground);
+            var sounds = audioManager.gameObject.AddComponent<AudioGroup>();
+            sounds.sounds = names.Distinct().Select(name => Resources.Load<AudioClip>("Sounds/" + name)).ToArray();
         }
 
         /// <summary>
