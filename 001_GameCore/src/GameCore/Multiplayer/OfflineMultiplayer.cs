@@ -329,6 +329,8 @@ namespace GameCore.Multiplayer
             // The timer callback stops ticking in Update once the simulation reports the timer has
             // ended.
             _simulation.StartGame(this, timer => _timerOn = false, null, level, pathfindingData, pathfindingSettings, true, true);
+            // The match runs on the engine's clock, as the client's level does.
+            _simulation.level.timer = new GameTimer(() => (long) (Time.realtimeSinceStartup * 1000));
 
             _simulation.LevelReady.Listen(() =>
             {
