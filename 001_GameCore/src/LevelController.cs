@@ -85,8 +85,6 @@ public class LevelController : MonoBehaviour
 	public void PreInit()
 	{
 		level = new Level();
-		// The level runs on the engine's clock, as its scheduler does (Update ticks both).
-		level.timer = new GameTimer(() => (long) (Time.realtimeSinceStartup * 1000));
         level.GameHost = new GameHost();
 		GameSimulation.Utils.ConsoleLoggerStream logger = new GameSimulation.Utils.ConsoleLoggerStream(new GameCore.Tools.ClientConsole(), 0.2f) {
 			Scheduler = level.scheduler
