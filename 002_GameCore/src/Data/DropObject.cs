@@ -5,8 +5,8 @@ namespace GameCore.Data
 {
     /// <summary>
     /// What a player brings (an item, count and level) as a game instance of the level: shown on the
-    /// ground until collected, carried by the player who holds its item. On each tick it takes the
-    /// position of that player and counts as collected while one holds it. It goes to the clients
+    /// ground until collected, carried by the player who holds its item. It counts as collected from
+    /// the moment one holds it; on each tick it takes the position of that player. It goes to the clients
     /// as an instance of no type whose sub type is its item's id.
     /// </summary>
     public class DropObject : GameInstance
@@ -22,6 +22,15 @@ namespace GameCore.Data
 
         private readonly Cell<bool> _collected = new Cell<bool>();
         private readonly Cell<Point> _position = new Cell<Point>();
+
+        public DropObject()
+        {
+            entity.Bind(item =>
+            {
+                if (item != null)
+                    item.carrier.Bind(holder => _collected.value = holder != null);
+            });
+        }
 
         public ICell<bool> collected
         {
