@@ -252,6 +252,16 @@ namespace Player
             Make<UILabel>(popup.transform, "Text");
             foreach (var widget in new[] { "Poison", "Blood" })
                 GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", widget);
+
+            // The rewards screen's tile, the first of the grid that it copies into twelve: its icon, labels and
+            // blackout are its own children, so each copy shows its own reward.
+            var rewards = camera.Find("UIRewards").GetComponent<UIRewards>();
+            Object.DestroyImmediate(rewards.prefabRewardElement);
+            var tile = Make<UIRewards_Element>(rewards.grid.transform, "RewardElement");
+            tile.gameObject.AddComponent<UI2DSprite>();
+            tile.gameObject.AddComponent<TweenScale>();
+            tile.gameObject.AddComponent<GalvaroSimpleButton>();
+            rewards.prefabRewardElement = Fill(tile).gameObject;
         }
 
         /// <summary>

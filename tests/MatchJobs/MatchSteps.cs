@@ -5,6 +5,8 @@ using System.Threading;
 using GameCore.Common;
 using GameCore.Common.Game;
 using GameCore.Common.Game.Movement;
+using GameCore.Data;
+using GameCore.Data.MapObjects;
 using GameCore.Multiplayer;
 using GameCore.UI;
 using GameCore.UI.CharacterSelection;
@@ -50,12 +52,21 @@ namespace Game.Tests.MatchJobs
 
         /// <summary>
         /// After a test: the statics the match's views set for the model (the client's movement check and line of
-        /// sight) are as before the match, so the model's own tests that follow run without the views.
+        /// sight) are as before the match, and the action costs that the map objects read once from the backend's
+        /// config are read again, so the model's own tests that follow run without the views, on their own config.
         /// </summary>
         public static void Leave()
         {
             PlayerMovement.movementValidator = null;
             LevelVisibility.Raycaster = null;
+            foreach (var type in new[] { typeof(Generator), typeof(Gate), typeof(Cage), typeof(PlayerObject) })
+            {
+                foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+                {
+                    if (field.Name.EndsWith("CostGot") || field.Name == "costGot")
+                        field.SetValue(null, false);
+                }
+            }
         }
 
         /// <summary>

@@ -1,7 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using GameCore.Common;
+using GameCore.Common.Game.Abilities;
+using GameCore.Common.Game.Stats;
+using GameCore.Data;
+using GameCore.UI.Rewards;
 using Game.Tests.Player;
+using GameSimulation.Core;
 using UnityEngine;
 using Xunit;
 
@@ -41,6 +47,84 @@ namespace Game.Tests.MatchJobs
                 Assert.False(player.Find("UICharacterSelection") == null);
                 Assert.Equal(StateMachine.GameState.CharacterSelection, StateMachine.State);
             }
+        }
+
+        /// <summary>
+        /// The newbie's match runs on the engine's clock to its own end while the player repairs generators: the
+        /// maniac bot wounds, stuns and cages the survivors until none is left. The end message gives the experience
+        /// and gold of the repair, silver half the experience; the result reaches the backend; the rewards show the
+        /// repair's tile, the rating tile and the premium tile; survivors who lost get no rate-us prompt; the ad's
+        /// double reward asks the backend and doubles the experience and silver shown.
+        /// </summary>
+        [Fact]
+        public void MatchPlayedToItsEnd_ShowsTheRewardsOfEachStat_AndDoublesThemForAnAd()
+        {
+            using (var player = MatchSteps.Boot())
+            {
+                MatchSteps.StartMatch(player);
+                var me = LevelController.me;
+                var states = new List<PlayerState>();
+                me.state.ListenUpdates(states.Add);
+
+                // The player repairs generators, as its ability button has it do (the ability on a target),
+                // until the match ends by itself.
+                var repair = me.PlayerAbilities.GetAbility<Repair>();
+                var step = 0;
+                Assert.True(PlayerLoop.RunUntil(() =>
+                {
+                    if (++step % 10 == 0) RepairNearestGenerator(me, repair);
+                    return LevelController.gameResult != null;
+                }, 900f, 0.1f), "the match has not ended");
+
+                var end = LevelController.gameResult;
+                Assert.True(end.Reason == (int) EndGameReason.Dead || end.Reason == (int) EndGameReason.Escaped, "reason " + end.Reason);
+                Assert.Equal(end.Reason == (int) EndGameReason.Escaped, end.Win);
+                if (!end.Win)
+                {
+                    Assert.Equal(PlayerState.Dead, states.Last());
+                    Assert.Subset(new HashSet<PlayerState>(states), new HashSet<PlayerState> { PlayerState.Wounded, PlayerState.Stunned, PlayerState.Locked });
+                }
+                Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, end.Stats.Keys.OrderBy(k => k));
+                var repaired = end.Stats[(int) PlayerStat.SurvivorRepair];
+                Assert.True(repaired.Exp > 0 && repaired.Gold > 0, "no reward for the repair");
+                var exp = end.Stats.Values.Sum(s => s.Exp);
+                Assert.Equal(exp / 2, end.Silver);
+                var result = player.Request("/newbie/result");
+                Assert.Contains("\"gold\": " + end.Gold + ", \"silver\": " + end.Silver, result);
+                Assert.Contains("\"3\": " + repaired.Exp, result);
+
+                Assert.True(PlayerSession.RunUntil(() => global::Player.Program.Find("UIRewards") != null && global::Player.Program.Find("UIRewards").activeInHierarchy, 30f),
+                    "the rewards have not shown");
+                player.Tick(3f);
+                Assert.Equal(end.Win ? "Rewards_message_labelTitle_youSaved" : "Rewards_message_labelTitle_youDead", Label(player, "UIRewards/labelTitle"));
+                Assert.Equal(exp.ToString(), Label(player, "UIRewards/rewardTV"));
+                Assert.Equal(end.Gold.ToString(), Label(player, "UIRewards/rewardGoldTV"));
+                Assert.Equal(end.Silver.ToString(), Label(player, "UIRewards/rewardSilverTV"));
+                var tiles = player.Find("UIRewards").GetComponentsInChildren<UIRewards_Element>().Where(e => e.gameObject.activeSelf).ToList();
+                Assert.Equal(3, tiles.Count);
+                Assert.Equal(new[] { repaired.Exp.ToString(), "PlayerStat_SurvivorRepair" }, new[] { tiles[0].labelValue.text, tiles[0].thisDescription });
+                Assert.Equal(new[] { "1", "Rewards_message_survivorNoBonus" }, new[] { tiles[1].rankValue.text, tiles[1].thisDescription });
+                Assert.Equal("+0%", tiles[2].labelValue.text);
+                Assert.Null(global::Player.Program.Find("Popups/UIRateUs(Clone)"));
+
+                Assert.True(Profile.Inst.value.DoubleRewardAvailable.value);
+                player.Click("UIRewards/btnWatchADS");
+                player.Request("/user/getBonusReward");
+                Assert.True(PlayerSession.RunUntil(() => Label(player, "UIRewards/rewardTV") == (exp * 2).ToString(), 5f), "the experience has not doubled");
+                Assert.Equal((end.Silver * 2).ToString(), Label(player, "UIRewards/rewardSilverTV"));
+            }
+        }
+
+        /// <summary>
+        /// While the player may act and is neither repairing nor on its way, it walks to the nearest generator not
+        /// yet repaired to repair it.
+        /// </summary>
+        static void RepairNearestGenerator(PlayerObject me, Repair repair)
+        {
+            if (me.startTimer.value > 0 || !me.CheckState(PlayerState.Normal, PlayerState.Adrenaline, PlayerState.Wounded)) return;
+            if (me.PlayerAbilities.CurrentAbility.value == repair || me.PlayerMovement.followingPath) return;
+            var generator = LevelController.level.generators.Where(g => !g.repaired.value).OrderBy(g => g.Distance(me)).FirstOrDefault();
+            if (generator != null) me.PlayerMovement.Input(repair, generator);
         }
 
         static string Label(PlayerSession player, string path)
