@@ -78,7 +78,7 @@ namespace Game.Tests.MatchJobs
         [Fact]
         public void ThePlayer_GoesThroughTheLobbyWithBots_IntoAMatchThatGameCorePluginRuns_RejoinsItAfterAPause_AndGetsItsEnd()
         {
-            using (var player = new PlayerSession())
+            using (var player = MatchSteps.Boot())
             {
                 StartOnlineMatch(player);
                 var level = LevelController.level;
@@ -133,7 +133,7 @@ namespace Game.Tests.MatchJobs
         public void WithoutBots_ThePlayerAloneInTheLobbyIsSentOffline()
         {
             Lobby.AllowBots = false;
-            using (var player = new PlayerSession())
+            using (var player = MatchSteps.Boot())
             {
                 ActionManager.Instance.isReleaseVersion = false;
                 PlayerPrefs.SetInt("isOffline", 0);
