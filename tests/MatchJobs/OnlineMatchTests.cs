@@ -76,7 +76,7 @@ namespace Game.Tests.MatchJobs
         }
 
         [Fact]
-        public void ThePlayer_GoesThroughTheLobbyWithBots_IntoAMatchThatGameCorePluginRuns_RejoinsItAfterAPause_AndGetsItsEnd()
+        public void ThePlayer_GoesThroughTheLobbyWithBots_IntoAMatchThatGameCorePluginRunsToItsEnd_RejoiningItAfterAPause()
         {
             using (var player = MatchSteps.Boot())
             {
@@ -113,13 +113,13 @@ namespace Game.Tests.MatchJobs
                 Assert.True(Run(() => bot.position.value.Distance(from) > 1, 20), "no state after the rejoin");
                 Assert.Null(LevelController.gameResult);
 
-                // The player quits the match (the match screen's quit): the server ends its match and sends the end
-                // message, which ends the match in the client.
-                UIMap.inst.Quit();
-                Assert.True(Run(() => LevelController.gameResult != null, 10), "no end message");
+                // The match runs to its end: nobody repairs, so the maniac bot cages the survivors until the last
+                // dies; the server sends the end message, which ends the match in the client.
+                Assert.True(Run(() => LevelController.gameResult != null, 900), "no end message");
                 var end = LevelController.gameResult;
                 Assert.False(end.Win);
-                Assert.Equal((int) EndGameReason.PlayerLeft, end.Reason);
+                Assert.Equal((int) EndGameReason.Dead, end.Reason);
+                Assert.Equal(PlayerState.Dead, me.state.value);
                 Assert.True(end.Time > 0);
                 Assert.Equal(7, end.Stats.Count);
                 player.Request("/user/info");
