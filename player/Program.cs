@@ -1,7 +1,7 @@
 // The start of the client: does the Unity player's part. It starts the backend stand-in in this process, loads the
 // first scene, runs the player loop in real time until the loader ends, then reads commands in place of a touch
 // screen (see README.md, "Start"):
-//   tick <seconds> | show | click <path> | type <path> <text> | move <x> <y> | quit
+//   tick <seconds> | show | click <path> | type <path> <text> | move <x> <y> | drag <from path> <to path> | quit
 // With no input it prints "show" once. Each run is a new device (the backend stand-in keeps its users in memory).
 using System;
 using System.Diagnostics;
@@ -91,10 +91,15 @@ namespace Player
                     else
                         Console.WriteLine("usage: move <x> <y>");
                     break;
+                case "drag":
+                    if (parts.Length < 3 || !NGUIHost.Drag(Find(parts[1]), Find(parts[2])))
+                        Console.WriteLine("usage: drag <from path> <to path> (both active, the first touchable)");
+                    Run(() => false, Step);
+                    break;
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("commands: tick <seconds>, show, click <path>, type <path> <text>, move <x> <y>, quit");
+                    Console.WriteLine("commands: tick <seconds>, show, click <path>, type <path> <text>, move <x> <y>, drag <from path> <to path>, quit");
                     break;
             }
             return true;

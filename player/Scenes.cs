@@ -141,7 +141,12 @@ namespace Player
             Fill(Make<UII2Localize>(null, "Localization"));
 
             var uiRoot = Make<UIRoot>(null, "UI Root");
-            var camera = Make<Camera>(uiRoot.transform, "Camera").transform;
+            var uiCamera = Make<Camera>(uiRoot.transform, "Camera");
+            // An orthographic view of the root's 720 units of height: a unit is a pixel of the 1280x720 screen
+            // (the stand-in's root is not scaled to the screen, so the camera's size is in its units).
+            uiCamera.orthographic = true;
+            uiCamera.orthographicSize = 360f;
+            var camera = uiCamera.transform;
             camera.gameObject.AddComponent<UICamera>();
             var prefabs = new GameObject("Prefabs").transform;
             prefabs.SetParent(camera, false);
@@ -458,8 +463,11 @@ namespace Player
         static void BuildWorkshop(Transform camera)
         {
             var workshop = camera.Find(typeof(UIWorkShop).Name).GetComponent<UIWorkShop>();
-            Fill(Get<GameObject>(workshop, "itemPref").AddComponent<UIWorkShop_Item>());
-            Fill(Get<GameObject>(workshop, "workbenchPref").AddComponent<UIWorkShop_Machine>());
+            var recipe = Fill(Get<GameObject>(workshop, "itemPref").AddComponent<UIWorkShop_Item>());
+            var bench = Fill(Get<GameObject>(workshop, "workbenchPref").AddComponent<UIWorkShop_Machine>());
+            // Dragging a recipe or a workbench's item moves the screen's drag sprite (which their drags put on them).
+            foreach (Component template in new Component[] { recipe, bench })
+                Get<Component>(template, "dragndropObj").GetComponent<UIDragObject>().target = workshop.dragObj.transform;
             Fill(workshop.gameObject.AddComponent<UIWorkshopAnimation>());
             var scene = camera.gameObject.scene;
             PopupParts<UIWorkShop_UpgradeMachine>(scene, "speedUpgrade", "weightUpgrade");

@@ -1,5 +1,6 @@
 // Stand-in for NGUI: the host's part of UICamera's input, for the start's commands in place of a touch
-// screen. Click taps an object as a finger does; Type types into an input field and submits it.
+// screen. Click taps an object as a finger does; Drag drags one object onto another as a finger does,
+// running the frames of the move; Type types into an input field and submits it.
 using UnityEngine;
 
 public static class NGUIHost
@@ -24,6 +25,70 @@ public static class NGUIHost
             UICamera.currentTouchID = -100;
         }
         return true;
+    }
+
+    const int DragFrames = 5;
+
+    /// <summary>
+    /// A finger pressed on the first object, moved over a few frames (which run) from its centre on screen to
+    /// the second's and lifted there, as UICamera delivers it: OnPress(true); on the first move OnDragStart
+    /// and OnDragOver; each frame OnDrag(delta) to the pressed object, the finger being over it until it
+    /// reaches the second (OnDragOut, OnDragOver); on the lift OnDragOut, OnDragEnd, OnPress(false) and
+    /// OnDrop to the second object. The touch's position (Input.mousePosition, UICamera.lastEventPosition)
+    /// follows the finger. Returns false, sending nothing, when the first cannot be touched or the second
+    /// is missing or inactive.
+    /// </summary>
+    public static bool Drag(GameObject from, GameObject to)
+    {
+        if (!Touchable(from) || to == null || !to.activeInHierarchy)
+            return false;
+        Vector2 start = UICamera.currentCamera.WorldToScreenPoint(from.transform.position);
+        Vector2 end = UICamera.currentCamera.WorldToScreenPoint(to.transform.position);
+        Point(start);
+        Send(from, "OnPress", true);
+        GameObject over = from;
+        for (int i = 1; i <= DragFrames; i++)
+        {
+            Vector2 last = UICamera.lastEventPosition;
+            Point(Vector2.Lerp(start, end, (float) i / DragFrames));
+            if (i == 1)
+            {
+                Send(from, "OnDragStart", null);
+                Send(from, "OnDragOver", from);
+            }
+            if (i == DragFrames && over != to)
+            {
+                Send(over, "OnDragOut", from);
+                over = to;
+                Send(over, "OnDragOver", from);
+            }
+            Send(from, "OnDrag", UICamera.lastEventPosition - last);
+            PlayerLoop.Tick(1f / 30f);
+        }
+        Send(over, "OnDragOut", from);
+        Send(from, "OnDragEnd", null);
+        Send(from, "OnPress", false);
+        Send(to, "OnDrop", from);
+        return true;
+    }
+
+    static void Point(Vector2 pos)
+    {
+        Input.mousePosition = pos;
+        UICamera.lastEventPosition = pos;
+    }
+
+    static void Send(GameObject go, string funcName, object obj)
+    {
+        UICamera.currentTouchID = 0;
+        try
+        {
+            UICamera.Notify(go, funcName, obj);
+        }
+        finally
+        {
+            UICamera.currentTouchID = -100;
+        }
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 // Stand-in for NGUI: UICamera, the UI's event camera. No screen touch reaches it (Raycast hits nothing);
-// the start's taps come through NGUIHost, which sends NGUI's messages with Notify.
+// the start's taps and drags come through NGUIHost, which sends NGUI's messages with Notify and sets
+// the position of the touch.
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
@@ -11,6 +12,11 @@ public class UICamera : MonoBehaviour
     public static int currentTouchID = -100;
 
     public static Camera currentCamera;
+
+    /// <summary>
+    /// The screen position of the last touch event (the finger of a drag follows it).
+    /// </summary>
+    public static Vector2 lastEventPosition;
 
     void Awake()
     {

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (input): Input on a host without keyboard, mouse or touch screen:
-// nothing is ever pressed and no finger touches.
+// nothing is ever pressed and no finger touches; the pointer's screen position is where the host's
+// last drag (NGUIHost.Drag) had its finger.
 using System;
 
 namespace UnityEngine
@@ -12,7 +13,7 @@ namespace UnityEngine
         public static bool multiTouchEnabled { get; set; }
         public static int touchCount { get { return 0; } }
         public static Touch[] touches { get { return NoTouches; } }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static Vector3 mousePosition { get; internal set; }
         public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
         public static Vector3 acceleration { get { return Vector3.zero; } }
         public static bool anyKey { get { return false; } }

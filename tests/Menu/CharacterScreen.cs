@@ -56,20 +56,12 @@ namespace Game.Tests.Menu
         }
 
         /// <summary>
-        /// Drags the item of a cell or anchor onto another cell or anchor, as NGUI does it for a finger: the
-        /// icon gets OnDragStart, its drag object's target is moved onto the place, a frame runs (the anchors
-        /// see what is dragged near them) and the icon gets OnDragEnd. No frame runs after the drop, so the
-        /// answer to what it sends is not handled yet.
+        /// Drags the item of a cell or anchor onto another cell or anchor with a finger (the frames of the move
+        /// run). No frame runs after the drop, so the answer to what it sends is not handled yet.
         /// </summary>
         public static void Drag(this PlayerSession player, string from, string to)
         {
-            var ico = player.Find(from + "/ItemElement(Clone)/Ico");
-            var place = player.Find(to).transform;
-            UICamera.Notify(ico, "OnDragStart", null);
-            var dragged = ico.GetComponent<UIDragObject>().target;
-            dragged.localPosition += UICharacterSelection.GetRelativeLocalPosition(place) - UICharacterSelection.GetRelativeLocalPosition(dragged);
-            player.Tick(0.05f);
-            UICamera.Notify(ico, "OnDragEnd", null);
+            Assert.True(NGUIHost.Drag(player.Find(from + "/ItemElement(Clone)/Ico"), player.Find(to)), "nothing to drag at " + from);
         }
     }
 }

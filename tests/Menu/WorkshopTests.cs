@@ -13,8 +13,9 @@ using Xunit;
 namespace Game.Tests.Menu
 {
     /// <summary>
-    /// The workshop (job 5): unlocking an item, a workbench or a character slot, collecting what a workbench
-    /// made, moving it to another workbench, making an item for an ad; then the rules of a workbench's production.
+    /// The workshop (job 5): putting a recipe on a workbench, unlocking an item, a workbench or a character slot,
+    /// collecting what a workbench made, moving it to another workbench, making an item for an ad; then the
+    /// rules of a workbench's production.
     /// </summary>
     public class WorkshopTests
     {
@@ -33,6 +34,9 @@ namespace Game.Tests.Menu
                 Assert.Equal("Item_title_6", Label(player, "UIWorkShop/parentRecipe/Item_6/name"));
                 // Nothing made yet: collecting all asks the server nothing.
                 player.Click("UIWorkShop/btnTakeToWarehouse");
+                // A finger drags the first recipe (bandages) onto the free first workbench.
+                Assert.True(NGUIHost.Drag(player.Find("UIWorkShop/parentRecipe/Item_0/dragndropObj"), player.Find("UIWorkShop/parentWorkbench/Slot_0")));
+                Assert.Contains("{ \"workbenchId\": 1, \"itemId\": 1 }", player.Request("/user/workbench/buildItem"));
 
                 // A locked workbench opens the unlock pop-up.
                 player.Click("UIWorkShop/parentWorkbench/Slot_1/btnIcon");
@@ -62,11 +66,7 @@ namespace Game.Tests.Menu
                     user.SurvivorWorkbenches[2] = new StateWorkbench { SpeedLevel = 1, WeightLevel = 1 };
                 });
                 player.Tick(0.1f);
-                var drag = player.Find(Bench + "dragndropObj");
-                UICamera.Notify(drag, "OnDragStart", null);
-                UIWorkShop.instance.dragObj.transform.position = player.Find("UIWorkShop/parentWorkbench/Slot_1").transform.position;
-                player.Tick(0.1f);
-                UICamera.Notify(drag, "OnDragEnd", null);
+                Assert.True(NGUIHost.Drag(player.Find(Bench + "dragndropObj"), player.Find("UIWorkShop/parentWorkbench/Slot_1")));
                 Assert.Contains("{ \"from\": 1, \"to\": 2 }", player.Request("/user/workbench/moveItem"));
 
                 // Just put on: nothing made yet, so the workbench offers to make the item for an ad.
