@@ -7,6 +7,7 @@ using Backend;
 using GameCore.Data;
 using GameCore.Net.Rest;
 using GameCore.UI.CharacterSelection;
+using GameCore.UI.Shop;
 using Google.Protobuf;
 
 namespace Game.Tests.Menu
@@ -24,7 +25,7 @@ namespace Game.Tests.Menu
         public static PlayerSession Start()
         {
             return new PlayerSession(typeof(UpgradesController), typeof(UICharacterSelection), typeof(UICharacterSelection_InventoryElement),
-                typeof(UICharacterSelection_ItemAnchor));
+                typeof(UICharacterSelection_ItemAnchor), typeof(UIWorkShop_Machine), typeof(UIWorkShop_Item));
         }
 
         public static StateMain Starting()

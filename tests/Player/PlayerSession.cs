@@ -40,7 +40,9 @@ namespace Game.Tests.Player
                     var value = field.GetValue(null);
                     if (field.IsLiteral || value == null || field.FieldType.IsValueType)
                         continue;
-                    if (value is IList)
+                    if (value is IList[])
+                        foreach (var list in (IList[]) value) list.Clear();
+                    else if (value is IList)
                         ((IList) value).Clear();
                     else if (field.FieldType.IsGenericType && field.FieldType.GetGenericTypeDefinition() == typeof(Cell<>))
                         Fresh(value);
