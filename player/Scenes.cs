@@ -32,6 +32,7 @@ using GameCore.UI.Map.Minimap;
 using GameCore.UI.PlayerProfile;
 using GameCore.UI.Shop.LimitOffer;
 using GameCore.UI.Prefab;
+using GameCore.UI.Common.Gizmos;
 using GameCore.UI.Rewards;
 using GameCore.UI.Shop;
 using Galvaro.Tools;
@@ -245,9 +246,18 @@ namespace Player
             // Each item's model, shown as a drop and as a thrown thing, is named after the item.
             foreach (var item in typeof(BaseItem).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(BaseItem)) && !t.IsAbstract))
                 GamePrefab(loader, "_effectPrefabNames", "Prefabs/Effects/", item.Name);
-            GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "ObjectAbilityButton", typeof(UIAbilityButton));
-            GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "ObjectItemButton", typeof(UIItemButton));
-            GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "ObjectCharacterStatus", typeof(UIMapCharacterStatus));
+            // The match widgets that the views copy by their component (PrefabCollection.GetPrefab<T>), with their
+            // parts as children: the ability button (hidden whole when its target is out of reach), the item button,
+            // the top line's character status.
+            var ability = MatchTemplate<UIAbilityButton>(camera.Find("Prefabs"), "ObjectAbilityButton", typeof(UIFollowTarget));
+            ability.container = ability.gameObject;
+            Fill(ability);
+            Fill(MatchTemplate<UIItemButton>(camera.Find("Prefabs"), "ObjectItemButton", typeof(TweenScale)));
+            Fill(MatchTemplate<UIMapCharacterStatus>(camera.Find("Prefabs"), "ObjectCharacterStatus"));
+            // The item slots of the bottom line, one for each slot a character can open (no keys on a touch screen).
+            var items = map.GetComponent<UIMapBottomLine>().Items;
+            items.slots = Enumerable.Range(0, 4).Select(i => Child(items.transform, "Slot" + i).gameObject).ToArray();
+            items.keys = new KeyCode[items.slots.Length];
             var popup = GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "Popup", typeof(TweenAlpha));
             Make<UILabel>(popup.transform, "Text");
             foreach (var widget in new[] { "Poison", "Blood" })
@@ -262,6 +272,22 @@ namespace Player
             tile.gameObject.AddComponent<TweenScale>();
             tile.gameObject.AddComponent<GalvaroSimpleButton>();
             rewards.prefabRewardElement = Fill(tile).gameObject;
+        }
+
+        /// <summary>
+        /// A template of the match's interface kept with the scene's prefabs, registered under its PrefabObject id
+        /// as it wakes, before the match's prefabs are loaded; its follower (if any) starts off, as the views turn it on.
+        /// </summary>
+        static T MatchTemplate<T>(Transform prefabs, string id, params Type[] components) where T : Component
+        {
+            var template = Make<T>(prefabs, id);
+            template.gameObject.AddComponent<PrefabObject>().id = id;
+            foreach (var component in components)
+                template.gameObject.AddComponent(component);
+            var follow = template.GetComponent<UIFollowTarget>();
+            if (follow != null)
+                follow.enabled = false;
+            return template;
         }
 
         /// <summary>

@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameCore.Common;
+using GameCore.Common.Game.Abilities;
+using GameCore.Data;
+using GameCore.Data.MapObjects;
+using GameCore.UI.Map;
+using GameCore.UI.Map.Abilities;
+using Game.Tests.Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.MatchJobs
+{
+    /// <summary>
+    /// The match screen's input, from the player's start: the floating ability buttons over the map's objects and
+    /// the item slots of the bottom line are copies of the match's widget templates, pressed by their paths; a
+    /// survivor out of play (caged) watches the others and switches between them.
+    /// </summary>
+    public class MatchScreenTests : IDisposable
+    {
+        const string AbilityButton = "UIMap/anchor/ObjectAbilityButton(Clone)/button";
+        const string ItemButton = "UIMap/Items/Slot0/ObjectItemButton(Clone)/button";
+
+        public void Dispose()
+        {
+            MatchSteps.Leave();
+        }
+
+        /// <summary>
+        /// The first ability button shown is a generator's Repair: pressed, the player goes to that generator and
+        /// repairs it, the button naming its ability while in reach; the counter shows the generators left. The
+        /// first item slot holds the survivor's bandages: pressed, one is used, its count and cooldown show.
+        /// </summary>
+        [Fact]
+        public void AbilityAndItemButtons_RepairTheGeneratorShownAndUseTheEquippedItem()
+        {
+            using (var player = MatchSteps.Boot())
+            {
+                MatchSteps.StartMatch(player);
+                var me = LevelController.me;
+                Assert.True(PlayerLoop.RunUntil(() => me.startTimer.value <= 0, 60f, 0.1f), "the start countdown has not ended");
+
+                var button = player.Find(AbilityButton).transform.parent.GetComponent<UIAbilityButton>();
+                var generator = Assert.IsType<Generator>(button.target);
+                Assert.IsType<Repair>(button.ability);
+                Assert.Equal("Ability_Repair", button.text.text);
+                player.Click(AbilityButton);
+                Assert.True(PlayerLoop.RunUntil(() => me.PlayerAbilities.CurrentAbility.value == button.ability && button.text.gameObject.activeInHierarchy, 30f, 0.1f),
+                    "the player has not started the repair");
+                Assert.True(PlayerLoop.RunUntil(() => button.status.Progress.value > 0f, 5f, 0.1f), "the repair has not progressed: " + button.status.Progress.value + " " + me.state.value + " " + me.PlayerAbilities.CurrentAbility.value + " " + generator.Distance(me));
+                Assert.Equal(LevelController.level.generatorsLeft.value.ToString(), player.Find("UIMap/generatorCounter").GetComponent<UILabel>().text);
+
+                var slot = player.Find(ItemButton).transform.parent.GetComponent<UIItemButton>();
+                Assert.Equal("Bandage", slot.item.item.name);
+                var count = slot.item.count.value;
+                Assert.Equal(count.ToString(), slot.amount.text);
+                player.Click(ItemButton);
+                player.Tick(0.5f);
+                Assert.Equal((count - 1).ToString(), slot.amount.text);
+                Assert.True(slot.cooldownPanel.fillAmount > 0f, "no cooldown shows");
+            }
+        }
+
+        /// <summary>
+        /// A survivor caged (having walked up to the maniac) while the others still play is out of play: the observer's eye shows, the joystick
+        /// hides, and the switch buttons move the camera through the survivors still observable (each other one
+        /// named in the status line) and to the maniac; once the caged player dies the match ends for it.
+        /// </summary>
+        [Fact]
+        public void CagedSurvivor_WatchesTheOthersAndSwitchesBetweenThem()
+        {
+            using (var player = MatchSteps.Boot())
+            {
+                MatchSteps.StartMatch(player);
+                var me = LevelController.me;
+                // The player walks up to the maniac, to be caught while the others still play.
+                var maniac = LevelController.level.players.First(p => p.playerData.role == Role.Maniac);
+                var step = 0;
+                Assert.True(PlayerLoop.RunUntil(() =>
+                {
+                    if (++step % 10 == 0 && me.CheckState(PlayerState.Normal, PlayerState.Wounded))
+                        me.PlayerMovement.Input(maniac.position.value);
+                    return !me.isActive.value || LevelController.gameResult != null;
+                }, 900f, 0.1f), "the player is still in play");
+                Assert.Null(LevelController.gameResult);
+                if (me.state.value == PlayerState.Dead)
+                {
+                    // Stunned while the maniac caught the last of the others: the survivors have lost, nobody is
+                    // left to watch and the player dies at once (the bots' play decides; rare).
+                    Assert.True(LevelController.level.survivorsLoose.value);
+                    return;
+                }
+                Assert.Equal(PlayerState.Locked, me.state.value);
+                player.Tick(0.5f);
+                Assert.True(UIMapBottomLine.inst.eyeObserver.activeInHierarchy, "the observer's eye does not show");
+                Assert.False(UIMap.inst.joystick.gameObject.activeInHierarchy, "the joystick still shows");
+
+                // Each switch shows the next survivor still observable (none left: the camera stays where it is).
+                var camera = LevelController.instance.cameraController;
+                var others = LevelController.level.players.Where(p => p.playerData.role == Role.Survivor && p.isObservable.value).ToList();
+                var watched = new List<PlayerObject>();
+                foreach (var _ in Enumerable.Range(0, 3))
+                {
+                    var before = camera.currentPlayer;
+                    player.Click("UIMap/btnSwitchObserverChar");
+                    player.Tick(0.2f);
+                    var shown = camera.currentPlayer;
+                    if (others.Count == 0 || others.Count == 1 && others[0] == me)
+                    {
+                        Assert.Same(before, shown);
+                        continue;
+                    }
+                    Assert.Contains(shown.playerObject, others);
+                    if (shown.playerObject != me)
+                        Assert.Equal("Map_message_watchingThePlayer " + shown.playerData.username, player.Find("UIMap/labelStateLine").GetComponent<UILabel>().text);
+                    watched.Add(shown.playerObject);
+                }
+                Assert.Equal(Math.Min(others.Count, 3), watched.Distinct().Count());
+                player.Click("UIMap/btnSwitchManiac");
+                player.Tick(0.2f);
+                Assert.Equal(Role.Maniac, camera.currentPlayer.playerData.role);
+
+                Assert.True(PlayerLoop.RunUntil(() => LevelController.gameResult != null, 300f, 0.1f), "the match has not ended");
+                Assert.Equal(PlayerState.Dead, me.state.value);
+            }
+        }
+    }
+}
