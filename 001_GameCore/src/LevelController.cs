@@ -363,8 +363,8 @@ public class LevelController : MonoBehaviour
 		{
 			yield return new WaitForSeconds(2f);
 		}
-		UIRewards.instance.Init();
 		UIRewards.instance.GotInjured = me.EverWasInjured;
+		UIRewards.instance.Init();
 
 		UIDialogs.inst.ForcedFinish();
 		UIMap.inst.TweenReloadAnimation();

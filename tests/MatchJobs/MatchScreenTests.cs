@@ -64,9 +64,10 @@ namespace Game.Tests.MatchJobs
         }
 
         /// <summary>
-        /// A survivor caged (having walked up to the maniac) while the others still play is out of play: the observer's eye shows, the joystick
-        /// hides, and the switch buttons move the camera through the survivors still observable (each other one
-        /// named in the status line) and to the maniac; once the caged player dies the match ends for it.
+        /// A survivor caged (having walked up to the maniac) while the others still play is out of play: the
+        /// observer's eye shows, the joystick hides, and the switch buttons move the camera through the survivors
+        /// still observable (each other one named in the status line) and to the maniac; once the caged player dies
+        /// the match ends for it.
         /// </summary>
         [Fact]
         public void CagedSurvivor_WatchesTheOthersAndSwitchesBetweenThem()
