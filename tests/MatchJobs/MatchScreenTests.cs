@@ -31,7 +31,8 @@ namespace Game.Tests.MatchJobs
         /// <summary>
         /// The first ability button shown is a generator's Repair: pressed, the player goes to that generator and
         /// repairs it, the button naming its ability while in reach; the counter shows the generators left. The
-        /// first item slot holds the survivor's bandages: pressed, one is used, its count and cooldown show.
+        /// first item slot holds the survivor's bandages: pressed, one is used, its count and cooldown show, and the
+        /// backend is told.
         /// </summary>
         [Fact]
         public void AbilityAndItemButtons_RepairTheGeneratorShownAndUseTheEquippedItem()
@@ -60,6 +61,7 @@ namespace Game.Tests.MatchJobs
                 player.Tick(0.5f);
                 Assert.Equal((count - 1).ToString(), slot.amount.text);
                 Assert.True(slot.cooldownPanel.fillAmount > 0f, "no cooldown shows");
+                Assert.Contains("\"itemId\": 1", player.Request("/newbie/useItem"));
             }
         }
 

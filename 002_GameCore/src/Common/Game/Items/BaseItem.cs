@@ -151,14 +151,19 @@ namespace GameCore.Common.Game.Items
         }
 
         /// <summary>
-        /// A use of the item: one less in its count (unless unlimited), and its group's cooldown
-        /// starts.
+        /// A use of the item: one less in its count (unless unlimited), which the server tells the
+        /// host (the backend takes it from the user's stock), and its group's cooldown starts.
         /// </summary>
         public void Trigger()
         {
-            if (!unlimited.value && DropObject != null && DropObject.count.value > 0)
-                DropObject.count.value -= 1;
             var player = _carrier.value;
+            if (!unlimited.value && DropObject != null && DropObject.count.value > 0)
+            {
+                DropObject.count.value -= 1;
+                if (player != null && player.isServer && player.level.GameHost != null)
+                    player.level.GameHost.SendUseItem(new global::GameCore.Net.Rest.Server.Game.Types.UseItem
+                        { UserId = player.playerData.userId, CharId = player.playerData.characterId, ItemId = item.id });
+            }
             if (player != null) player.PlayerItems.StartCooldown(CooldownGroup, levelData.cooldown);
         }
 
