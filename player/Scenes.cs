@@ -15,7 +15,6 @@ using GameCore.Common.Game.Objects;
 using GameCore.Data;
 using Particles;
 using GameCore.Common.AudioSystem;
-using GameCore.Data;
 using GameCore.Multiplayer;
 using GameCore.Tools;
 using GameCore.Tools.Physic;
@@ -35,7 +34,6 @@ using GameCore.UI.Prefab;
 using GameCore.UI.Common.Gizmos;
 using GameCore.UI.Rewards;
 using GameCore.UI.Shop;
-using Galvaro.Tools;
 using I2.Loc;
 using Net;
 using ResourceCollection;
@@ -49,6 +47,11 @@ namespace Player
     {
         public const string First = "Preloader";
         public const string Main = "Main";
+
+        /// <summary>
+        /// The folder PopupManager loads the unique pop-ups' prefabs from.
+        /// </summary>
+        const string UniquePopups = "Prefabs/UI/Popups/Unique/";
 
         /// <summary>
         /// The UI camera of the main scene ("UI Root/Camera"), which holds the screens, and the parent of the
@@ -163,11 +166,11 @@ namespace Player
             Set(popupManager, "errorDialogName", "ErrorDialog");
             Set(popupManager, "simpleDialogTypeOneName", "SimpleDialog");
             var popupNames = new List<string> { "SettingsAndroid" };
-            Resources.RegisterPrefab("Prefabs/UI/Popups/Unique/SettingsAndroid", typeof(UISettings));
+            Resources.RegisterPrefab(UniquePopups + "SettingsAndroid", typeof(UISettings));
             foreach (var popup in Popups)
             {
                 popupNames.Add(popup.Name);
-                Resources.RegisterPrefab("Prefabs/UI/Popups/Unique/" + popup.Name, popup);
+                Resources.RegisterPrefab(UniquePopups + popup.Name, popup);
             }
             Set(popupManager, "prefabsOfUniquePopupDialogsNames", popupNames);
             Fill(popupManager);
@@ -300,8 +303,7 @@ namespace Player
         /// </summary>
         static GameObject GamePrefab(PrefabsLoader loader, string list, string folder, string name, params Type[] components)
         {
-            Resources.RegisterPrefab(folder + name, new[] { typeof(PrefabObject) }.Concat(components).ToArray());
-            var prefab = Resources.Load<GameObject>(folder + name);
+            var prefab = Prefab(folder + name, new[] { typeof(PrefabObject) }.Concat(components).ToArray());
             prefab.GetComponent<PrefabObject>().id = name;
             var names = (List<string>) loader.GetType().GetField(list, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(loader);
             names.Add(name);
@@ -499,7 +501,7 @@ namespace Player
             PopupParts<UIWorkShop_UpgradeMachine>(scene, "speedUpgrade", "weightUpgrade");
             PopupParts<UIOtherProgressResearch>(scene, "currentResearch", "nextResearch");
             // The character level pop-up's attribute cells, as many as the character screen's parameters tab has.
-            var levelUp = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + nameof(UISpeedLevelUp)).GetComponent<UISpeedLevelUp>();
+            var levelUp = Resources.Load<GameObject>(UniquePopups + nameof(UISpeedLevelUp)).GetComponent<UISpeedLevelUp>();
             for (var i = 0; i < 3; i++)
             {
                 var cell = Make<UICharacterSelection_Parametr_InvetarCell>(levelUp.transform, "Parametr_" + i);
@@ -510,7 +512,7 @@ namespace Player
             foreach (var popup in new[] { typeof(UIWorkShop_ItemInfo), typeof(UISpeedLevelUp), typeof(UISpeedItemUp), typeof(UISpeedMachineUp),
                 typeof(UIUnlockPopup), typeof(UIWorkShop_UpgradeMachine), typeof(UIOtherProgressResearch) })
             {
-                var prefab = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + popup.Name);
+                var prefab = Resources.Load<GameObject>(UniquePopups + popup.Name);
                 var own = popup.GetField("btnClouse", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 var close = own != null ? (UIButton) own.GetValue(prefab.GetComponent(popup)) : Make<UIButton>(prefab.transform, "btnClouse");
                 close.tag = "ButtonExit";
@@ -523,7 +525,7 @@ namespace Player
         /// </summary>
         static void PopupParts<T>(Scene scene, params string[] parts) where T : Component
         {
-            var dialog = Resources.Load<GameObject>("Prefabs/UI/Popups/Unique/" + typeof(T).Name).GetComponent<T>();
+            var dialog = Resources.Load<GameObject>(UniquePopups + typeof(T).Name).GetComponent<T>();
             foreach (var part in parts)
                 Fill(Get<Component>(dialog, part), scene);
         }
@@ -556,14 +558,13 @@ namespace Player
         {
             Fill(resources.gameObject.AddComponent<ShadersCollection>());
             var scene = camera.gameObject.scene;
-            const string unique = "Prefabs/UI/Popups/Unique/";
-            var settings = Resources.Load<GameObject>(unique + "SettingsAndroid").GetComponent<UISettings>();
+            var settings = Resources.Load<GameObject>(UniquePopups + "SettingsAndroid").GetComponent<UISettings>();
             Make<UIButton>(settings.transform, "btnClose").tag = "ButtonExit";
             Fill(settings.bntPref, scene);
-            var help = Resources.Load<GameObject>(unique + "UIHelp").GetComponent<UIHelp>();
+            var help = Resources.Load<GameObject>(UniquePopups + "UIHelp").GetComponent<UIHelp>();
             help.closeBtn.tag = "ButtonExit";
             Fill(help.GetComponentInChildren<UIScrollView>(true), scene);
-            var rateUs = Resources.Load<GameObject>(unique + "UIRateUs").GetComponent<UIRateUs>();
+            var rateUs = Resources.Load<GameObject>(UniquePopups + "UIRateUs").GetComponent<UIRateUs>();
             rateUs.btnStars = new UIRateUsBtn[5];
             for (var i = 0; i < rateUs.btnStars.Length; i++)
                 rateUs.btnStars[i] = Fill(Make<UIRateUsBtn>(rateUs.transform, "star" + (i + 1)), scene);
@@ -583,10 +584,19 @@ namespace Player
         /// </summary>
         static void Screen(Transform camera, Type type)
         {
+            HideAdmin(Fill(ScreenObject(camera, type).AddComponent(type)));
+        }
+
+        /// <summary>
+        /// A screen's object: the copy of its blank prefab under the camera, named after it, hidden but for those
+        /// the pool never switches.
+        /// </summary>
+        static GameObject ScreenObject(Transform camera, Type type)
+        {
             var go = (GameObject) Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/" + type.Name), camera);
             go.name = type.Name;
             go.SetActive(Array.IndexOf(PanelPool.not_deactivate, type) >= 0);
-            HideAdmin(Fill(go.AddComponent(type)));
+            return go;
         }
 
         /// <summary>
@@ -613,9 +623,7 @@ namespace Player
         /// </summary>
         static void BuildCharacterSelection(Transform camera)
         {
-            var go = (GameObject) Object.Instantiate(Resources.Load<GameObject>("Prefabs/UI/" + nameof(UICharacterSelection)), camera);
-            go.name = nameof(UICharacterSelection);
-            go.SetActive(false);
+            var go = ScreenObject(camera, typeof(UICharacterSelection));
             var screen = go.AddComponent<UICharacterSelection>();
             var t = go.transform;
 
@@ -789,13 +797,7 @@ namespace Player
         /// </summary>
         static T Fill<T>(T component, Scene scene) where T : Component
         {
-            var before = new HashSet<GameObject>(scene.GetRootGameObjects());
-            Placeholders.Fill(component);
-            foreach (var made in scene.GetRootGameObjects())
-            {
-                if (!before.Contains(made))
-                    made.transform.SetParent(component.transform, false);
-            }
+            Placeholders.Fill(component, scene);
             return component;
         }
     }

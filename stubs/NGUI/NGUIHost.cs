@@ -13,17 +13,9 @@ public static class NGUIHost
     {
         if (!Touchable(go))
             return false;
-        UICamera.currentTouchID = 0;
-        try
-        {
-            UICamera.Notify(go, "OnPress", true);
-            UICamera.Notify(go, "OnPress", false);
-            UICamera.Notify(go, "OnClick", null);
-        }
-        finally
-        {
-            UICamera.currentTouchID = -100;
-        }
+        Send(go, "OnPress", true);
+        Send(go, "OnPress", false);
+        Send(go, "OnClick", null);
         return true;
     }
 
@@ -78,6 +70,9 @@ public static class NGUIHost
         UICamera.lastEventPosition = pos;
     }
 
+    /// <summary>
+    /// Sends the message as from finger 0.
+    /// </summary>
     static void Send(GameObject go, string funcName, object obj)
     {
         UICamera.currentTouchID = 0;

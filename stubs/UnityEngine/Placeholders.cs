@@ -188,16 +188,33 @@ namespace UnityEngine
         {
             GameObject go = MakePrefab(name);
             SceneManagement.Scene scene = SceneManagement.SceneManager.SceneOfHandle(SceneManagement.SceneManager.HandleForNewObjects());
+            MakeChildrenOf(go.transform, scene, () =>
+            {
+                foreach (Type t in components)
+                    AddFilled(go, t);
+            });
+            go.m_OwnComponentsOnly = true;
+            return go;
+        }
+
+        /// <summary>Fills the component's null serialized fields, as Fill does, and makes the blank objects made
+        /// in the scene (the scene being built, for a part of a prefab, which is in no scene) children of its
+        /// object, as a prefab's widgets are.</summary>
+        public static void Fill(Component component, SceneManagement.Scene scene)
+        {
+            MakeChildrenOf(component.transform, scene, () => Fill(component));
+        }
+
+        /// <summary>Runs make, then makes the root objects it made in the scene children of the parent.</summary>
+        static void MakeChildrenOf(Transform parent, SceneManagement.Scene scene, Action make)
+        {
             HashSet<GameObject> before = new HashSet<GameObject>(scene.GetRootGameObjects());
-            foreach (Type t in components)
-                AddFilled(go, t);
+            make();
             foreach (GameObject made in scene.GetRootGameObjects())
             {
                 if (!before.Contains(made))
-                    made.transform.SetParent(go.transform, false);
+                    made.transform.SetParent(parent, false);
             }
-            go.m_OwnComponentsOnly = true;
-            return go;
         }
     }
 }
