@@ -35,9 +35,9 @@ namespace Game.Tests.MatchJobs
                 var end = LevelController.gameResult;
                 player.Tick(3f);
 
-                Assert.Equal("Rewards_message_labelTitle_youLeft", Label(player, "UIRewards/labelTitle"));
-                Assert.Equal(end.Stats.Values.Sum(s => s.Exp).ToString(), Label(player, "UIRewards/rewardTV"));
-                Assert.Equal(end.Silver.ToString(), Label(player, "UIRewards/rewardSilverTV"));
+                Assert.Equal("Rewards_message_labelTitle_youLeft", player.Label("UIRewards/labelTitle"));
+                Assert.Equal(end.Stats.Values.Sum(s => s.Exp).ToString(), player.Label("UIRewards/rewardTV"));
+                Assert.Equal(end.Silver.ToString(), player.Label("UIRewards/rewardSilverTV"));
                 Assert.Equal(0, end.Silver);
                 var ads = global::Player.Program.Find("UIRewards/btnWatchADS");
                 Assert.True(ads == null || !ads.activeInHierarchy, "the double reward is offered for nothing");
@@ -96,10 +96,10 @@ namespace Game.Tests.MatchJobs
                 Assert.True(PlayerSession.RunUntil(() => global::Player.Program.Find("UIRewards") != null && global::Player.Program.Find("UIRewards").activeInHierarchy, 30f),
                     "the rewards have not shown");
                 player.Tick(3f);
-                Assert.Equal(end.Win ? "Rewards_message_labelTitle_youSaved" : "Rewards_message_labelTitle_youDead", Label(player, "UIRewards/labelTitle"));
-                Assert.Equal(exp.ToString(), Label(player, "UIRewards/rewardTV"));
-                Assert.Equal(end.Gold.ToString(), Label(player, "UIRewards/rewardGoldTV"));
-                Assert.Equal(end.Silver.ToString(), Label(player, "UIRewards/rewardSilverTV"));
+                Assert.Equal(end.Win ? "Rewards_message_labelTitle_youSaved" : "Rewards_message_labelTitle_youDead", player.Label("UIRewards/labelTitle"));
+                Assert.Equal(exp.ToString(), player.Label("UIRewards/rewardTV"));
+                Assert.Equal(end.Gold.ToString(), player.Label("UIRewards/rewardGoldTV"));
+                Assert.Equal(end.Silver.ToString(), player.Label("UIRewards/rewardSilverTV"));
                 var tiles = player.Find("UIRewards").GetComponentsInChildren<UIRewards_Element>().Where(e => e.gameObject.activeSelf).ToList();
                 Assert.Equal(3, tiles.Count);
                 Assert.Equal(new[] { repaired.Exp.ToString(), "PlayerStat_SurvivorRepair" }, new[] { tiles[0].labelValue.text, tiles[0].thisDescription });
@@ -110,8 +110,8 @@ namespace Game.Tests.MatchJobs
                 Assert.True(Profile.Inst.value.DoubleRewardAvailable.value);
                 player.Click("UIRewards/btnWatchADS");
                 player.Request("/user/getBonusReward");
-                Assert.True(PlayerSession.RunUntil(() => Label(player, "UIRewards/rewardTV") == (exp * 2).ToString(), 5f), "the experience has not doubled");
-                Assert.Equal((end.Silver * 2).ToString(), Label(player, "UIRewards/rewardSilverTV"));
+                Assert.True(PlayerSession.RunUntil(() => player.Label("UIRewards/rewardTV") == (exp * 2).ToString(), 5f), "the experience has not doubled");
+                Assert.Equal((end.Silver * 2).ToString(), player.Label("UIRewards/rewardSilverTV"));
             }
         }
 
@@ -125,11 +125,6 @@ namespace Game.Tests.MatchJobs
             if (me.PlayerAbilities.CurrentAbility.value == repair || me.PlayerMovement.followingPath) return;
             var generator = LevelController.level.generators.Where(g => !g.repaired.value).OrderBy(g => g.Distance(me)).FirstOrDefault();
             if (generator != null) me.PlayerMovement.Input(repair, generator);
-        }
-
-        static string Label(PlayerSession player, string path)
-        {
-            return player.Find(path).GetComponent<UILabel>().text;
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Game.Tests.Menu
 {
     /// <summary>
     /// What the character screen's tests share: a boot with the screen's statics as a fresh start of the app
-    /// has them, label texts by path, the log of a few steps, and a drag as the finger gives it.
+    /// has them, the log of a few steps, and a drag as the finger gives it.
     /// </summary>
     static class CharacterScreen
     {
@@ -20,11 +20,6 @@ namespace Game.Tests.Menu
         public static PlayerSession Boot()
         {
             return new PlayerSession(typeof(UICharacterSelection), typeof(UICharacterSelection_InventoryElement), typeof(UICharacterSelection_ItemAnchor));
-        }
-
-        public static string Label(this PlayerSession player, string path)
-        {
-            return player.Find(path).GetComponent<UILabel>().text;
         }
 
         /// <summary>

@@ -28,10 +28,10 @@ namespace Game.Tests.Menu
             {
                 // The maniac's three recipes, then the survivor's seven (the list grows from its hidden template).
                 player.Click("UIMainMenu/workshopManiacButton");
-                Assert.Equal("Item_title_101", Label(player, "UIWorkShop/parentRecipe/Item_0/name"));
+                Assert.Equal("Item_title_101", player.Label("UIWorkShop/parentRecipe/Item_0/name"));
                 player.Click("UIWorkShop/btnClouseMan");
                 player.Click("UIMainMenu/workshopSurvivorButton");
-                Assert.Equal("Item_title_6", Label(player, "UIWorkShop/parentRecipe/Item_6/name"));
+                Assert.Equal("Item_title_6", player.Label("UIWorkShop/parentRecipe/Item_6/name"));
                 // Nothing made yet: collecting all asks the server nothing.
                 player.Click("UIWorkShop/btnTakeToWarehouse");
                 // A finger drags the first recipe (bandages) onto the free first workbench.
@@ -48,7 +48,7 @@ namespace Game.Tests.Menu
                 MenuData.Settle(player);
                 MenuData.Answer(user => { user.SurvivorWorkbenches[1].ItemId = 1; user.SurvivorWorkbenches[1].StartTime = MenuData.Now() - 3600; });
                 player.Tick(0.1f);
-                Assert.Equal("6", Label(player, Bench + "count"));
+                Assert.Equal("6", player.Label(Bench + "count"));
                 lock (player.Backend.Log)
                     Assert.DoesNotContain(player.Backend.Log, line => line.Contains("/user/workbench/collectAllItem"));
                 player.Click("UIWorkShop/btnTakeToWarehouse");
@@ -112,11 +112,6 @@ namespace Game.Tests.Menu
                 Assert.True(bench.AtMaxCapacity.value);
                 Assert.False(bench.IsProducingItem.value);
             }
-        }
-
-        static string Label(PlayerSession player, string path)
-        {
-            return player.Find(path).GetComponent<UILabel>().text;
         }
     }
 }

@@ -104,6 +104,14 @@ namespace Game.Tests.Player
             return go;
         }
 
+        /// <summary>
+        /// The text of the label at the path.
+        /// </summary>
+        public string Label(string path)
+        {
+            return Find(path).GetComponent<UILabel>().text;
+        }
+
         public void Click(string path)
         {
             Assert.True(NGUIHost.Click(Find(path)), "nothing to click at " + path);
