@@ -1,8 +1,11 @@
 // The start of the client: does the Unity player's part. It starts the backend stand-in in this process, loads the
 // first scene, runs the player loop in real time until the loader ends, then reads commands in place of a touch
 // screen (see README.md, "Start"):
-//   tick <seconds> | show | click <path> | type <path> <text> | move <x> <y> | drag <from path> <to path> | quit
+//   tick <seconds> | show | click <path> | type <path> <text> | move <x> <y> | drag <from path> <to path> | back
+//   | pause <seconds> | quit
 // With no input it prints "show" once. Each run is a new device (the backend stand-in keeps its users in memory).
+// "--developer" starts a developer build (ActionManager.isReleaseVersion off), as a release build otherwise; "--bots"
+// sets the matchmaking server to fill a group that waited in vain with bots (Lobby.AllowBots).
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -30,7 +33,8 @@ namespace Player
             Application.SetPersistentDataPath(device);
             using (var backend = GameBackend.Start())
             {
-                Scenes.Register(backend.Url);
+                Scenes.Register(backend.Url, Array.IndexOf(args, "--developer") < 0);
+                GameSimulation.Core.Lobby.Lobby.AllowBots = Array.IndexOf(args, "--bots") >= 0;
                 SceneManager.LoadScene(0);
                 if (!Run(Scenes.LoaderDone, 120f))
                     Console.WriteLine("> the loader has not ended");
@@ -96,10 +100,26 @@ namespace Player
                         Console.WriteLine("usage: drag <from path> <to path> (both active, the first touchable)");
                     Run(() => false, Step);
                     break;
+                case "back":
+                    Input.PressKey(KeyCode.Escape);
+                    Run(() => false, Step);
+                    break;
+                case "pause":
+                    if (parts.Length > 1 && float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                    {
+                        // The app in the background: no frames run, the servers' clocks go on.
+                        PlayerLoop.Pause(true);
+                        Thread.Sleep((int) (seconds * 1000f));
+                        PlayerLoop.Pause(false);
+                        Run(() => false, Step);
+                    }
+                    else
+                        Console.WriteLine("usage: pause <seconds>");
+                    break;
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("commands: tick <seconds>, show, click <path>, type <path> <text>, move <x> <y>, drag <from path> <to path>, quit");
+                    Console.WriteLine("commands: tick <seconds>, show, click <path>, type <path> <text>, move <x> <y>, drag <from path> <to path>, back, pause <seconds>, quit");
                     break;
             }
             return true;
@@ -146,25 +166,51 @@ namespace Player
 
         /// <summary>
         /// The object at a path as "show" prints it (from the UI camera), or null; nothing is made on the way.
+        /// Copies of one prefab share a name: "name" is the first active one, "name#2" the third.
         /// </summary>
         public static GameObject Find(string path)
         {
             var t = Scenes.UICamera;
-            foreach (var name in path.Split('/'))
+            foreach (var step in path.Split('/'))
             {
+                var mark = step.LastIndexOf('#');
+                int copy;
+                if (mark < 0 || !int.TryParse(step.Substring(mark + 1), out copy))
+                {
+                    mark = step.Length;
+                    copy = 0;
+                }
+                var name = step.Substring(0, mark);
                 Transform next = null;
                 if (t != null)
                 {
                     foreach (Transform child in t)
                     {
-                        // Copies of one prefab share a name: the first active one is taken.
                         if (child.name == name && (next == null || !next.gameObject.activeInHierarchy))
                             next = child;
+                        if (next != null && next.gameObject.activeInHierarchy && copy-- > 0)
+                            next = null;
                     }
                 }
                 t = next;
             }
             return t != null ? t.gameObject : null;
+        }
+
+        /// <summary>
+        /// A child's step in a path: its name, with "#n" for the n-th active copy after the first.
+        /// </summary>
+        static string PathStep(Transform child)
+        {
+            var copy = 0;
+            foreach (Transform sibling in child.parent)
+            {
+                if (sibling == child)
+                    break;
+                if (sibling.name == child.name && sibling.gameObject.activeInHierarchy)
+                    copy++;
+            }
+            return copy == 0 ? child.name : child.name + "#" + copy;
         }
 
         /// <summary>
@@ -203,7 +249,7 @@ namespace Player
             {
                 if (!child.gameObject.activeInHierarchy)
                     continue;
-                var childPath = path + "/" + child.name;
+                var childPath = path + "/" + PathStep(child);
                 if (IsScreen(child))
                 {
                     ShowScreens(child, path + "/");

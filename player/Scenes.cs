@@ -93,12 +93,13 @@ namespace Player
         };
 
         /// <summary>
-        /// Registers the first scene (build index 0) and the main scene, whose REST calls go to apiUrl.
+        /// Registers the first scene (build index 0) and the main scene, whose REST calls go to apiUrl, of a release
+        /// build or a developer build.
         /// </summary>
-        public static void Register(string apiUrl)
+        public static void Register(string apiUrl, bool release)
         {
             SceneManager.RegisterScene(First, BuildFirst);
-            SceneManager.RegisterScene(Main, () => BuildMain(apiUrl));
+            SceneManager.RegisterScene(Main, () => BuildMain(apiUrl, release));
             foreach (var map in EnumUtil.GetValues<Map>())
             {
                 var name = map.ToString("G");
@@ -116,9 +117,9 @@ namespace Player
             BuildMatchSounds(preloader.transform.Find("AudioManager"));
         }
 
-        static void BuildMain(string apiUrl)
+        static void BuildMain(string apiUrl, bool release)
         {
-            Fill(Make<ActionManager>(null, "ActionManager")).isReleaseVersion = true;
+            Fill(Make<ActionManager>(null, "ActionManager")).isReleaseVersion = release;
             Fill(Make<NetSystem>(null, "NetSystem"));
             var rest = Fill(Make<RestClientCarrier>(null, "RestClient"));
             rest.RestClient.apiUrl = apiUrl;
@@ -127,6 +128,7 @@ namespace Player
             stateMachine.panel_pool = Fill(stateMachine.gameObject.AddComponent<PanelPool>());
             Fill(stateMachine);
             Fill(stateMachine.gameObject.AddComponent<SettingsController>());
+            stateMachine.gameObject.AddComponent<BackButtonAction>();
 
             var resources = Fill(Make<MainResourcesCollection>(null, "ResourceCollection"));
             Art(resources.defaultSurvivalsAvatars, 3);
@@ -560,6 +562,11 @@ namespace Player
             var scene = camera.gameObject.scene;
             var settings = Resources.Load<GameObject>(UniquePopups + "SettingsAndroid").GetComponent<UISettings>();
             Make<UIButton>(settings.transform, "btnClose").tag = "ButtonExit";
+            // The debug toggles, from the log display on, are admin widgets.
+            foreach (var admin in new Component[] { settings.btnLogsDisplay, settings.btnLogs, settings.btnBotsOn, settings.btnOffline,
+                settings.btnShowAstralBody, settings.btnUnlockAll, settings.btnPayments, settings.btnReset, settings.btnEnableFlashlight,
+                settings.btnADS, settings.btnClouseAdmBtn, settings.btnOpenPremiumPopup, settings.btnResetRateUs, settings.btnOpenRateUs })
+                admin.gameObject.AddComponent<HideAdminElements>();
             Fill(settings.bntPref, scene);
             var help = Resources.Load<GameObject>(UniquePopups + "UIHelp").GetComponent<UIHelp>();
             help.closeBtn.tag = "ButtonExit";

@@ -1,13 +1,16 @@
 // Stand-in for the Unity engine (input): Input on a host without keyboard, mouse or touch screen:
-// nothing is ever pressed and no finger touches; the pointer's screen position is where the host's
-// last drag (NGUIHost.Drag) had its finger.
+// no finger touches and no key is pressed but the one the host presses for a frame (PressKey, the device's
+// back key, which Unity reports as Escape); the pointer's screen position is where the host's last drag
+// (NGUIHost.Drag) had its finger.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public static class Input
     {
         private static readonly Touch[] NoTouches = new Touch[0];
+        private static readonly HashSet<KeyCode> s_Pressed = new HashSet<KeyCode>();
 
         public static bool touchSupported { get { return false; } }
         public static bool multiTouchEnabled { get; set; }
@@ -25,8 +28,19 @@ namespace UnityEngine
             throw new ArgumentException("Index out of bounds.");
         }
 
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
+        /// <summary>The host presses a key: it is down, and held, for the next frame only.</summary>
+        public static void PressKey(KeyCode key)
+        {
+            s_Pressed.Add(key);
+        }
+
+        internal static void EndFrame()
+        {
+            s_Pressed.Clear();
+        }
+
+        public static bool GetKey(KeyCode key) { return s_Pressed.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return s_Pressed.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetKey(string name) { return false; }
         public static bool GetKeyDown(string name) { return false; }

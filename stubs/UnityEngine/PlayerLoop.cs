@@ -62,6 +62,7 @@ namespace UnityEngine
             }
             finally
             {
+                Input.EndFrame();
                 s_InFrame = false;
             }
         }

@@ -2,6 +2,7 @@ using Assets.Scripts.GameCore.UI.PopupManager;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using Game.Tests.Player;
 using GameCore.Common;
+using GameCore.UI;
 using GameCore.UI.CharacterSelection;
 using GameCore.UI.MainMenu;
 using UnityEngine;
@@ -114,10 +115,19 @@ namespace Game.Tests.Menu
                 player.Tick(0.3f);
                 Assert.Equal(0, Count("Popups", "UIHelp(Clone)"));
 
-                // A screen's state takes the back key to the main menu.
+                // The key itself (BackButtonAction): a pop-up closes first; then a screen's state goes back to the
+                // main menu.
                 StateMachine.State = GameState.Workhouse;
                 Assert.False(Shown("UIMainMenu"));
-                StateMachine.BackButtonAction();
+                PopupManager.Instance.InitializeDialog<UIHelp>(PopupType.Unique, PriorityOfPopupDialog.Normal);
+                player.Tick(0.3f);
+                Assert.True(Shown("Popups/UIHelp(Clone)"));
+                Input.PressKey(KeyCode.Escape);
+                player.Tick(0.3f);
+                Assert.False(Shown("Popups/UIHelp(Clone)"));
+                Assert.Equal(GameState.Workhouse, StateMachine.State);
+                Input.PressKey(KeyCode.Escape);
+                player.Tick(0.3f);
                 Assert.Equal(GameState.MainMenu, StateMachine.State);
                 Assert.True(Shown("UIMainMenu"));
             }

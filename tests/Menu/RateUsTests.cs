@@ -20,6 +20,8 @@ namespace Game.Tests.Menu
 
         static void OpenRateUs(PlayerSession player)
         {
+            // The settings' rate-us buttons are admin widgets: a developer build.
+            GameCore.Common.ActionManager.Instance.isReleaseVersion = false;
             player.Click("UIMainMenu/settingsButton");
             player.Click("Popups/SettingsAndroid(Clone)/btnOpenRateUs");
             player.Tick(0.3f);

@@ -34,19 +34,24 @@ namespace Game.Tests.Menu
                     player.Find(Settings + "/sliderMusicBackground").GetComponent<UISlider>().value = 0.25f;
                     Assert.Equal(0.25f, AudioManager.BackgroundVolume, 3);
 
-                    // A release build keeps the bots on and plays offline while the player is a newbie, whatever
-                    // the toggles stored.
-                    player.Click(Settings + "/btnBotsOn");
-                    Assert.Equal("X", player.Label(Settings + "/btnBotsOn/Child0"));
-                    Assert.True(SettingsController.instance.isBotsOn);
-                    Assert.Equal(Profile.Inst.value.IsNewbie.value, SettingsController.instance.isOffline);
-                    // A test build takes them as toggled.
+                    // A release build hides the admin toggles; a developer build shows them and takes them as
+                    // toggled.
+                    Assert.False(global::Player.Program.Find(Settings + "/btnOffline").activeInHierarchy);
+                    player.Click(Settings + "/btnClose");
+                    player.Tick(0.3f);
                     ActionManager.Instance.isReleaseVersion = false;
-                    player.Tick(0.1f);
+                    player.Click("UIMainMenu/settingsButton");
+                    player.Click(Settings + "/btnBotsOn");
+                    Assert.Equal(" ", player.Label(Settings + "/btnBotsOn/Child0"));
                     player.Click(Settings + "/btnOffline");
                     Assert.Equal(" ", player.Label(Settings + "/btnOffline/Child0"));
                     Assert.False(SettingsController.instance.isOffline);
                     Assert.False(SettingsController.instance.isBotsOn);
+                    // A release build keeps the bots on and plays offline while the player is a newbie, whatever
+                    // the toggles stored.
+                    ActionManager.Instance.isReleaseVersion = true;
+                    Assert.True(SettingsController.instance.isBotsOn);
+                    Assert.Equal(Profile.Inst.value.IsNewbie.value, SettingsController.instance.isOffline);
 
                     player.Click(Settings + "/btnLogin");
                     player.Tick(0.5f);

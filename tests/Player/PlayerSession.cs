@@ -54,7 +54,7 @@ namespace Game.Tests.Player
             // A new start has no config yet: it takes the backend's (match tests sync their own into this process).
             Config.Inst.loaded = false;
             Application.SetPersistentDataPath(_dir);
-            Scenes.Register(Backend.Url);
+            Scenes.Register(Backend.Url, true);
             SceneManager.LoadScene(Scenes.First);
             Assert.True(RunUntil(Scenes.LoaderDone, 120f), "the loader has not ended");
         }
