@@ -17,14 +17,24 @@ namespace Game.Tests.Menu
             using (var player = new PlayerSession())
             {
                 player.Click("UIMainMenu/specialOffer");
-                // The daily bonus waits out its time (a day in the backend's data): its timer, no ad to watch.
-                player.Find("UIShop/objSpecialOffer/grid/DailyOffer(Clone)/_timer");
-                Assert.False(global::Player.Program.Find("UIShop/objSpecialOffer/grid/DailyOffer(Clone)/_btnADS").activeInHierarchy);
                 player.Click("UIShop/objSpecialOffer/grid/PaidOffer(Clone)/_btnADS");
                 player.Request("/shop/getDailyOffer");
                 player.Tick(1f);
                 // The offer's rewards rise from it: its silver and its items.
                 Assert.Equal("200", player.Find("UIShop/objSpecialOffer/numericAnimations/numeric(Clone)/NumericAnimation").GetComponent<UILabel>().text);
+            }
+        }
+
+        [Fact]
+        public void TheDailyBonusIsReadyFromTheStartAndClaimedForAnAd()
+        {
+            using (var player = new PlayerSession())
+            {
+                // The backend's data has the day's bonus ready: its ad to watch, no timer.
+                player.Click("UIMainMenu/specialOffer");
+                Assert.False(global::Player.Program.Find("UIShop/objSpecialOffer/grid/DailyOffer(Clone)/_timer").activeInHierarchy);
+                player.Click("UIShop/objSpecialOffer/grid/DailyOffer(Clone)/_btnADS");
+                player.Request("/shop/getDailyOffer");
             }
         }
 

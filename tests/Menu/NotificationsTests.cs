@@ -53,8 +53,9 @@ namespace Game.Tests.Menu
             // A fresh start of the app: the notification centres are set up by this boot.
             using (var player = new PlayerSession(typeof(NotificationConfiguration)))
             {
-                // An answer with the day's offer and upgrades running, then one with a new daily bonus.
+                // An answer with the day's offer, upgrades running and no daily bonus, then one with a new daily bonus.
                 var state = new StateMain { User = MenuData.Starting().User };
+                state.User.DailyBonuses.Clear();
                 state.User.DailySpecialOffers[0] = new StateUser.Types.StateSpecialOffer { TimeRemaining = 3 * 3600 };
                 state.User.Upgrades[1] = new StateUpgrade { Type = UpgradeType.CharacterLevelUpgradeType, Data = 1, TimeLeft = 600 };
                 state.User.Upgrades[2] = new StateUpgrade { Type = UpgradeType.ItemLevelUpgradeType, Data = 3, TimeLeft = 0 };
@@ -71,6 +72,15 @@ namespace Game.Tests.Menu
                 new UpgradesNotificationCenter(recorder).Init();
                 Assert.Equal(new[] { "LevelUpgraded+0 in 600", "WorkbenchUprgaded+0 in 90" }, recorder.Sent.OrderBy(s => s));
             }
+        }
+
+        [Fact]
+        public void TheResearchRunningAtTheStartIsScheduledAsTheClientBoots()
+        {
+            PlayerSession player = null;
+            var printed = CharacterScreen.Logged(() => player = new PlayerSession(typeof(NotificationConfiguration)));
+            using (player)
+                Assert.True(Delay(printed, (int) NotificationCode.ItemUpgraded) >= TimeSpan.FromHours(3));
         }
 
         [Fact]

@@ -60,6 +60,34 @@ namespace Game.Tests.Menu
         }
 
         [Fact]
+        public void PremiumForMoneyUnpricedByTheStoreShowsPriceZeroAndEndsAtTheStoresRefusal()
+        {
+            using (var player = new PlayerSession())
+            {
+                player.Click("UIReferenceResources/goldButton");
+                player.Click("UIShop/folderPremium");
+                Assert.StartsWith("0 ", player.Label("UIShop/objPremium/Premium(Clone)/_btnWeekPremium/firstLabel"));
+                player.Click("UIShop/objPremium/Premium(Clone)/_btnWeekPremium");
+                Assert.Contains("\"productId\": \"premium_month\"", player.Request("/shop/checkPayment"));
+                player.Tick(0.5f);
+                Assert.Contains(UILogList.listOfLogs, log => log.text.Contains("purchaseFailedEvent"));
+            }
+        }
+
+        [Fact]
+        public void TheDaysOfferOpensItsPopUpWhichClaimsItForAnAd()
+        {
+            using (var player = new PlayerSession())
+            {
+                player.Click("UIMainMenu/specialOffer");
+                player.Click("UIShop/objSpecialOffer/grid/PaidOffer(Clone)");
+                player.Tick(0.5f);
+                player.Click("Popups/UISpecialOffer_Stock(Clone)/_btnWatchADS");
+                player.Request("/shop/getDailyOffer");
+            }
+        }
+
+        [Fact]
         public void LimitedOfferShowsTheStoresPriceAndItsPurchaseEndsAtTheStoresRefusal()
         {
             try

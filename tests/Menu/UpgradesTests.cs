@@ -18,7 +18,7 @@ namespace Game.Tests.Menu
     /// </summary>
     public class UpgradesTests
     {
-        const string Bench = "UIWorkShop/parentWorkbench/Slot_0/";
+        const string Bench = "UIWorkShop/parentWorkbench/Slot_1/";
         const string Skills = "UICharacterSelection/UICharacterSelection_Skills/";
 
         [Fact]
@@ -26,16 +26,20 @@ namespace Game.Tests.Menu
         {
             using (var player = MenuData.Start())
             {
-                // A workbench's speed: started from its upgrade pop-up; while it runs (the server's answer), the
-                // workbench shows it and its pop-up speeds it up for gold; done, the pop-up closes.
+                // The item research of the backend's data done (the server's answer), the free workbench's speed:
+                // started from its upgrade pop-up; while it runs (the server's answer), the workbench shows it and its
+                // pop-up speeds it up for gold; done, the pop-up closes.
+                Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
                 player.Click("UIMainMenu/workshopSurvivorButton");
-                Assert.Contains("{ \"type\": \"WorkbenchSpeedUpgradeType\", \"data\": 1 }",
+                Assert.Contains("{ \"type\": \"WorkbenchSpeedUpgradeType\", \"data\": 2 }",
                     Press(player, Bench + "machineUpgrade", "Popups/UIWorkShop_UpgradeMachine(Clone)/speedUpgrade/btnUpgrade"));
-                Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.WorkbenchSpeedUpgradeType, 1);
+                // (The stand-in answered with its data's research again: first the server's answer without it.)
+                Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
+                Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.WorkbenchSpeedUpgradeType, 2);
                 player.Tick(0.1f);
                 player.Find(Bench + "upgrade");
                 Assert.Equal("TimeUnit_minutes TimeUnit_seconds", player.Find(Bench + "time").GetComponent<UILabel>().text);
-                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"WorkbenchSpeedUpgradeType\", \"data\": 1 }",
+                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"WorkbenchSpeedUpgradeType\", \"data\": 2 }",
                     Press(player, Bench + "btnIcon", "Popups/UISpeedMachineUp(Clone)/btnSkipTime"));
                 Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
                 player.Tick(0.5f);
@@ -78,6 +82,19 @@ namespace Game.Tests.Menu
                 Running(UpgradeGroup.CharacterUpgradeGroup, UpgradeType.CharacterSkillUpgradeType, 1);
                 Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"CharacterSkillUpgradeType\", \"data\": 1 }",
                     Press(player, Skills + "Popup/skillUpBtn_timer", "Popups/UISpeedSkillUp(Clone)/btnSkipTime"));
+            }
+        }
+
+        [Fact]
+        public void TheStartingResearchShowsItsTimerAndIsSpedUpForGold()
+        {
+            using (var player = MenuData.Start())
+            {
+                // The backend's data has the bandages in research for hours.
+                player.Click("UIMainMenu/workshopSurvivorButton");
+                Assert.Equal("TimeUnit_hour TimeUnit_minutes", player.Label("UIWorkShop/parentRecipe/Item_0/timer"));
+                Assert.Contains("{ \"operation\": \"SpeedUp\", \"type\": \"ItemLevelUpgradeType\", \"data\": 1 }",
+                    Press(player, "UIWorkShop/parentRecipe/Item_0/btnOpenInfo", "Popups/UISpeedItemUp(Clone)/btnSkipTime"));
             }
         }
 

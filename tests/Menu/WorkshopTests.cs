@@ -32,40 +32,29 @@ namespace Game.Tests.Menu
                 player.Click("UIWorkShop/btnClouseMan");
                 player.Click("UIMainMenu/workshopSurvivorButton");
                 Assert.Equal("Item_title_6", player.Label("UIWorkShop/parentRecipe/Item_6/name"));
-                // Nothing made yet: collecting all asks the server nothing.
-                player.Click("UIWorkShop/btnTakeToWarehouse");
-                // A finger drags the first recipe (bandages) onto the free first workbench.
-                Assert.True(NGUIHost.Drag(player.Find("UIWorkShop/parentRecipe/Item_0/dragndropObj"), player.Find("UIWorkShop/parentWorkbench/Slot_0")));
-                Assert.Contains("{ \"workbenchId\": 1, \"itemId\": 1 }", player.Request("/user/workbench/buildItem"));
+                // A finger drags the second recipe (toolboxes; the bandages are in research) onto the free second workbench.
+                Assert.True(NGUIHost.Drag(player.Find("UIWorkShop/parentRecipe/Item_1/dragndropObj"), player.Find("UIWorkShop/parentWorkbench/Slot_1")));
+                Assert.Contains("{ \"workbenchId\": 2, \"itemId\": 3 }", player.Request("/user/workbench/buildItem"));
 
                 // A locked workbench opens the unlock pop-up.
-                player.Click("UIWorkShop/parentWorkbench/Slot_1/btnIcon");
+                player.Click("UIWorkShop/parentWorkbench/Slot_2/btnIcon");
                 player.Tick(0.5f);
                 player.Click("Popups/UIUnlockPopup(Clone)/BuySlotBtn");
                 player.Request("/user/workbench/unlockWorkbench");
 
-                // Bandages (5 min, weight 1) put on the first workbench an hour ago: it holds its six.
+                // The backend's data has bandages (5 min, weight 1) on the first workbench for long: it holds its six.
                 MenuData.Settle(player);
-                MenuData.Answer(user => { user.SurvivorWorkbenches[1].ItemId = 1; user.SurvivorWorkbenches[1].StartTime = MenuData.Now() - 3600; });
-                player.Tick(0.1f);
                 Assert.Equal("6", player.Label(Bench + "count"));
                 lock (player.Backend.Log)
                     Assert.DoesNotContain(player.Backend.Log, line => line.Contains("/user/workbench/collectAllItem"));
                 player.Click("UIWorkShop/btnTakeToWarehouse");
                 player.Request("/user/workbench/collectAllItem");
                 MenuData.Settle(player);
-                MenuData.Answer(user => { user.SurvivorWorkbenches[1].ItemId = 1; user.SurvivorWorkbenches[1].StartTime = MenuData.Now() - 3600; });
                 player.Click(Bench + "btnIcon");
                 Assert.Contains("{ \"workbenchId\": 1 }", player.Request("/user/workbench/collectItem"));
 
                 // Two workbenches: a finger drags the first one's bandages onto the second.
                 MenuData.Settle(player);
-                MenuData.Answer(user =>
-                {
-                    user.SurvivorWorkbenches[1].ItemId = 1;
-                    user.SurvivorWorkbenches[2] = new StateWorkbench { SpeedLevel = 1, WeightLevel = 1 };
-                });
-                player.Tick(0.1f);
                 Assert.True(NGUIHost.Drag(player.Find(Bench + "dragndropObj"), player.Find("UIWorkShop/parentWorkbench/Slot_1")));
                 Assert.Contains("{ \"from\": 1, \"to\": 2 }", player.Request("/user/workbench/moveItem"));
 

@@ -10,7 +10,7 @@ namespace GameCore
     /// <summary>
     /// The store's data of the products the profile sells for money: the store price of each
     /// product and the store's currency, kept in PurchaseDataCache for the next start. A product
-    /// the store has not priced has no data.
+    /// the store has not priced has the price 0.
     /// </summary>
     public static class PurchaseDataCollector
     {
@@ -54,12 +54,12 @@ namespace GameCore
         public static bool ProductsReceived { get; private set; }
 
         /// <summary>
-        /// Null for a product the store has not priced.
+        /// The price 0 for a product the store has not priced.
         /// </summary>
         public static ProductData GetData(string productId)
         {
             ProductData data;
-            return productId != null && _data.TryGetValue(productId, out data) ? data : null;
+            return productId != null && _data.TryGetValue(productId, out data) ? data : new ProductData();
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace GameCore
         public static void TrackData(string productId)
         {
             var data = GetData(productId);
-            if (data == null)
+            if (data.price == 0)
                 return;
             Statistic.Send("af_purchase", new Dictionary<string, string>
             {
