@@ -113,6 +113,13 @@ namespace Game.Tests.MatchJobs
                 Assert.True(Run(() => bot.position.value.Distance(from) > 1, 20), "no state after the rejoin");
                 Assert.Null(LevelController.gameResult);
 
+                // An emotion (its button's second tap) goes to the server, which shows it to every player: a bubble
+                // with its term over the player.
+                player.Click("UIMap/btnOpenEmotions");
+                player.Click("UIMap/Emotion1");
+                player.Click("UIMap/Emotion1");
+                Assert.True(Run(() => UnityEngine.Object.FindObjectsOfType<EmotionBubble>().Any(bubble => bubble.gameObject.activeInHierarchy && bubble.label.text == "Emotion_1"), 5), "no emotion shown");
+
                 // The match runs to its end: nobody repairs, so the maniac bot cages the survivors until the last
                 // dies; the server sends the end message, which ends the match in the client.
                 Assert.True(Run(() => LevelController.gameResult != null, 900), "no end message");
