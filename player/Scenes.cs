@@ -575,6 +575,10 @@ namespace Player
             rateUs.btnStars = new UIRateUsBtn[5];
             for (var i = 0; i < rateUs.btnStars.Length; i++)
                 rateUs.btnStars[i] = Fill(Make<UIRateUsBtn>(rateUs.transform, "star" + (i + 1)), scene);
+            // The frame-rate meter, an admin widget in the corner of the resources bar.
+            var fps = Make<UILabel>(camera.Find("UIReferenceResources"), "FPSMeter");
+            fps.gameObject.AddComponent<GameCore.Tests.FPSMeter>().label = fps;
+            fps.gameObject.AddComponent<HideAdminElements>();
             var tooltips = camera.Find("Tooltips").GetComponent<TooltipManager>();
             tooltips.anchor.name = "Tooltip";
             tooltips.anchor.SetParent(PopupParent, false);

@@ -40,6 +40,12 @@ namespace Game.Tests.Menu
                     player.Click(Settings + "/btnClose");
                     player.Tick(0.3f);
                     ActionManager.Instance.isReleaseVersion = false;
+                    // So is the frame-rate meter, which counts the frames (here 20 a second).
+                    var meter = global::Player.Program.Find("UIReferenceResources/FPSMeter");
+                    Assert.False(meter.activeSelf);
+                    meter.SetActive(true);
+                    player.Tick(1f);
+                    Assert.Equal("FPS: 20.00", player.Label("UIReferenceResources/FPSMeter"));
                     player.Click("UIMainMenu/settingsButton");
                     player.Click(Settings + "/btnBotsOn");
                     Assert.Equal(" ", player.Label(Settings + "/btnBotsOn/Child0"));
