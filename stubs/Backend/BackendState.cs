@@ -95,6 +95,12 @@ namespace Backend
             {
                 user = _data.User.Clone();
                 user.Id = ++_lastUserId;
+                // The data file's work begun "seconds ago" (a start time of 0 or less) begins that long before now.
+                foreach (var workbench in user.SurvivorWorkbenches.Values.Concat(user.ManiacWorkbenches.Values))
+                {
+                    if (workbench.ItemId > 0 && workbench.StartTime <= 0)
+                        workbench.StartTime += Now();
+                }
                 var token = NewToken();
                 _usersByDevice[deviceId] = user;
                 _usersByToken[token] = user;

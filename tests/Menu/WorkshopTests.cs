@@ -37,7 +37,7 @@ namespace Game.Tests.Menu
                 Assert.Contains("{ \"workbenchId\": 2, \"itemId\": 3 }", player.Request("/user/workbench/buildItem"));
 
                 // A locked workbench opens the unlock pop-up.
-                player.Click("UIWorkShop/parentWorkbench/Slot_2/btnIcon");
+                player.Click("UIWorkShop/parentWorkbench/Slot_3/btnIcon");
                 player.Tick(0.5f);
                 player.Click("Popups/UIUnlockPopup(Clone)/BuySlotBtn");
                 player.Request("/user/workbench/unlockWorkbench");
@@ -58,13 +58,13 @@ namespace Game.Tests.Menu
                 Assert.True(NGUIHost.Drag(player.Find(Bench + "dragndropObj"), player.Find("UIWorkShop/parentWorkbench/Slot_1")));
                 Assert.Contains("{ \"from\": 1, \"to\": 2 }", player.Request("/user/workbench/moveItem"));
 
-                // Just put on: nothing made yet, so the workbench offers to make the item for an ad.
+                // The third workbench began its energy drinks a minute ago: nothing made yet, so it offers to make the
+                // item for an ad.
                 MenuData.Settle(player);
-                MenuData.Answer(user => { user.SurvivorWorkbenches[1].ItemId = 1; user.SurvivorWorkbenches[1].StartTime = MenuData.Now(); });
-                player.Click(Bench + "btnIcon");
+                player.Click("UIWorkShop/parentWorkbench/Slot_2/btnIcon");
                 player.Tick(0.5f);
                 player.Click("Popups/UISpeedItemUp(Clone)/btnWatchADS");
-                Assert.Contains("{ \"workbenchId\": 1 }", player.Request("/user/workbench/buildItemForAds"));
+                Assert.Contains("{ \"workbenchId\": 3 }", player.Request("/user/workbench/buildItemForAds"));
 
                 // A locked item unlocks for gold from its info pop-up.
                 player.Click("UIWorkShop/parentRecipe/Item_3/btnOpenInfo");
