@@ -105,7 +105,9 @@ namespace Game.Tests.MatchJobs
                 Assert.Equal(new[] { repaired.Exp.ToString(), "PlayerStat_SurvivorRepair" }, new[] { tiles[0].labelValue.text, tiles[0].thisDescription });
                 Assert.Equal(new[] { "1", "Rewards_message_survivorNoBonus" }, new[] { tiles[1].rankValue.text, tiles[1].thisDescription });
                 Assert.Equal("+0%", tiles[2].labelValue.text);
-                Assert.Null(global::Player.Program.Find("Popups/UIRateUs(Clone)"));
+                // Only a survivor who escaped after being injured is asked to rate the game.
+                if (!end.Win || !UIRewards.instance.GotInjured)
+                    Assert.Null(global::Player.Program.Find("Popups/UIRateUs(Clone)"));
 
                 Assert.True(Profile.Inst.value.DoubleRewardAvailable.value);
                 player.Click("UIRewards/btnWatchADS");
