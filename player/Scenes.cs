@@ -32,6 +32,7 @@ using GameCore.UI.PlayerProfile;
 using GameCore.UI.Shop.LimitOffer;
 using GameCore.UI.Prefab;
 using GameCore.UI.Common.Gizmos;
+using GameCore.UI.ImageEffects;
 using GameCore.UI.Rewards;
 using GameCore.UI.Shop;
 using I2.Loc;
@@ -137,6 +138,7 @@ namespace Player
             Art(resources.uiMapCharacterStatusSurvivor, 6);
             Art(resources.uiworkbenchIcon, 4);
             Fill(resources.gameObject.AddComponent<ColorCollection>());
+            resources.gameObject.AddComponent<TweensCollection>();
             Fill(resources.gameObject.AddComponent<CharcaterDescription>());
             Fill(resources.gameObject.AddComponent<AttributionDescription>());
 
@@ -213,6 +215,8 @@ namespace Player
             var map = camera.Find("UIMap");
             foreach (var part in MatchScreenParts)
                 Fill(map.gameObject.AddComponent(part));
+            // The maniac's flashlight: a clipped panel over the match, narrowed while the flashlight effect lasts.
+            Make<UIPanel>(camera, "Flashlight").gameObject.AddComponent<FlashlightCameraEffect>();
             // The emotions the survivor can show, each a button of the emotion panel.
             var emotions = map.GetComponent<EmotionController>();
             for (var id = 1; id <= 4; id++)
@@ -255,7 +259,7 @@ namespace Player
             GamePrefab(loader, "_gameUIPrefabNames", "Prefabs/UI/", "Gold");
             // Each item's model, shown as a drop and as a thrown thing, is named after the item.
             foreach (var item in typeof(BaseItem).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(BaseItem)) && !t.IsAbstract))
-                GamePrefab(loader, "_effectPrefabNames", "Prefabs/Effects/", item.Name);
+                GamePrefab(loader, "_effectPrefabNames", "Prefabs/Effects/", item.Name, typeof(ItemAnimateController));
             // The match widgets that the views copy by their component (PrefabCollection.GetPrefab<T>), with their
             // parts as children: the ability button (hidden whole when its target is out of reach), the item button,
             // the top line's character status.
@@ -282,6 +286,18 @@ namespace Player
             tile.gameObject.AddComponent<TweenScale>();
             tile.gameObject.AddComponent<GalvaroSimpleButton>();
             rewards.prefabRewardElement = Fill(tile).gameObject;
+            // The rating rows, the survivor's and the maniac's: three stars each (their tile copies them), and the glow
+            // played as the rank falls or rises.
+            foreach (var row in new[] { "survivalRang", "maniakRang" })
+            {
+                var rang = (UIRewardsRangElement) typeof(UIRewards).GetField(row, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rewards);
+                rang.isManiak = row == "maniakRang";
+                for (var i = 0; i < 3; i++)
+                    rang.stars.ratingStats.Add(new UIRatingStar { activeStar = Make<UI2DSprite>(rang.stars.transform, "Star" + i).gameObject, backStar = Child(rang.stars.transform, "Back" + i).gameObject });
+                foreach (var list in new[] { "loseAnimationList", "winAnimationList" })
+                    ((List<GalvaroAnimationGlowSparks>) typeof(UIRewardsRangElement).GetField(list, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rang))
+                        .Add(Fill(Make<GalvaroAnimationGlowSparks>(rang.transform, list)));
+            }
         }
 
         /// <summary>

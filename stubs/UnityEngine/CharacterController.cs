@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (physics): CharacterController. With no physics world, Move applies
-// the whole motion to the transform and the controller always stands on the ground.
+// Stand-in for the Unity engine (physics): CharacterController. With no physics world, the controller always
+// stands on the ground: Move applies the motion to the transform, all but a downward part.
 namespace UnityEngine
 {
     public class CharacterController : Collider
@@ -20,6 +20,9 @@ namespace UnityEngine
         public CollisionFlags Move(Vector3 motion)
         {
             float dt = Time.deltaTime;
+            // Standing on the ground, the controller goes no lower: the ground stops a motion's downward part.
+            if (motion.y < 0f)
+                motion.y = 0f;
             velocity = dt > 0f ? motion / dt : Vector3.zero;
             if (motion.sqrMagnitude >= minMoveDistance * minMoveDistance)
                 transform.position += motion;

@@ -33,7 +33,7 @@ namespace Game.Tests.MatchJobs
         {
             typeof(UICharacterSelection), typeof(UICharacterSelection_InventoryElement), typeof(UICharacterSelection_ItemAnchor),
             typeof(UIReferenceResources), typeof(LevelController), typeof(UIMap), typeof(EmotionController),
-            typeof(PrefabsLoader), typeof(PrefabCollection),
+            typeof(PrefabsLoader), typeof(PrefabCollection), typeof(ActionQueueController),
         };
 
         /// <summary>
@@ -70,12 +70,13 @@ namespace Game.Tests.MatchJobs
         }
 
         /// <summary>
-        /// Survivor, start: the lobby fills with bots, the match is started at the backend and its map scene is
-        /// played. The start's answer is waited for in short frames: the client gives it 4 s of frame time.
+        /// Survivor (or the role of the given menu button), start: the lobby fills with bots, the match is started at
+        /// the backend and its map scene is played. The start's answer is waited for in short frames: the client
+        /// gives it 4 s of frame time.
         /// </summary>
-        public static void StartMatch(PlayerSession player)
+        public static void StartMatch(PlayerSession player, string playButton = "UIMainMenu/playSurvivorButton")
         {
-            player.Click("UIMainMenu/playSurvivorButton");
+            player.Click(playButton);
             player.Click("UICharacterSelection/btnStartGame");
             player.Request("/newbie/startMatch", 120f);
             Assert.True(PlayerLoop.RunUntil(() =>

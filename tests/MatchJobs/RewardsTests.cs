@@ -5,6 +5,7 @@ using GameCore.Common;
 using GameCore.Common.Game.Abilities;
 using GameCore.Common.Game.Stats;
 using GameCore.Data;
+using GameCore.UI.Common;
 using GameCore.UI.Rewards;
 using Game.Tests.Player;
 using GameSimulation.Core;
@@ -114,6 +115,43 @@ namespace Game.Tests.MatchJobs
                 player.Request("/user/getBonusReward");
                 Assert.True(PlayerSession.RunUntil(() => player.Label("UIRewards/rewardTV") == (exp * 2).ToString(), 5f), "the experience has not doubled");
                 Assert.Equal((end.Silver * 2).ToString(), player.Label("UIRewards/rewardSilverTV"));
+            }
+        }
+
+        /// <summary>
+        /// The maniac's match: from its item slot the player throws its spears at the survivors in reach until its hits
+        /// earn more experience than the config's limit for the rate-us prompt, and leaves. The rewards show the hits
+        /// and the maniac's rating tile with its stars; the prompt waits for the rewards to be picked up.
+        /// </summary>
+        [Fact]
+        public void ManiacWhoseHitsEarnedMoreThanTheLimit_IsAskedToRateTheGameAfterTheRewards()
+        {
+            using (var player = MatchSteps.Boot())
+            {
+                MatchSteps.StartMatch(player, "UIMainMenu/playManiacButton");
+                var me = LevelController.me;
+                Assert.Equal(Role.Maniac, me.playerData.role);
+                var limit = Config.Inst.GetCommonProp(CommonProp.ShowRateUsMinExpManiac);
+                var spear = player.Find("UIMap/Items/Slot0/ObjectItemButton(Clone)/button");
+                Assert.True(PlayerLoop.RunUntil(() =>
+                {
+                    NGUIHost.Click(spear);
+                    return me.PlayerStats.Sum(stat => stat.Value.exp) > limit;
+                }, 900f, 0.1f), "the spears have not hit enough survivors");
+
+                MatchSteps.QuitMatch(player);
+                var hits = LevelController.gameResult.Stats[(int) PlayerStat.ManiacHit].Exp;
+                Assert.True(hits > limit);
+                player.Tick(3f);
+                Assert.Equal("Rewards_message_youGotOut", player.Label("UIRewards/labelTitle"));
+                var tiles = player.Find("UIRewards").GetComponentsInChildren<UIRewards_Element>().Where(e => e.gameObject.activeSelf).ToList();
+                Assert.Equal(new[] { hits.ToString(), "PlayerStat_ManiacHit" }, new[] { tiles[0].labelValue.text, tiles[0].thisDescription });
+                Assert.Equal("1", tiles[1].rankValue.text);
+                Assert.Equal(3, tiles[1].GetComponentInChildren<UIRatingStars>().ratingStats.Count);
+                Assert.Null(global::Player.Program.Find("Popups/UIRateUs(Clone)"));
+
+                player.Click("UIRewards/btnClose");
+                player.Find("Popups/UIRateUs(Clone)");
             }
         }
 
