@@ -228,6 +228,13 @@ namespace Player
                 emotion.gameObject.AddComponent<TweenScale>();
                 emotions.emotionsData.Add(Fill(emotion));
             }
+            // The bubble that the emotion pool copies under its anchor for an emotion shown: its sprites and term as
+            // children, following the player who shows it.
+            var bubbles = map.GetComponent<UIMapEmotionAnimation>().pool;
+            var bubble = Make<EmotionBubble>(bubbles.transform, "EmotionBubble");
+            bubble.gameObject.AddComponent<UIFollowTarget>();
+            bubbles.prefab = Fill(bubble).gameObject;
+            bubbles.prefab.SetActive(false);
             // The minimap's two alert places, and a colour and an icon for each kind of alert.
             var minimap = map.GetComponent<UIMinimap>();
             minimap.actions = new[] { Fill(Make<ArrowAngleDistancer>(map, "Alert0")), Fill(Make<ArrowAngleDistancer>(map, "Alert1")) };

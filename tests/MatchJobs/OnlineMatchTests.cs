@@ -114,11 +114,12 @@ namespace Game.Tests.MatchJobs
                 Assert.Null(LevelController.gameResult);
 
                 // An emotion (its button's second tap) goes to the server, which shows it to every player: a bubble
-                // with its term over the player.
+                // on the match screen with its term, over the player.
                 player.Click("UIMap/btnOpenEmotions");
                 player.Click("UIMap/Emotion1");
                 player.Click("UIMap/Emotion1");
-                Assert.True(Run(() => UnityEngine.Object.FindObjectsOfType<EmotionBubble>().Any(bubble => bubble.gameObject.activeInHierarchy && bubble.label.text == "Emotion_1"), 5), "no emotion shown");
+                Assert.True(Run(() => UnityEngine.Object.FindObjectsOfType<EmotionBubble>().Any(bubble => bubble.gameObject.activeInHierarchy && bubble.label.text == "Emotion_1"
+                    && bubble.label.transform.IsChildOf(UIMap.inst.transform)), 5), "no emotion shown on the match screen");
 
                 // The match runs to its end: nobody repairs, so the maniac bot cages the survivors until the last
                 // dies; the server sends the end message, which ends the match in the client.
