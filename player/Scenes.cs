@@ -297,13 +297,12 @@ namespace Player
             // played as the rank falls or rises.
             foreach (var row in new[] { "survivalRang", "maniakRang" })
             {
-                var rang = (UIRewardsRangElement) typeof(UIRewards).GetField(row, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rewards);
+                var rang = Get<UIRewardsRangElement>(rewards, row);
                 rang.isManiak = row == "maniakRang";
                 for (var i = 0; i < 3; i++)
                     rang.stars.ratingStats.Add(new UIRatingStar { activeStar = Make<UI2DSprite>(rang.stars.transform, "Star" + i).gameObject, backStar = Child(rang.stars.transform, "Back" + i).gameObject });
                 foreach (var list in new[] { "loseAnimationList", "winAnimationList" })
-                    ((List<GalvaroAnimationGlowSparks>) typeof(UIRewardsRangElement).GetField(list, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rang))
-                        .Add(Fill(Make<GalvaroAnimationGlowSparks>(rang.transform, list)));
+                    Get<List<GalvaroAnimationGlowSparks>>(rang, list).Add(Fill(Make<GalvaroAnimationGlowSparks>(rang.transform, list)));
             }
         }
 
@@ -330,7 +329,7 @@ namespace Player
         {
             var prefab = Prefab(folder + name, new[] { typeof(PrefabObject) }.Concat(components).ToArray());
             prefab.GetComponent<PrefabObject>().id = name;
-            var names = (List<string>) loader.GetType().GetField(list, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(loader);
+            var names = Get<List<string>>(loader, list);
             names.Add(name);
             return prefab;
         }
