@@ -211,7 +211,8 @@ namespace Game.Tests.Server
             Pass(10);
 
             Assert.True(WaitFor(() => maniac.Events.Any(e => e.Key == 150), 1));
-            Assert.Null(maniac.Join);
+            Pass(2);
+            Assert.False(WaitFor(() => maniac.Join != null, 1));
         }
 
         [Fact]

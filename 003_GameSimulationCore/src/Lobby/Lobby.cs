@@ -336,7 +336,7 @@ namespace GameSimulation.Core.Lobby
             lock (sync)
             {
                 // Marking start first lets the group timer begin its countdown to StartGame, and
-                // also blocks TryLeave.
+                // also blocks TryLeave; a dissolved group stops its timer, so it starts nothing.
                 lobbyGroup.IsStartGame = true;
                 RemoveGroupFromQueue(lobbyGroup.Id, lobbyGroup.GroupIsPriority);
                 // Reached on timeout with the group still short, since a full group goes straight
@@ -365,6 +365,7 @@ namespace GameSimulation.Core.Lobby
                                 Title = "Переход в оффлайн",
                                 Description = "Не нашлось подходящих игроков для совместной игры",
                             });
+                        lobbyGroup.Dispose();
                     }
                 }
             }
