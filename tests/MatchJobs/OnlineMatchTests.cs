@@ -88,11 +88,16 @@ namespace Game.Tests.MatchJobs
                 var botView = LevelController.instance.characters[bot];
                 var from = bot.position.value;
 
-                // The server's updates move the maniac bot in the client's level, and its view follows.
-                Assert.True(Run(() => bot.position.value.Distance(from) > 3, 60), "the bot has not moved");
-                Run(() => false, 0.5f);
-                var at = bot.PlayerMovement.localPosition.value.HeightRaycast();
-                Assert.True(new Vector2(botView.transform.position.x - at.x, botView.transform.position.z - at.z).magnitude <= 1f);
+                // The server's updates move the maniac bot in the client's level, and its view follows, frame by frame
+                // (the server's match moves no view of the client's).
+                var drift = 0f;
+                Assert.True(Run(() =>
+                {
+                    var at = bot.PlayerMovement.localPosition.value.HeightRaycast();
+                    drift = Math.Max(drift, new Vector2(botView.transform.position.x - at.x, botView.transform.position.z - at.z).magnitude);
+                    return bot.position.value.Distance(from) > 3;
+                }, 60), "the bot has not moved");
+                Assert.True(drift <= 0.1f, "the bot's view is " + drift + " from its model");
 
                 // The app goes to the background for 3 s: its connection drops, the match goes on without it. Back, it
                 // rejoins its place in the room and asks for the whole state (ForceUpdate); the first update takes

@@ -1,9 +1,9 @@
 // Stand-in for the Photon server (a host program, not rebuilt), running in the same process as its clients
 // (PhotonNetwork, or a test's actors): rooms by name, each with the plugin its RoomOptions name, actors that
 // join, leave, stay inactive for the room's PlayerTtl and rejoin, and events from an actor to the room's plugin.
-// An empty room goes after its EmptyRoomTtl. The plugins are called on the caller's thread (or a timer's),
-// never under the server's lock. The plugins' timers run on the server's clock (ServerClock), which a host may
-// drive itself (ClockByHost, RunTimers).
+// An empty room goes after its EmptyRoomTtl. The plugins are called on the caller's thread (their timers on the
+// server's thread), never under the server's lock. The plugins' timers run on the server's clock (ServerClock),
+// which a host may drive itself (ClockByHost, RunTimers).
 using System;
 using System.Collections.Generic;
 using System.Linq;

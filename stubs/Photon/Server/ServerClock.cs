@@ -1,11 +1,14 @@
 // Stand-in for the Photon server (a host program, not rebuilt): the server's clock and the timers it runs for
-// the room plugins. The clock runs in real time and the timers on threads of their own, unless the host drives
-// them (PhotonServer.ClockByHost): then the clock stands still and moves, with the timers due on the way, only
-// when the host runs it (PhotonServer.RunTimers), on the host's thread.
+// the room plugins. The clock runs in real time, unless the host drives it (PhotonServer.ClockByHost): then it
+// stands still and moves, with the timers due on the way, only when the host runs it (PhotonServer.RunTimers),
+// which waits for them. The timers run on the server's thread, one for the whole server: the server is a
+// process of its own, so its plugins see none of the thread statics that the client sets on its thread.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 
 internal static class ServerClock
@@ -20,9 +23,19 @@ internal static class ServerClock
     static readonly object _sync = new object();
     static readonly Stopwatch _stopwatch = Stopwatch.StartNew();
     static readonly List<HostTimer> _hostTimers = new List<HostTimer>();
+    static readonly BlockingCollection<Action> _serverThread = new BlockingCollection<Action>();
     static long _offset;
     static long _hostNow;
     static bool _byHost;
+
+    static ServerClock()
+    {
+        new Thread(() =>
+        {
+            foreach (var work in _serverThread.GetConsumingEnumerable())
+                work();
+        }) { IsBackground = true, Name = "Photon server" }.Start();
+    }
 
     public static long Now
     {
@@ -73,7 +86,33 @@ internal static class ServerClock
                 return timer;
             }
         }
-        return new Timer(state => callback(), null, Math.Max(0, dueTime), interval > 0 ? interval : Timeout.Infinite);
+        return new Timer(state => OnServerThread(callback), null, Math.Max(0, dueTime), interval > 0 ? interval : Timeout.Infinite);
+    }
+
+    /// <summary>
+    /// Runs the timer's callback on the server's thread and waits for it; its failure is the caller's.
+    /// </summary>
+    static void OnServerThread(Action callback)
+    {
+        Exception failure = null;
+        using (var done = new ManualResetEventSlim())
+        {
+            _serverThread.Add(() =>
+            {
+                try
+                {
+                    callback();
+                }
+                catch (Exception e)
+                {
+                    failure = e;
+                }
+                done.Set();
+            });
+            done.Wait();
+        }
+        if (failure != null)
+            ExceptionDispatchInfo.Capture(failure).Throw();
     }
 
     public static void StopTimer(object timer)
@@ -120,7 +159,7 @@ internal static class ServerClock
                 else
                     _hostTimers.Remove(next);
             }
-            next.Callback();
+            OnServerThread(next.Callback);
         }
     }
 }

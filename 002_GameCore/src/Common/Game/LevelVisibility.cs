@@ -10,6 +10,10 @@ namespace GameCore.Common.Game
     /// </summary>
     public class LevelVisibility : IDisposable
     {
+        /// <summary>
+        /// Per thread, as each side sets its own: the in-process server's match runs on a thread of its own.
+        /// </summary>
+        [field: ThreadStatic]
         public static IRaycaster Raycaster { get; set; }
 
         private bool _disposed;

@@ -38,6 +38,11 @@ namespace GameCore.Common.Game.Movement
         /// </summary>
         public const float AbilityRepathDistance = 0.5f;
 
+        /// <summary>
+        /// The check of the side whose thread sets it (the client's views); the in-process server's match runs
+        /// on a thread of its own and has none.
+        /// </summary>
+        [ThreadStatic]
         public static IMovementValidator movementValidator;
 
         public IPathfinder pathfinder;
