@@ -415,6 +415,7 @@ namespace GameCore.Common.Game
                     if (info.InstanceSubType == 0) return this;
                     var drop = new DropObject();
                     drop.entity.value = ItemFactory.CreateItem(info.InstanceSubType);
+                    drop.Item.DropObject = drop;
                     return drop;
             }
         }
