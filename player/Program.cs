@@ -35,6 +35,8 @@ namespace Player
             {
                 Scenes.Register(backend.Url, Array.IndexOf(args, "--developer") < 0);
                 GameSimulation.Core.Lobby.Lobby.AllowBots = Array.IndexOf(args, "--bots") >= 0;
+                // The match server (the Photon stand-in's plugins) calls the same backend.
+                GameSimulation.Core.PluginGameHost.BackendUrl = backend.Url;
                 SceneManager.LoadScene(0);
                 if (!Run(Scenes.LoaderDone, 120f))
                     Console.WriteLine("> the loader has not ended");

@@ -12,8 +12,8 @@ namespace GameSimulation.Core
     /// <summary>
     /// The Photon plugin of a match room (the room the lobby made, by its id): it runs the room's match in a
     /// Simulation ticked by a timer, joins each actor by its room token, and passes the players' events to
-    /// the match. Events are queued and taken by the Simulation at the start of each tick. The ticks are the
-    /// server's timer, and the match's clock is the server's clock.
+    /// the match. Events and the backend's answers are queued and taken by the Simulation at the start of
+    /// each tick. The ticks are the server's timer, and the match's clock is the server's clock.
     /// </summary>
     public class GameCorePlugin : PluginGameHost, IRoomPlugin
     {
@@ -124,6 +124,14 @@ namespace GameSimulation.Core
                 if (started)
                     _simulation.StartGame();
             });
+        }
+
+        /// <summary>
+        /// The backend's answers are taken by the match at the start of a tick, as the players' events are.
+        /// </summary>
+        protected override void RunAnswer(Action callback)
+        {
+            _messages.Enqueue(callback);
         }
 
         private void FetchMessages()

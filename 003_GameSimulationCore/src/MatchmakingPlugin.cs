@@ -10,7 +10,8 @@ namespace GameSimulation.Core
 {
     /// <summary>
     /// The Photon plugin of the "Lobby" room: it runs the Lobby and passes it the lobby events of the
-    /// players (the actor's nickname is the user id).
+    /// players (the actor's nickname is the user id). The lobby locks its own entry points, so the backend's
+    /// answers are taken on the thread that got them.
     /// </summary>
     public class MatchmakingPlugin : PluginGameHost, IRoomPlugin
     {
@@ -39,14 +40,19 @@ namespace GameSimulation.Core
             switch (eventCode)
             {
                 case 3: // join lobby
-                    Lobby.AddPlayer(CreatePlayer(actor, JoinLobby.Parser.ParseFrom((byte[]) content)));
-                    // The client watches its ping while it waits, and leaves when it stays too high.
-                    BroadcastEvent(new List<int> { actor.ActorNr }, 4, new PingMonitoringParameters
+                    var join = JoinLobby.Parser.ParseFrom((byte[]) content);
+                    // The backend tells the user of the client's token before the lobby takes the player.
+                    GetUserInfo(join.Token, () =>
                     {
-                        TimeToPingMonitoring = LobbyParameters.TimeToPingMonitoring,
-                        CapasityOfPingsLinkedList = LobbyParameters.CapasityOfPingsLinkedList,
-                        MaxAveragePing = LobbyParameters.MaxAveragePing,
-                        MaxCountOfExceeding = LobbyParameters.MaxCountOfExceeding
+                        Lobby.AddPlayer(CreatePlayer(actor, join));
+                        // The client watches its ping while it waits, and leaves when it stays too high.
+                        BroadcastEvent(new List<int> { actor.ActorNr }, 4, new PingMonitoringParameters
+                        {
+                            TimeToPingMonitoring = LobbyParameters.TimeToPingMonitoring,
+                            CapasityOfPingsLinkedList = LobbyParameters.CapasityOfPingsLinkedList,
+                            MaxAveragePing = LobbyParameters.MaxAveragePing,
+                            MaxCountOfExceeding = LobbyParameters.MaxCountOfExceeding
+                        });
                     });
                     break;
                 case 1: // leave lobby

@@ -1,8 +1,10 @@
-// Stand-in for the game backend (the REST server that RestClient calls): the paths of RestClient's calls and
-// the message each one carries in RequestContainer.data, so the stand-in can print what the client sent.
+// Stand-in for the game backend (the REST server that RestClient calls): the paths of RestClient's calls and of
+// the match server's (PluginGameHost's), and the message each one carries in its RequestContainer's data, so the
+// stand-in can print what the client or the server sent.
 using System.Collections.Generic;
 using Google.Protobuf;
 using GameCore.Net.Rest;
+using Server = GameCore.Net.Rest.Server;
 
 namespace Backend
 {
@@ -56,6 +58,18 @@ namespace Backend
             { "/newbie/startMatch", Game.Types.StartMatch.Parser },
             { "/newbie/result", Game.Types.Result.Parser },
             { "/newbie/useItem", Game.Types.UseItem.Parser },
+        };
+
+        /// <summary>
+        /// The request message of each path of the match server's calls, in the server protocol.
+        /// </summary>
+        public static readonly Dictionary<string, MessageParser> ServerMessages = new Dictionary<string, MessageParser>
+        {
+            { "/server/getUserInfo", Server.Game.Types.GetUserInfo.Parser },
+            { "/server/startMatch", Server.Game.Types.StartMatch.Parser },
+            { "/server/useItem", Server.Game.Types.UseItem.Parser },
+            { "/server/result", Server.Game.Types.Result.Parser },
+            { "/server/matchStats", Server.Game.Types.MatchStats.Parser },
         };
     }
 }

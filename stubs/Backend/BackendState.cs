@@ -1,11 +1,13 @@
 // Stand-in for the game backend (the REST server that RestClient calls): the users it keeps in memory, one
-// per device, and the StateMain it answers to each call. It applies no game rules.
+// per device, the StateMain it answers to each call of the client and the ResponseContainer to each call of the
+// match server. It applies no game rules.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Google.Protobuf;
 using GameCore.Net.Rest;
+using Server = GameCore.Net.Rest.Server;
 
 namespace Backend
 {
@@ -83,6 +85,51 @@ namespace Backend
                 default:
                     return new StateMain { User = user, Time = Now() };
             }
+        }
+
+        /// <summary>
+        /// The match server's call: the user of a client's token, a new match id for a match's start; the rest
+        /// is taken as it is.
+        /// </summary>
+        public Server.ResponseContainer AnswerServer(string path, IMessage request)
+        {
+            switch (path)
+            {
+                case "/server/getUserInfo":
+                    StateUser user;
+                    if (!_usersByToken.TryGetValue(((Server.Game.Types.GetUserInfo) request).Token, out user))
+                        return new Server.ResponseContainer { ErrorCode = ErrorUnknownToken, ErrorData = "unknown token" };
+                    return new Server.ResponseContainer { Data = ServerUser(user).ToByteString() };
+                case "/server/startMatch":
+                    return new Server.ResponseContainer { Data = new Server.StateMatch { MatchId = ++_lastMatchId }.ToByteString() };
+                default:
+                    return new Server.ResponseContainer();
+            }
+        }
+
+        /// <summary>
+        /// The user as the match server takes it: each character's slots hold the user's items, with the count the
+        /// user has of each (as the client links them).
+        /// </summary>
+        static Server.StateUser ServerUser(StateUser user)
+        {
+            var server = new Server.StateUser { Id = user.Id, Name = user.Name, Newbie = user.Newbie, DailyGoldAvailable = user.DailyGoldAvailable };
+            server.ItemLevels.Add(user.ItemLevels);
+            foreach (var pair in user.Characters)
+            {
+                var character = pair.Value;
+                var state = new Server.StateCharacter
+                {
+                    Id = character.Id, Level = character.Level, League = character.League, SkillLevel = character.SkillLevel, Slots = character.Slots
+                };
+                foreach (var slot in character.Items.OrderBy(item => item.Key))
+                {
+                    var held = user.ItemsSurvivor.Values.Concat(user.ItemsManiac.Values).FirstOrDefault(item => item.Id == slot.Value.Id) ?? slot.Value;
+                    state.Items.Add(new Server.StateItem { Id = held.Id, Count = held.Count, Unlimited = held.Unlimited });
+                }
+                server.Characters.Add(pair.Key, state);
+            }
+            return server;
         }
 
         /// <summary>

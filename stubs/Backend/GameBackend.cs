@@ -1,6 +1,7 @@
 // Stand-in for the game backend (the REST server that RestClient calls): an HTTP server on 127.0.0.1 that reads
 // the RequestContainer of each POST, prints the path and the inner message as JSON on one line, and answers a
-// StateMain (see BackendState). Started alone by Program, or in-process by the client's start and by tests.
+// StateMain (see BackendState); the match server's calls (the /server/* paths) come and are answered in the server
+// protocol's containers. Started alone by Program, or in-process by the client's start and by tests.
 using System;
 using System.IO;
 using System.Net;
@@ -121,6 +122,11 @@ namespace Backend
 
             var body = new MemoryStream();
             context.Request.InputStream.CopyTo(body);
+            if (BackendCalls.ServerMessages.ContainsKey(path))
+            {
+                HandleServer(context, path, body.ToArray());
+                return;
+            }
             var container = RequestContainer.Parser.ParseFrom(body.ToArray());
 
             MessageParser parser;
@@ -145,6 +151,31 @@ namespace Backend
                 line += " token=" + container.Token;
             if (answer.Error != 0)
                 line += " -> error " + answer.Error + " (" + answer.Descript + ")";
+            Answer(context, line, answer);
+        }
+
+        /// <summary>
+        /// A call of the match server: the server protocol's RequestContainer, answered by its ResponseContainer.
+        /// </summary>
+        void HandleServer(HttpListenerContext context, string path, byte[] body)
+        {
+            var container = GameCore.Net.Rest.Server.RequestContainer.Parser.ParseFrom(body);
+            var request = BackendCalls.ServerMessages[path].ParseFrom(container.Data);
+            GameCore.Net.Rest.Server.ResponseContainer answer;
+            lock (_state)
+                answer = _state.AnswerServer(path, request);
+
+            var line = "[backend] POST " + path + " " + JsonFormatter.Default.Format(request);
+            if (answer.ErrorCode != 0)
+                line += " -> error " + answer.ErrorCode + " (" + answer.ErrorData + ")";
+            Answer(context, line, answer);
+        }
+
+        /// <summary>
+        /// Prints the request's line and sends the answer.
+        /// </summary>
+        void Answer(HttpListenerContext context, string line, IMessage answer)
+        {
             Console.WriteLine(line);
             lock (Log)
                 Log.Add(line);

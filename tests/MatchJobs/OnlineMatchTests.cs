@@ -5,6 +5,7 @@ using Game.Tests.Player;
 using GameCore.Common;
 using GameCore.Data;
 using GameCore.Multiplayer;
+using GameCore.Net.Rest;
 using GameCore.Tools;
 using GameCore.UI.Lobby;
 using GameCore.UI.Map;
@@ -83,7 +84,20 @@ namespace Game.Tests.MatchJobs
                 StartOnlineMatch(player);
                 var level = LevelController.level;
                 Assert.Equal(5, level.players.Count);
-                Assert.Equal(Profile.Inst.value.UserId.value, LevelController.me.playerData.userId);
+                var me = LevelController.me;
+                Assert.Equal(Profile.Inst.value.UserId.value, me.playerData.userId);
+                // The match server had the user of the client's token from the backend: the player's name, the
+                // character's level and its slots' items, each with the count the user has; it started the match there.
+                player.Request("/server/getUserInfo", with: RestClient.Inst.AuthToken);
+                var character = Profile.Inst.value.Characters.Get(me.playerData.characterId);
+                Assert.Equal(Profile.Inst.value.UserName.value, me.playerData.username);
+                Assert.Equal(character.Level.value, me.playerData.level);
+                var own = character.Inventory.GetAll().First().Object.value;
+                Assert.True(Run(() => me.PlayerItems.slots[0].value != null, 5), "no item in the first slot");
+                var item = me.PlayerItems.slots[0].value;
+                Assert.Equal(own.Id, item.item.id);
+                Assert.Equal(own.Count.value, item.count.value);
+                player.Request("/server/startMatch");
                 var bot = level.players.Single(p => p.playerData.role == Role.Maniac);
                 var botView = LevelController.instance.characters[bot];
                 var from = bot.position.value;
@@ -94,10 +108,15 @@ namespace Game.Tests.MatchJobs
                 var at = bot.PlayerMovement.localPosition.value.HeightRaycast();
                 Assert.True(new Vector2(botView.transform.position.x - at.x, botView.transform.position.z - at.z).magnitude <= 1f);
 
+                // The first slot's item used: the match server tells the backend.
+                Assert.True(Run(() => me.startTimer.value <= 0, 60), "the start countdown has not ended");
+                player.Click("UIMap/Items/Slot0/ObjectItemButton(Clone)/button");
+                Assert.True(Run(() => item.count.value == own.Count.value - 1, 5), "the item has not been used");
+                player.Request("/server/useItem", with: "\"userId\": \"" + me.playerData.userId + "\"");
+
                 // The app goes to the background for 3 s: its connection drops, the match goes on without it. Back, it
                 // rejoins its place in the room and asks for the whole state (ForceUpdate); the first update takes
                 // the blocker off.
-                var me = LevelController.me;
                 var actorNr = PhotonNetwork.player.ID;
                 PlayerLoop.Pause(true);
                 Assert.False(PhotonNetwork.inRoom);
@@ -130,6 +149,7 @@ namespace Game.Tests.MatchJobs
                 Assert.Equal(PlayerState.Dead, me.state.value);
                 Assert.True(end.Time > 0);
                 Assert.Equal(7, end.Stats.Count);
+                player.Request("/server/result", with: "\"userId\": \"" + me.playerData.userId + "\"");
                 player.Request("/user/info");
                 Assert.True(Run(() => StateMachine.State == StateMachine.GameState.PortalBattle, 5));
                 Assert.False(PhotonNetwork.inRoom);

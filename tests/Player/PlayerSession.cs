@@ -55,6 +55,7 @@ namespace Game.Tests.Player
             Config.Inst.loaded = false;
             Application.SetPersistentDataPath(_dir);
             Scenes.Register(Backend.Url, true);
+            GameSimulation.Core.PluginGameHost.BackendUrl = Backend.Url;
             SceneManager.LoadScene(Scenes.First);
             Assert.True(RunUntil(Scenes.LoaderDone, 120f), "the loader has not ended");
         }
@@ -125,15 +126,15 @@ namespace Game.Tests.Player
         }
 
         /// <summary>
-        /// Waits for the backend's log line of a request to the path, and returns it.
+        /// Waits for the backend's log line of a request to the path (that holds the text, if given), and returns it.
         /// </summary>
-        public string Request(string path, float seconds = 10f)
+        public string Request(string path, float seconds = 10f, string with = "")
         {
             string line = null;
             RunUntil(() =>
             {
                 lock (Backend.Log)
-                    line = Backend.Log.LastOrDefault(l => l.StartsWith("[backend] POST " + path + " "));
+                    line = Backend.Log.LastOrDefault(l => l.StartsWith("[backend] POST " + path + " ") && l.Contains(with));
                 return line != null;
             }, seconds);
             Assert.True(line != null, "no request to " + path);

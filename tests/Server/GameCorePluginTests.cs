@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using Backend;
 using ExitGames.Client.Photon;
 using Game.Tests.Match;
 using GameCore.Data;
@@ -20,10 +21,11 @@ namespace Game.Tests.Server
     /// <summary>
     /// A match as the Photon server runs it: the lobby (MatchmakingPlugin) makes a room of the player and bots,
     /// the player's actor joins the match room (GameCorePlugin) with its token and sends ready, and the
-    /// plugin's Simulation, ticked by the plugin's own timer, runs the match until the player ends it.
+    /// plugin's Simulation, ticked by the plugin's own timer, runs the match until the player ends it. The
+    /// plugins tell the backend stand-in of the match.
     /// </summary>
     [Collection("Match")]
-    public class GameCorePluginTests
+    public class GameCorePluginTests : IDisposable
     {
         const long UserId = 8001;
         const int Maniac = 101;
@@ -31,6 +33,18 @@ namespace Game.Tests.Server
         const byte EndGame = 105;
         const byte ForceUpdate = 107;
         const byte EndGameMessageCode = 3;
+
+        readonly GameBackend _backend = GameBackend.Start();
+
+        public GameCorePluginTests()
+        {
+            PluginGameHost.BackendUrl = _backend.Url;
+        }
+
+        public void Dispose()
+        {
+            _backend.Stop();
+        }
 
         /// <summary>
         /// Joins as the client does: a match room keeps an actor that went away for 15 s.
@@ -71,6 +85,7 @@ namespace Game.Tests.Server
             var lobbyName = "Lobby-" + Guid.NewGuid().ToString("N");
             var inLobby = Join(lobbyName, "MatchmakingPlugin", new Hashtable(), lobbyEvents);
             PhotonServer.RaiseEvent(inLobby, 3, new JoinLobby { Token = "token", CharacterId = Maniac, Build = 1 }.ToByteArray());
+            Assert.True(MatchmakingPluginTests.WaitFor(() => lobbyEvents.Any(e => e.Item1 == 1), 2), "the lobby has not taken the player");
             var timer = ((MatchmakingPlugin) PhotonServer.FindPlugin(lobbyName)).Lobby.Timer;
             timer.tickStream.Send(10);
             timer.tickStream.Send(2);
@@ -109,6 +124,12 @@ namespace Game.Tests.Server
                 var events = new ConcurrentQueue<Tuple<byte, byte[]>>();
                 var inMatch = Join(join.RoomId, "GameCorePlugin", new Hashtable { { "token", join.Token } }, events);
                 PhotonServer.RaiseEvent(inMatch, PlayerReady, null);
+                // The match starts on the backend's answer.
+                Assert.True(MatchmakingPluginTests.WaitFor(() =>
+                {
+                    PhotonServer.RunTimers(50);
+                    return events.Any(e => e.Item1 == 1);
+                }, 5), "the match has not started");
                 PhotonServer.RunTimers(2000);
                 var start = StartGameMessage.Parser.ParseFrom(events.Single(e => e.Item1 == 1).Item2);
                 var updates = events.Where(e => e.Item1 == 2).Select(e => UpdateStateMessage.Parser.ParseFrom(e.Item2)).ToList();

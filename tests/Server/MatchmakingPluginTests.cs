@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using Backend;
 using ExitGames.Client.Photon;
 using GameCore.Data;
 using GameCore.Multiplayer;
@@ -34,6 +35,7 @@ namespace Game.Tests.Server
         readonly string _roomName = "Lobby-" + Guid.NewGuid().ToString("N");
         readonly RoomOptions _options = new RoomOptions { Plugins = new[] { "MatchmakingPlugin" }, PlayerTtl = 1000, EmptyRoomTtl = 0 };
         readonly List<Client> _clients = new List<Client>();
+        readonly GameBackend _backend = GameBackend.Start();
 
         class Client
         {
@@ -61,6 +63,7 @@ namespace Game.Tests.Server
             config.Characters.Add(102, new GameConfig.Types.Character { Role = GameConfig.Types.CharacterRole.Maniac });
             Config.Inst.OnSync(config);
             Lobby.AllowBots = false;
+            PluginGameHost.BackendUrl = _backend.Url;
         }
 
         public void Dispose()
@@ -68,6 +71,7 @@ namespace Game.Tests.Server
             Lobby.AllowBots = false;
             foreach (var client in _clients)
                 PhotonServer.LeaveRoom(client.Actor, false);
+            _backend.Stop();
         }
 
         Client Enter(int characterId, int level)
@@ -86,6 +90,8 @@ namespace Game.Tests.Server
             client.Actor = actor;
             _clients.Add(client);
             PhotonServer.RaiseEvent(actor, 3, new JoinLobby { Token = "token" + client.UserId, CharacterId = characterId, Build = 1 }.ToByteArray());
+            // The lobby takes the player once the backend has answered (here: it knows no such token).
+            Assert.True(WaitFor(() => client.Updates.Any(), 2));
             return client;
         }
 
