@@ -76,7 +76,8 @@ namespace Player
                 case "click":
                     if (parts.Length < 2 || !NGUIHost.Click(Find(parts[1])))
                         Console.WriteLine("no active object to click at that path");
-                    Run(() => false, Step);
+                    // The tap's frame, and one in which what it opened starts.
+                    Run(() => false, 2 * Step);
                     break;
                 case "type":
                     if (parts.Length < 2 || !NGUIHost.Type(Find(parts[1]), parts.Length > 2 ? parts[2] : ""))

@@ -576,7 +576,8 @@ namespace Player
         /// Menu scene data: the grey shader the locked buttons take; the unique pop-ups' exit buttons (tagged
         /// "ButtonExit", which PopupDialogBase wires to close), the help's scroll bars, the settings' language button
         /// and the rate-us stars; the tooltips' speech bubble (its sprite, tail and text under its anchor, hidden until
-        /// a bubble is shown), which stands with the pop-ups.
+        /// a bubble is shown) and progress bubble (its sprite under an anchor of its own, which the manager hides),
+        /// which stand with the pop-ups.
         /// </summary>
         static void BuildMenuExtras(Transform camera, MainResourcesCollection resources)
         {
@@ -608,6 +609,9 @@ namespace Player
             tooltips.bubble_tail.transform.SetParent(tooltips.anchor, false);
             tooltips.bubble_text.transform.SetParent(tooltips.bubble_sprite.transform, false);
             tooltips.anchor.gameObject.SetActive(false);
+            var progress = Child(PopupParent, "TooltipProgress");
+            tooltips.bubbleProgress_sprite.transform.SetParent(progress, false);
+            progress.gameObject.SetActive(false);
         }
 
         /// <summary>

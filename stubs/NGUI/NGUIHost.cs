@@ -1,21 +1,25 @@
 // Stand-in for NGUI: the host's part of UICamera's input, for the start's commands in place of a touch
-// screen. Click taps an object as a finger does; Drag drags one object onto another as a finger does,
+// screen. Click taps an object as a finger does, in the next frame; Drag drags one object onto another as a finger does,
 // running the frames of the move; Type types into an input field and submits it.
 using UnityEngine;
 
 public static class NGUIHost
 {
     /// <summary>
-    /// Taps the object: it gets OnPress(true), OnPress(false) and OnClick, as from finger 0. Returns
-    /// false, sending nothing, when the object is missing, inactive or has its collider switched off.
+    /// Taps the object in the next frame (Input.Tap: the pending Starts have run, the button goes down and
+    /// up): it gets OnPress(true), OnPress(false) and OnClick, as from finger 0. Returns false, sending
+    /// nothing, when the object is missing, inactive or has its collider switched off.
     /// </summary>
     public static bool Click(GameObject go)
     {
         if (!Touchable(go))
             return false;
-        Send(go, "OnPress", true);
-        Send(go, "OnPress", false);
-        Send(go, "OnClick", null);
+        Input.Tap(() =>
+        {
+            Send(go, "OnPress", true);
+            Send(go, "OnPress", false);
+            Send(go, "OnClick", null);
+        });
         return true;
     }
 

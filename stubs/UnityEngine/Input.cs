@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (input): Input on a host without keyboard, mouse or touch screen:
 // no finger touches and no key is pressed but the one the host presses for a frame (PressKey, the device's
-// back key, which Unity reports as Escape); the pointer's screen position is where the host's last drag
-// (NGUIHost.Drag) had its finger.
+// back key, which Unity reports as Escape); a tap the host gives (Tap) is the left button going down and up
+// within a frame; the pointer's screen position is where the host's last drag (NGUIHost.Drag) had its finger.
 using System;
 using System.Collections.Generic;
 
@@ -11,6 +11,8 @@ namespace UnityEngine
     {
         private static readonly Touch[] NoTouches = new Touch[0];
         private static readonly HashSet<KeyCode> s_Pressed = new HashSet<KeyCode>();
+        private static readonly Queue<Action> s_Taps = new Queue<Action>();
+        private static Action s_Tap;
 
         public static bool touchSupported { get { return false; } }
         public static bool multiTouchEnabled { get; set; }
@@ -34,9 +36,37 @@ namespace UnityEngine
             s_Pressed.Add(key);
         }
 
+        /// <summary>
+        /// The host's finger taps, one tap a frame from the next on: in its frame the left button goes down and
+        /// up, and deliver (the UI's events of the tap) runs at the frame's input, after the pending Starts.
+        /// </summary>
+        public static void Tap(Action deliver)
+        {
+            s_Taps.Enqueue(deliver);
+        }
+
+        internal static void BeginFrame()
+        {
+            s_Tap = s_Taps.Count > 0 ? s_Taps.Dequeue() : null;
+        }
+
+        /// <summary>Delivers the frame's tap, as NGUI's UICamera does in its Update.</summary>
+        internal static void DeliverTap()
+        {
+            if (s_Tap != null)
+                s_Tap();
+        }
+
         internal static void EndFrame()
         {
             s_Pressed.Clear();
+            s_Tap = null;
+        }
+
+        internal static void Clear()
+        {
+            EndFrame();
+            s_Taps.Clear();
         }
 
         public static bool GetKey(KeyCode key) { return s_Pressed.Contains(key); }
@@ -46,8 +76,8 @@ namespace UnityEngine
         public static bool GetKeyDown(string name) { return false; }
         public static bool GetKeyUp(string name) { return false; }
         public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && s_Tap != null; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && s_Tap != null; }
         public static bool GetButton(string buttonName) { return false; }
         public static bool GetButtonDown(string buttonName) { return false; }
         public static bool GetButtonUp(string buttonName) { return false; }

@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine (player loop): the host API of this stand-in, not a Unity API. The start
 // (or a test) drives the game one frame at a time: Tick(deltaTime) runs a frame, RunFor runs frames for a
 // span of simulated time, Pause sends OnApplicationPause, Reset destroys every object and clears the state.
-// A frame: scene loads, Start, FixedUpdate steps (+ their coroutines), Update, coroutines, Invoke timers,
-// LateUpdate, end-of-frame coroutines, then the objects Destroy marked are destroyed (OnDestroy).
+// A frame: scene loads, Start, FixedUpdate steps (+ their coroutines), Start, the host's tap (Input.Tap),
+// Update, coroutines, Invoke timers, LateUpdate, end-of-frame coroutines, then the objects Destroy marked are
+// destroyed (OnDestroy).
 using System;
 using System.Collections.Generic;
 
@@ -37,6 +38,7 @@ namespace UnityEngine
             try
             {
                 Time.BeginFrame(deltaTime);
+                Input.BeginFrame();
                 SceneManagement.SceneManager.RunPendingLoads();
                 Lifecycle.RunStarts();
                 while (Time.BeginFixedStep())
@@ -53,6 +55,7 @@ namespace UnityEngine
                     }
                 }
                 Lifecycle.RunStarts();
+                Input.DeliverTap();
                 Lifecycle.RunUpdate();
                 CoroutineRunner.RunAfterUpdate();
                 InvokeScheduler.Run();
@@ -122,6 +125,7 @@ namespace UnityEngine
             Lifecycle.Clear();
             Time.Clear();
             SceneManagement.SceneManager.Clear();
+            Input.Clear();
             QuitRequested = false;
             s_InFrame = false;
         }

@@ -38,6 +38,10 @@ namespace Game.Tests.Menu
                 Assert.Equal("Setting_Error_Long", player.Label("Popups/Tooltip/bubble_sprite/bubble_text"));
                 lock (player.Backend.Log)
                     Assert.DoesNotContain(player.Backend.Log, line => line.Contains("/user/saveName"));
+                // A tap closes the message.
+                player.Click(Profile + "/labelPlayerID");
+                player.Tick(0.2f);
+                Assert.False(global::Player.Program.Find("Popups/Tooltip").activeInHierarchy);
 
                 player.Type(Profile + "/inputField", "Hero 7");
                 Assert.Contains("\"name\": \"Hero 7\"", player.Request("/user/saveName"));

@@ -60,9 +60,10 @@ namespace Game.Tests.Menu
 
                 // The third workbench began its energy drinks a minute ago: nothing made yet, so it offers to make the
                 // item for an ad.
+                // A quick finger taps the pop-up in the frame after the one that opened it: its Start runs first.
                 MenuData.Settle(player);
-                player.Click("UIWorkShop/parentWorkbench/Slot_2/btnIcon");
-                player.Tick(0.5f);
+                NGUIHost.Click(player.Find("UIWorkShop/parentWorkbench/Slot_2/btnIcon"));
+                Assert.True(PlayerSession.RunUntil(() => global::Player.Program.Find("Popups/UISpeedItemUp(Clone)") != null, 1f));
                 player.Click("Popups/UISpeedItemUp(Clone)/btnWatchADS");
                 Assert.Contains("{ \"workbenchId\": 3 }", player.Request("/user/workbench/buildItemForAds"));
 

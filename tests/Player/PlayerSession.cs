@@ -112,10 +112,13 @@ namespace Game.Tests.Player
             return Find(path).GetComponent<UILabel>().text;
         }
 
+        /// <summary>
+        /// Taps the object at the path: the tap's frame, and a frame in which what it opened starts.
+        /// </summary>
         public void Click(string path)
         {
             Assert.True(NGUIHost.Click(Find(path)), "nothing to click at " + path);
-            Tick(0.05f);
+            Tick(0.1f);
         }
 
         public void Type(string path, string text)
