@@ -145,20 +145,19 @@ namespace Player
         }
 
         /// <summary>
-        /// Runs frames in real time until the condition holds or the seconds have passed; true if it held.
+        /// Runs whole frames of a step each in real time until the condition holds or the seconds (rounded up to
+        /// frames) have passed; true if it held.
         /// </summary>
         static bool Run(Func<bool> until, float seconds)
         {
             var clock = Stopwatch.StartNew();
-            var left = seconds;
-            while (!until())
+            var frames = (int) Math.Ceiling(seconds / Step - 0.001f);
+            for (var frame = 1; !until(); frame++)
             {
-                if (left <= 0f || PlayerLoop.QuitRequested)
+                if (frame > frames || PlayerLoop.QuitRequested)
                     return false;
-                var dt = Math.Min(Step, left);
-                PlayerLoop.Tick(dt);
-                left -= dt;
-                var ahead = (seconds - left) * 1000f - clock.ElapsedMilliseconds;
+                PlayerLoop.Tick(Step);
+                var ahead = frame * Step * 1000f - clock.ElapsedMilliseconds;
                 if (ahead > 0)
                     Thread.Sleep((int) ahead);
             }
