@@ -40,6 +40,28 @@ namespace Game.Tests.Menu
         }
 
         /// <summary>
+        /// The backend's maniac has level 3: its third item slot is bought for gold from the slot's pop-up, and its
+        /// next level, dearer than the silver, buys the missing silver for gold first.
+        /// </summary>
+        [Fact]
+        public void TheManiacsThirdSlotIsBoughtForGoldAndItsLevelWithSilverBoughtForGold()
+        {
+            using (var player = CharacterScreen.Boot())
+            {
+                player.Click("UIMainMenu/playManiacButton");
+                player.Click("UICharacterSelection/ItemAnchors/ItemAnchor_2/ItemElement(Clone)/Ico");
+                player.Click("Popups/UIUnlockPopup(Clone)/BuySlotBtn");
+                Assert.Contains("{ \"id\": 101 }", player.Request("/user/unlockCharacterSlot"));
+
+                player.Click("UICharacterSelection/Tabs/Parameters/Button");
+                player.Click("UICharacterSelection/Parametrs/levelUpBtn_buy");
+                player.Click("Popups/UIDialog_NeedSilver(Clone)/btnMain");
+                Assert.Contains("{ \"count\": 500 }", player.Request("/shop/exchangeSilver"));
+                Assert.Contains("{ \"type\": \"CharacterLevelUpgradeType\", \"data\": 101 }", player.Request("/user/upgrade"));
+            }
+        }
+
+        /// <summary>
         /// A locked character is unlocked with fragments once the player has its level and its fragments,
         /// and for the common gold price before that, if the gold is there; otherwise nothing is sent.
         /// </summary>

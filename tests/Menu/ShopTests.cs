@@ -11,7 +11,8 @@ namespace Game.Tests.Menu
 {
     /// <summary>
     /// The shop, from the player's start: packs of silver and gold, premium, the offers; then the rules its
-    /// purchases rest on (not enough gold or silver, the store's refusal).
+    /// purchases rest on (not enough gold, the store's refusal; not enough silver is asked for from the character
+    /// screen, CharacterSelectionTests).
     /// </summary>
     public class ShopTests
     {
@@ -114,7 +115,7 @@ namespace Game.Tests.Menu
         }
 
         [Fact]
-        public void CatalogItemAndSilverExchangeAskForWhatIsMissing()
+        public void CatalogItemAsksForTheMissingGold()
         {
             using (var player = new PlayerSession())
             {
@@ -131,26 +132,7 @@ namespace Game.Tests.Menu
                 Assert.True(ShopController.VerifyBuyItem(item));
                 ShopController.BuyItem(item);
                 Assert.Contains("\"id\": 7", player.Request("/shop/buyItem"));
-
-                // An upgrade dearer than the silver: the exchange offers the missing silver for gold.
-                var upgraded = false;
-                PurchaseController.Inst.PurchaseUpgrade(new Upgradable(Profile.Inst.value.Silver.value + 250), () => upgraded = true);
-                player.Tick(0.2f);
-                player.Click("Popups/UIDialog_NeedSilver(Clone)/btnMain");
-                Assert.Contains("{ \"count\": 250 }", player.Request("/shop/exchangeSilver"));
-                player.Tick(0.5f);
-                Assert.True(upgraded);
             }
-        }
-
-        class Upgradable : IUpgradable
-        {
-            public Upgradable(int silver)
-            {
-                Silver = silver;
-            }
-
-            public int Silver { get; private set; }
         }
     }
 }

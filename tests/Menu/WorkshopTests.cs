@@ -1,6 +1,3 @@
-using Assets.Scripts.GameCore.UI.PopupManager;
-using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
-using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
 using Game.Tests.Player;
 using GameCore.Common;
 using GameCore.Data;
@@ -13,7 +10,7 @@ using Xunit;
 namespace Game.Tests.Menu
 {
     /// <summary>
-    /// The workshop (job 5): putting a recipe on a workbench, unlocking an item, a workbench or a character slot,
+    /// The workshop (job 5): putting a recipe on a workbench, unlocking an item or a workbench,
     /// collecting what a workbench made, moving it to another workbench, making an item for an ad; then the
     /// rules of a workbench's production.
     /// </summary>
@@ -72,12 +69,6 @@ namespace Game.Tests.Menu
                 player.Tick(0.5f);
                 player.Click("Popups/UIWorkShop_ItemInfo(Clone)/btnUnlockForGold");
                 Assert.Contains("{ \"id\": 2, \"forGold\": true }", player.Request("/user/unlockItem"));
-
-                // A character's third slot, from the same pop-up (a locked slot of the character screen opens it).
-                PopupManager.Instance.InitializeDialog<UIUnlockPopup>(PopupType.Unique, PriorityOfPopupDialog.High, null, new UnlockPopupDTO { CharId = 1 });
-                player.Tick(0.5f);
-                player.Click("Popups/UIUnlockPopup(Clone)/BuySlotBtn");
-                Assert.Contains("{ \"id\": 1 }", player.Request("/user/unlockCharacterSlot"));
             }
         }
 
