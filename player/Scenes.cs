@@ -352,7 +352,7 @@ namespace Player
 
         /// <summary>
         /// The sounds the audio manager holds (blank clips named as the game plays them): the sound list's names and
-        /// the match's sounds named by item and footstep, whose playing source the match views go on to set.
+        /// the match's sounds named by item and footstep, whose playing source the match views go on to set; and its music.
         /// </summary>
         static void BuildMatchSounds(Transform audioManager)
         {
@@ -367,6 +367,11 @@ namespace Player
                     names.Add(walker + "_foot_" + ground);
             var sounds = audioManager.gameObject.AddComponent<AudioGroup>();
             sounds.sounds = names.Distinct().Select(name => Resources.Load<AudioClip>("Sounds/" + name)).ToArray();
+            // The music: the menu's and each map's battle music.
+            var music = audioManager.gameObject.AddComponent<AudioGroup>();
+            music.isMusic = true;
+            music.sounds = EnumUtil.GetValues<Map>().Select(map => AudioList.GetBackgroundMusic((int) map)).Prepend(AudioList.BackgroundMain)
+                .Select(name => Resources.Load<AudioClip>("Sounds/" + name)).ToArray();
         }
 
         /// <summary>
