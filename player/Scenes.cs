@@ -269,12 +269,12 @@ namespace Player
                 GamePrefab(loader, "_effectPrefabNames", "Prefabs/Effects/", item.Name, typeof(ItemAnimateController));
             // The match widgets that the views copy by their component (PrefabCollection.GetPrefab<T>), with their
             // parts as children: the ability button (hidden whole when its target is out of reach), the item button,
-            // the top line's character status.
+            // the top line's character status (its name bubble is the survivor's, set as the status is made).
             var ability = MatchTemplate<UIAbilityButton>(camera.Find("Prefabs"), "ObjectAbilityButton", typeof(UIFollowTarget));
             ability.container = ability.gameObject;
             Fill(ability);
             Fill(MatchTemplate<UIItemButton>(camera.Find("Prefabs"), "ObjectItemButton", typeof(TweenScale)));
-            Fill(MatchTemplate<UIMapCharacterStatus>(camera.Find("Prefabs"), "ObjectCharacterStatus"));
+            Unset(Fill(MatchTemplate<UIMapCharacterStatus>(camera.Find("Prefabs"), "ObjectCharacterStatus")), typeof(NameBubble));
             // The item slots of the bottom line, one for each slot a character can open (no keys on a touch screen).
             var items = map.GetComponent<UIMapBottomLine>().Items;
             items.slots = Enumerable.Range(0, 4).Select(i => Child(items.transform, "Slot" + i).gameObject).ToArray();
@@ -335,7 +335,8 @@ namespace Player
         }
 
         /// <summary>
-        /// Leaves the component's references of type T unset, as the scene file has them (set at run time).
+        /// Leaves the component's references of type T unset, as the scene file has them (set at run time): their
+        /// blanks go, with the blank parts made for them beside them.
         /// </summary>
         static T Unset<T>(T component, Type type) where T : Component
         {
@@ -345,6 +346,9 @@ namespace Player
                 if (placeholder == null)
                     continue;
                 field.SetValue(component, null);
+                foreach (var part in type.GetFields(BindingFlags.Instance | BindingFlags.Public).Select(f => f.GetValue(placeholder)).OfType<Component>())
+                    if (part != null && part.transform.parent == component.transform)
+                        Object.DestroyImmediate(part.gameObject);
                 Object.DestroyImmediate(placeholder.gameObject);
             }
             return component;
