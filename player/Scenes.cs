@@ -478,6 +478,8 @@ namespace Player
                 Set(lot.UniversalButton, "secondLabel", Make<UILabel>(lot.transform, "secondLabel"));
                 Set(lot.UniversalButton, "icon", Make<UI2DSprite>(lot.transform, "icon"));
             }
+            // Its timer stands in the timer's object, which the panel hides while no premium runs.
+            Get<UILabel>(shop.Premium_pref, "timer").transform.SetParent(Get<GameObject>(shop.Premium_pref, "timerGO").transform, false);
 
             // The special offer tab: the daily bonus card and the paid offer cards, laid in a grid in its frame, with
             // the art of each offer group.

@@ -49,6 +49,8 @@ namespace Game.Tests.Menu
             {
                 player.Click("UIReferenceResources/goldButton");
                 player.Click("UIShop/folderPremium");
+                // No premium runs: its timer is hidden.
+                Assert.DoesNotContain(player.Find("UIShop/objPremium/Premium(Clone)").GetComponentsInChildren<UILabel>(), label => label.name == "timer");
                 player.Click("UIShop/objPremium/Premium(Clone)/_btnDayPremium");
                 player.Tick(0.2f);
                 // 200 gold against 100: the smallest pack that covers the 100 missing is offered.
