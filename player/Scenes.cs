@@ -480,6 +480,10 @@ namespace Player
             }
             // Its timer stands in the timer's object, which the panel hides while no premium runs.
             Get<UILabel>(shop.Premium_pref, "timer").transform.SetParent(Get<GameObject>(shop.Premium_pref, "timerGO").transform, false);
+            // The premium pop-up holds the same panel prefab.
+            var premiumPopup = Resources.Load<GameObject>(UniquePopups + nameof(UIPremiumPopup)).GetComponent<UIPremiumPopup>();
+            Object.DestroyImmediate(Get<UIShop_Premium>(premiumPopup, "prefab").gameObject);
+            Set(premiumPopup, "prefab", shop.Premium_pref);
 
             // The special offer tab: the daily bonus card and the paid offer cards, laid in a grid in its frame, with
             // the art of each offer group.

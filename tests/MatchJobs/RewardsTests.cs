@@ -43,6 +43,10 @@ namespace Game.Tests.MatchJobs
                 var ads = global::Player.Program.Find("UIRewards/btnWatchADS");
                 Assert.True(ads == null || !ads.activeInHierarchy, "the double reward is offered for nothing");
                 Assert.False(GameCore.UI.Map.UIMap.inst.gameObject.activeSelf);
+                // The premium tile of a player without premium opens the premium pop-up with its lots.
+                player.Click("UIRewards/grid/RewardElement(Clone)");
+                player.Tick(0.5f);
+                Assert.Equal("200", player.Label("Popups/UIPremiumPopup(Clone)/Premium(Clone)/_btnDayPremium/firstLabel"));
 
                 player.Click("UIRewards/btnClose");
                 Assert.False(player.Find("UICharacterSelection") == null);
