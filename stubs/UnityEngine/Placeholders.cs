@@ -3,8 +3,9 @@
 // creates: each null serialized field (public or [SerializeField]) gets what Unity's loading would give it:
 // a blank object of a UnityEngine.Object type (a placeholder GameObject, with the component added for a
 // component type), an empty array or list, "" for a string, a new instance of a [Serializable] class.
-// A placeholder GameObject answers GetComponent<T>/GetComponentInChildren<T> by adding a T and
-// Transform.Find by making the child, so screens built from missing prefabs open and run their code.
+// A placeholder GameObject answers GetComponent<T>/GetComponentInChildren<T> by adding a T (whose blank parts
+// become its children) and Transform.Find by making the child, so screens built from missing prefabs open and
+// run their code.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -59,15 +60,20 @@ namespace UnityEngine
             return !Object.IsNull(go) && go.m_IsPlaceholder;
         }
 
-        /// <summary>Adds a component to a placeholder GameObject with its fields filled, as GetComponent does there.</summary>
+        /// <summary>Adds a component to a placeholder GameObject with its fields filled, as GetComponent does there;
+        /// the blank objects made for it become children of the placeholder, as a prefab's parts are.</summary>
         internal static Component AddFilled(GameObject go, Type t)
         {
             Lifecycle.BeginDeferred();
             try
             {
-                Component c = go.AddComponent(t);
-                if (!Object.IsNull(c))
-                    FillFields(c, 0, 1);
+                Component c = null;
+                MakeChildrenOf(go.transform, SceneManagement.SceneManager.SceneOfHandle(SceneManagement.SceneManager.HandleForNewObjects()), () =>
+                {
+                    c = go.AddComponent(t);
+                    if (!Object.IsNull(c))
+                        FillFields(c, 0, 1);
+                });
                 return c;
             }
             finally
@@ -187,12 +193,8 @@ namespace UnityEngine
         internal static GameObject MakePrefab(string name, Type[] components)
         {
             GameObject go = MakePrefab(name);
-            SceneManagement.Scene scene = SceneManagement.SceneManager.SceneOfHandle(SceneManagement.SceneManager.HandleForNewObjects());
-            MakeChildrenOf(go.transform, scene, () =>
-            {
-                foreach (Type t in components)
-                    AddFilled(go, t);
-            });
+            foreach (Type t in components)
+                AddFilled(go, t);
             go.m_OwnComponentsOnly = true;
             return go;
         }

@@ -28,9 +28,11 @@ namespace Game.Tests.Menu
                     player.Click("UICharacterSelection/Tabs/Parameters/Button");
                     Assert.Equal("CharacterAttribute_SurvivorMedicine", player.Label("UICharacterSelection/Parametrs/Parametr_0/labelParametrName"));
                     Assert.Equal("1", player.Label("UICharacterSelection/Parametrs/Parametr_0/labelCurrentValue"));
+                    Assert.Equal("500", player.Label("UICharacterSelection/Parametrs/levelUpBtn_buy/secondLabel"));
 
                     player.Click("UICharacterSelection/Frames/CharFrame_Character_shortName_2");
                     Assert.Equal(2, Profile.Inst.value.Characters.SelectedSurvivor.value.Id);
+                    Assert.Equal("100", player.Label("UICharacterSelection/btnUnlockForGold/secondLabel"));
                     player.Click("UICharacterSelection/btnUnlockForGold");
                     var request = player.Request("/user/unlockCharacter");
                     Assert.Contains("\"id\": 2, \"forGold\": true", request);
