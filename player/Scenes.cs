@@ -495,6 +495,8 @@ namespace Player
             for (var group = 0; group < 3; group++)
                 images.Add(new Shop_SpecialOffer.ShopOfferData { background = Sprites(1)[0], gradient = Sprites(1)[0] });
             Set(offers, "_images", images);
+            // The offer's pop-up closes with its own close button, which PopupDialogBase finds by tag.
+            Get<UIButton>(Resources.Load<GameObject>(UniquePopups + nameof(UISpecialOffer_Stock)).GetComponent<UISpecialOffer_Stock>(), "_btnclouse").tag = "ButtonExit";
             // The pool of the rising reward numbers: a template with its number and icon.
             var pool = Make<SimpleObjectPool>(shop.objSpecialOffer.transform, "numericAnimations");
             pool.anchor = pool.gameObject;

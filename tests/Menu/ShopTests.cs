@@ -77,11 +77,17 @@ namespace Game.Tests.Menu
         }
 
         [Fact]
-        public void TheDaysOfferOpensItsPopUpWhichClaimsItForAnAd()
+        public void TheDaysOfferOpensItsPopUpWhichClosesOrClaimsItForAnAd()
         {
             using (var player = new PlayerSession())
             {
                 player.Click("UIMainMenu/specialOffer");
+                // Its close button closes it.
+                player.Click("UIShop/objSpecialOffer/grid/PaidOffer(Clone)");
+                player.Tick(0.5f);
+                player.Click("Popups/UISpecialOffer_Stock(Clone)/_btnclouse");
+                player.Tick(0.5f);
+                Assert.Null(global::Player.Program.Find("Popups/UISpecialOffer_Stock(Clone)"));
                 player.Click("UIShop/objSpecialOffer/grid/PaidOffer(Clone)");
                 player.Tick(0.5f);
                 player.Click("Popups/UISpecialOffer_Stock(Clone)/_btnWatchADS");
