@@ -618,6 +618,8 @@ namespace Player
             var fps = Make<UILabel>(camera.Find("UIReferenceResources"), "FPSMeter");
             fps.gameObject.AddComponent<GameCore.Tests.FPSMeter>().label = fps;
             fps.gameObject.AddComponent<HideAdminElements>();
+            // So is its gold cheat (/admin/addCurrency).
+            camera.Find("UIReferenceResources").GetComponent<UIReferenceResources>().btnAddGold.gameObject.AddComponent<HideAdminElements>();
             var tooltips = camera.Find("Tooltips").GetComponent<TooltipManager>();
             tooltips.anchor.name = "Tooltip";
             tooltips.anchor.SetParent(PopupParent, false);

@@ -34,9 +34,10 @@ namespace Game.Tests.Menu
                     player.Find(Settings + "/sliderMusicBackground").GetComponent<UISlider>().value = 0.25f;
                     Assert.Equal(0.25f, AudioManager.BackgroundVolume, 3);
 
-                    // A release build hides the admin toggles; a developer build shows them and takes them as
+                    // A release build hides the admin toggles and the gold cheat; a developer build shows them and takes them as
                     // toggled.
                     Assert.False(global::Player.Program.Find(Settings + "/btnOffline").activeInHierarchy);
+                    Assert.False(global::Player.Program.Find("UIReferenceResources/btnAddGold").activeSelf);
                     player.Click(Settings + "/btnClose");
                     player.Tick(0.3f);
                     ActionManager.Instance.isReleaseVersion = false;
