@@ -592,7 +592,7 @@ namespace Player
         /// <summary>
         /// Menu scene data: the grey shader the locked buttons take; the unique pop-ups' exit buttons (tagged
         /// "ButtonExit", which PopupDialogBase wires to close), the help's scroll bars, the settings' language button
-        /// and the rate-us stars; the tooltips' speech bubble (its sprite, tail and text under its anchor, hidden until
+        /// and the rate-us stars; the main menu's locked buttons with their labels and locks; the tooltips' speech bubble (its sprite, tail and text under its anchor, hidden until
         /// a bubble is shown), which stands with the pop-ups.
         /// </summary>
         static void BuildMenuExtras(Transform camera, MainResourcesCollection resources)
@@ -620,6 +620,16 @@ namespace Player
             fps.gameObject.AddComponent<HideAdminElements>();
             // So is its gold cheat (/admin/addCurrency).
             camera.Find("UIReferenceResources").GetComponent<UIReferenceResources>().btnAddGold.gameObject.AddComponent<HideAdminElements>();
+            // The main menu's locked buttons, each in its own frame with its own label and lock (tapped, it tells why).
+            var menu = camera.Find("UIMainMenu").GetComponent<UIMainMenu>();
+            foreach (var button in new[] { menu.questsButton, menu.playWithFriendsButton, menu.ratings })
+            {
+                var frame = Child(menu.transform, button.name);
+                button.name = "Button";
+                button.transform.SetParent(frame, false);
+                Make<UILabel>(frame, "Label");
+                Make<GalvaroSimpleButton>(frame, "Lock");
+            }
             var tooltips = camera.Find("Tooltips").GetComponent<TooltipManager>();
             tooltips.anchor.name = "Tooltip";
             tooltips.anchor.SetParent(PopupParent, false);

@@ -59,6 +59,9 @@ namespace Game.Tests.Menu
                 player.Click("UILogList/btnBack");
                 Assert.False(Shown("UILogList"));
                 Assert.True(Shown("UIMainMenu"));
+                // A locked button's lock tells why it is locked.
+                player.Click("UIMainMenu/questsButton/Lock");
+                Assert.Equal("MainMenu_PlayWithFriends_Quest", player.Label("Popups/Tooltip/bubble_sprite/bubble_text"));
 
                 OpensAndGoesBack(player, "UIMainMenu/playManiacButton", "UICharacterSelection", GameState.CharacterSelection, "btnBack");
                 OpensAndGoesBack(player, "UIMainMenu/workshopManiacButton", "UIWorkShop", GameState.Workhouse, "btnClouseMan");
