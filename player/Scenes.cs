@@ -592,8 +592,9 @@ namespace Player
         /// <summary>
         /// Menu scene data: the grey shader the locked buttons take; the unique pop-ups' exit buttons (tagged
         /// "ButtonExit", which PopupDialogBase wires to close), the help's scroll bars, the settings' language button
-        /// and the rate-us stars; the main menu's locked buttons with their labels and locks; the tooltips' speech bubble (its sprite, tail and text under its anchor, hidden until
-        /// a bubble is shown), which stands with the pop-ups.
+        /// and the rate-us stars; the main menu's locked buttons with their labels and locks; the tooltips' speech
+        /// bubble (its sprite, tail and text under its anchor, hidden until a bubble is shown), which stands with the
+        /// pop-ups.
         /// </summary>
         static void BuildMenuExtras(Transform camera, MainResourcesCollection resources)
         {
@@ -620,6 +621,9 @@ namespace Player
             fps.gameObject.AddComponent<HideAdminElements>();
             // So is its gold cheat (/admin/addCurrency).
             camera.Find("UIReferenceResources").GetComponent<UIReferenceResources>().btnAddGold.gameObject.AddComponent<HideAdminElements>();
+            // The profile's name input checks a name as it is typed.
+            var nickName = Resources.Load<GameObject>(UniquePopups + nameof(UIPlayerProfile)).GetComponent<UIPlayerProfile>().inputField;
+            nickName.gameObject.AddComponent<UINameValidator>().inputNickName = nickName;
             // The main menu's locked buttons, each in its own frame with its own label and lock (tapped, it tells why).
             var menu = camera.Find("UIMainMenu").GetComponent<UIMainMenu>();
             foreach (var button in new[] { menu.questsButton, menu.playWithFriendsButton, menu.ratings })

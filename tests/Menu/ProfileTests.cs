@@ -38,6 +38,9 @@ namespace Game.Tests.Menu
                 Assert.Equal("Setting_Error_Long", player.Label("Popups/Tooltip/bubble_sprite/bubble_text"));
                 lock (player.Backend.Log)
                     Assert.DoesNotContain(player.Backend.Log, line => line.Contains("/user/saveName"));
+                // A character that no name takes is taken back as it is typed.
+                player.Type(Profile + "/inputField", "Her_o");
+                Assert.Equal("Player", player.Find(Profile + "/inputField").GetComponent<UIInput>().value);
 
                 player.Type(Profile + "/inputField", "Hero 7");
                 Assert.Contains("\"name\": \"Hero 7\"", player.Request("/user/saveName"));
