@@ -251,7 +251,7 @@ namespace Player
             var loader = Object.FindObjectOfType<PrefabsLoader>();
             var sparks = GamePrefab(loader, "_effectPrefabNames", "Prefabs/Effects/", "effect_GeneratorNotWorking", typeof(GeneratorEffectsController));
             sparks.GetComponent<GeneratorEffectsController>().listOfEffects.Add(Make<ParticleSystem>(sparks.transform, "Sparks"));
-            foreach (var effect in new[] { "effect_Explode", "HighEnergyEffect", "effect_HolyWaterFireMain", "Flashbang", "DarkCloudPlayerTeleportation", "effect_InvisibleStart", "Heart" })
+            foreach (var effect in new[] { "effect_Explode", "effect_Dust", "HighEnergyEffect", "effect_HolyWaterFireMain", "Flashbang", "DarkCloudPlayerTeleportation", "effect_InvisibleStart", "Heart" })
                 GamePrefab(loader, "_effectPrefabNames", "Prefabs/Effects/", effect);
             foreach (var view in EnumUtil.GetValues<CharacterViewTypes>())
             {

@@ -1,6 +1,8 @@
 using System;
 using System.Linq;
+using GameCore.Common.Game.Abilities;
 using GameCore.Common.Game.Objects;
+using GameCore.Common.Game.Stats;
 using GameCore.Data;
 using GameCore.Multiplayer;
 using Game.Tests.Player;
@@ -78,6 +80,30 @@ namespace Game.Tests.MatchJobs
                 lock (player.Backend.Log)
                     Assert.Single(player.Backend.Log, l => l.StartsWith("[backend] POST /newbie/useItem "));
                 Assert.Contains("\"itemId\": 1", line);
+            }
+        }
+
+        /// <summary>
+        /// The maniac breaks the nearest door with its strikes (its ability on the door, as the door's button has it)
+        /// and leaves: the result counts the broken door.
+        /// </summary>
+        [Fact]
+        public void ManiacBreaksADoor_WhichTheResultCounts()
+        {
+            using (var player = MatchSteps.Boot())
+            {
+                MatchSteps.StartMatch(player, "UIMainMenu/playManiacButton");
+                var me = LevelController.me;
+                var strike = me.PlayerAbilities.GetAbility<BreakDoor>();
+                var door = LevelController.level.doors.OrderBy(d => d.Distance(me)).First();
+                Assert.True(PlayerLoop.RunUntil(() =>
+                {
+                    if (me.startTimer.value <= 0 && me.PlayerAbilities.CurrentAbility.value != strike && !me.PlayerMovement.followingPath)
+                        me.PlayerMovement.Input(strike, door);
+                    return door.destructed.value;
+                }, 300f, 0.1f), "the door has not broken");
+                MatchSteps.QuitMatch(player);
+                Assert.True(LevelController.gameResult.Stats[(int) PlayerStat.ManiacDoor].Exp > 0);
             }
         }
     }
