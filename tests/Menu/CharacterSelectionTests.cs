@@ -106,6 +106,7 @@ namespace Game.Tests.Menu
                     player.Click(Tree + "Icons/Skill_1");
                     player.Find(Tree + "Popup/skillUpBtn_buy");
                     Assert.Equal(300, player.Find(Tree + "Popup").GetComponent<UICharacterSelection_Popup>().pricePay);
+                    Assert.Equal("300", player.Label(Tree + "Popup/skillUpBtn_buy/secondLabel"));
                     player.Click(Tree + "Icons/Skill_2");
                     player.Click(Tree + "Popup/skillUpBtn_buy");
                     lock (player.Backend.Log)
