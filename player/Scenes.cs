@@ -251,7 +251,7 @@ namespace Player
             var loader = Object.FindObjectOfType<PrefabsLoader>();
             var sparks = GamePrefab(loader, "_effectPrefabNames", "Prefabs/Effects/", "effect_GeneratorNotWorking", typeof(GeneratorEffectsController));
             sparks.GetComponent<GeneratorEffectsController>().listOfEffects.Add(Make<ParticleSystem>(sparks.transform, "Sparks"));
-            foreach (var effect in new[] { "effect_Explode", "HighEnergyEffect", "effect_HolyWaterFireMain", "Flashbang", "DarkCloudPlayerTeleportation", "effect_InvisibleStart", "Heart" })
+            foreach (var effect in new[] { "effect_Explode", "effect_Dust", "HighEnergyEffect", "effect_HolyWaterFireMain", "Flashbang", "DarkCloudPlayerTeleportation", "effect_InvisibleStart", "Heart" })
                 GamePrefab(loader, "_effectPrefabNames", "Prefabs/Effects/", effect);
             foreach (var view in EnumUtil.GetValues<CharacterViewTypes>())
             {
@@ -269,12 +269,12 @@ namespace Player
                 GamePrefab(loader, "_effectPrefabNames", "Prefabs/Effects/", item.Name, typeof(ItemAnimateController));
             // The match widgets that the views copy by their component (PrefabCollection.GetPrefab<T>), with their
             // parts as children: the ability button (hidden whole when its target is out of reach), the item button,
-            // the top line's character status.
+            // the top line's character status (its name bubble is the survivor's, set as the status is made).
             var ability = MatchTemplate<UIAbilityButton>(camera.Find("Prefabs"), "ObjectAbilityButton", typeof(UIFollowTarget));
             ability.container = ability.gameObject;
             Fill(ability);
             Fill(MatchTemplate<UIItemButton>(camera.Find("Prefabs"), "ObjectItemButton", typeof(TweenScale)));
-            Fill(MatchTemplate<UIMapCharacterStatus>(camera.Find("Prefabs"), "ObjectCharacterStatus"));
+            Unset(Fill(MatchTemplate<UIMapCharacterStatus>(camera.Find("Prefabs"), "ObjectCharacterStatus")), typeof(NameBubble));
             // The item slots of the bottom line, one for each slot a character can open (no keys on a touch screen).
             var items = map.GetComponent<UIMapBottomLine>().Items;
             items.slots = Enumerable.Range(0, 4).Select(i => Child(items.transform, "Slot" + i).gameObject).ToArray();
@@ -335,7 +335,8 @@ namespace Player
         }
 
         /// <summary>
-        /// Leaves the component's references of type T unset, as the scene file has them (set at run time).
+        /// Leaves the component's references of type T unset, as the scene file has them (set at run time): their
+        /// blanks go, with the blank parts made for them beside them.
         /// </summary>
         static T Unset<T>(T component, Type type) where T : Component
         {
@@ -345,6 +346,9 @@ namespace Player
                 if (placeholder == null)
                     continue;
                 field.SetValue(component, null);
+                foreach (var part in type.GetFields(BindingFlags.Instance | BindingFlags.Public).Select(f => f.GetValue(placeholder)).OfType<Component>())
+                    if (part != null && part.transform.parent == component.transform)
+                        Object.DestroyImmediate(part.gameObject);
                 Object.DestroyImmediate(placeholder.gameObject);
             }
             return component;
@@ -352,7 +356,7 @@ namespace Player
 
         /// <summary>
         /// The sounds the audio manager holds (blank clips named as the game plays them): the sound list's names and
-        /// the match's sounds named by item and footstep, whose playing source the match views go on to set.
+        /// the match's sounds named by item and footstep, whose playing source the match views go on to set; and its music.
         /// </summary>
         static void BuildMatchSounds(Transform audioManager)
         {
@@ -367,6 +371,11 @@ namespace Player
                     names.Add(walker + "_foot_" + ground);
             var sounds = audioManager.gameObject.AddComponent<AudioGroup>();
             sounds.sounds = names.Distinct().Select(name => Resources.Load<AudioClip>("Sounds/" + name)).ToArray();
+            // The music: the menu's and each map's battle music.
+            var music = audioManager.gameObject.AddComponent<AudioGroup>();
+            music.isMusic = true;
+            music.sounds = EnumUtil.GetValues<Map>().Select(map => AudioList.GetBackgroundMusic((int) map)).Prepend(AudioList.BackgroundMain)
+                .Select(name => Resources.Load<AudioClip>("Sounds/" + name)).ToArray();
         }
 
         /// <summary>
@@ -469,6 +478,12 @@ namespace Player
                 Set(lot.UniversalButton, "secondLabel", Make<UILabel>(lot.transform, "secondLabel"));
                 Set(lot.UniversalButton, "icon", Make<UI2DSprite>(lot.transform, "icon"));
             }
+            // Its timer stands in the timer's object, which the panel hides while no premium runs.
+            Get<UILabel>(shop.Premium_pref, "timer").transform.SetParent(Get<GameObject>(shop.Premium_pref, "timerGO").transform, false);
+            // The premium pop-up holds the same panel prefab.
+            var premiumPopup = Resources.Load<GameObject>(UniquePopups + nameof(UIPremiumPopup)).GetComponent<UIPremiumPopup>();
+            Object.DestroyImmediate(Get<UIShop_Premium>(premiumPopup, "prefab").gameObject);
+            Set(premiumPopup, "prefab", shop.Premium_pref);
 
             // The special offer tab: the daily bonus card and the paid offer cards, laid in a grid in its frame, with
             // the art of each offer group.
@@ -480,6 +495,8 @@ namespace Player
             for (var group = 0; group < 3; group++)
                 images.Add(new Shop_SpecialOffer.ShopOfferData { background = Sprites(1)[0], gradient = Sprites(1)[0] });
             Set(offers, "_images", images);
+            // The offer's pop-up closes with its own close button, which PopupDialogBase finds by tag.
+            Get<UIButton>(Resources.Load<GameObject>(UniquePopups + nameof(UISpecialOffer_Stock)).GetComponent<UISpecialOffer_Stock>(), "_btnclouse").tag = "ButtonExit";
             // The pool of the rising reward numbers: a template with its number and icon.
             var pool = Make<SimpleObjectPool>(shop.objSpecialOffer.transform, "numericAnimations");
             pool.anchor = pool.gameObject;
@@ -575,9 +592,9 @@ namespace Player
         /// <summary>
         /// Menu scene data: the grey shader the locked buttons take; the unique pop-ups' exit buttons (tagged
         /// "ButtonExit", which PopupDialogBase wires to close), the help's scroll bars, the settings' language button
-        /// and the rate-us stars; the tooltips' speech bubble (its sprite, tail and text under its anchor, hidden until
-        /// a bubble is shown) and progress bubble (its sprite under an anchor of its own, which the manager hides),
-        /// which stand with the pop-ups.
+        /// and the rate-us stars; the main menu's locked buttons with their labels and locks; the tooltips' speech
+        /// bubble (its sprite, tail and text under its anchor, hidden until a bubble is shown) and progress bubble (its
+        /// sprite under an anchor of its own, which the manager hides), which stand with the pop-ups.
         /// </summary>
         static void BuildMenuExtras(Transform camera, MainResourcesCollection resources)
         {
@@ -602,6 +619,21 @@ namespace Player
             var fps = Make<UILabel>(camera.Find("UIReferenceResources"), "FPSMeter");
             fps.gameObject.AddComponent<GameCore.Tests.FPSMeter>().label = fps;
             fps.gameObject.AddComponent<HideAdminElements>();
+            // So is its gold cheat (/admin/addCurrency).
+            camera.Find("UIReferenceResources").GetComponent<UIReferenceResources>().btnAddGold.gameObject.AddComponent<HideAdminElements>();
+            // The profile's name input checks a name as it is typed.
+            var nickName = Resources.Load<GameObject>(UniquePopups + nameof(UIPlayerProfile)).GetComponent<UIPlayerProfile>().inputField;
+            nickName.gameObject.AddComponent<UINameValidator>().inputNickName = nickName;
+            // The main menu's locked buttons, each in its own frame with its own label and lock (tapped, it tells why).
+            var menu = camera.Find("UIMainMenu").GetComponent<UIMainMenu>();
+            foreach (var button in new[] { menu.questsButton, menu.playWithFriendsButton, menu.ratings })
+            {
+                var frame = Child(menu.transform, button.name);
+                button.name = "Button";
+                button.transform.SetParent(frame, false);
+                Make<UILabel>(frame, "Label");
+                Make<GalvaroSimpleButton>(frame, "Lock");
+            }
             var tooltips = camera.Find("Tooltips").GetComponent<TooltipManager>();
             tooltips.anchor.name = "Tooltip";
             tooltips.anchor.SetParent(PopupParent, false);

@@ -28,9 +28,11 @@ namespace Game.Tests.Menu
                     player.Click("UICharacterSelection/Tabs/Parameters/Button");
                     Assert.Equal("CharacterAttribute_SurvivorMedicine", player.Label("UICharacterSelection/Parametrs/Parametr_0/labelParametrName"));
                     Assert.Equal("1", player.Label("UICharacterSelection/Parametrs/Parametr_0/labelCurrentValue"));
+                    Assert.Equal("500", player.Label("UICharacterSelection/Parametrs/levelUpBtn_buy/secondLabel"));
 
                     player.Click("UICharacterSelection/Frames/CharFrame_Character_shortName_2");
                     Assert.Equal(2, Profile.Inst.value.Characters.SelectedSurvivor.value.Id);
+                    Assert.Equal("100", player.Label("UICharacterSelection/btnUnlockForGold/secondLabel"));
                     player.Click("UICharacterSelection/btnUnlockForGold");
                     var request = player.Request("/user/unlockCharacter");
                     Assert.Contains("\"id\": 2, \"forGold\": true", request);
@@ -126,6 +128,7 @@ namespace Game.Tests.Menu
                     player.Click(Tree + "Icons/Skill_1");
                     player.Find(Tree + "Popup/skillUpBtn_buy");
                     Assert.Equal(300, player.Find(Tree + "Popup").GetComponent<UICharacterSelection_Popup>().pricePay);
+                    Assert.Equal("300", player.Label(Tree + "Popup/skillUpBtn_buy/secondLabel"));
                     player.Click(Tree + "Icons/Skill_2");
                     player.Click(Tree + "Popup/skillUpBtn_buy");
                     lock (player.Backend.Log)

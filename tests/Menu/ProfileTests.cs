@@ -42,6 +42,9 @@ namespace Game.Tests.Menu
                 player.Click(Profile + "/labelPlayerID");
                 player.Tick(0.2f);
                 Assert.False(global::Player.Program.Find("Popups/Tooltip").activeInHierarchy);
+                // A character that no name takes is taken back as it is typed.
+                player.Type(Profile + "/inputField", "Her_o");
+                Assert.Equal("Player", player.Find(Profile + "/inputField").GetComponent<UIInput>().value);
 
                 player.Type(Profile + "/inputField", "Hero 7");
                 Assert.Contains("\"name\": \"Hero 7\"", player.Request("/user/saveName"));

@@ -50,6 +50,8 @@ namespace Game.Tests.Menu
             {
                 player.Click("UIReferenceResources/goldButton");
                 player.Click("UIShop/folderPremium");
+                // No premium runs: its timer is hidden.
+                Assert.DoesNotContain(player.Find("UIShop/objPremium/Premium(Clone)").GetComponentsInChildren<UILabel>(), label => label.name == "timer");
                 player.Click("UIShop/objPremium/Premium(Clone)/_btnDayPremium");
                 player.Tick(0.2f);
                 // 200 gold against 100: the smallest pack that covers the 100 missing is offered.
@@ -76,11 +78,17 @@ namespace Game.Tests.Menu
         }
 
         [Fact]
-        public void TheDaysOfferOpensItsPopUpWhichClaimsItForAnAd()
+        public void TheDaysOfferOpensItsPopUpWhichClosesOrClaimsItForAnAd()
         {
             using (var player = new PlayerSession())
             {
                 player.Click("UIMainMenu/specialOffer");
+                // Its close button closes it.
+                player.Click("UIShop/objSpecialOffer/grid/PaidOffer(Clone)");
+                player.Tick(0.5f);
+                player.Click("Popups/UISpecialOffer_Stock(Clone)/_btnclouse");
+                player.Tick(0.5f);
+                Assert.Null(global::Player.Program.Find("Popups/UISpecialOffer_Stock(Clone)"));
                 player.Click("UIShop/objSpecialOffer/grid/PaidOffer(Clone)");
                 player.Tick(0.5f);
                 player.Click("Popups/UISpecialOffer_Stock(Clone)/_btnWatchADS");
