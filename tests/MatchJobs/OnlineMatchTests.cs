@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using Game.Tests.Player;
 using GameCore.Common;
+using GameCore.Common.Game.Abilities;
 using GameCore.Data;
 using GameCore.Multiplayer;
 using GameCore.Tools;
@@ -94,6 +95,15 @@ namespace Game.Tests.MatchJobs
                 var at = bot.PlayerMovement.localPosition.value.HeightRaycast();
                 Assert.True(new Vector2(botView.transform.position.x - at.x, botView.transform.position.z - at.z).magnitude <= 1f);
 
+                // A survivor bot's Repair, Heal or Free starts on the client when the server's does, and ends there
+                // when the server's ends (a progress ability waits for that end on a client).
+                BaseAbility ability = null;
+                PlayerObject survivorBot = null;
+                Assert.True(Run(() => (survivorBot = level.survivors.FirstOrDefault(p => p != LevelController.me && (ability = p.PlayerAbilities.CurrentAbility.value) is BaseProgressAbility)) != null, 120), "no bot's ability started");
+                Assert.True(Run(() => survivorBot.PlayerAbilities.CurrentAbility.value == null, 60), "the bot's " + ability.ability.name + " has not ended");
+                Assert.False(ability.IsRunning);
+                Assert.Equal(PlayerActivity.Idle, survivorBot.activity.value);
+
                 // The app goes to the background for 3 s: its connection drops, the match goes on without it. Back, it
                 // rejoins its place in the room and asks for the whole state (ForceUpdate); the first update takes
                 // the blocker off.
@@ -121,9 +131,17 @@ namespace Game.Tests.MatchJobs
                 Assert.True(Run(() => UnityEngine.Object.FindObjectsOfType<EmotionBubble>().Any(bubble => bubble.gameObject.activeInHierarchy && bubble.label.text == "Emotion_1"
                     && bubble.label.transform.IsChildOf(UIMap.inst.transform)), 5), "no emotion shown on the match screen");
 
+                // The maniac bot cages a survivor: the server's lock reaches the client, which links the cage and the
+                // survivor (the cage's Free is offered to the others).
+                PlayerObject caged = null;
+                Assert.True(Run(() => (caged = level.survivors.FirstOrDefault(s => s.state.value == PlayerState.Locked)) != null, 600), "no survivor caged");
+                var cage = caged.LockedInCage.value;
+                Assert.NotNull(cage);
+                Assert.Same(caged, cage.LockedPlayer.value);
+
                 // The match runs to its end: nobody repairs, so the maniac bot cages the survivors until the last
                 // dies; the server sends the end message, which ends the match in the client.
-                Assert.True(Run(() => LevelController.gameResult != null, 900), "no end message");
+                Assert.True(Run(() => LevelController.gameResult != null, 900), "no end message: " + string.Join(", ", level.survivors.Select(s => s.state.value)));
                 var end = LevelController.gameResult;
                 Assert.False(end.Win);
                 Assert.Equal((int) EndGameReason.Dead, end.Reason);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GameCore.Data;
+using GameCore.Common.Game.Abilities;
 using GameCore.Common.Game.Items;
 using GameCore.Data.MapObjects;
 using GameCore.Diagnostics.Profiler;
@@ -422,7 +423,8 @@ namespace GameCore.Common.Game
         /// <summary>
         /// Applies the server's changed states to the instances, then the events that come with
         /// them that the level's instances show (emotions, explosions, broken doors, hit results,
-        /// screams at the point sent in tenths of a unit).
+        /// screams at the point sent in tenths of a unit, abilities started, ended or refused, a
+        /// survivor locked in a cage).
         /// </summary>
         public void ApplyUpdate(UpdateStateMessage message)
         {
@@ -485,7 +487,60 @@ namespace GameCore.Common.Game
                         player.screamStream.Send(Scream.Create(player, (ScreamType)evnt.type.value, new Point(evnt.x.value / 10f, evnt.y.value / 10f)));
                     break;
                 }
+                case GameEventType.UseAbility:
+                {
+                    var evnt = new UseAbilityEvent();
+                    evnt.Deserialize(info);
+                    var ability = GetAbility(evnt.instanceId, evnt.abilityId.value);
+                    // The player's own start comes back too: only one it was using when it rejoined is started here.
+                    if (ability == null || (ability.carrier.isLocal && evnt.reconnect.value == 0)) break;
+                    // An item's use names the item's drop: the item is the ability's source while it starts, as on the server.
+                    var itemAbility = ability as BaseItemAbility;
+                    var drop = GetTarget(evnt.sourceId.value) as DropObject;
+                    if (itemAbility != null && drop != null) itemAbility.ItemSource.value = drop.Item;
+                    ability.CurrentSource = drop;
+                    ability.Trigger(GetTarget(evnt.targetId.value));
+                    if (itemAbility != null) itemAbility.ItemSource.value = null;
+                    break;
+                }
+                case GameEventType.EndAbility:
+                {
+                    var evnt = new EndAbilityEvent();
+                    evnt.Deserialize(info);
+                    var ability = GetAbility(evnt.instanceId, evnt.abilityId.value);
+                    var status = ability != null ? ability.CurrentTargetStatus.value : null;
+                    if (status == null || status.Target.instanceId != evnt.targetId.value) break;
+                    if (evnt.isDone.value) ability.Done(status.Target);
+                    else ability.Cancel(false);
+                    break;
+                }
+                case GameEventType.AbilityStartFailed:
+                {
+                    var evnt = new StartAbilityFailedEvent();
+                    evnt.Deserialize(info);
+                    var player = GetTarget(evnt.instanceId) as PlayerObject;
+                    if (player != null) player.PlayerAbilities.TryCancelCurrentAbility(false);
+                    break;
+                }
+                case GameEventType.Teleport:
+                {
+                    var evnt = new TeleportEvent();
+                    evnt.Deserialize(info);
+                    var player = GetTarget(evnt.instanceId) as PlayerObject;
+                    var cage = GetTarget(evnt.cageId.value) as Cage;
+                    if (player != null && cage != null) cage.Lock(player);
+                    break;
+                }
             }
+        }
+
+        /// <summary>
+        /// The ability with the id of the player with the instance id, or null.
+        /// </summary>
+        private BaseAbility GetAbility(int instanceId, int abilityId)
+        {
+            var player = GetTarget(instanceId) as PlayerObject;
+            return player != null ? player.PlayerAbilities.GetAbilityById(abilityId) : null;
         }
 
         /// <summary>

@@ -416,9 +416,9 @@ namespace GameCore.Common.Game.Abilities
         }
 
         /// <summary>
-        /// Ends the ability on its target as done.
+        /// Ends the ability on its target as done (on a client, when the server's ends).
         /// </summary>
-        protected void Done(GameInstance target)
+        protected internal void Done(GameInstance target)
         {
             if (!IsRunning) return;
             target = _runningTarget;
