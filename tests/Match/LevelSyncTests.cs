@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using GameCore.Common.Game;
+using GameCore.Common.Game.Abilities;
+using GameCore.Common.Game.Multiplayer;
 using GameCore.Data;
 using GameCore.Data.MapObjects;
 using GameCore.Multiplayer;
@@ -12,6 +14,7 @@ namespace Game.Tests.Match
     /// A client Level built from what a server Level sends: the start message (event 1), then an
     /// update (event 2) with changed states and events.
     /// </summary>
+    [Collection("Match")]
     public class LevelSyncTests
     {
         static SpawnData Spawn(string id, SpawnType type, float x, float y)
@@ -89,6 +92,49 @@ namespace Game.Tests.Match
             Assert.Equal(1f, clientDoor.hp.value);
             Assert.Equal(new[] { true }, explosions);
             Assert.Equal(0, update.UpdatedObjects[1].Mask);
+        }
+
+        static UpdateStateMessage Update(GameEvent evnt)
+        {
+            var update = new UpdateStateMessage { Id = 1 };
+            update.Events.Add(evnt.Serialize());
+            return Resend(update);
+        }
+
+        /// <summary>
+        /// The player's own ability on its client: the start it made comes back from the server and is not started
+        /// again (its input would go out once more), but is when it rejoined while using it; the server's end ends
+        /// it, and a start the server refused is cancelled, neither sending anything.
+        /// </summary>
+        [Fact]
+        public void ThePlayersOwnAbility_StartsFromTheServerOnlyAfterARejoin_EndsWithTheServer_AndIsCancelledWhenRefused()
+        {
+            Config.Inst.OnSync(MatchData.MakeConfig());
+            var client = new Level();
+            var me = new PlayerObject { isLocal = true, playerDataState = { value = new PlayerData { characterId = 1, userId = 1 } } };
+            var generator = new Generator { uniqueId = "generator-1", spawnPoint = Spawn("generator-1", SpawnType.Generator, 1, 0) };
+            client.AddInstance(me);
+            client.AddInstance(generator);
+            client.InitAll();
+            var repair = me.PlayerAbilities.GetAbility<Repair>();
+
+            var use = new UseAbilityEvent { instanceId = me.instanceId, abilityId = { value = repair.ability.id }, targetId = { value = generator.instanceId } };
+            client.ApplyUpdate(Update(use));
+            Assert.Null(me.PlayerAbilities.CurrentAbility.value);
+            use.reconnect.value = 1;
+            client.ApplyUpdate(Update(use));
+            Assert.Same(repair, me.PlayerAbilities.CurrentAbility.value);
+
+            client.ApplyUpdate(Update(new EndAbilityEvent { instanceId = me.instanceId, abilityId = { value = repair.ability.id }, targetId = { value = generator.instanceId }, isDone = { value = true } }));
+            Assert.Null(me.PlayerAbilities.CurrentAbility.value);
+            Assert.Equal(PlayerActivity.Idle, me.activity.value);
+
+            repair.Trigger(generator);
+            client.ApplyUpdate(Update(new StartAbilityFailedEvent { instanceId = me.instanceId }));
+            Assert.Null(me.PlayerAbilities.CurrentAbility.value);
+            var inputs = new List<byte>();
+            me.PlayerRelay.SendInput((code, message, target, reliable) => inputs.Add(code));
+            Assert.Equal(new[] { PlayerRelay.MoveInputCode, PlayerRelay.UseAbilityInputCode, PlayerRelay.UseAbilityInputCode }, inputs);
         }
     }
 }
