@@ -686,6 +686,8 @@ namespace GameSimulation.Core
                             {
                                 var evnt = new TeleportEvent {instanceId = player.instanceId, cageId = {value = cage.instanceId}};
                                 _updateContext.AddEventToAll(evnt.Serialize());
+                                // Its client snaps to the cage too: the next position it sends starts anew, no move to extrapolate.
+                                predictorsOfPath[player.playerData.actorNr] = new PredictorOfPath();
                             }
                         }
 
