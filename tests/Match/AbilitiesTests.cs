@@ -99,6 +99,8 @@ namespace Game.Tests.Match
             var caged = AddPlayer(level, SurvivorId, 5, 5);
             AddPlayer(level, ManiacId, 20, 20);
             var cage = AddCage(level, 1, 0);
+            // A bot, whom the server walks itself: locked, it stands at the cage, as its clients show it.
+            caged.Bot.value = true;
             level.InitAll();
             caged.PlayerEffects.StartEffect<LockedEffect>();
             cage.Lock(caged);
@@ -116,6 +118,7 @@ namespace Game.Tests.Match
             level.Run(2.5f);
             Assert.InRange(cage.freeProgress.value, 0.4f, 0.6f);
             Assert.Same(caged, cage.LockedPlayer.value);
+            Assert.Equal(cage.Position.value, caged.position.value);
 
             level.Run(3f);
             Assert.Null(cage.LockedPlayer.value);

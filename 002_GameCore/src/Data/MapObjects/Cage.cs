@@ -150,10 +150,10 @@ namespace GameCore.Data.MapObjects
 
             // Оффлайн игра. Запоминаем только у клиентов, на серваке прогружаем лишнее действие
             //принудительно ставим перса у клеточки. Потому что это не запоминающее действие и без этого не всегда телепортит
-            if (Config.IsOfflineSimulation || (!player.isServer))
+            if (Config.IsOfflineSimulation || (!player.isServer) || player.IsBot)
             {
-                // Clients and offline play teleport the character to the cage. The online server
-                // sets the position directly instead.
+                // Clients, offline play and the online server's bots (which the server walks) teleport the
+                // character to the cage. For a player its client walks, the online server sets the position directly instead.
                 player.PlayerMovement.Teleport(this.Position.value);
             }
             else if (player.isServer)
