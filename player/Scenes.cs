@@ -621,9 +621,6 @@ namespace Player
             fps.gameObject.AddComponent<HideAdminElements>();
             // So is its gold cheat (/admin/addCurrency).
             camera.Find("UIReferenceResources").GetComponent<UIReferenceResources>().btnAddGold.gameObject.AddComponent<HideAdminElements>();
-            // The profile's name input checks a name as it is typed.
-            var nickName = Resources.Load<GameObject>(UniquePopups + nameof(UIPlayerProfile)).GetComponent<UIPlayerProfile>().inputField;
-            nickName.gameObject.AddComponent<UINameValidator>().inputNickName = nickName;
             // The main menu's locked buttons, each in its own frame with its own label and lock (tapped, it tells why).
             var menu = camera.Find("UIMainMenu").GetComponent<UIMainMenu>();
             foreach (var button in new[] { menu.questsButton, menu.playWithFriendsButton, menu.ratings })

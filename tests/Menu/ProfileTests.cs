@@ -42,9 +42,6 @@ namespace Game.Tests.Menu
                 player.Click(Profile + "/labelPlayerID");
                 player.Tick(0.2f);
                 Assert.False(global::Player.Program.Find("Popups/Tooltip").activeInHierarchy);
-                // A character that no name takes is taken back as it is typed.
-                player.Type(Profile + "/inputField", "Her_o");
-                Assert.Equal("Player", player.Find(Profile + "/inputField").GetComponent<UIInput>().value);
 
                 player.Type(Profile + "/inputField", "Hero 7");
                 Assert.Contains("\"name\": \"Hero 7\"", player.Request("/user/saveName"));
@@ -53,6 +50,9 @@ namespace Game.Tests.Menu
                 player.Click(Profile + "/btnClose");
                 player.Tick(1f);
                 Assert.Null(global::Player.Program.Find(Profile));
+                // Sent once: the field's losing focus sends it no second time.
+                lock (player.Backend.Log)
+                    Assert.Single(player.Backend.Log, line => line.Contains("/user/saveName"));
             }
         }
 
