@@ -608,6 +608,8 @@ namespace Player
                 settings.btnADS, settings.btnClouseAdmBtn, settings.btnOpenPremiumPopup, settings.btnResetRateUs, settings.btnOpenRateUs })
                 admin.gameObject.AddComponent<HideAdminElements>();
             Fill(settings.bntPref, scene);
+            // The language list stands on its background, which opens and closes it.
+            settings.grid.transform.SetParent(settings.backgound.transform, false);
             var help = Resources.Load<GameObject>(UniquePopups + "UIHelp").GetComponent<UIHelp>();
             help.closeBtn.tag = "ButtonExit";
             Fill(help.GetComponentInChildren<UIScrollView>(true), scene);

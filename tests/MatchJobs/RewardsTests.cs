@@ -46,7 +46,10 @@ namespace Game.Tests.MatchJobs
                 // The premium tile of a player without premium opens the premium pop-up with its lots.
                 player.Click("UIRewards/grid/RewardElement(Clone)");
                 player.Tick(0.5f);
-                Assert.Equal("200", player.Label("Popups/UIPremiumPopup(Clone)/Premium(Clone)/_btnDayPremium/firstLabel"));
+                // Day and week for gold, month for the store's price (one the store stand-in leaves at 0).
+                Assert.Equal("50", player.Label("Popups/UIPremiumPopup(Clone)/Premium(Clone)/_btnDayPremium/firstLabel"));
+                Assert.Equal("200", player.Label("Popups/UIPremiumPopup(Clone)/Premium(Clone)/_btnWeekPremium/firstLabel"));
+                Assert.StartsWith("0 ", player.Label("Popups/UIPremiumPopup(Clone)/Premium(Clone)/_btnMonthPremium/firstLabel"));
 
                 player.Click("UIRewards/btnClose");
                 Assert.False(player.Find("UICharacterSelection") == null);

@@ -26,10 +26,12 @@ namespace Game.Tests.Menu
                     player.Click("UIMainMenu/settingsButton");
                     Assert.Equal("English", player.Label(Settings + "/languageCurrentLabel"));
                     player.Click(Settings + "/bntOpenLanguageList");
-                    Assert.Equal("Russian", player.Label(Settings + "/grid/bntPref(Clone)/languageField"));
-                    player.Click(Settings + "/grid/bntPref(Clone)/btn");
+                    Assert.Equal("Russian", player.Label(Settings + "/backgound/grid/bntPref(Clone)/languageField"));
+                    player.Click(Settings + "/backgound/grid/bntPref(Clone)/btn");
                     Assert.Equal("Russian", player.Label(Settings + "/languageCurrentLabel"));
                     Assert.Equal("ru", ActionManager.Language);
+                    // The choice closes the list.
+                    Assert.False(global::Player.Program.Find(Settings + "/backgound/grid/bntPref(Clone)/btn").activeInHierarchy);
 
                     player.Find(Settings + "/sliderMusicBackground").GetComponent<UISlider>().value = 0.25f;
                     Assert.Equal(0.25f, AudioManager.BackgroundVolume, 3);

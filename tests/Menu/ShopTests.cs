@@ -52,13 +52,13 @@ namespace Game.Tests.Menu
                 player.Click("UIShop/folderPremium");
                 // No premium runs: its timer is hidden.
                 Assert.DoesNotContain(player.Find("UIShop/objPremium/Premium(Clone)").GetComponentsInChildren<UILabel>(), label => label.name == "timer");
-                player.Click("UIShop/objPremium/Premium(Clone)/_btnDayPremium");
+                player.Click("UIShop/objPremium/Premium(Clone)/_btnWeekPremium");
                 player.Tick(0.2f);
                 // 200 gold against 100: the smallest pack that covers the 100 missing is offered.
                 Assert.Equal("DialogWindow_Text_BuyGold", player.Find("Popups/UIDialog_BuyGold(Clone)/text").GetComponent<UILabel>().text);
                 player.Click("Popups/UIDialog_BuyGold(Clone)/btnMain");
                 Assert.Contains("gold_100", player.Request("/shop/checkPayment"));
-                Assert.Contains("{ \"id\": 1 }", player.Request("/shop/buyPremium"));
+                Assert.Contains("{ \"id\": 2 }", player.Request("/shop/buyPremium"));
             }
         }
 
@@ -69,8 +69,8 @@ namespace Game.Tests.Menu
             {
                 player.Click("UIReferenceResources/goldButton");
                 player.Click("UIShop/folderPremium");
-                Assert.StartsWith("0 ", player.Label("UIShop/objPremium/Premium(Clone)/_btnWeekPremium/firstLabel"));
-                player.Click("UIShop/objPremium/Premium(Clone)/_btnWeekPremium");
+                Assert.StartsWith("0 ", player.Label("UIShop/objPremium/Premium(Clone)/_btnMonthPremium/firstLabel"));
+                player.Click("UIShop/objPremium/Premium(Clone)/_btnMonthPremium");
                 Assert.Contains("\"productId\": \"premium_month\"", player.Request("/shop/checkPayment"));
                 player.Tick(0.5f);
                 Assert.Contains(UILogList.listOfLogs, log => log.text.Contains("purchaseFailedEvent"));
