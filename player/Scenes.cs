@@ -273,6 +273,9 @@ namespace Player
             var ability = MatchTemplate<UIAbilityButton>(camera.Find("Prefabs"), "ObjectAbilityButton", typeof(UIFollowTarget));
             ability.container = ability.gameObject;
             Fill(ability);
+            // Its completion tweens (a second each, played as its ability is done) bind it to its status again as the
+            // main one ends.
+            ability.tweenAlphaMain.onFinished.Add(new EventDelegate(ability, nameof(UIAbilityButton.FinishingTweens)));
             Fill(MatchTemplate<UIItemButton>(camera.Find("Prefabs"), "ObjectItemButton", typeof(TweenScale)));
             Unset(Fill(MatchTemplate<UIMapCharacterStatus>(camera.Find("Prefabs"), "ObjectCharacterStatus")), typeof(NameBubble));
             // The item slots of the bottom line, one for each slot a character can open (no keys on a touch screen).

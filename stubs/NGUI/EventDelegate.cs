@@ -1,9 +1,18 @@
-// Stand-in for NGUI: EventDelegate, a callback kept in the lists that buttons, tweens and inputs run.
+// Stand-in for NGUI: EventDelegate, a callback kept in the lists that buttons, tweens and inputs run: a closure
+// added at run time, or one set in a prefab by its target and method's name, which a copy of the prefab points at
+// the copy's own component (Instantiate maps the target as every reference inside the copied hierarchy).
+using System;
 using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
+
+    [SerializeField] MonoBehaviour mTarget;
+    [SerializeField] string mMethodName;
 
     private readonly Callback mCallback;
 
@@ -12,11 +21,25 @@ public class EventDelegate
         mCallback = call;
     }
 
+    public EventDelegate(MonoBehaviour target, string methodName)
+    {
+        mTarget = target;
+        mMethodName = methodName;
+    }
+
     public bool Execute()
     {
-        if (mCallback == null)
+        if (mCallback != null)
+        {
+            mCallback();
+            return true;
+        }
+        if (mTarget == null || string.IsNullOrEmpty(mMethodName))
             return false;
-        mCallback();
+        MethodInfo method = mTarget.GetType().GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+        if (method == null)
+            return false;
+        method.Invoke(mTarget, null);
         return true;
     }
 

@@ -32,7 +32,7 @@ namespace Game.Tests.MatchJobs
         /// The first ability button shown is a generator's Repair: pressed, the player goes to that generator and
         /// repairs it, the button naming its ability while in reach; the counter shows the generators left. The
         /// first item slot holds the survivor's bandages: pressed, one is used, its count and cooldown show, and the
-        /// backend is told.
+        /// backend is told. The repair done, its button hides once its completion tween has ended.
         /// </summary>
         [Fact]
         public void AbilityAndItemButtons_RepairTheGeneratorShownAndUseTheEquippedItem()
@@ -62,6 +62,12 @@ namespace Game.Tests.MatchJobs
                 Assert.Equal((count - 1).ToString(), slot.amount.text);
                 Assert.True(slot.cooldownPanel.fillAmount > 0f, "no cooldown shows");
                 Assert.Contains("\"itemId\": 1", player.Request("/newbie/useItem"));
+                // Near its end, the repair is done: the button plays its completion and then follows its status again,
+                // which hides it over the repaired generator.
+                generator.repairProgress.value = 0.97f;
+                Assert.True(PlayerLoop.RunUntil(() => generator.repaired.value, 10f, 0.1f), "the generator is not repaired");
+                Assert.True(button.container.activeSelf);
+                Assert.True(PlayerLoop.RunUntil(() => !button.container.activeSelf, 3f, 0.1f), "the done repair's button still shows");
             }
         }
 
