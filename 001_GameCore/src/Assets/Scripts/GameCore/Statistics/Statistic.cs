@@ -97,7 +97,7 @@ namespace Assets.Scripts.GameCore.Statistics
         private static void SendLifeTimeDaysMessage(int currentLifetimeDays)
         {
             // Same day already stored means this value was handled before, e.g. after a restart.
-            if (PlayerPrefs.GetString(LifetimeDaysKey, null).Equals(currentLifetimeDays.ToString()))
+            if (string.Equals(PlayerPrefs.GetString(LifetimeDaysKey, null), currentLifetimeDays.ToString()))
                 return;
 
             string eventName = null;
