@@ -49,6 +49,11 @@ namespace Galvaro.Tools
 			UILogList.Log("Input.touchCount = " + Input.touchCount.ToString(), UILogList.Tag.None, true);
 			if (Input.touchCount <= 0)
 			{
+				if (Input.GetMouseButton(0))
+				{
+					this.fingerId = -2;
+					this.pressFingerPosition = GalvaroComonTool.GetTouchPosition(Input.mousePosition);
+				}
 				return;
 			}
 
@@ -126,7 +131,7 @@ namespace Galvaro.Tools
 				{
 					this.timer -= Time.deltaTime;
 				}
-				else
+				else if (this.isPressedStatus)
 				{
 					// After the hold time, the tooltip is shown again every frame while the finger
 					// stays.
