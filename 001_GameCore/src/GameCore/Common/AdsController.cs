@@ -120,6 +120,7 @@ namespace GameCore.Common
             }
             catch
             {
+                AudioManager.Mute(false);
                 if (fail_action == null)
                 {
                     fail_action = () =>
