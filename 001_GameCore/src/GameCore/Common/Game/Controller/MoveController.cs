@@ -339,7 +339,7 @@ namespace GameCore.Common.Game.Controller
                     else
                     {
                         MeshRenderer.enabled = true;
-                        TransparentObject.targetAlpha = 1f;
+                        TransparentObject.targetAlpha = playerObject.PlayerMovement.KnowPosition.value ? 1f : 0f;
                     }
                 }).AddTo(playerObject.tails);
 
