@@ -24,6 +24,7 @@ namespace GameCore.Data
         Queue<PendingUpgrade> _pendingUpgrades = new Queue<PendingUpgrade>();
         Stopwatch _watch = new Stopwatch();
         System.Action _timedAction;
+        bool _requestInFlight;
 
         bool _inited;
 
@@ -75,6 +76,7 @@ namespace GameCore.Data
                 return;
 
             var peek = _pendingUpgrades.Peek();
+            _requestInFlight = true;
             RestClient.Inst.CallUpgrades(peek.operation, peek.type, peek.data, OnUpgradesError);
         }
 
@@ -133,6 +135,7 @@ namespace GameCore.Data
             // The callback always answers the request at the head of the queue, so it is dequeued
             // before the code is examined.
             PendingUpgrade currentUpgrade = _pendingUpgrades.Dequeue();
+            _requestInFlight = false;
 
             UnityEngine.Debug.Log($"OnUpgradesError code: {code} message: {message}");
 
@@ -154,14 +157,16 @@ namespace GameCore.Data
                     // by Update.
                     _timedAction = () =>
                     {
-                        Complete(currentUpgrade.type, currentUpgrade.data);
+                        Complete(currentUpgrade.type, currentUpgrade.data, false);
+                        if (!_requestInFlight)
+                            ProcessPendingUpgrades();
                     };
                     _watch.Start();
                     break;
             }
 
-            // While a retry is pending the queue is not advanced; the retry's own enqueue restarts
-            // processing if nothing else is queued.
+            // While a retry is pending the queue is not advanced; the retry restarts processing
+            // if no request is awaiting its callback.
             if (_timedAction != null)
                 return;
 
