@@ -195,6 +195,9 @@ namespace GameCore.Multiplayer
                 _simulation.JoinRoom(player);
             }
             
+            if (!players.Contains(_currentPlayer))
+                _currentPlayer.actorNr = nextActorNr++;
+
             // No extra up-front bots are requested here. The timed loop in JoinCoro fills any
             // remaining seats.
             _joinCoro = ActionManager.Instance.StartCoroutine(JoinCoro(hasManiac, nextActorNr, 0, 0, occupiedUserIds));
@@ -255,8 +258,8 @@ namespace GameCore.Multiplayer
 
         public void EndGame()
         {
-            // Actor number 1 is the local player in a lobby created by JoinLobby.
-            _simulation.PlayerEndGame(1);
+            // The local player's actor number is used; it is 1 in a lobby created by JoinLobby.
+            _simulation.PlayerEndGame(_currentPlayer.actorNr);
         }
 
         private void OnEventCall(byte eventCode, object content)
