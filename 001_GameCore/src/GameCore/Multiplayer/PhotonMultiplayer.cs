@@ -88,6 +88,7 @@ namespace GameCore.Multiplayer
         private IEnumerator _connectCoro;
         private PingMonitoringParameters pingMonitoringParameters;
         private int currentCountOfExceeding;
+        private Coroutine _pingMonitoringCoro;
         private bool reconnecting;
         
         public ICell<bool> badConnection { get { return _gameNotConnected; }}
@@ -611,7 +612,11 @@ namespace GameCore.Multiplayer
                         var requestEvent = PingMonitoringParameters.Parser.ParseFrom((byte[])content);
                         pingMonitoringParameters = requestEvent;
 
-                        StartCoroutine(PingMonitoring());
+                        if (_pingMonitoringCoro != null)
+                            StopCoroutine(_pingMonitoringCoro);
+                        currentCountOfExceeding = 0;
+                        pings.Clear();
+                        _pingMonitoringCoro = StartCoroutine(PingMonitoring());
                         break;
                     }
             }
