@@ -114,9 +114,9 @@ namespace GameCore.Net
 					return false;
 				}
 
-				if ((options & Options.SkipCollisionCheck) != Options.SkipCollisionCheck && command_current != this || Time.realtimeSinceStartup - command_start_time > timeout_long)
+				if ((options & Options.SkipCollisionCheck) != Options.SkipCollisionCheck && command_current != this || Time.realtimeSinceStartup - command_start_current > timeout_long)
 				{
-					GameCore.Common.Log.Write(string.Concat("processing, command time out ", Time.realtimeSinceStartup - command_start_time));
+					GameCore.Common.Log.Write(string.Concat("processing, command time out ", Time.realtimeSinceStartup - command_start_current));
 					GameCore.Tools.NetHelper.DisposeWWWInBackground(downloader);
 					downloader = null;
 
@@ -141,6 +141,9 @@ namespace GameCore.Net
 
 					return true;
 				}
+
+				if (!downloader.isDone)
+					return true;
 
 				if (string.IsNullOrEmpty(downloader.text))
 				{
