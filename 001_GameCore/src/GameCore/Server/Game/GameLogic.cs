@@ -201,9 +201,11 @@ namespace GameCore.Server.Game
                         {
                             DropNotBaseItem(ch.gold, ch.heart, ch.GetPosition(), ch.spawnPoint);
                         }
-                        // Only the item is cleared after opening, so a chest that held gold or a
-                        // heart still passes the empty check above on later updates.
+                        // The whole content is cleared after opening, so the empty check above
+                        // stops later updates from dropping it again.
                         ch.item = null;
+                        ch.gold = 0;
+                        ch.heart = 0;
                     }
                 }).AddTo(tails);
 				
