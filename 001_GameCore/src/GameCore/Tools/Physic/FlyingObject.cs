@@ -157,8 +157,8 @@ namespace GameCore.Tools.Physic {
 				var player = _to as PlayerObject;
 
                 if (player != null)
-                    player.damageStream.Send(itemAnimateController.damageType);
-				if (!string.IsNullOrEmpty(itemAnimateController.HitEffectId))
+                    player.damageStream.Send(itemAnimateController != null ? itemAnimateController.damageType : DamageType.Blood);
+				if (itemAnimateController != null && !string.IsNullOrEmpty(itemAnimateController.HitEffectId))
 				{
                     var instantiatedHitObject = itemAnimateController.InitHitAnimation();
                     instantiatedHitObject.gameObject.transform.SetParent(this.gameObject.transform.parent);
