@@ -113,9 +113,8 @@ namespace GameCore.Tools
             var count = 0;
             for (int i = input.Length - 1; i >= 0; i--)
             {
-                // Only count == 3 is tested, so only one apostrophe is ever inserted. "1234567"
-                // actually gives "1234'567".
-                if (count == 3)
+                // A separator goes before every completed group of three digits.
+                if (count > 0 && count % 3 == 0)
                 {
                     res = "'" + res;
                 }
