@@ -118,7 +118,7 @@ namespace GameCore.UI.CharacterSelection
     /// </summary>
     private void OnCharacterFrameChanged(UICharacterSelection_CharacterFrame frame)
     {
-      this._charFrameConnections.Dispose();
+      this._selectedCharFrameConnections.Dispose();
       if (this.state != UICharacterSelection_CategorySwitcher.States.Parameters)
         return;
       this.PrepareText();
@@ -139,6 +139,7 @@ namespace GameCore.UI.CharacterSelection
         if (value == this.stateValue)
           return;
         this.stateValue = value;
+        this._selectedCharFrameConnections.Dispose();
         using (List<GameObject>.Enumerator enumerator = this.listElementsItems.GetEnumerator())
         {
           while (enumerator.MoveNext())
@@ -241,6 +242,7 @@ namespace GameCore.UI.CharacterSelection
     {
       if (this.state != UICharacterSelection_CategorySwitcher.States.Parameters)
         return;
+      this._selectedCharFrameConnections.Dispose();
       GameCore.Data.ICharacter character = GameCore.Data.Profile.Inst.value.Characters.SelectedCharacter.value;
       CharacterDescription.DescriptionChar charInfoToId = ResourceCollection.CharacterDescription.Instance.GetCharInfoToId(character.Id);
       string name = UII2Localize.Inst.GetLocalization(charInfoToId.tagShortName);
