@@ -41,9 +41,14 @@ namespace GameCore.UI.CharacterSelection
 
         private void OnEnable()
         {
-            // Bound on every enable but never disposed in this class, so each re-enable adds
-            // another binding.
+            // Bound on every enable and released on disable, so only one binding is active at a time.
             UICharacterSelection.characterSelected.Bind(OnCharacterFrameChanged).AddTo(_charFrameConnections);
+        }
+
+        private void OnDisable()
+        {
+            _charFrameConnections.Dispose();
+            _characterConnections.Dispose();
         }
 
         private void OnCharacterFrameChanged(UICharacterSelection_CharacterFrame frame)
