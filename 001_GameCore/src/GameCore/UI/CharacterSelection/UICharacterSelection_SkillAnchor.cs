@@ -262,7 +262,7 @@ namespace GameCore.UI.CharacterSelection {
                 isSkillDragNear = IsNear(UICharacterSelection_SkillElement.draggingElement.transform.Find("SkillFramePrefab"));
             }
             else {
-                isSkillDragNear = IsNear(draggedAnchor.skillObj.transform);
+                isSkillDragNear = IsNear(draggedAnchor.sprIco.transform);
             }
             return isSkillDragNear;
         }
