@@ -60,6 +60,7 @@ namespace GameCore.UI.Common
 
         private void OnDestroy()
         {
+            UIButtonLanguage.LanguageChange -= OnLanguageChange;
             // Reapplies the slider values on close, so the final slider position wins over any
             // change made elsewhere while open.
             AudioManager.BackgroundVolume = tempBackgroundVolume;
@@ -228,14 +229,9 @@ namespace GameCore.UI.Common
             ReactiveUI.SetActiveSafe(bntPref, false);
             ReactiveUI.SetActiveSafe(backgound, false);
 
-            // Static event subscribed with a lambda capturing this instance; it runs on every
-            // language change.
-            UIButtonLanguage.LanguageChange += ()=>
-            {
-                var selectedLanguage = LocalizationManager.GetLanguageDataByCode(ActionManager.Language).Name;
-                languageCurrentLabel.text = selectedLanguage;
-                ReactiveUI.SetActiveSafe(backgound, false);
-            };
+            // Static event subscribed with an instance method; it runs on every language change
+            // until this popup is destroyed.
+            UIButtonLanguage.LanguageChange += OnLanguageChange;
 
             bntOpenLanguageList.onClick.Add(new EventDelegate(() => 
             {
@@ -255,6 +251,13 @@ namespace GameCore.UI.Common
             // does not reset them to zero.
             sliderMusicBackground.value = tempBackgroundVolume = AudioManager.BackgroundVolume;
             sliderMusicEffects.value = tempEffectsVolume = AudioManager.SoundsVolume;
+        }
+
+        private void OnLanguageChange()
+        {
+            var selectedLanguage = LocalizationManager.GetLanguageDataByCode(ActionManager.Language).Name;
+            languageCurrentLabel.text = selectedLanguage;
+            ReactiveUI.SetActiveSafe(backgound, false);
         }
 
         void SetButtonEnableStatus(GalvaroSimpleButton btn, string denyMessage)
