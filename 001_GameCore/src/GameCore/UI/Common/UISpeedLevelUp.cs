@@ -84,11 +84,11 @@ public class UISpeedLevelUp : MonoBehaviour, IUIRootNode, Assets.Scripts.GameCor
 			});
 			UIUniversalButtonHelper.SetWatchADSLabel(adsBtnLabel, _upgrade, true);
 		});
-        // This binding is not added to _tails, so OnDestroy does not dispose it.
+        // This binding is added to _tails, so OnDestroy disposes it.
         Profile.Inst.value.AdsAvailable.Bind(delegate (bool val)
         {
             btnWatchADS.normalSprite2D = val ? enableBtn : disabledBtn;
-        });
+        }).AddTo(_tails);
     }
 
     private void Start()
