@@ -96,7 +96,12 @@ namespace GameCore.UI.Common
 			Profile.Inst.value.AdsAvailable.Bind(delegate (bool val)
 			{
 				btnWatchADS.normalSprite2D = (!val ? disabledBtn : enableBtn);
-			}, Priority.Default);
+			}, Priority.Default).AddTo(this._tails);
+		}
+
+		private void OnDestroy()
+		{
+			this._tails.Dispose();
 		}
 
 		private void Start()
