@@ -80,7 +80,7 @@ namespace GameCore.UI.ImageEffects
 
             // The ratio goes from 1 to 0, so the radius moves from MaxRadius to MinRadius; once
             // _duration goes below zero the result stays at MinRadius.
-            var rad = Mathf.Lerp(MaxRadius, MinRadius, this._duration / this._maxDuration);
+            var rad = Mathf.Lerp(MinRadius, MaxRadius, this._duration / this._maxDuration);
 
             _panel.baseClipRegion = new Vector4(_panel.baseClipRegion.x, _panel.baseClipRegion.y, rad, rad);
         }
