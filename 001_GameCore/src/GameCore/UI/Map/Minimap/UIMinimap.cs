@@ -125,6 +125,7 @@ namespace GameCore.UI.Map.Minimap
                 MinimapNotification notification = notifications.Count <= index ? null : notifications[index];
                 if (notification != null)
                 {
+                    notificationController.localTails.Dispose();
                     notificationController.SetVisibleArrow(true);
                     // Colors and icons are indexed by the event enum value, so both lists must
                     // cover every MinimapEvent.
