@@ -33,6 +33,8 @@ namespace GameCore.UI.PlayerProfile
         private string lastInput;
         private IApiCallProcess apiCallProcess;
 
+        private ConnectionCollector _tails = new ConnectionCollector();
+
         /// <summary>
         /// NGUI colour tags: the static text is drawn grey and the dynamic value after it in
         /// another colour.
@@ -83,7 +85,7 @@ namespace GameCore.UI.PlayerProfile
                 // bare number.
                 labelPlayerLevel.text = level.ToString();
                 labelPlayerLevel_Icon.text = labelPlayerLevel.text;
-            });
+            }).AddTo(_tails);
 
 
             EventDelegate.Add(btnClose.onClick, () =>
@@ -94,6 +96,11 @@ namespace GameCore.UI.PlayerProfile
                 EventDelegate.Add(tweenScale.onFinished, () => PopupDialog.Destroy());
                 GalvaroTweensAnimator.PlayFormEnd(tweenScale);
             });
+        }
+
+        private void OnDestroy()
+        {
+            _tails.Dispose();
         }
 
         private void Start()
