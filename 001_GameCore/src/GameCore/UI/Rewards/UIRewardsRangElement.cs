@@ -54,7 +54,7 @@ namespace GameCore.UI.Rewards
 
 		private void DrawValues()
 		{
-			DrawValues(previousRankPoints, previousLeague);
+			DrawValues(currentRankPoints, currentLeague);
 		}
 
 		private void DrawValues(int rankPoints, int league)
