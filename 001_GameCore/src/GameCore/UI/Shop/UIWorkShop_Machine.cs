@@ -125,6 +125,8 @@ namespace GameCore.UI.Shop
 
         private ConnectionCollector _connections = new ConnectionCollector();
 
+        private ConnectionCollector _itemConnections = new ConnectionCollector();
+
         private bool isManiac;
 
         private bool isUpgrade;
@@ -229,9 +231,8 @@ namespace GameCore.UI.Shop
 
         public void Init(Role role, int id)
         {
-            // Reactive subscriptions from a previous role are dropped only when the role changes;
-            // re-initialising with the same role keeps them.
-            if (role != _role) _connections.Dispose();
+            // Reactive subscriptions from a previous Init are dropped before binding again.
+            _connections.Dispose();
             var isManiac = (role == Role.Maniac);
             _role = role;
             var profile = Profile.Inst.value;
@@ -258,10 +259,10 @@ namespace GameCore.UI.Shop
                             if (!_upgrade.IsMatching(UpgradeType.WorkbenchSpeedUpgradeType, _workbench.Id) || !_upgrade.IsMatching(UpgradeType.WorkbenchWeightUpgradeType, _workbench.Id))
                                 _upgrade.TimeLeft.Bind(seconds => time.text = StringTools.SecondsToCooldownLocalize(seconds)).AddTo(_connections);
                         }
-                    });
+                    }).AddTo(_connections);
 
-            // Not added to _connections, so this binding outlives a role change.
-            _workbench.ItemId.Bind(AddItemToMachine);
+            // Added to _connections, so this binding is released on the next Init.
+            _workbench.ItemId.Bind(AddItemToMachine).AddTo(_connections);
 
             _workbench.IsProducingItem.Bind(
                 val =>
@@ -306,6 +307,7 @@ namespace GameCore.UI.Shop
 
         public void AddItemToMachine(int itemID)
         {
+            _itemConnections.Dispose();
             // Item id 0 means no item is assigned; the icon and counters are left as they are.
             if (itemID == 0) return;
             var itemData = Config.Inst.GetItemById(itemID);
@@ -327,8 +329,8 @@ namespace GameCore.UI.Shop
                     icon.height = 196;
                 }
                 icon.SetActiveSafe(true);
-            }).AddTo(_connections);
-            _workbench.TimeLeft.Bind(seconds => time.text = StringTools.SecondsToCooldownLocalize(seconds)).AddTo(_connections);
+            }).AddTo(_itemConnections);
+            _workbench.TimeLeft.Bind(seconds => time.text = StringTools.SecondsToCooldownLocalize(seconds)).AddTo(_itemConnections);
         }
 
         void OnStartDrag()
