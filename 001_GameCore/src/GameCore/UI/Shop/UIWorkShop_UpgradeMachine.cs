@@ -44,6 +44,8 @@ namespace GameCore.UI.Shop
 
         IWorkbench _workbench;
 
+        IDisposable _upgradeSub;
+
         public IPopupDialog PopupDialog { private get; set; }
         public object DTO { private get; set; }
 
@@ -54,11 +56,20 @@ namespace GameCore.UI.Shop
             // True only when the workbench upgrade slot is active and its type is speed or weight,
             // so the popup closes once one of these starts.
             var view = CellReactiveApi.Merge(upgrad.IsActive, upgrad.Type, (bool x, int y) => x && (y == (int)UpgradeType.WorkbenchWeightUpgradeType || y == (int)UpgradeType.WorkbenchSpeedUpgradeType));
-            view.ListenUpdates(val =>
+            _upgradeSub = view.ListenUpdates(val =>
             {
                 if (val == true)
                     PopupDialog.Destroy();
             });
+        }
+
+        private void OnDestroy()
+        {
+            if (_upgradeSub != null)
+            {
+                _upgradeSub.Dispose();
+                _upgradeSub = null;
+            }
         }
 
         private void Start()
