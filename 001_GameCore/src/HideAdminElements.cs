@@ -14,13 +14,18 @@ public class HideAdminElements : MonoBehaviour
 
   private void Awake()
   {
-    // The Contains check keeps a re-enabled object from being listed twice. Entries are never
-    // removed.
+    // The Contains check keeps a re-enabled object from being listed twice. Entries are removed
+    // when the object is destroyed.
     if (!listOfElements.Contains(this))
       listOfElements.Add(this);
     // Objects that wake up after HideAllAdminButton start hidden because the static flag stays
     // set.
     this.gameObject.SetActiveSafe(this.checkVisible && !HideAdminElements.hideAdminBtn);
+  }
+
+  private void OnDestroy()
+  {
+    listOfElements.Remove(this);
   }
 
   public static void HideAllAdminButton()
