@@ -799,8 +799,8 @@ public class Level : MonoBehaviour
             }
         }
 
-        // Both roles end the round the same way when no survivor can still act, through the
-        // dead-player finish.
+        // When no survivor can still act the round ends; for the maniac it counts as a survivor
+        // win if every survivor not dead has escaped.
         if (cameraController.currentPlayer.playerObject.state.role == Role.Survivor)
         {
             if (!playersFound)
@@ -812,7 +812,15 @@ public class Level : MonoBehaviour
         {
             if (!playersFound)
             {
-                PlayerDeadFinish();
+                if (survivors.Any(s => s.playerObject.state.state.value == PlayerState.Escaped) &&
+                    survivors.All(s => s.playerObject.state.state.value == PlayerState.Dead || s.playerObject.state.state.value == PlayerState.Escaped))
+                {
+                    PlayerEscapedFinish();
+                }
+                else
+                {
+                    PlayerDeadFinish();
+                }
             }
         }
     }
