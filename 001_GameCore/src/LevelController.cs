@@ -213,9 +213,9 @@ public class LevelController : MonoBehaviour
 			}
 			controller.exit = exit;
 		});
-		// When a drop is collected its view is hidden. This assumes InitDrops has already made a
-		// view for that drop.
-		level.drops.ForEach(drop => { drop.collected.ListenUpdates(val => { if (val) { DropView view = drops[drop]; view.SetActiveSafe(false); } }).AddTo(tails); });
+		// When a drop is collected its view is hidden, if InitDrops has made a view for that
+		// drop.
+		level.drops.ForEach(drop => { drop.collected.ListenUpdates(val => { DropView view; if (val && drops.TryGetValue(drop, out view)) { view.SetActiveSafe(false); } }).AddTo(tails); });
 
 		level.survivors.ForEach(player => player.screamStream.Listen(scream =>
 		{
