@@ -66,6 +66,7 @@ public class StoragePlayerDataOperations : MonoBehaviour
 			{
 				exp -= remain;
 				LevelUp(characterId);
+				level = GetCharLevel(characterId);
 				// Exp is reset after LevelUp, so each level starts counting from zero.
 				SetCharExp(characterId, 0);
 				
