@@ -372,7 +372,7 @@ public class TooltipManager : MonoBehaviour {
 
         if (corner1.x < left)
         {
-            localPosition = transform.InverseTransformPoint(left, transform.position.y, transform.position.z);
+            localPosition = anchor.InverseTransformPoint(left, anchor.position.y, anchor.position.z);
             bubble_sprite.transform.localPosition = new Vector3(
                 localPosition.x + bubble_sprite.width / 2,
                 localPosition.y,
@@ -390,7 +390,7 @@ public class TooltipManager : MonoBehaviour {
 
         if (corner2.x > right)
         {
-            localPosition = transform.InverseTransformPoint(right, transform.position.y, transform.position.z);
+            localPosition = anchor.InverseTransformPoint(right, anchor.position.y, anchor.position.z);
             bubble_sprite.transform.localPosition = new Vector3(
                 localPosition.x - bubble_sprite.width / 2,
                 localPosition.y,
