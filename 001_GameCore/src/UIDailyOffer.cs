@@ -90,6 +90,7 @@ public class UIDailyOffer : UIOffer {
             {
                 SetContent(val, !isUsed);
             });
+            OrganismWorkReactives.AddTo(observer, _currentOffer);
         }), _allOfferConnection);
 
         ReactiveUI.SetActiveSafe(_dailyItemPrefab, true);
