@@ -112,6 +112,9 @@ public class UISpecialOffer : MonoBehaviour, IUIRootNode
         
         Prefab.SetActiveSafe(false);
 
+        for (int i = 0; i < _lots.Count; i++)
+            _lots[i].gameObject.SetActiveSafe(i < lotsCount);
+
         var buyButtonLable = buyButton.GetComponentInChildren<UILabel>();
         if (buyButtonLable != null)
         { 
