@@ -96,6 +96,7 @@ public class UISpecialOffer_Stock : MonoBehaviour,IPopupDialogInfo
         // Same-id guard as in the tile. It is the only path that skips clearing the grid.
         if (_offer != null && _offer.id == offer.Id) return;
         _grid.transform.DestroyChildren();
+        lots.Clear();
 
         _gradient.sprite2D = offerData.gradient;
         _background.sprite2D = offerData.background;
@@ -213,6 +214,11 @@ public class UISpecialOffer_Stock : MonoBehaviour,IPopupDialogInfo
             lot.SetShopPopupLotSize = size;
             lot.Render(content, 0, value);
         }
+    }
+
+    private void OnDestroy()
+    {
+        _tails.Dispose();
     }
 
     private IEnumerator PlayAnimation()
