@@ -136,11 +136,11 @@ public class UISpeedItemUp : MonoBehaviour, GameCore.UI.Common.IUIRootNode, Asse
 			// This runs right after Show, so the label refresh does not wait for the ad to finish.
 			UIUniversalButtonHelper.SetWatchADSLabel(adsBtnLabel, _upgrade, true);
 		});
-		// This binding is not added to _tails, so OnDestroy does not dispose it.
+		// This binding is added to _tails, so OnDestroy disposes it.
 		Profile.Inst.value.AdsAvailable.Bind(delegate(bool val)
 		{
 			btnWatchADS.normalSprite2D = val ? enableBtn : disabledBtn;
-		});
+		}).AddTo(_tails);
 	}
 
 	private void Start()
