@@ -20,7 +20,7 @@ namespace GameCore.Common.Game.Movement
     public static Tuple<Vector3?, Vector3?, Color> PointsOfFirstSegmentOfPredictedPath = Tuple.Create((Vector3?)null, (Vector3?)null, Color.black);
     public static Tuple<Vector3?, Vector3?, Color> PointsOfPredictedPath = Tuple.Create((Vector3?)null, (Vector3?)null, Color.white);
 
-    public static void AddPoint(this Tuple<Vector3?, Vector3?, Color> points, Point point)
+    public static void AddPoint(ref Tuple<Vector3?, Vector3?, Color> points, Point point)
     {
       if (Debug.isDebugBuild) return;
       var reconcilCoeff = Tumbler ? -1 : 1;
@@ -31,7 +31,7 @@ namespace GameCore.Common.Game.Movement
       if (points.Item1 != null && points.Item2 != null) DrawLine(points);
     }
 
-    public static void RemovePoints(this Tuple<Vector3?, Vector3?, Color> points)
+    public static void RemovePoints(ref Tuple<Vector3?, Vector3?, Color> points)
     {
       if (Debug.isDebugBuild) return;
       points = Tuple.Create((Vector3?)null, (Vector3?)null, points.Item3);
