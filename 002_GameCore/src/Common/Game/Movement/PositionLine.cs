@@ -74,10 +74,10 @@ namespace GameCore.Common.Game.Movement
       else
       {
         var direction = (Position - OldPosition).Normalize();
-        var predicted = Position - deltaTime * Speed * direction;
+        var predicted = OldPosition + deltaTime * Speed * direction;
         var current = Position - predicted;
-        // current is deltaTime * Speed along direction, so a non-positive step snaps OldPosition
-        // onto Position.
+        // current runs from predicted to Position, so predicted at or past Position snaps
+        // OldPosition onto Position.
         if(Point.Dot(direction, current) <= 0)        
           OldPosition = Position;
         else        
@@ -96,13 +96,13 @@ namespace GameCore.Common.Game.Movement
       if (IsPoint) return pos.Distance(Position);
       var BA = pos - OldPosition;
       var CA = Position - OldPosition;
-      var cross = Point.Cross(BA, CA);
-      if (cross <= 0) return BA.Length();
+      var dot = Point.Dot(BA, CA);
+      if (dot <= 0) return BA.Length();
 
-      var dAB = Point.Cross(CA, CA);
-      if (cross >= dAB) return pos.Distance(Position);
+      var dAB = Point.Dot(CA, CA);
+      if (dot >= dAB) return pos.Distance(Position);
 
-      return Point.Cross(CA, BA) / CA.Length();
+      return Math.Abs(Point.Cross(CA, BA)) / CA.Length();
     }
     
     IDisposable ICell<PositionLine>.Bind(Action<PositionLine> action, Priority p)
