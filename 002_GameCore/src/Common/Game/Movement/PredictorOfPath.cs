@@ -89,9 +89,9 @@ namespace GameCore.Common.Game.Movement
       float tmpOne = vectorOne.x * vectorTwo.x + vectorOne.y * vectorTwo.y;
       double tmpTwo = Math.Sqrt(Math.Pow(vectorOne.x, 2) + Math.Pow(vectorOne.y, 2));
       double tmpThree = Math.Sqrt(Math.Pow(vectorTwo.x, 2) + Math.Pow(vectorTwo.y, 2));
-      // Math.Acos gives radians in [0, π]. With the default coefficient of 0.5, truncating to
-      // short yields 0 or 1.
-      smoothingAngle = (short)(smoothCoefficient * (float)Math.Acos(tmpOne / (tmpTwo * tmpThree)));
+      // Math.Acos gives radians in [0, π]. They are converted to degrees before truncating to
+      // short.
+      smoothingAngle = (short)(smoothCoefficient * (float)Math.Acos(tmpOne / (tmpTwo * tmpThree)) * 180 / Math.PI);
 
       if (smoothingAngle <= MarginOfAngle) smoothingAngle = null;
     }
