@@ -178,6 +178,8 @@ namespace GameCore.Data.MapObjects
             actor.PropertyPower = cell;
             actor.Power = GetPower(index);
             actors.Insert(index, actor);
+            for (int i = index + 1, l = actors.Count; i < l; i++)
+                actors[i].Power = GetPower(i);
             // The listener is attached only after the actor is in the list, so a re-sort triggered
             // by a change includes it.
             actor.PropertyPowerListener = actor.PropertyPower.ListenUpdates(powerChangedCallback);
@@ -193,6 +195,8 @@ namespace GameCore.Data.MapObjects
                     // removed.
                     actors[i].Return();
                     actors.RemoveAt(i);
+                    for (int j = i; j < actors.Count; j++)
+                        actors[j].Power = GetPower(j);
                     return;
                 }
             }
