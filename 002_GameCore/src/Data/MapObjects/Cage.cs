@@ -255,7 +255,7 @@ namespace GameCore.Data.MapObjects
             this._position = null;
             // Drops the listeners on the locked player before the base releases the states.
             this.lockedTails.Dispose();
-            this.locked.Dispose();
+            if (this.locked != null) this.locked.Dispose();
             this.locked = null;
             base.Dispose();
         }
