@@ -554,7 +554,7 @@ namespace GameSimulation.Core
             var ability = player.PlayerAbilities.GetAbilityById(inputMessage.AbilityId);
             var target = GetTarget(inputMessage.TargetId);
 
-            if (ability == player.PlayerAbilities.CurrentAbility.value &&
+            if (ability != null && ability == player.PlayerAbilities.CurrentAbility.value &&
                 target == player.PlayerAbilities.CurrentAbilityTarget.value)
             {
                 player.PlayerAbilities.CurrentAbility.value.Cancel();
