@@ -475,11 +475,11 @@ namespace GameSimulation.Core.Lobby
                 if (!lobbyPlayer.IsLeave)
                     return;
 
-                // A player sits in at most one level queue, so the plain queue is checked before
-                // the priority one.
+                // Both level queues are checked, since another player of the same level may sit
+                // in the queue that does not hold this one.
                 if (queueOfPlayers.ContainsKey(lobbyPlayer.Player.level))
                     RemoveFromQueueOfPlayers(lobbyPlayer, queueOfPlayers);
-                else if (queueOfPriorityPlayers.ContainsKey(lobbyPlayer.Player.level))
+                if (queueOfPriorityPlayers.ContainsKey(lobbyPlayer.Player.level))
                     RemoveFromQueueOfPlayers(lobbyPlayer, queueOfPriorityPlayers);
 
                 RemovePlayer(lobbyPlayer);
@@ -529,8 +529,13 @@ namespace GameSimulation.Core.Lobby
 
         public void FillRoom(long userId)
         {
-            // Throws if the userId is not registered in the lobby.
-            JoinPlayersToRoom(players[userId].LobbyGroup);
+            lock (sync)
+            {
+                // Throws if the userId is not registered in the lobby.
+                var lobbyGroup = players[userId].LobbyGroup;
+                if (lobbyGroup != null)
+                    JoinPlayersToRoom(lobbyGroup);
+            }
         }
 
         public void FillStats(StatsCache stats)
