@@ -1471,8 +1471,9 @@ namespace GameCore.Net.Rest
 
             if (_onUpgradeError != null)
             {
-                _onUpgradeError.Invoke(code, type);
+                var onUpgradeError = _onUpgradeError;
                 _onUpgradeError = null;
+                onUpgradeError.Invoke(code, type);
             }
         }
 
