@@ -43,7 +43,7 @@ namespace GameCore.UI.CharacterSelection
         ConnectionCollector _connections = new ConnectionCollector();
         ConnectionCollector _charFrameConnections = new ConnectionCollector();
         /// <summary>
-        /// Three connection scopes: _connections lives as long as the object, _charFrameConnections
+        /// Three connection scopes: _connections lives while the object is enabled, _charFrameConnections
         /// is reset on every frame change, and _characterConnections is reset on every character
         /// change, so old bindings never update the new character.
         /// </summary>
@@ -284,7 +284,7 @@ namespace GameCore.UI.CharacterSelection
             }
         }
 
-        private void OnDestroy()
+        private void OnDisable()
         {
             _connections.Dispose();
             _charFrameConnections.Dispose();
