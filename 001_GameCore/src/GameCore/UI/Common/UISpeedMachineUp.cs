@@ -107,7 +107,7 @@ public class UISpeedMachineUp : MonoBehaviour, IUIRootNode, Assets.Scripts.GameC
 		Profile.Inst.value.AdsAvailable.Bind(delegate (bool val)
         {
             btnWatchADS.normalSprite2D = val ? enableBtn : disabledBtn;
-        });
+        }).AddTo(_tails);
 	}
 
 	public void Start()
