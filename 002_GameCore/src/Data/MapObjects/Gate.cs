@@ -247,10 +247,10 @@ namespace GameCore.Data.MapObjects
             this._actors = null;
             this._position = null;
 
-            this.openStartStream.Dispose();
+            if (this.openStartStream != null) this.openStartStream.Dispose();
             this.openStartStream = null;
 
-            this.openProgress.Dispose();
+            if (this.openProgress != null) this.openProgress.Dispose();
             this.openProgress = null;
             
             hitStream.DisposeSafe(ref hitStream);

@@ -264,16 +264,16 @@ namespace GameCore.Data.MapObjects
             this._position = null;
             this._actors = null;
 
-            this.hitStream.Dispose();
+            if (this.hitStream != null) this.hitStream.Dispose();
             this.hitStream = null;
 
-            this.explodeStream.Dispose();
+            if (this.explodeStream != null) this.explodeStream.Dispose();
             this.explodeStream = null;
 
-            this.repairProgress.Dispose();
+            if (this.repairProgress != null) this.repairProgress.Dispose();
             this.repairProgress = null;
 
-            this.destroyProgress.Dispose();
+            if (this.destroyProgress != null) this.destroyProgress.Dispose();
             this.destroyProgress = null;
 
             this.repaired.DisposeSafe(ref repaired);
