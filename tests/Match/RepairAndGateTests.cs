@@ -97,5 +97,28 @@ namespace Game.Tests.Match
             Assert.False(openGate.GetAbilityTargetStatus(gate).CanTrigger.value);
             Assert.Same(nearExit, gate.Exit);
         }
+
+        [Fact]
+        public void ARepairerLeftAlone_RepairsAtFullPower()
+        {
+            var level = new ServerLevel();
+            var first = AddPlayer(level, SurvivorId, 0, 0);
+            var second = AddPlayer(level, SurvivorId, 2, 0);
+            AddPlayer(level, ManiacId, 40, 40);
+            var generator = AddObject<Generator>(level, SpawnType.Generator, 1, 0);
+            AddObject<Generator>(level, SpawnType.Generator, 11, 0);
+            level.InitAll();
+            var repair1 = first.PlayerAbilities.GetAbility<Repair>();
+            repair1.Trigger(generator);
+            second.PlayerAbilities.GetAbility<Repair>().Trigger(generator);
+            Assert.Equal(PlayerActivity.Repair, second.activity.value);
+
+            level.Run(2f);
+            repair1.Cancel();
+            var before = generator.repairProgress.value;
+            level.Run(4f);
+
+            Assert.InRange(generator.repairProgress.value - before, 0.19f, 0.21f);
+        }
     }
 }
