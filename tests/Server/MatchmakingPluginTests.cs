@@ -230,5 +230,20 @@ namespace Game.Tests.Server
 
             Assert.True(WaitFor(() => survivor.Events.Any(e => e.Key == 3), 1));
         }
+
+        [Fact]
+        public void APlayerWhoLeftWhileWaitingLonger_IsNotMatchedIntoAGroup()
+        {
+            var left = Enter(Survivor, 5);
+            Pass(10);
+            var waiting = Enter(2, 5);
+            PhotonServer.RaiseEvent(left.Actor, 1, new PingMonitor().ToByteArray());
+            Assert.True(WaitFor(() => left.Events.Any(e => e.Key == 3), 1));
+
+            var maniac = Enter(Maniac, 5);
+
+            Assert.True(WaitFor(() => maniac.Updates.Any(update => update.Players.Any(player => player.UserId == waiting.UserId)), 3));
+            Assert.DoesNotContain(maniac.Updates, update => update.Players.Any(player => player.UserId == left.UserId));
+        }
     }
 }
