@@ -138,6 +138,22 @@ namespace Game.Tests.Menu
             }
         }
 
+        [Fact]
+        public void TheItemsTabKeepsItsHeaderWhenTheCharactersLevelChanges()
+        {
+            using (var player = CharacterScreen.Boot())
+            {
+                player.Click("UIMainMenu/playSurvivorButton");
+                player.Click("UICharacterSelection/Tabs/Parameters/Button");
+                player.Click("UICharacterSelection/Tabs/Items/Button");
+                Assert.Equal("CharcaterSelection_Tab_Stock", player.Label("UICharacterSelection/Header"));
+
+                Sync(user => user.Characters[1].Level = 3);
+                player.Tick(0.1f);
+                Assert.Equal("CharcaterSelection_Tab_Stock", player.Label("UICharacterSelection/Header"));
+            }
+        }
+
         static StateMain Data()
         {
             var json = string.Join("\n", File.ReadAllLines(GameBackend.DefaultDataFile).SkipWhile(line => line.StartsWith("//")));
