@@ -1,3 +1,4 @@
+using System.Linq;
 using Assets.Scripts.GameCore.UI.PopupManager;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs;
 using Assets.Scripts.GameCore.UI.PopupManager.PopupDialogs.DTO;
@@ -142,6 +143,26 @@ namespace Game.Tests.Menu
                 player.Tick(1.5f);
 
                 Assert.Contains("{ \"operation\": \"Complete\", \"type\": \"CharacterSkillUpgradeType\", \"data\": 1 }", player.Request("/user/upgrade"));
+            }
+        }
+
+        [Fact]
+        public void UpgradesAskedForInARowAreAllSentOneAfterAnother()
+        {
+            using (var player = MenuData.Start())
+            {
+                UpgradesController.Inst.StartUpgrade(UpgradeType.WorkbenchSpeedUpgradeType, 2);
+                UpgradesController.Inst.StartUpgrade(UpgradeType.ItemLevelUpgradeType, 1);
+                UpgradesController.Inst.StartUpgrade(UpgradeType.CharacterLevelUpgradeType, 1);
+                System.Func<int> sent = () =>
+                {
+                    lock (player.Backend.Log)
+                        return player.Backend.Log.Count(line => line.StartsWith("[backend] POST /user/upgrade "));
+                };
+                for (var settled = 0; settled < 10 && sent() < 3; settled++)
+                    MenuData.Settle(player);
+
+                Assert.Equal(3, sent());
             }
         }
 
