@@ -73,6 +73,23 @@ namespace Game.Tests.Menu
         }
 
         [Fact]
+        public void TheManiacWorkshopsTileDoesNotFollowTheSurvivorWorkbenchItShowedBefore()
+        {
+            using (var player = MenuData.Start())
+            {
+                player.Click("UIMainMenu/workshopSurvivorButton");
+                player.Click("UIWorkShop/btnClouseSur");
+                player.Click("UIMainMenu/workshopManiacButton");
+                var icon = global::Player.Program.Find("UIWorkShop/parentWorkbench/Slot_1/icon").GetComponent<UI2DSprite>();
+
+                MenuData.Answer(user => user.SurvivorWorkbenches[2] = new StateWorkbench { SpeedLevel = 1, WeightLevel = 1, ItemId = 3, StartTime = MenuData.Now() });
+                player.Tick(0.1f);
+
+                Assert.NotEqual("ToolBox", icon.sprite2D?.name);
+            }
+        }
+
+        [Fact]
         public void AWorkbenchMakesAnItemEachCreationTimeScaledBySpeed_UpToWhatItsWeightHolds()
         {
             using (new MenuRules())
