@@ -7,6 +7,7 @@ using GameCore.Data;
 using GameCore.Data.MapObjects;
 using GameCore.UI.Map;
 using GameCore.UI.Map.Abilities;
+using GameCore.UI.Map.Minimap;
 using Game.Tests.Player;
 using UnityEngine;
 using Xunit;
@@ -133,6 +134,49 @@ namespace Game.Tests.MatchJobs
 
                 Assert.True(PlayerLoop.RunUntil(() => LevelController.gameResult != null, 300f, 0.1f), "the match has not ended");
                 Assert.Equal(PlayerState.Dead, me.state.value);
+            }
+        }
+
+        /// <summary>
+        /// Two alerts on the minimap: the later event (a gate) shows first and the door second, and a move of the
+        /// door's alert changes only the line that shows it.
+        /// </summary>
+        [Fact]
+        public void Minimap_ShowsEachAlertOnItsOwnLine_AsTheAlertsMove()
+        {
+            using (var player = MatchSteps.Boot())
+            {
+                MatchSteps.StartMatch(player);
+                var me = LevelController.me;
+                var at = me.position.value;
+                var door = new Cell<Point>(new Point(at.x + 10, at.y));
+                me.notifications.Add(new MinimapNotification { minimapEvent = MinimapEvent.Door, distanceMode = MinimapDistanceMode.DistanceInUnits, position = door, tag = "Door", time = 30f });
+                player.Tick(0.2f);
+                me.notifications.Add(new MinimapNotification { minimapEvent = MinimapEvent.Gate, distanceMode = MinimapDistanceMode.DistanceInUnits, position = new Cell<Point>(new Point(at.x - 20, at.y)), tag = "Gate", time = 30f });
+                player.Tick(0.2f);
+                door.value = new Point(at.x + 12, at.y);
+
+                var texts = UIMap.inst.GetComponent<UIMinimap>().texts;
+                Assert.StartsWith("Gate(20 ", texts[0].text);
+                Assert.StartsWith("Door(12 ", texts[1].text);
+            }
+        }
+
+        /// <summary>
+        /// An item its carrier holds from the match's start has no view on the ground: put down and taken again,
+        /// the match goes on.
+        /// </summary>
+        [Fact]
+        public void ItemCarriedFromTheStart_CanBePutDownAndTakenAgain()
+        {
+            using (var player = MatchSteps.Boot())
+            {
+                MatchSteps.StartMatch(player);
+                var drop = LevelController.level.drops.First(d => d.Item != null && d.Item.carrier.value != null);
+                var holder = drop.Item.carrier.value;
+                drop.Item.SetCarrier(null, false);
+                drop.Item.SetCarrier(holder, false);
+                Assert.True(drop.collected.value);
             }
         }
     }
