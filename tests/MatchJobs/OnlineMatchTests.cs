@@ -200,5 +200,32 @@ namespace Game.Tests.MatchJobs
                 Assert.False(PhotonNetwork.connected);
             }
         }
+
+        /// <summary>
+        /// The maniac, its lobby's seats filled, goes offline (the lobby's fallback): the offline match seats the
+        /// player and the bots each under an actor number of its own, and the match screen's exit ends it for the
+        /// player.
+        /// </summary>
+        [Fact]
+        public void TheManiac_SentOfflineFromAFullLobby_PlaysAndLeavesTheOfflineMatch()
+        {
+            using (var player = MatchSteps.Boot())
+            {
+                ActionManager.Instance.isReleaseVersion = false;
+                PlayerPrefs.SetInt("isOffline", 0);
+                LevelController.gameResult = null;
+                player.Click("UIMainMenu/playManiacButton");
+                UILobby.instance.InitScreen();
+                player.Request("/game/reserveSlot");
+                Assert.True(Run(() => MultiplayerCarrier.instance.total == 5, 60), "seats filled: " + MultiplayerCarrier.instance.total);
+
+                MultiplayerCarrier.instance.SwitchToOffline();
+                player.Request("/newbie/startMatch", 120f);
+                Assert.True(Run(() => StateMachine.State == StateMachine.GameState.Game && LevelController.me != null, 30), "the match has not started");
+                Assert.Equal(5, LevelController.level.players.Select(p => p.playerData.actorNr).Distinct().Count());
+                MatchSteps.QuitMatch(player);
+                Assert.Equal((int) EndGameReason.PlayerLeft, LevelController.gameResult.Reason);
+            }
+        }
     }
 }
