@@ -8,8 +8,7 @@ namespace GameCore.Common.Game.Abilities
     /// An ability that strikes its target (a door, a generator, a survivor): on the strike it
     /// checks the hit result (CheckHitResult), keeps it in _hit and applies it (HitResult).
     /// </summary>
-    // Rules: see 001_GameCore/src/GameCore/Common/Game/Abilities/Utils.cs:356 (the older BaseHit): recover before the
-    // wind-up (preRecover), the wind-up of prepare, recover after it, then the hit's result.
+    // Recover before the wind-up (preRecover), the wind-up of prepare, recover after it, then the hit's result.
     public abstract class BaseHit : BaseAbility
     {
         protected Cell<HitResultTypes> _hit = new Cell<HitResultTypes>();

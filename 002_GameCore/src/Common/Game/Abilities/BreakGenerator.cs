@@ -7,8 +7,7 @@ namespace GameCore.Common.Game.Abilities
     /// <summary>
     /// The maniac's hit on a generator, which takes repair progress off it.
     /// </summary>
-    // Rules: see 001_GameCore/src/GameCore/Common/Game/Abilities/Utils.cs:478 (the older version, on the older BaseAbility); port them onto this base.
-    // Ported: usable only while the power is off; a generator partly repaired and not finished is a target; each strike
+    // Usable only while the power is off; a generator partly repaired and not finished is a target; each strike
     // takes a little more than 1/hits of its repair (twice that for a critical strike, by the CriticalGen chance); the
     // strike that empties it makes it explode and ends the ability.
     public class BreakGenerator : BaseHit

@@ -7,8 +7,7 @@ namespace GameCore.Common.Game.Abilities
     /// <summary>
     /// The maniac's hit that destroys a generator (destroyProgress), allowed by the Destruct skill.
     /// </summary>
-    // Rules: see 001_GameCore/src/GameCore/Common/Game/Abilities/Utils.cs:649 (the older version, on the older BaseAbility); port them onto this base.
-    // Ported: usable while the Destruct skill allows it (IAllowProperty<IDestroyGeneratorAction>) and the power is off; a
+    // Usable while the Destruct skill allows it (IAllowProperty<IDestroyGeneratorAction>) and the power is off; a
     // repaired generator is a target; each strike adds a little more than 1/hits to its destroyProgress; the strike that
     // fills it makes it explode and undoes its repair, which ends the ability.
     public class DestroyGenerator : BaseHit

@@ -8,8 +8,7 @@ namespace GameCore.Common.Game.Abilities
     /// <summary>
     /// Frees a survivor locked in a cage: the cage's freeProgress fills with the free property of the players at it.
     /// </summary>
-    // Rules: see 001_GameCore/src/GameCore/Common/Game/Abilities/BaseAbility.cs:594 (the older version, on the older BaseAbility); port them onto this base.
-    // Ported: the target holds a locked teammate, never the carrier itself, nor one who heals itself in the cage; done once
+    // The target holds a locked teammate, never the carrier itself, nor one who heals itself in the cage; done once
     // the cage lets its survivor go (freeProgress 1); the freer turns visible. The progress itself is the cage's
     // (Cage.Free, from the free property and cost).
     public class Free : BaseProgressAbility

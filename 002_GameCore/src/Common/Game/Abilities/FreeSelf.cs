@@ -7,8 +7,7 @@ namespace GameCore.Common.Game.Abilities
     /// <summary>
     /// A caged survivor's attempt to free itself (freeSelfProgress of its cage).
     /// </summary>
-    // Rules: see 001_GameCore/src/GameCore/Common/Game/Abilities/Utils.cs:82 (the older version, on the older BaseAbility); port them onto this base.
-    // Ported: used only while Locked, on the carrier's own cage; done once the cage lets it go. The attempt fills the
+    // Used only while Locked, on the carrier's own cage; done once the cage lets it go. The attempt fills the
     // cage's freeSelfProgress with the carrier's free property over its cost; when full, the attempt succeeds or fails
     // by luck (freeSelfResultStream): a success opens the cage, a failure ends the attempt.
     public class FreeSelf : Free

@@ -10,8 +10,7 @@ namespace GameCore.Common.Game.Abilities
     /// the server a landed strike goes out on the maniac's hitStream (HitAction wounds or stuns the
     /// survivor) and the survivor is told how it went.
     /// </summary>
-    // Rules: see 001_GameCore/src/GameCore/Common/Game/Abilities/Utils.cs:410 (the older Hit): survivors in the
-    // Normal, Adrenaline or Wounded state and not invisible are its targets; the range is checked again at the strike.
+    // Survivors in the Normal, Adrenaline or Wounded state and not invisible are its targets; the range is checked again at the strike.
     public class Hit : BaseHit
     {
         /// <summary>

@@ -8,8 +8,7 @@ namespace GameCore.Common.Game.Abilities
     /// <summary>
     /// Opens a gate: the gate's openProgress fills with the open_gate property of the players at it.
     /// </summary>
-    // Rules: see 001_GameCore/src/GameCore/Common/Game/Abilities/BaseAbility.cs:891 (the older version, on the older BaseAbility); port them onto this base.
-    // Ported: usable only while the power is on (else the "no power" message); a gate not yet opened is a target; done
+    // Usable only while the power is on (else the "no power" message); a gate not yet opened is a target; done
     // once it is opened; the start is announced (openStartStream); the opener turns visible. The progress itself is the
     // gate's (Gate.Open, from the open_gate property and cost).
     public class OpenGate : BaseProgressAbility

@@ -8,8 +8,7 @@ namespace GameCore.Common.Game.Abilities
     /// <summary>
     /// Repairs a generator: its repairProgress fills with the repair property of the players at it.
     /// </summary>
-    // Rules: see 001_GameCore/src/GameCore/Common/Game/Abilities/BaseAbility.cs:755 (the older version, on the older BaseAbility); port them onto this base.
-    // Ported: usable only while the power is off; a generator not yet repaired is a target; done once it is repaired; the
+    // Usable only while the power is off; a generator not yet repaired is a target; done once it is repaired; the
     // repairer turns visible. The progress itself is the generator's (Generator.Repair, from the repair property and cost).
     public class Repair : BaseProgressAbility
     {

@@ -8,8 +8,7 @@ namespace GameCore.Common.Game.Abilities
     /// <summary>
     /// The maniac carries a stunned survivor off to a cage: the survivor's teleportProgress fills, then the survivor is locked.
     /// </summary>
-    // Rules: see 001_GameCore/src/GameCore/Common/Game/Abilities/Teleport.cs:16 (the older version, on the older BaseAbility); port them onto this base.
-    // Ported: a stunned survivor is the target; the lift is announced ("Evil Lift"); the progress grows by the update's
+    // A stunned survivor is the target; the lift is announced ("Evil Lift"); the progress grows by the update's
     // time over duration; done once the survivor is locked (the level locks a survivor whose teleportProgress is full).
     public class Teleport : BaseProgressAbility
     {
