@@ -14,7 +14,7 @@ using Xunit;
 namespace Game.Tests.Menu
 {
     /// <summary>
-    /// Timed upgrades (job 4): starting a workbench upgrade, an item research, a character's level and skill, and
+    /// Timed upgrades: starting a workbench upgrade, an item research, a character's level and skill, and
     /// speeding them up with gold or an ad, the research of another one meanwhile; then the rules they rest on.
     /// </summary>
     public class UpgradesTests

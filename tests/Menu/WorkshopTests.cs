@@ -10,7 +10,7 @@ using Xunit;
 namespace Game.Tests.Menu
 {
     /// <summary>
-    /// The workshop (job 5): putting a recipe on a workbench, unlocking an item or a workbench,
+    /// The workshop: putting a recipe on a workbench, unlocking an item or a workbench,
     /// collecting what a workbench made, moving it to another workbench, making an item for an ad; then the
     /// rules of a workbench's production.
     /// </summary>

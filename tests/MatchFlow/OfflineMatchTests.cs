@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 using ServerGame = GameCore.Net.Rest.Server.Game;
 
-namespace Game.Tests.MatchJobs
+namespace Game.Tests.MatchFlow
 {
     /// <summary>
     /// The offline match of the backend's newbie, from the player's start: OfflineMultiplayer joins the bots and runs

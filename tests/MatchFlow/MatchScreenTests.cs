@@ -12,7 +12,7 @@ using Game.Tests.Player;
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests.MatchJobs
+namespace Game.Tests.MatchFlow
 {
     /// <summary>
     /// The match screen's input, from the player's start: the floating ability buttons over the map's objects and

@@ -17,10 +17,10 @@ using Game.Tests.Player;
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests.MatchJobs
+namespace Game.Tests.MatchFlow
 {
     /// <summary>
-    /// The player's steps into and out of an offline match, as the match job tests give them.
+    /// The player's steps into and out of an offline match, as the match tests use them.
     /// </summary>
     internal static class MatchSteps
     {

@@ -15,7 +15,7 @@ using UnityEngine;
 using Xunit;
 using Lobby = GameSimulation.Core.Lobby.Lobby;
 
-namespace Game.Tests.MatchJobs
+namespace Game.Tests.MatchFlow
 {
     /// <summary>
     /// The online match as the player plays it: the lobby screen connects the client (MultiplayerCarrier,

@@ -12,7 +12,7 @@ using GameSimulation.Core;
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests.MatchJobs
+namespace Game.Tests.MatchFlow
 {
     /// <summary>
     /// The rewards after a match: the end message's experience, gold and silver and the title of how the match

@@ -10,7 +10,7 @@ using Game.Tests.Player;
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests.MatchJobs
+namespace Game.Tests.MatchFlow
 {
     /// <summary>
     /// The lobby: from character selection's start the client reserves a slot, connects (offline for the backend's
