@@ -102,10 +102,10 @@ public class UIHelpReference : MonoBehaviour, GameCore.UI.Common.IUIPopUpWindow,
 
         headerLevel.text = lvlOrRang + string.Empty;
 
-        StartCoroutine(WaitSсroll());
+        StartCoroutine(WaitScroll());
     }
 
-    private IEnumerator WaitSсroll()
+    private IEnumerator WaitScroll()
     {
         // Waits two frames so the label and scroll view have laid out the new text before the
         // scroll is reset.

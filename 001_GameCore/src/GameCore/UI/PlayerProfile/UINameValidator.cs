@@ -22,7 +22,7 @@ namespace GameCore.UI.PlayerProfile
         /// Whole-name rule: 2 to 15 letters or digits, inner spaces allowed, no space at either
         /// end.
         /// </summary>
-        public Regex allowableСhar = new Regex(@"^[a-zA-Z0-9][a-zA-Z0-9 ]{0,13}[a-zA-Z0-9]$");
+        public Regex allowableChar = new Regex(@"^[a-zA-Z0-9][a-zA-Z0-9 ]{0,13}[a-zA-Z0-9]$");
         public Regex FirstAndLastChar = new Regex(@"^(\S[a-zA-Z0-9]*)[a-zA-Z0-9 ]{0,13}([a-zA-Z0-9]*)$");
         public Regex FirstChar = new Regex(@"[a-zA-Z0-9]");
         public Regex OtherChar = new Regex(@"[a-zA-Z0-9 ]");
@@ -160,7 +160,7 @@ namespace GameCore.UI.PlayerProfile
                 return;
             }
 
-            if (!allowableСhar.IsMatch(username))
+            if (!allowableChar.IsMatch(username))
             {
                 localizationText = UII2Localize.Inst.GetLocalization("Setting_Error_CharError");
                 SendMessageErorrValidation(localizationText);

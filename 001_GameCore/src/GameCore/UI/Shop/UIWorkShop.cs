@@ -230,7 +230,7 @@ namespace GameCore.UI.Shop
 
             GameCore.Common.StateMachine.State = GameState.Workhouse;
 
-            StartCoroutine(WaitSсroll());
+            StartCoroutine(WaitScroll());
 
             _survHeader.SetActive(!isFavoriteUi);
             _manHeader.SetActive(isFavoriteUi == isManiac);
@@ -343,7 +343,7 @@ namespace GameCore.UI.Shop
             return itemsByRole;
         }
 
-        private IEnumerator WaitSсroll()
+        private IEnumerator WaitScroll()
         {
             _scrollView.ResetPosition();
             _scrollView.verticalScrollBar.Start();

@@ -11,7 +11,7 @@ namespace Assets.Scripts.GameCore.Validation
         /// Whole-name rule applied last: 2 to 15 letters, digits or spaces, starting and ending
         /// with a letter or digit.
         /// </summary>
-        Regex allowableСhar = new Regex("^[a-zA-Z0-9][a-zA-Z0-9 ]{0,13}[a-zA-Z0-9]$");
+        Regex allowableChar = new Regex("^[a-zA-Z0-9][a-zA-Z0-9 ]{0,13}[a-zA-Z0-9]$");
 
         Regex firstAndLastChar = new Regex(@"^(\S[a-zA-Z0-9]*)[a-zA-Z0-9 ]{0,13}([a-zA-Z0-9]*)$");
 
@@ -31,7 +31,7 @@ namespace Assets.Scripts.GameCore.Validation
             else if (playerName.LastOrDefault() == ' ') { ErrorMessage = UII2Localize.Inst.GetLocalization("Setting_Error_noSpaceOnLastCharName"); }
             else if (!firstAndLastChar.IsMatch(playerName)) { ErrorMessage = UII2Localize.Inst.GetLocalization("Setting_Error_noSpaceOnFirstCharName"); }
             else if (!CheckSpaceToPlayerName(playerName)) { ErrorMessage = UII2Localize.Inst.GetLocalization("Setting_Error_OneSpace"); }
-            else if (!allowableСhar.IsMatch(playerName)) { ErrorMessage = UII2Localize.Inst.GetLocalization("Setting_Error_CharError"); }
+            else if (!allowableChar.IsMatch(playerName)) { ErrorMessage = UII2Localize.Inst.GetLocalization("Setting_Error_CharError"); }
             return ErrorMessage == null;
         }
 
