@@ -76,7 +76,7 @@ public class UIDailyOffer : UIOffer {
         // Only the current day's IsUsed subscription is kept; it is swapped whenever CurrentOffer
         // changes.
         IDisposable observer = null;
-        OrganismWorkReactives.AddTo(dailyBonuses.CurrentOffer.Bind(val =>
+        dailyBonuses.CurrentOffer.Bind(val =>
         {
             if (observer != null)
             {
@@ -90,8 +90,8 @@ public class UIDailyOffer : UIOffer {
             {
                 SetContent(val, !isUsed);
             });
-            OrganismWorkReactives.AddTo(observer, _currentOffer);
-        }), _allOfferConnection);
+            observer.AddTo(_currentOffer);
+        }).AddTo(_allOfferConnection);
 
         ReactiveUI.SetActiveSafe(_dailyItemPrefab, true);
         _connections.Dispose();
@@ -101,7 +101,7 @@ public class UIDailyOffer : UIOffer {
         var freeForAds = Profile.Inst.value.CanGetDailyBonusForAds.value;
         var activePremium = Profile.Inst.value.PremiumActive.value;
 
-        OrganismWorkReactives.AddTo(CellReactiveApi.Merge(specialOffer.IsUsed, specialOffer.TimeLeft, (isUsed, timeLeft) =>
+        CellReactiveApi.Merge(specialOffer.IsUsed, specialOffer.TimeLeft, (isUsed, timeLeft) =>
         {
             // Claiming is possible only when the bonus is unused and its cooldown has reached
             // zero.
@@ -134,7 +134,7 @@ public class UIDailyOffer : UIOffer {
             foreach (var lot in Lots) {
                 lot.IsDailyOffer = val == 0;
             }
-        }), _connections);
+        }).AddTo(_connections);
 
         var lots = dailyBonuses.GetOffers();
 
@@ -148,9 +148,9 @@ public class UIDailyOffer : UIOffer {
                 _lastUsedOffer = dailyBonusOffer;
             }
 
-            OrganismWorkReactives.AddTo(dailyBonusOffer.IsUsed.Bind(isUsed => {
+            dailyBonusOffer.IsUsed.Bind(isUsed => {
                 lot.LotState = isUsed ? State.Used : State.NotUsed;
-            }), _allOfferConnection);
+            }).AddTo(_allOfferConnection);
         }
 
         ReactiveUI.SetActiveSafe(_dailyItemPrefab, false);

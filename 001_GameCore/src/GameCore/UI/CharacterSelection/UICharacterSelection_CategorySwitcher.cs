@@ -109,7 +109,7 @@ namespace GameCore.UI.CharacterSelection
       // Colour for the labels of inactive tab buttons.
       ColorUtility.TryParseHtmlString("#889ab0", out this.color);
       // This binding stays in _connections until OnDestroy.
-      TelveVoReactives.AddTo<System.IDisposable>(UICharacterSelection.characterSelected.Bind<UICharacterSelection_CharacterFrame>(new System.Action<UICharacterSelection_CharacterFrame>(this.OnCharacterFrameChanged), Priority.High), (IConnectionCollector) this._connections);
+      UICharacterSelection.characterSelected.Bind<UICharacterSelection_CharacterFrame>(new System.Action<UICharacterSelection_CharacterFrame>(this.OnCharacterFrameChanged), Priority.High).AddTo(this._connections);
     }
 
     /// <summary>
@@ -247,12 +247,12 @@ namespace GameCore.UI.CharacterSelection
       CharacterDescription.DescriptionChar charInfoToId = ResourceCollection.CharacterDescription.Instance.GetCharInfoToId(character.Id);
       string name = UII2Localize.Inst.GetLocalization(charInfoToId.tagShortName);
       string level = UII2Localize.Inst.GetLocalization("UIBlockResearch_upgradeLevel");
-      TelveVoReactives.AddTo<System.IDisposable>(character.Level.Bind(
+      character.Level.Bind(
         (System.Action<int>)((val =>
         {
           string str = string.Format(level, (object)val);
           this.headerLabel.text = name + ", " + str;
-        })), Priority.High), (IConnectionCollector) this._selectedCharFrameConnections);
+        })), Priority.High).AddTo(this._selectedCharFrameConnections);
     }
 
     /// <summary>

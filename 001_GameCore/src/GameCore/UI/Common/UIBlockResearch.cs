@@ -106,11 +106,11 @@ namespace GameCore.UI.Common
       this.stateLabel.text = str;
       this.stateLabel.transform.localPosition = (Vector3) new Vector2(0.0f, -134.5f);
       // The binding lives in the popup's tails collector, not in this object.
-      TelveVoReactives.AddTo<IDisposable>(this.upgrade.SkipPrice.Bind((System.Action<int>) (val =>
+      this.upgrade.SkipPrice.Bind((System.Action<int>) (val =>
       {
         string localization = UII2Localize.Inst.GetLocalization(this.tag);
         this.btnForceResearch.GetComponent<UIUniversalButton>().SetContent(localization, val.ToString() + string.Empty, (Sprite) null);
-      }), Priority.High), (IConnectionCollector) this.uIOtherProgressResearch.tails);
+      }), Priority.High).AddTo(this.uIOtherProgressResearch.tails);
       this.descriptionLabel.text = this.GetDescriptionCharacterGroup(this.upgrade);
     }
 
@@ -159,7 +159,7 @@ namespace GameCore.UI.Common
       this.stateLabel.text = str;
       this.stateLabel.transform.localPosition = (Vector3) new Vector2(0.0f, -155f);
       UIUniversalButton labels = this.btnForceResearch.GetComponent<UIUniversalButton>();
-      TelveVoReactives.AddTo<IDisposable>(this.upgrade.SkipPrice.Bind((System.Action<int>) (val =>
+      this.upgrade.SkipPrice.Bind((System.Action<int>) (val =>
       {
         string localization = UII2Localize.Inst.GetLocalization(this.tag);
         Debug.Log((object) (localization + "     " + this.gameObject.name));
@@ -167,7 +167,7 @@ namespace GameCore.UI.Common
         if (!((UnityEngine.Object) labels != (UnityEngine.Object) null))
           return;
         labels.SetContent(localization, val.ToString() + string.Empty, (Sprite) null);
-      }), Priority.High), (IConnectionCollector) this.uIOtherProgressResearch.tails);
+      }), Priority.High).AddTo(this.uIOtherProgressResearch.tails);
       this.UpdateIconWorknechGroup(this.upgrade);
     }
 

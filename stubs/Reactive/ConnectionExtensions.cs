@@ -1,9 +1,7 @@
 using System;
 
-// Stand-in for the ZergRush reactive library (not available): the connection helpers. The game names the
-// class of AddTo twice, TelveVoReactives and OrganismWorkReactives (both in code written out by a decompiler);
-// the second only forwards.
-public static class TelveVoReactives
+// Stand-in for the ZergRush reactive library (not available): the connection helpers AddTo and DisposeSafe.
+public static class ConnectionExtensions
 {
     // Puts the connection into the collector, which disposes it with the others.
     public static T AddTo<T>(this T connection, IConnectionCollector collector) where T : IDisposable
@@ -17,13 +15,5 @@ public static class TelveVoReactives
     {
         if (disposable != null) disposable.Dispose();
         field = null;
-    }
-}
-
-public static class OrganismWorkReactives
-{
-    public static T AddTo<T>(T connection, IConnectionCollector collector) where T : IDisposable
-    {
-        return TelveVoReactives.AddTo(connection, collector);
     }
 }
