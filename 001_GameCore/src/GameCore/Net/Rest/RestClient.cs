@@ -432,46 +432,44 @@ namespace GameCore.Net.Rest
             // common sync, status codes routed to OnCommonResponseCode, and a nonzero Error field
             // treated as an inner error. Without a specific handler, inner errors go to
             // OnMainError.
-            return ((IApiCallTimeoutBinder)((IApiCallGenericResponseHandlerBinder)
-                ApiCall.Create(this, this.apiUrl + url)
+            return ApiCall.Create(this, this.apiUrl + url)
                     .SequencedCall()
-                    .ParseBinary(new Func<byte[], object>(this.ParseStateMain))
-                    .OnResponse<StateMain>(200, OnResponse ?? OnCommonResponse))
-                .OnGenericResponse((Action<int>) (code => OnCommonResponseCode(type, code)))
-                .OnError((Action<string>) (msg => Debug.LogError((object) (type + " error: " + msg)))))
+                    .ParseBinary(this.ParseStateMain)
+                    .OnResponse<StateMain>(200, OnResponse ?? OnCommonResponse)
+                .OnGenericResponse(code => OnCommonResponseCode(type, code))
+                .OnError(msg => Debug.LogError(type + " error: " + msg))
                 .SetTimeout(_timeout)
-                .SetInnerErrorGetter<StateMain>(0, (Func<StateMain, int>) (msg => msg.Error),
-                    (Func<StateMain, string>) (msg => msg.Descript)).OnGenericInnerError(OnInnerError ?? ((code, msg) =>
+                .SetInnerErrorGetter<StateMain>(0, msg => msg.Error,
+                    msg => msg.Descript).OnGenericInnerError(OnInnerError ?? ((code, msg) =>
                 {
                     Debug.Log(type + " innerErrror: " + code + ", " + msg);
                     OnMainError(code, msg);
-                })) as IApiCallWithProto;
+                }));
         }
         private IApiCallWithProto CreateGenericCall(string url, string type, Action<bool> OnResponse)
         {
-            return ((IApiCallTimeoutBinder)((IApiCallGenericResponseHandlerBinder)
-                ApiCall.Create(this, this.apiUrl + url)
+            return ApiCall.Create(this, this.apiUrl + url)
                     .SequencedCall()
-                    .ParseBinary(new Func<byte[], object>(this.ParseStateMain))
-                    .OnResponse<StateMain>(200, (Action<StateMain>) (main =>
+                    .ParseBinary(this.ParseStateMain)
+                    .OnResponse<StateMain>(200, main =>
                     {
                         OnResponse.Invoke(true);
                         OnCommonResponse(main);
-                    })))
-                .OnGenericResponse((Action<int>) (code => OnCommonResponseCode(type, code)))
-                .OnError((Action<string>) (msg =>
+                    })
+                .OnGenericResponse(code => OnCommonResponseCode(type, code))
+                .OnError(msg =>
                 {
-                    Debug.LogError((object) (type + " error: " + msg));
+                    Debug.LogError(type + " error: " + msg);
                     OnResponse.Invoke(false);
-                })))
+                })
                 .SetTimeout(_timeout)
-                .SetInnerErrorGetter<StateMain>(0, (Func<StateMain, int>) (msg => msg.Error),
-                    (Func<StateMain, string>) (msg => msg.Descript)).OnGenericInnerError((code, msg) =>
+                .SetInnerErrorGetter<StateMain>(0, msg => msg.Error,
+                    msg => msg.Descript).OnGenericInnerError((code, msg) =>
                 {
                     Debug.Log(type + " innerErrror: " + code + ", " + msg);
                     OnResponse.Invoke(false);
                     OnMainError(code, msg);
-                }) as IApiCallWithProto;
+                });
         }
         /// <summary>
         /// Calls made with this helper do no common profile sync; OnResponse gets the raw state and
@@ -479,41 +477,39 @@ namespace GameCore.Net.Rest
         /// </summary>
         private IApiCallWithProto CreateGenericNewbieCall(string url, string type, Action<StateMain> OnResponse, Action onFailed)
         {
-            return ((IApiCallTimeoutBinder)((IApiCallGenericResponseHandlerBinder)
-                ApiCall.Create(this, this.apiUrl + url)
+            return ApiCall.Create(this, this.apiUrl + url)
                     .SequencedCall()
-                    .ParseBinary(new Func<byte[], object>(this.ParseStateMain))
-                    .OnResponse<StateMain>(200, OnResponse))
-                .OnGenericResponse((Action<int>) (code => OnCommonResponseCode(type, code)))
-                .OnError((Action<string>) (msg =>
+                    .ParseBinary(this.ParseStateMain)
+                    .OnResponse<StateMain>(200, OnResponse)
+                .OnGenericResponse(code => OnCommonResponseCode(type, code))
+                .OnError(msg =>
                 {
-                    Debug.LogError((object) (type + " error: " + msg));
+                    Debug.LogError(type + " error: " + msg);
                     onFailed.Invoke();
-                })))
+                })
                 .SetTimeout(_timeout)
-                .SetInnerErrorGetter<StateMain>(0, (Func<StateMain, int>) (msg => msg.Error),
-                    (Func<StateMain, string>) (msg => msg.Descript)).OnGenericInnerError((code, msg) =>
+                .SetInnerErrorGetter<StateMain>(0, msg => msg.Error,
+                    msg => msg.Descript).OnGenericInnerError((code, msg) =>
                 {
                     Debug.Log(type + " innerErrror: " + code + ", " + msg);
                     onFailed.Invoke();
                     OnMainError(code, msg);
-                }) as IApiCallWithProto;
+                });
         }
         private IApiCallWithProto CreateGenericCallDontParse(string url, string type)
         {
-            return ((IApiCallTimeoutBinder)((IApiCallGenericResponseHandlerBinder)
-                ApiCall.Create(this, this.apiUrl + url)
+            return ApiCall.Create(this, this.apiUrl + url)
                     .SequencedCall()
-                    .DontParse())
-                .OnGenericResponse((Action<int>) (code => OnCommonResponseCode(type, code)))
-                .OnError((Action<string>) (msg => Debug.LogError((object) (type + " error: " + msg)))))
+                    .DontParse()
+                .OnGenericResponse(code => OnCommonResponseCode(type, code))
+                .OnError(msg => Debug.LogError(type + " error: " + msg))
                 .SetTimeout(_timeout)
-                .SetInnerErrorGetter<StateMain>(0, (Func<StateMain, int>) (msg => msg.Error),
-                    (Func<StateMain, string>) (msg => msg.Descript)).OnGenericInnerError((code, msg) =>
+                .SetInnerErrorGetter<StateMain>(0, msg => msg.Error,
+                    msg => msg.Descript).OnGenericInnerError((code, msg) =>
                 {
                     Debug.Log(type + " innerErrror: " + code + ", " + msg);
                     OnMainError(code, msg);
-                }) as IApiCallWithProto;
+                });
         }
     
         protected override IApiCallProcessFactory _factory

@@ -76,7 +76,7 @@ namespace GameCore.UI.CharacterSelection
     {
       // Items opens only for an unlocked character. Otherwise a tooltip and the blocked sound
       // play, and the tab stays as it is.
-      EventDelegate.Add(this.btnItems.onClick, (EventDelegate.Callback) (() =>
+      EventDelegate.Add(this.btnItems.onClick, () =>
        {
          GameCore.Data.ICharacter soloCharacter = GameCore.Data.Profile.Inst.value.Characters.SelectedCharacter.value;
          if (soloCharacter.Unlocked.value)
@@ -87,29 +87,29 @@ namespace GameCore.UI.CharacterSelection
          else
          {
            string localization = UII2Localize.Inst.GetLocalization("CharacterSelection_Tooltip_ItemsLock");
-           TooltipManager.instance.SetSpeachText((global::UnityEngine.Object) this.btnItems.gameObject, localization, 0.0f, TooltipManager.BubbleDir.Up_HorizontalAuto, new Vector3(0.0f, 30f), false);
+           TooltipManager.instance.SetSpeachText(this.btnItems.gameObject, localization, 0.0f, TooltipManager.BubbleDir.Up_HorizontalAuto, new Vector3(0.0f, 30f), false);
            GameCore.Common.AudioSystem.AudioManager.Play("menu_blocked", 0.0f, true);
          }
-       }));
-      EventDelegate.Add(this.btnParameters.onClick, (EventDelegate.Callback) (() =>
+       });
+      EventDelegate.Add(this.btnParameters.onClick, () =>
        {
          GameCore.Common.AudioSystem.AudioManager.Play("menu_click", 0.0f, true);
          this.state = UICharacterSelection_CategorySwitcher.States.Parameters;
-       }));
-      EventDelegate.Add(this.btnSkills.onClick, (EventDelegate.Callback) (() =>
+       });
+      EventDelegate.Add(this.btnSkills.onClick, () =>
        {
          GameCore.Common.AudioSystem.AudioManager.Play("menu_click", 0.0f, true);
          this.state = UICharacterSelection_CategorySwitcher.States.Skills;
-       }));
-      EventDelegate.Add(this.btnInfo.onClick, (EventDelegate.Callback) (() =>
+       });
+      EventDelegate.Add(this.btnInfo.onClick, () =>
        {
          GameCore.Common.AudioSystem.AudioManager.Play("menu_click", 0.0f, true);
          this.state = UICharacterSelection_CategorySwitcher.States.Info;
-       }));
+       });
       // Colour for the labels of inactive tab buttons.
       ColorUtility.TryParseHtmlString("#889ab0", out this.color);
       // This binding stays in _connections until OnDestroy.
-      UICharacterSelection.characterSelected.Bind<UICharacterSelection_CharacterFrame>(new System.Action<UICharacterSelection_CharacterFrame>(this.OnCharacterFrameChanged), Priority.High).AddTo(this._connections);
+      UICharacterSelection.characterSelected.Bind<UICharacterSelection_CharacterFrame>(this.OnCharacterFrameChanged, Priority.High).AddTo(this._connections);
     }
 
     /// <summary>
@@ -248,11 +248,11 @@ namespace GameCore.UI.CharacterSelection
       string name = UII2Localize.Inst.GetLocalization(charInfoToId.tagShortName);
       string level = UII2Localize.Inst.GetLocalization("UIBlockResearch_upgradeLevel");
       character.Level.Bind(
-        (System.Action<int>)((val =>
+        val =>
         {
-          string str = string.Format(level, (object)val);
+          string str = string.Format(level, val);
           this.headerLabel.text = name + ", " + str;
-        })), Priority.High).AddTo(this._selectedCharFrameConnections);
+        }, Priority.High).AddTo(this._selectedCharFrameConnections);
     }
 
     /// <summary>

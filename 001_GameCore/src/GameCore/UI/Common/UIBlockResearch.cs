@@ -47,14 +47,14 @@ namespace GameCore.UI.Common
     {
       // The upgrade call runs only in the purchase success callback. _isCurrent chooses SpeedUp
       // over ForceComplete, and the popup closes afterwards.
-      EventDelegate.Add(this.btnForceResearch.onClick, (EventDelegate.Callback) (() => PurchaseController.Inst.PurchaseSpeedUpUpgrade(this.upgrade, (System.Action) (() =>
+      EventDelegate.Add(this.btnForceResearch.onClick, () => PurchaseController.Inst.PurchaseSpeedUpUpgrade(this.upgrade, () =>
       {
         if (this._isCurrent)
           UpgradesController.Inst.SpeedUp((global::GameCore.Net.Rest.UpgradeType) this.upgrade.Type.value, this.upgrade.Data.value);
         else
           UpgradesController.Inst.ForceComplete((global::GameCore.Net.Rest.UpgradeType) this.upgrade.Type.value, this.upgrade.Data.value);
         this.uIOtherProgressResearch.ClousePopup();
-      }))));
+      }));
     }
 
     /// <summary>
@@ -102,15 +102,15 @@ namespace GameCore.UI.Common
       }
       // For character upgrades, Data holds the character id.
       GameCore.Data.ICharacter characterById = Profile.Inst.value.Characters.Get(this.upgrade.Data.value);
-      MainResourcesCollection.GetCharacterImageHd(characterById.Id, (UI2DSprite) this.photo);
+      MainResourcesCollection.GetCharacterImageHd(characterById.Id, this.photo);
       this.stateLabel.text = str;
-      this.stateLabel.transform.localPosition = (Vector3) new Vector2(0.0f, -134.5f);
+      this.stateLabel.transform.localPosition = new Vector2(0.0f, -134.5f);
       // The binding lives in the popup's tails collector, not in this object.
-      this.upgrade.SkipPrice.Bind((System.Action<int>) (val =>
+      this.upgrade.SkipPrice.Bind(val =>
       {
         string localization = UII2Localize.Inst.GetLocalization(this.tag);
-        this.btnForceResearch.GetComponent<UIUniversalButton>().SetContent(localization, val.ToString() + string.Empty, (Sprite) null);
-      }), Priority.High).AddTo(this.uIOtherProgressResearch.tails);
+        this.btnForceResearch.GetComponent<UIUniversalButton>().SetContent(localization, val.ToString() + string.Empty, null);
+      }, Priority.High).AddTo(this.uIOtherProgressResearch.tails);
       this.descriptionLabel.text = this.GetDescriptionCharacterGroup(this.upgrade);
     }
 
@@ -127,7 +127,7 @@ namespace GameCore.UI.Common
       if (upgrade.Type.value == 1)
       {
         string localization = UII2Localize.Inst.GetLocalization("UIBlockResearch_upgradeLevel");
-        str2 = str1 + ": " + string.Format("[b7b7b7]" + localization, (object) (characterById.Level.value + 1 + string.Empty));
+        str2 = str1 + ": " + string.Format("[b7b7b7]" + localization, characterById.Level.value + 1 + string.Empty);
       }
       else
       {
@@ -157,17 +157,17 @@ namespace GameCore.UI.Common
         this.tag = "OtherProgressResearch_improve";
       }
       this.stateLabel.text = str;
-      this.stateLabel.transform.localPosition = (Vector3) new Vector2(0.0f, -155f);
+      this.stateLabel.transform.localPosition = new Vector2(0.0f, -155f);
       UIUniversalButton labels = this.btnForceResearch.GetComponent<UIUniversalButton>();
-      this.upgrade.SkipPrice.Bind((System.Action<int>) (val =>
+      this.upgrade.SkipPrice.Bind(val =>
       {
         string localization = UII2Localize.Inst.GetLocalization(this.tag);
-        Debug.Log((object) (localization + "     " + this.gameObject.name));
+        Debug.Log(localization + "     " + this.gameObject.name);
         // The label is set only when a UIUniversalButton is present.
-        if (!((UnityEngine.Object) labels != (UnityEngine.Object) null))
+        if (labels == null)
           return;
-        labels.SetContent(localization, val.ToString() + string.Empty, (Sprite) null);
-      }), Priority.High).AddTo(this.uIOtherProgressResearch.tails);
+        labels.SetContent(localization, val.ToString() + string.Empty, null);
+      }, Priority.High).AddTo(this.uIOtherProgressResearch.tails);
       this.UpdateIconWorknechGroup(this.upgrade);
     }
 

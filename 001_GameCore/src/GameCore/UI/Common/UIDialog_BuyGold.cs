@@ -34,7 +34,7 @@ namespace GameCore.UI.Common
     {
       // Picks the first pack in GoldShop order whose gold count is at least the needed amount.
       // goldCount must parse as an int.
-      PurchaseDataCollector.ProductDataShop currentProductDataShop = (PurchaseDataCollector.ProductDataShop) null;
+      PurchaseDataCollector.ProductDataShop currentProductDataShop = null;
       using (List<PurchaseDataCollector.ProductDataShop>.Enumerator enumerator = PurchaseDataCollector.GoldShop.GetEnumerator())
       {
         while (enumerator.MoveNext())
@@ -48,7 +48,7 @@ namespace GameCore.UI.Common
         }
       }
       this.title.text = strTitle;
-      this.text.text = string.Format(strText, (object) currentProductDataShop.goldCount);
+      this.text.text = string.Format(strText, currentProductDataShop.goldCount);
       if (!string.IsNullOrEmpty(btnMainText))
       {
         this.btnMain.gameObject.SetActiveSafe(true);
@@ -59,9 +59,9 @@ namespace GameCore.UI.Common
         // A price is shown only when a currency code is known and the price is non-zero. Otherwise
         // the placeholder gets an empty string.
         string currencyVal = !string.IsNullOrEmpty(PurchaseDataCollector.ProductData.currency_code) && (data != null && (double) data.price != 0.0) ? data.GetPrice(1f) : string.Empty;
-        btnMainText = string.Format(btnMainText, (object) currencyVal);
-        labels.SetContent(btnMainText, (string) null, (Sprite) null);
-        EventDelegate.Add(this.btnMain.onClick, (EventDelegate.Callback) (() =>
+        btnMainText = string.Format(btnMainText, currencyVal);
+        labels.SetContent(btnMainText, null, null);
+        EventDelegate.Add(this.btnMain.onClick, () =>
          {
            if (currentProductDataShop == null)
              return;
@@ -72,14 +72,14 @@ namespace GameCore.UI.Common
            if (actionSecond != null)
              actionSecond();
            this.PopupDialog.Destroy();
-         }));
+         });
         this.btnSecond.gameObject.SetActiveSafe(true);
         this.btnSecond.onClick.Clear();
-        EventDelegate.Add(this.btnSecond.onClick, (EventDelegate.Callback) (() =>
+        EventDelegate.Add(this.btnSecond.onClick, () =>
          {
            AudioManager.Play("menu_click", 0.0f, true);
            this.PopupDialog.Destroy();
-         }));
+         });
       }
       else
       {

@@ -34,14 +34,14 @@ namespace GameCore.UI.Common.Gizmos
     /// </summary>
     private void Start()
     {
-      if ((Object) this.target != (Object) null)
+      if (this.target != null)
       {
         this.mGameCamera = NGUITools.FindCameraForLayer(this.target.gameObject.layer);
         this.mUICamera = NGUITools.FindCameraForLayer(this.gameObject.layer);
       }
       else
       {
-        Debug.LogError((object) "Expected to have 'target' set to a valid transform", (Object) this);
+        Debug.LogError("Expected to have 'target' set to a valid transform", this);
         this.enabled = false;
       }
     }
@@ -59,7 +59,7 @@ namespace GameCore.UI.Common.Gizmos
 
     private void LateUpdate()
     {
-      if (!((Object) this.target != (Object) null))
+      if (this.target == null)
         return;
       // While isFreezed is set, the element stays over the last recorded world point even if the
       // target moves.
@@ -75,7 +75,7 @@ namespace GameCore.UI.Common.Gizmos
     /// </summary>
     public static Vector3 GetActualPosition(Camera targCamera, Camera uiCamera, Vector3 targPos, Transform element)
     {
-      if ((Object) targCamera == (Object) null || (Object) element == (Object) null)
+      if (targCamera == null || element == null)
         return Vector3.zero;
       Vector3 viewportPoint = targCamera.WorldToViewportPoint(targPos);
       element.position = uiCamera.ViewportToWorldPoint(viewportPoint);
@@ -88,7 +88,7 @@ namespace GameCore.UI.Common.Gizmos
 
     public static Vector3 GetActualPosition(Camera targCamera, Camera uiCamera, Transform targ, Transform element)
     {
-      if ((Object) targCamera == (Object) null || (Object) targ == (Object) null || (Object) element == (Object) null)
+      if (targCamera == null || targ == null || element == null)
         return Vector3.zero;
       Vector3 viewportPoint = targCamera.WorldToViewportPoint(targ.position);
       element.position = uiCamera.ViewportToWorldPoint(viewportPoint);
@@ -104,7 +104,7 @@ namespace GameCore.UI.Common.Gizmos
     /// </summary>
     public static Vector3 GetActualPosition(Transform targ, Transform element)
     {
-      if ((Object) targ == (Object) null || (Object) element == (Object) null)
+      if (targ == null || element == null)
         return Vector3.zero;
       Camera layer1 = NGUITools.FindCameraForLayer(targ.gameObject.layer);
       Camera layer2 = NGUITools.FindCameraForLayer(element.gameObject.layer);
@@ -122,7 +122,7 @@ namespace GameCore.UI.Common.Gizmos
     /// </summary>
     public static Vector3 GetActualPosition(Transform targ)
     {
-      if ((Object) targ == (Object) null)
+      if (targ == null)
         return Vector3.zero;
       Camera targCamera = NGUITools.FindCameraForLayer(targ.gameObject.layer);
       Camera uiCamera = GameCore.UI.MainMenu.UIMainMenu.instance.transform.parent.GetComponent<Camera>();
