@@ -85,25 +85,25 @@ namespace GameCore.UI.Common
     private void InitCharacterGroup(IUpgrade _upgrade = null)
     {
       this.characterGroup.SetActiveSafe(true);
-      string str;
+      string stateText;
       if (_upgrade == null)
       {
         this.upgrade = Profile.Inst.value.Upgrades.GetUpgrade(global::GameCore.Net.Rest.UpgradeGroup.CharacterUpgradeGroup);
         this._isCurrent = true;
-        str = UII2Localize.Inst.GetLocalization("OtherProgressResearch_holdCurrent");
+        stateText = UII2Localize.Inst.GetLocalization("OtherProgressResearch_holdCurrent");
         this.tag = "OtherProgressResearch_Complited";
       }
       else
       {
         this.upgrade = _upgrade;
         this._isCurrent = false;
-        str = UII2Localize.Inst.GetLocalization("OtherProgressResearch_trainImmediately");
+        stateText = UII2Localize.Inst.GetLocalization("OtherProgressResearch_trainImmediately");
         this.tag = "OtherProgressResearch_train";
       }
       // For character upgrades, Data holds the character id.
       GameCore.Data.ICharacter characterById = Profile.Inst.value.Characters.Get(this.upgrade.Data.value);
       MainResourcesCollection.GetCharacterImageHd(characterById.Id, this.photo);
-      this.stateLabel.text = str;
+      this.stateLabel.text = stateText;
       this.stateLabel.transform.localPosition = new Vector2(0.0f, -134.5f);
       // The binding lives in the popup's tails collector, not in this object.
       this.upgrade.SkipPrice.Bind(val =>
@@ -120,53 +120,53 @@ namespace GameCore.UI.Common
       // The next skill is fetched for every type but used only for type 2.
       CharacterSkillData skill = characterById.Config.GetSkill(characterById.SkillLevel.value + 1);
       // The bracketed hex codes are NGUI colour tags.
-      string str1 = "[6b6b6b]" + CharacterDescription.GetCharShortNameLocalize(upgrade);
-      string str2;
+      string charName = "[6b6b6b]" + CharacterDescription.GetCharShortNameLocalize(upgrade);
+      string description;
       // Type 1 shows the next level, so level 4 shows 5. Type 2 shows the next skill's title. Any
       // other type gives an empty description.
       if (upgrade.Type.value == 1)
       {
         string localization = UII2Localize.Inst.GetLocalization("UIBlockResearch_upgradeLevel");
-        str2 = str1 + ": " + string.Format("[b7b7b7]" + localization, characterById.Level.value + 1 + string.Empty);
+        description = charName + ": " + string.Format("[b7b7b7]" + localization, characterById.Level.value + 1 + string.Empty);
       }
       else
       {
         if (upgrade.Type.value != 2)
           return string.Empty;
         string localization = UII2Localize.Inst.GetLocalization(skill.title);
-        str2 = str1 + ": " + (" [b7b7b7]\"" + localization + "\"");
+        description = charName + ": " + (" [b7b7b7]\"" + localization + "\"");
       }
-      return str2;
+      return description;
     }
 
     private void InitWorkbenchGroup(IUpgrade _upgrade = null)
     {
-      string str;
+      string stateText;
       if (_upgrade == null)
       {
         this.upgrade = Profile.Inst.value.Upgrades.GetUpgrade(global::GameCore.Net.Rest.UpgradeGroup.WorkshopUpgradeGroup);
         this._isCurrent = true;
-        str = UII2Localize.Inst.GetLocalization("OtherProgressResearch_holdCurrent");
+        stateText = UII2Localize.Inst.GetLocalization("OtherProgressResearch_holdCurrent");
         this.tag = "OtherProgressResearch_Complited";
       }
       else
       {
         this.upgrade = _upgrade;
         this._isCurrent = false;
-        str = UII2Localize.Inst.GetLocalization("otherprogress_upgradeNow");
+        stateText = UII2Localize.Inst.GetLocalization("otherprogress_upgradeNow");
         this.tag = "OtherProgressResearch_improve";
       }
-      this.stateLabel.text = str;
+      this.stateLabel.text = stateText;
       this.stateLabel.transform.localPosition = new Vector2(0.0f, -155f);
-      UIUniversalButton labels = this.btnForceResearch.GetComponent<UIUniversalButton>();
+      UIUniversalButton button = this.btnForceResearch.GetComponent<UIUniversalButton>();
       this.upgrade.SkipPrice.Bind(val =>
       {
         string localization = UII2Localize.Inst.GetLocalization(this.tag);
         Debug.Log(localization + "     " + this.gameObject.name);
         // The label is set only when a UIUniversalButton is present.
-        if (labels == null)
+        if (button == null)
           return;
-        labels.SetContent(localization, val.ToString() + string.Empty, null);
+        button.SetContent(localization, val.ToString() + string.Empty, null);
       }, Priority.High).AddTo(this.uIOtherProgressResearch.tails);
       this.UpdateIconWorknechGroup(this.upgrade);
     }

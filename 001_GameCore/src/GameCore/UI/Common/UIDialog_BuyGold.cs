@@ -23,11 +23,11 @@ namespace GameCore.UI.Common
 
     private void Start()
     {
-      string localization1 = UII2Localize.Inst.GetLocalization("DialogWindow_Header_BuyGold");
-      string localization2 = UII2Localize.Inst.GetLocalization("DialogWindow_Text_BuyGold");
-      string localization3 = UII2Localize.Inst.GetLocalization("DialogWindow_ButtonYes_BuyGold");
+      string header = UII2Localize.Inst.GetLocalization("DialogWindow_Header_BuyGold");
+      string message = UII2Localize.Inst.GetLocalization("DialogWindow_Text_BuyGold");
+      string buttonText = UII2Localize.Inst.GetLocalization("DialogWindow_ButtonYes_BuyGold");
       // DTO must be a NeededGoldDTO, or the cast throws.
-      this.InitDialog(((NeededGoldDTO) this.DTO).NeedGold, localization1, localization2, localization3, ((NeededGoldDTO) this.DTO).OnSuccess);
+      this.InitDialog(((NeededGoldDTO) this.DTO).NeedGold, header, message, buttonText, ((NeededGoldDTO) this.DTO).OnSuccess);
     }
 
     private void InitDialog(int neededGold, string strTitle, string strText, string btnMainText = null, System.Action actionSecond = null)
@@ -54,13 +54,13 @@ namespace GameCore.UI.Common
         this.btnMain.gameObject.SetActiveSafe(true);
         // Handlers are cleared first so that re-initialising does not stack clicks.
         this.btnMain.onClick.Clear();
-        UIUniversalButton labels = this.btnMain.GetComponent<UIUniversalButton>();
+        UIUniversalButton button = this.btnMain.GetComponent<UIUniversalButton>();
         PurchaseDataCollector.ProductData data = PurchaseDataCollector.GetData(currentProductDataShop.id);
         // A price is shown only when a currency code is known and the price is non-zero. Otherwise
         // the placeholder gets an empty string.
         string currencyVal = !string.IsNullOrEmpty(PurchaseDataCollector.ProductData.currency_code) && (data != null && (double) data.price != 0.0) ? data.GetPrice(1f) : string.Empty;
         btnMainText = string.Format(btnMainText, currencyVal);
-        labels.SetContent(btnMainText, null, null);
+        button.SetContent(btnMainText, null, null);
         EventDelegate.Add(this.btnMain.onClick, () =>
          {
            if (currentProductDataShop == null)
