@@ -129,9 +129,9 @@ namespace GameCore.UI.Shop
 		public void Awake()
 		{
 			IUpgrade upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
-			bool flag = upgrade.Type.value == 3;
+			bool isItemLevelUpgrade = upgrade.Type.value == 3;
 			UIUniversalButton labels = btnTimer.GetComponent<UIUniversalButton>();
-			if (flag)
+			if (isItemLevelUpgrade)
 			{
 				// The countdown label is bound only if the group's upgrade type is 3 when Awake
 				// runs. A later change of type does not bind it.
@@ -172,29 +172,29 @@ namespace GameCore.UI.Shop
 			});
 			EventDelegate.Add(btnLock.onClick, delegate
 			{
-				int value = Profile.Inst.value.Level.value;
-				int value2 = Profile.Inst.value.GetItemLevelCell(_item.id).value;
+				int profileLevel = Profile.Inst.value.Level.value;
+				int itemLevel = Profile.Inst.value.GetItemLevelCell(_item.id).value;
 				// True when the item's stored level plus one has no ItemUpgradeLevels entry. The
 				// skill tooltip is then skipped and only the blocked sound plays.
-				bool flag2 = !Config.Inst.ItemUpgradeLevels.ContainsKey(value2 + 1);
-				if (_item.unlockLevel > value)
+				bool nextLevelMissing = !Config.Inst.ItemUpgradeLevels.ContainsKey(itemLevel + 1);
+				if (_item.unlockLevel > profileLevel)
 				{
-					string localization2 = UII2Localize.Inst.GetLocalization("Workshop_ItemInfo_LockItemsLevel");
-					localization2 = string.Format(localization2, _item.unlockLevel);
-					TooltipManager.instance.SetSpeachText(btnLock.gameObject, localization2, 0f, TooltipManager.BubbleDir.Up_HorizontalAuto, Vector3.up * 25f + Vector3.left * 50f);
+					string lockLevelText = UII2Localize.Inst.GetLocalization("Workshop_ItemInfo_LockItemsLevel");
+					lockLevelText = string.Format(lockLevelText, _item.unlockLevel);
+					TooltipManager.instance.SetSpeachText(btnLock.gameObject, lockLevelText, 0f, TooltipManager.BubbleDir.Up_HorizontalAuto, Vector3.up * 25f + Vector3.left * 50f);
 				}
-				else if (!flag2)
+				else if (!nextLevelMissing)
 				{
-					string localization3 = UII2Localize.Inst.GetLocalization("Workshop_ItemInfo_LockItemsSkill");
-					TooltipManager.instance.SetSpeachText(btnLock.gameObject, localization3, 0f, TooltipManager.BubbleDir.Up_HorizontalAuto, Vector3.up * 25f + Vector3.left * 50f);
+					string lockSkillText = UII2Localize.Inst.GetLocalization("Workshop_ItemInfo_LockItemsSkill");
+					TooltipManager.instance.SetSpeachText(btnLock.gameObject, lockSkillText, 0f, TooltipManager.BubbleDir.Up_HorizontalAuto, Vector3.up * 25f + Vector3.left * 50f);
 				}
 				AudioManager.Play("menu_blocked");
 			});
-			bool value3 = Profile.Inst.value.CanUnlockForGold.value;
+			bool canUnlockForGold = Profile.Inst.value.CanUnlockForGold.value;
 			// _item is assigned only in Init, which normally runs later in Start. The State setter
 			// then settles this button's visibility.
-			btnUnlockForGold.gameObject.SetActiveSafe(value3 && _item != null && Profile.Inst.value.GetItemLevelCell(_item.id).value == 0 && _item.ready);
-			if (value3)
+			btnUnlockForGold.gameObject.SetActiveSafe(canUnlockForGold && _item != null && Profile.Inst.value.GetItemLevelCell(_item.id).value == 0 && _item.ready);
+			if (canUnlockForGold)
 			{
 				// The handler is attached only if gold unlocking was allowed when Awake ran.
 				EventDelegate.Add(btnUnlockForGold.onClick, delegate
@@ -223,8 +223,8 @@ namespace GameCore.UI.Shop
 				}
 				else
 				{
-					int value4 = Profile.Inst.value.GetItemLevelCell(_item.id).value;
-					ItemLevelUpgrade l = Config.Inst.ItemUpgradeLevels[value4];
+					int itemLevel = Profile.Inst.value.GetItemLevelCell(_item.id).value;
+					ItemLevelUpgrade l = Config.Inst.ItemUpgradeLevels[itemLevel];
 					// upgradeTime is multiplied by 60 for the queued upgrade. For example, 5
 					// becomes 300.
 					PopupManager.Instance.InitializeDialog<UIOtherProgressResearch>(PopupType.Unique, PriorityOfPopupDialog.Normal, null, new OtherProgressResearchDTO
@@ -269,11 +269,11 @@ namespace GameCore.UI.Shop
 			listId = GetItemListId();
 			header.text = UII2Localize.Inst.GetLocalization(data.title);
 			icon.sprite2D = ResourceCollection.MainResourcesCollection.GetItem_Icon(data);
-			string localization = UII2Localize.Inst.GetLocalization("Workshop_ItemInfo_UnlockForGold");
-			localization = string.Format(localization, data.unlockLevel);
+			string unlockForGoldText = UII2Localize.Inst.GetLocalization("Workshop_ItemInfo_UnlockForGold");
+			unlockForGoldText = string.Format(unlockForGoldText, data.unlockLevel);
 			string contentText = $"{Config.Inst.GetCommonProp(CommonProp.ItemForSilver)}";
-			UIUniversalButton component = btnUnlockForGold.GetComponent<UIUniversalButton>();
-			component.SetContent(localization, contentText);
+			UIUniversalButton unlockForGoldContent = btnUnlockForGold.GetComponent<UIUniversalButton>();
+			unlockForGoldContent.SetContent(unlockForGoldText, contentText);
 			// Gives -1 if the id is not in the list. The next step then wraps to index 0.
 			currentIndex = listId.FindIndex((int id) => id == data.id);
 			SetState(_item);
@@ -296,81 +296,77 @@ namespace GameCore.UI.Shop
 
 		private void SetState(ItemData data)
 		{
-			int num = CurrentLevel(data);
-			bool flag = !Config.Inst.ItemUpgradeLevels.ContainsKey(NextLevel(data));
+			int currentLevel = CurrentLevel(data);
+			bool isMaxLevel = !Config.Inst.ItemUpgradeLevels.ContainsKey(NextLevel(data));
 			RequirementsForLevelItem itemLevelCurrentRequirments = Profile.Inst.value.GetItemLevelCurrentRequirments(data.id, NextLevel(data));
-			UIUniversalButton component = btnLock.GetComponent<UIUniversalButton>();
+			UIUniversalButton lockContent = btnLock.GetComponent<UIUniversalButton>();
 			description.text = TooltipManager.instance.GetItemDescription(data);
-			string str = UII2Localize.Inst.GetLocalization("WorkShop_popup_TimeReload_postfix");
-			timeToReload.text = $"{_item.levels[num].cooldown}{str}";
-			string text = StringTools.ValueToMinLocalize(data.creationTime);
-			timeToCreate.text = text;
-			string str2 = UII2Localize.Inst.GetLocalization("Workshop_weight_postfix");
-			weight.text = $"{data.weight}{str2}";
-			string localization = UII2Localize.Inst.GetLocalization("UIBlockResearch_upgradeLevel");
-			level.text = string.Format(localization, num);
+			string reloadPostfix = UII2Localize.Inst.GetLocalization("WorkShop_popup_TimeReload_postfix");
+			timeToReload.text = $"{_item.levels[currentLevel].cooldown}{reloadPostfix}";
+			string creationTimeText = StringTools.ValueToMinLocalize(data.creationTime);
+			timeToCreate.text = creationTimeText;
+			string weightPostfix = UII2Localize.Inst.GetLocalization("Workshop_weight_postfix");
+			weight.text = $"{data.weight}{weightPostfix}";
+			string levelFormat = UII2Localize.Inst.GetLocalization("UIBlockResearch_upgradeLevel");
+			level.text = string.Format(levelFormat, currentLevel);
 			if (!itemLevelCurrentRequirments.NeedProfileLvl && !itemLevelCurrentRequirments.NeedSomeSkills)
 			{
-				string text2 = string.Empty;
-				if (!flag)
+				string upgradeText = string.Empty;
+				if (!isMaxLevel)
 				{
 					IUpgrade upgrade = Profile.Inst.value.Upgrades.GetUpgrade(UpgradeGroup.WorkshopUpgradeGroup);
 					// Shows the in-progress controls only when the running upgrade belongs to this
 					// item.
 					State = ((upgrade.Data.value != _item.id) ? ItemState.Unlock : ItemState.Upgrade);
-					int silver = Config.Inst.ItemUpgradeLevels[num].Silver;
+					int silver = Config.Inst.ItemUpgradeLevels[currentLevel].Silver;
 					string termTranslation = LocalizationManager.GetTermTranslation("Workshop_popup_UpgradeFor");
-					UIUniversalButton component2 = btnUpgrade.GetComponent<UIUniversalButton>();
-					component2.SetContent(termTranslation, $"{silver}");
-					// Gains are next level minus current level, so data.levels must hold entry num
-					// + 1.
-					float p = data.levels[num + 1].duration - data.levels[num].duration;
-					string newTag = "Item_UpgradeText_TimeAction";
-					AddParams(p, ref text2, newTag);
+					UIUniversalButton upgradeContent = btnUpgrade.GetComponent<UIUniversalButton>();
+					upgradeContent.SetContent(termTranslation, $"{silver}");
+					// Gains are next level minus current level, so data.levels must hold entry
+					// currentLevel + 1.
+					float durationGain = data.levels[currentLevel + 1].duration - data.levels[currentLevel].duration;
+					AddParams(durationGain, ref upgradeText, "Item_UpgradeText_TimeAction");
 					// Subtracted the other way so a shorter reload reads as a gain. For example,
 					// cooldown 30 to 25 gives 5.
-					float p2 = data.levels[num].cooldown - data.levels[num + 1].cooldown;
-					string newTag2 = "Item_UpgradeText_TimeToReload";
-					AddParams(p2, ref text2, newTag2);
-					float p3 = data.levels[num + 1].param1 - data.levels[num].param1;
+					float cooldownGain = data.levels[currentLevel].cooldown - data.levels[currentLevel + 1].cooldown;
+					AddParams(cooldownGain, ref upgradeText, "Item_UpgradeText_TimeToReload");
+					float param1Gain = data.levels[currentLevel + 1].param1 - data.levels[currentLevel].param1;
 					// Each item has its own key. For example, id 7 gives
 					// "Item_upgradeText_7_Param1".
-					string newTag3 = "Item_upgradeText_" + data.id + "_Param1";
-					AddParams(p3, ref text2, newTag3);
-					float p4 = data.levels[num + 1].param2 - data.levels[num].param2;
-					string newTag4 = "Item_upgradeText_" + data.id + "_Param2";
-					AddParams(p4, ref text2, newTag4);
+					AddParams(param1Gain, ref upgradeText, "Item_upgradeText_" + data.id + "_Param1");
+					float param2Gain = data.levels[currentLevel + 1].param2 - data.levels[currentLevel].param2;
+					AddParams(param2Gain, ref upgradeText, "Item_upgradeText_" + data.id + "_Param2");
 				}
 				else
 				{
 					State = ItemState.MaxUpgrade;
-					component.SetContent("workshop_ItemInfo_btnLock_maxLevel");
+					lockContent.SetContent("workshop_ItemInfo_btnLock_maxLevel");
 				}
-				upgradeState.text = text2;
+				upgradeState.text = upgradeText;
 			}
 			else
 			{
 				State = ItemState.Lock;
 				if (itemLevelCurrentRequirments.NeedProfileLvl)
 				{
-					string localization2 = UII2Localize.Inst.GetLocalization("CharactreSelection_Parametrs_LevelRequired");
-					component.SetContent(string.Format(localization2, data.unlockLevel));
+					string levelRequiredFormat = UII2Localize.Inst.GetLocalization("CharactreSelection_Parametrs_LevelRequired");
+					lockContent.SetContent(string.Format(levelRequiredFormat, data.unlockLevel));
 				}
 				else
 				{
-					component.SetContent("Workshop_popup_UpgradeNeedSkill");
+					lockContent.SetContent("Workshop_popup_UpgradeNeedSkill");
 				}
 				if (itemLevelCurrentRequirments.NeedSomeSkills)
 				{
-					string localization3 = UII2Localize.Inst.GetLocalization("Workshop_popup_UpgradeNeedSkillCharacter");
+					string needSkillFormat = UII2Localize.Inst.GetLocalization("Workshop_popup_UpgradeNeedSkillCharacter");
 					// Only the first missing skill is shown, and the loop stops after it.
 					foreach (int current in itemLevelCurrentRequirments.MissingSkills)
 					{
 						CharacterSkillData characterSkillData = Config.Inst.GetSkillById(current);
 						_skillData = characterSkillData;
-						string localization4 = UII2Localize.Inst.GetLocalization(characterSkillData.title);
-						string charShortNameToId = ResourceCollection.CharacterDescription.GetCharShortNameToId(characterSkillData.charId);
-						skillDescription.text = string.Format(localization3, charShortNameToId, localization4);
+						string skillTitle = UII2Localize.Inst.GetLocalization(characterSkillData.title);
+						string charShortName = ResourceCollection.CharacterDescription.GetCharShortNameToId(characterSkillData.charId);
+						skillDescription.text = string.Format(needSkillFormat, charShortName, skillTitle);
 						iconSprite.sprite2D = ResourceCollection.MainResourcesCollection.GetCharacterSkillIcon(characterSkillData);
 						break;
 					}
@@ -382,84 +378,84 @@ namespace GameCore.UI.Shop
 			lockSkill.SetActiveSafe(itemLevelCurrentRequirments.NeedSomeSkills);
 		}
 
-		private void AddParams(float param, ref string str, string newTag)
+		private void AddParams(float param, ref string text, string newTag)
 		{
 			// Zero deltas add nothing, so unchanged stats are left out of the text.
 			if (param != 0f)
 			{
-				bool flag = str == string.Empty;
-				string localization = UII2Localize.Inst.GetLocalization(newTag);
+				bool isEmpty = text == string.Empty;
+				string format = UII2Localize.Inst.GetLocalization(newTag);
 				param = StringTools.Round(param, 1);
-				if (!flag)
+				if (!isEmpty)
 				{
 					// Parts are joined with a bare comma. For example, "A" then "B" gives "A,B".
-					str += ",";
+					text += ",";
 				}
-				str += string.Format(localization, param);
+				text += string.Format(format, param);
 			}
 		}
 
 		public void GetNextItem(Dir dir)
 		{
-			int num;
+			int nextIndex;
 			switch (dir)
 			{
 			case Dir.NextItem:
 				// Wraps from the last item to the first.
-				num = ((listId.Count - 1 <= currentIndex) ? 0 : (currentIndex + 1));
+				nextIndex = ((listId.Count - 1 <= currentIndex) ? 0 : (currentIndex + 1));
 				break;
 			case Dir.PreviousItem:
 				// Wraps from the first item, or from index -1, to the last.
-				num = ((currentIndex <= 0) ? (listId.Count - 1) : (currentIndex - 1));
+				nextIndex = ((currentIndex <= 0) ? (listId.Count - 1) : (currentIndex - 1));
 				break;
 			default:
-				num = currentIndex;
+				nextIndex = currentIndex;
 				break;
 			}
-			// num indexes the role's item list directly. This relies on listId having been built
-			// from the same list in the same order.
-			ItemData data = (!_isManiac) ? UIWorkShop.instance.survivorItems[num] : UIWorkShop.instance.maniacItems[num];
+			// nextIndex indexes the role's item list directly. This relies on listId having been
+			// built from the same list in the same order.
+			ItemData data = (!_isManiac) ? UIWorkShop.instance.survivorItems[nextIndex] : UIWorkShop.instance.maniacItems[nextIndex];
 			Init(data);
 		}
 
 		public List<int> GetItemListId()
 		{
-			List<int> list = new List<int>();
+			List<int> ids = new List<int>();
 			// Depends on _isManiac, which Init sets before calling this.
-			List<ItemData> list2 = (!_isManiac) ? UIWorkShop.instance.survivorItems : UIWorkShop.instance.maniacItems;
-			using (List<ItemData>.Enumerator enumerator = list2.GetEnumerator())
+			List<ItemData> items = (!_isManiac) ? UIWorkShop.instance.survivorItems : UIWorkShop.instance.maniacItems;
+			using (List<ItemData>.Enumerator enumerator = items.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
 					ItemData current = enumerator.Current;
-					list.Add(current.id);
+					ids.Add(current.id);
 				}
-				return list;
+				return ids;
 			}
 		}
 
 		private int CurrentLevel(ItemData data)
 		{
-			int num = Profile.Inst.value.GetItemLevelCell(data.id).value;
+			int itemLevel = Profile.Inst.value.GetItemLevelCell(data.id).value;
 			// A stored level of 0 is shown with level 1 stats. For example, 0 gives 1 and 3 gives
 			// 3.
-			return (num != 0) ? num : 1;
+			return (itemLevel != 0) ? itemLevel : 1;
 		}
 
 		private int NextLevel(ItemData data)
 		{
-			int num = Profile.Inst.value.GetItemLevelCell(data.id).value;
+			int itemLevel = Profile.Inst.value.GetItemLevelCell(data.id).value;
 			// Stored level 0 gives 1. Otherwise it is the next level if ItemUpgradeLevels has it,
 			// else the stored level unchanged.
-			if (num == 0)
+			if (itemLevel == 0)
 			{
-				num = 1;
+				itemLevel = 1;
 			}
-			else if (Config.Inst.ItemUpgradeLevels.ContainsKey(num + 1))
+			else if (Config.Inst.ItemUpgradeLevels.ContainsKey(itemLevel + 1))
 			{
-				num++;
+				itemLevel++;
 			}
-			return num;
+			return itemLevel;
 		}
 
 		private void OnDestroy()
