@@ -66,23 +66,23 @@ namespace GameCore.UI.CharacterSelection
         {
             this.character = character;
             // Maniacs get the maniac background and no profession line.
-            bool flag = character.Role == Role.Maniac;
-            background.sprite2D = ((!flag) ? sprSurvivor : sprManiac);
+            bool isManiac = character.Role == Role.Maniac;
+            background.sprite2D = ((!isManiac) ? sprSurvivor : sprManiac);
             MainResourcesCollection.GetCharacterPhotoCard(character.Id, photoCard);
             charDescription = CharacterDescription.Instance.GetCharInfoToId(character.Id);
             title.text = string.Format(UII2Localize.Inst.GetLocalization("CharacterSelection_Info_header"), character.Config.id);
             description.text = UII2Localize.Inst.GetLocalization(charDescription.tagDescription);
-            string localization = UII2Localize.Inst.GetLocalization("CharactreSelection_Info_name");
-            string localization2 = UII2Localize.Inst.GetLocalization(charDescription.tagFullName);
-            name.text = string.Format(localization, localization2);
-            if (!flag)
+            string nameFormat = UII2Localize.Inst.GetLocalization("CharactreSelection_Info_name");
+            string fullName = UII2Localize.Inst.GetLocalization(charDescription.tagFullName);
+            name.text = string.Format(nameFormat, fullName);
+            if (!isManiac)
             {
-                string localization3 = UII2Localize.Inst.GetLocalization("CharactreSelection_Info_nProfession");
-                string localization4 = UII2Localize.Inst.GetLocalization(charDescription.tagProfession);
-                profession.text = string.Format(localization3, localization4);
+                string professionFormat = UII2Localize.Inst.GetLocalization("CharactreSelection_Info_nProfession");
+                string professionName = UII2Localize.Inst.GetLocalization(charDescription.tagProfession);
+                profession.text = string.Format(professionFormat, professionName);
             }
             // Profession text is set only for survivors, and the label is hidden for maniacs.
-            ReactiveUI.SetActiveSafe(profession, !flag);
+            ReactiveUI.SetActiveSafe(profession, !isManiac);
             // Resets the description scroll to near the top for each newly shown character.
             scrollBar.Set(0.01f, true);
         }
