@@ -142,11 +142,11 @@ namespace GameCore.UI.Common
 			// Shows the skill at SkillLevel + 1, the one the research will unlock, not the current
 			// one.
 			CharacterSkillData skill = this._character.Config.GetSkill(this._character.SkillLevel.value + 1);
-			string localization = UII2Localize.Inst.GetLocalization("OtherProgressResearch_skillOpens");
-			string text = "[b7b7b7] " + ResourceCollection.CharacterDescription.GetCharShortNameLocalize(this._upgrade) + "[b7b7b7] ";
-			string localization2 = UII2Localize.Inst.GetLocalization(skill.title);
-			string text2 = " \n[ffffff]\"" + localization2 + "\"";
-			titleLable.text = text + localization + text2;
+			string skillOpensText = UII2Localize.Inst.GetLocalization("OtherProgressResearch_skillOpens");
+			string charNameText = "[b7b7b7] " + ResourceCollection.CharacterDescription.GetCharShortNameLocalize(this._upgrade) + "[b7b7b7] ";
+			string skillTitle = UII2Localize.Inst.GetLocalization(skill.title);
+			string skillTitleText = " \n[ffffff]\"" + skillTitle + "\"";
+			titleLable.text = charNameText + skillOpensText + skillTitleText;
 			descriptionLable.text = UII2Localize.Inst.GetLocalization(skill.description);
 			this.adsBtnLabel.SetWatchADSLabel(this._upgrade, false, CommonProp.AdsBoostTouchKoef);
 		}
