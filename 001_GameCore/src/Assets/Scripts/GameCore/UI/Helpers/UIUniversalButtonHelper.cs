@@ -14,17 +14,17 @@ namespace Assets.Scripts.GameCore.UI.Helpers
 		/// </summary>
 		public static void SetWatchADSLabel(this UIUniversalButton uIUniversalButton, IUpgrade upgrade, bool isButtonClick = false, CommonProp commonProp = CommonProp.AdsBoostTouchKoef)
 			{
-				int commonProp2 = Config.Inst.GetCommonProp(commonProp);
-				string arg = commonProp2.ValueToMinLocalize();
-				string secondText = string.Format(UII2Localize.Inst.GetLocalization("CutTime_WatchADS"), arg);
+				int reductionMinutes = Config.Inst.GetCommonProp(commonProp);
+				string reductionText = reductionMinutes.ValueToMinLocalize();
+				string secondText = string.Format(UII2Localize.Inst.GetLocalization("CutTime_WatchADS"), reductionText);
 				if (upgrade != null)
 				{
-					int num = upgrade.TimeLeft.value;
+					int timeLeft = upgrade.TimeLeft.value;
                     // The property holds minutes; for example 5 minutes gives 300 seconds.
-                    int num2 = commonProp2 * 60;
+                    int reductionSeconds = reductionMinutes * 60;
 					if (isButtonClick)
-						num -= num2;
-					if (num <= num2)
+						timeLeft -= reductionSeconds;
+					if (timeLeft <= reductionSeconds)
 					{
 						secondText = UII2Localize.Inst.GetLocalization("Complited_WatchADS");
 					}
