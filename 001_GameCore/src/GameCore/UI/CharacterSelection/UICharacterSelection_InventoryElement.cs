@@ -23,7 +23,7 @@ namespace GameCore.UI.CharacterSelection
         /// </summary>
         public static UICharacterSelection_InventoryElement draggingElement;
 
-        private int num;
+        private int cellIndex;
 
         private GameObject objItem;
 
@@ -168,7 +168,7 @@ namespace GameCore.UI.CharacterSelection
         {
             get
             {
-                return num;
+                return cellIndex;
             }
         }
 
@@ -182,8 +182,8 @@ namespace GameCore.UI.CharacterSelection
                 return;
             }
             isInited = true;
-            num = numValue;
-            base.gameObject.name = "InventoryElement_" + num;
+            cellIndex = numValue;
+            base.gameObject.name = "InventoryElement_" + cellIndex;
             objItem = NGUITools.AddChild(base.gameObject, UICharacterSelection.instance.objPrefabItemElement);
             if (!listOfElements.Contains(this))
             {
@@ -235,32 +235,31 @@ namespace GameCore.UI.CharacterSelection
         /// </summary>
         public static void OnCancelDragItem()
         {
-            bool flag = false;
-            foreach (UICharacterSelection_InventoryElement listOfElement in listOfElements)
+            bool dropped = false;
+            foreach (UICharacterSelection_InventoryElement element in listOfElements)
             {
                 if (draggingElement != null)
                 {
                     // Skips the dragged cell itself and cells whose icon is beyond the drop
                     // radius.
-                    if (!(listOfElement != draggingElement) || !UICharacterSelection.ChecknearDistance(listOfElement.sprIcoDrag.transform, draggingElement.sprIcoDrag.transform))
+                    if (!(element != draggingElement) || !UICharacterSelection.ChecknearDistance(element.sprIcoDrag.transform, draggingElement.sprIcoDrag.transform))
                     {
                         continue;
                     }
-                    flag = true;
-                    // Copies are captured so the callback still selects the source after
+                    dropped = true;
+                    // A copy is captured so the callback still selects the source after
                     // draggingElement is cleared.
                     UICharacterSelection_InventoryElement from = draggingElement;
-                    UICharacterSelection_InventoryElement e = listOfElement;
-                    Profile.Inst.value.RequestMoveItem(UICharacterSelection.CurrentRole.value, from.Slot, e.Slot, delegate
+                    Profile.Inst.value.RequestMoveItem(UICharacterSelection.CurrentRole.value, from.Slot, element.Slot, delegate
                     {
                         SelectElement(from);
                     });
                     AudioManager.Play("menu_item_drop", 0f, true);
                     break;
                 }
-                if (UICharacterSelection_ItemAnchor.draggedAnchor != null && UICharacterSelection.ChecknearDistance(listOfElement.transform, UICharacterSelection_ItemAnchor.draggedAnchor.sprIco.transform))
+                if (UICharacterSelection_ItemAnchor.draggedAnchor != null && UICharacterSelection.ChecknearDistance(element.transform, UICharacterSelection_ItemAnchor.draggedAnchor.sprIco.transform))
                 {
-                    flag = true;
+                    dropped = true;
                     UICharacterSelection_ItemAnchor draggedAnchor = UICharacterSelection_ItemAnchor.draggedAnchor;
                     // Dropping an equipped item onto any inventory cell unequips it by setting
                     // item 0 in that character slot.
@@ -270,7 +269,7 @@ namespace GameCore.UI.CharacterSelection
                 }
             }
             // No target matched, so the anchor side handles its own cancel.
-            if (!flag)
+            if (!dropped)
             {
                 UICharacterSelection_ItemAnchor.OnCancelDragItem();
             }
@@ -297,12 +296,12 @@ namespace GameCore.UI.CharacterSelection
         {
             if (objItem != null)
             {
-                UI2DSprite component = BG.GetComponent<UI2DSprite>();
+                UI2DSprite bgSprite = BG.GetComponent<UI2DSprite>();
                 // Places the tooltip to the left: the cell width plus 550 units, raised by 1.8
                 // cell heights.
-                Vector3 vector = Vector3.left * component.width + Vector3.left * 550f;
+                Vector3 leftOffset = Vector3.left * bgSprite.width + Vector3.left * 550f;
                 TooltipManager.instance.objPressDescription = objItem;
-                TooltipManager.instance.ShowItemDescription(ItemId, objItem.transform.parent.transform.localPosition + (float)component.height * Vector3.up * 1.8f + vector);
+                TooltipManager.instance.ShowItemDescription(ItemId, objItem.transform.parent.transform.localPosition + (float)bgSprite.height * Vector3.up * 1.8f + leftOffset);
             }
         }
 
@@ -311,8 +310,8 @@ namespace GameCore.UI.CharacterSelection
             // Role switches rebind this cell to the same slot number in the other role's
             // inventory.
             _connections.Dispose();
-            IInventory profile = ((role != Role.Survivor) ? Profile.Inst.value.InventoryManiac : Profile.Inst.value.InventorySurvivor);
-            Slot = profile.Get(num + 1);
+            IInventory inventory = ((role != Role.Survivor) ? Profile.Inst.value.InventoryManiac : Profile.Inst.value.InventorySurvivor);
+            Slot = inventory.Get(cellIndex + 1);
             Slot.Object.Bind(OnItemChanged).AddTo(_connections);
             selectedElement.Bind(OnSelectedChanged).AddTo(_connections);
         }
@@ -321,10 +320,10 @@ namespace GameCore.UI.CharacterSelection
         {
             _itemConnections.Dispose();
             // A missing item counts as zero, which hides the whole item view.
-            int num = ((item != null) ? item.Count.value : 0);
-            ReactiveUI.SetActiveSafe(objItem, item != null && num > 0);
+            int itemCount = ((item != null) ? item.Count.value : 0);
+            ReactiveUI.SetActiveSafe(objItem, item != null && itemCount > 0);
             ReactiveUI.SetActiveSafe(CounterBG, false);
-            ReactiveUI.SetActiveSafe(CounterLabel, num >= 1);
+            ReactiveUI.SetActiveSafe(CounterLabel, itemCount >= 1);
             // Copies the current icon first so the drag icon matches even when the slot is empty.
             sprIcoDrag.sprite2D = sprIco.sprite2D;
             if (item == null)
