@@ -42,7 +42,7 @@ namespace GameCore.Tools
     public static Vector3 HeightRaycast(this Point position, Point heightOverride = default(Point))
     {
       NNInfo nnInfo;
-      Vector3 position1;
+      Vector3 worldPosition;
       // A default Point means "no override"; otherwise x and z come from position and only y comes
       // from the node nearest to heightOverride.
       if (heightOverride == new Point())
@@ -51,9 +51,9 @@ namespace GameCore.Tools
         return nnInfo.position;
       }
       float y = AstarPath.active.GetNearest(GeomUtils.Convert2DToTopDown(heightOverride)).position.y;
-      position1 = GeomUtils.Convert2DToTopDown(position);
-      position1.y = y;
-      return position1;
+      worldPosition = GeomUtils.Convert2DToTopDown(position);
+      worldPosition.y = y;
+      return worldPosition;
     }
 
     /// <summary>
@@ -147,8 +147,8 @@ namespace GameCore.Tools
       if (from.empty || to.empty)
         return false;
       Vector3 origin = GeomUtils.HeightRaycast(from) + Vector3.up * height;
-      Vector3 vector3 = GeomUtils.HeightRaycast(to) + Vector3.up * height;
-      return GeomUtils.BasicRaycast(origin, vector3, layers);
+      Vector3 target = GeomUtils.HeightRaycast(to) + Vector3.up * height;
+      return GeomUtils.BasicRaycast(origin, target, layers);
     }
 
     /// <summary>
@@ -157,8 +157,8 @@ namespace GameCore.Tools
     private static bool BasicRaycast(Point from, Point to, float height, LayerMask layerMask)
     {
       Vector3 origin = GeomUtils.HeightRaycast(from) + Vector3.up * height;
-      Vector3 vector3 = GeomUtils.HeightRaycast(to) + Vector3.up * height;
-      return GeomUtils.BasicRaycast(origin, vector3, layerMask);
+      Vector3 target = GeomUtils.HeightRaycast(to) + Vector3.up * height;
+      return GeomUtils.BasicRaycast(origin, target, layerMask);
     }
 
     private static bool BasicRaycast(Vector3 from, Vector3 to, params string[] layers)
@@ -185,8 +185,8 @@ namespace GameCore.Tools
 
     public static Point MoveTo(Point from, Point to, float delta, out bool reachedTarget)
     {
-      Vector2 vector2 = GeomUtils.MoveTo(new Vector2(from.x, from.y), new Vector2(to.x, to.y), delta, out reachedTarget);
-      return new Point(vector2.x, vector2.y);
+      Vector2 result = GeomUtils.MoveTo(new Vector2(from.x, from.y), new Vector2(to.x, to.y), delta, out reachedTarget);
+      return new Point(result.x, result.y);
     }
 
     public static Vector3 MoveTo(Vector3 from, Vector3 to, float delta)
@@ -207,15 +207,15 @@ namespace GameCore.Tools
         return to;
       }
       Vector3 normalized = (to - from).normalized;
-      Vector3 vector3_1 = from + normalized * delta;
-      Vector3 vector3_2 = to - vector3_1;
-      bool flag;
-      if (!(vector3_1 == to))
-        flag = (double) Vector3.Dot(vector3_2, normalized) < 0.0;
+      Vector3 next = from + normalized * delta;
+      Vector3 remaining = to - next;
+      bool reached;
+      if (!(next == to))
+        reached = (double) Vector3.Dot(remaining, normalized) < 0.0;
       else
-        flag = true;
-      reachedTarget = flag;
-      return reachedTarget ? to : vector3_1;
+        reached = true;
+      reachedTarget = reached;
+      return reachedTarget ? to : next;
     }
 
     public static Vector2 MoveTo(Vector2 from, Vector2 to, float delta)
@@ -229,21 +229,21 @@ namespace GameCore.Tools
     /// </summary>
     public static Vector2 MoveTo(Vector2 from, Vector2 to, float delta, out bool reachedTarget)
     {
-      if ((Vector2) from == (Vector2) to)
+      if (from == to)
       {
         reachedTarget = true;
         return to;
       }
       Vector2 normalized = (to - from).normalized;
-      Vector2 vector2_1 = from + normalized * delta;
-      Vector2 vector2_2 = to - vector2_1;
-      bool flag;
-      if (!((Vector2) vector2_1 == to))
-        flag = (double) Vector2.Dot(vector2_2, normalized) < 0.0;
+      Vector2 next = from + normalized * delta;
+      Vector2 remaining = to - next;
+      bool reached;
+      if (!(next == to))
+        reached = (double) Vector2.Dot(remaining, normalized) < 0.0;
       else
-        flag = true;
-      reachedTarget = flag;
-      return reachedTarget ? to : vector2_1;
+        reached = true;
+      reachedTarget = reached;
+      return reachedTarget ? to : next;
     }
   }
 }
