@@ -16,15 +16,15 @@ namespace GameCore.UI.CharacterSelection
     /// </summary>
     private void Update()
     {
-      float num = (float) Screen.width / (float) Screen.height;
-      if ((double) num >= 1.76600003242493)
+      float aspect = (float) Screen.width / (float) Screen.height;
+      if ((double) aspect >= 1.76600003242493)
       {
         this.wgtStart.transform.localScale = this.wgtBottomLine.transform.localScale = Vector3.one;
       }
       else
       {
-        float d = 1f - 0.44f * (minProportion - num) / 0.766f;
-        this.wgtStart.transform.localScale = this.wgtBottomLine.transform.localScale = Vector3.one * d;
+        float scale = 1f - 0.44f * (minProportion - aspect) / 0.766f;
+        this.wgtStart.transform.localScale = this.wgtBottomLine.transform.localScale = Vector3.one * scale;
       }
     }
   }
