@@ -204,43 +204,43 @@ namespace GameSimulation.Core
                         var xMax = Mathf.RoundToInt(max.x - 0.5f);
                         var zMin = Mathf.RoundToInt(min.z - 0.5f);
                         var zMax = Mathf.RoundToInt(max.z - 0.5f);
-                        var r = new IntRect(xMin, zMin, xMax, zMax);
+                        var gateRect = new IntRect(xMin, zMin, xMax, zMax);
 
-                        var r2 = IntRect.Intersection(new IntRect(0, 0, grid.width - 1, grid.depth - 1), r);
+                        var clampedRect = IntRect.Intersection(new IntRect(0, 0, grid.width - 1, grid.depth - 1), gateRect);
 
-                        GridNode node1 = null;
-                        for (var i = r2.xmin; i <= r2.xmax; i++)
+                        GridNode firstNode = null;
+                        for (var i = clampedRect.xmin; i <= clampedRect.xmax; i++)
                         {
-                            for (var j = r2.ymin; j <= r2.ymax; j++)
+                            for (var j = clampedRect.ymin; j <= clampedRect.ymax; j++)
                             {
-                                var index1 = j * grid.width + i;
-                                var node2 = grid.nodes[index1];
-                                if (node1 == null) node1 = node2;
+                                var nodeIndex = j * grid.width + i;
+                                var node = grid.nodes[nodeIndex];
+                                if (firstNode == null) firstNode = node;
 
-                                node2.Walkable = true;
-                                node2.Tag = 3;
+                                node.Walkable = true;
+                                node.Tag = 3;
 
-                                for (var index2 = -1; index2 < 2; ++index2)
+                                for (var dx = -1; dx < 2; ++dx)
                                 {
-                                    if (i + index2 < 0 || i + index2 >= grid.width) continue;
+                                    if (i + dx < 0 || i + dx >= grid.width) continue;
 
-                                    for (var index3 = -1; index3 < 2; ++index3)
+                                    for (var dz = -1; dz < 2; ++dz)
                                     {
-                                        if (j + index3 < 0 || j + index3 >= grid.depth) continue;
-                                        if (index2 == 0 && index3 == 0) continue;
+                                        if (j + dz < 0 || j + dz >= grid.depth) continue;
+                                        if (dx == 0 && dz == 0) continue;
 
-                                        var index4 = (j + index3) * grid.width + (index2 + i);
-                                        var node3 = grid.nodes[index4];
-                                        node3.AddConnection(node2, 1U);
-                                        node3.Tag = 3;
-                                        node3.Walkable = true;
-                                        node2.AddConnection(node3, 1U);
+                                        var neighbourIndex = (j + dz) * grid.width + (dx + i);
+                                        var neighbour = grid.nodes[neighbourIndex];
+                                        neighbour.AddConnection(node, 1U);
+                                        neighbour.Tag = 3;
+                                        neighbour.Walkable = true;
+                                        node.AddConnection(neighbour, 1U);
                                     }
                                 }
                             }
                         }
 
-                        if (node1 != null) pathfinding.astar.FloodFill(node1);
+                        if (firstNode != null) pathfinding.astar.FloodFill(firstNode);
                     });
                 }
 
