@@ -1,4 +1,4 @@
-// Stand-in for NGUI: the AnimationOrTween enums (NGUI's own file, moved here from 001_GameCore/src/AnimationOrTween).
+// Stand-in for NGUI: the AnimationOrTween enums (NGUI's own file, moved here from the game sources).
 namespace AnimationOrTween
 {
 	/// <summary>

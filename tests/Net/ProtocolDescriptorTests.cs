@@ -14,9 +14,9 @@ namespace Game.Tests.Net
         [Fact]
         public void GeneratedSchemas_CarryTheDescriptorsEmbeddedInTheFirstCommit()
         {
-            AssertSameDescriptor("002_GameCore/src/Net/Rest/ClientProtocolReflection.cs",
+            AssertSameDescriptor("out-of-build/GameCore/Net/Rest/ClientProtocolReflection.cs",
                 GameCore.Net.Rest.ClientProtocolReflection.Descriptor);
-            AssertSameDescriptor("002_GameCore/src/Net/Rest/Server/ServerProtocolReflection.cs",
+            AssertSameDescriptor("out-of-build/GameCore/Net/Rest/Server/ServerProtocolReflection.cs",
                 GameCore.Net.Rest.Server.ServerProtocolReflection.Descriptor);
         }
 
