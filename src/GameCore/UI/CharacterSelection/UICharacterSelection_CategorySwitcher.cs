@@ -27,7 +27,6 @@ namespace GameCore.UI.CharacterSelection
     private Color color;
     private ConnectionCollector _connections = new ConnectionCollector();
     private ConnectionCollector _selectedCharFrameConnections = new ConnectionCollector();
-    private ConnectionCollector _charFrameConnections = new ConnectionCollector();
     private UICharacterSelection_CategorySwitcher.States stateValue = UICharacterSelection_CategorySwitcher.States.None;
     [Header(" == Списки элементов инвенторя == ", order = 1)]
     public List<GameObject> listElementsItems = new List<GameObject>();
