@@ -45,6 +45,13 @@ namespace Game.Tests.Menu
                 Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
                 player.Tick(0.5f);
                 Assert.Null(global::Player.Program.Find("Popups/UISpeedMachineUp(Clone)"));
+                // Running again, the same pop-up speeds it up for an ad.
+                Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.WorkbenchSpeedUpgradeType, 2);
+                player.Tick(0.1f);
+                Assert.Contains("{ \"operation\": \"SpeedUpAds\", \"type\": \"WorkbenchSpeedUpgradeType\", \"data\": 2 }",
+                    Press(player, Bench + "btnIcon", "Popups/UISpeedMachineUp(Clone)/btnWatchADS"));
+                Running(UpgradeGroup.WorkshopUpgradeGroup, UpgradeType.DefaultUpgradeType, 0);
+                player.Tick(0.5f);
 
                 // An item's research: started from its info pop-up; while it runs, the item opens the research's
                 // own pop-up, which speeds it up for an ad.

@@ -99,8 +99,7 @@ public class UISpeedMachineUp : MonoBehaviour, IUIRootNode, Assets.Scripts.GameC
 			AudioManager.Play("menu_click");
 			AdsController.Show(AdsPlacement.CraftLevelBoost, Config.Inst.GetCommonProp(CommonProp.CooldownAfterAds), delegate
 			{
-				// The ad path always sends WorkbenchWeight, whatever the actual upgrade type is.
-				UpgradesController.Inst.SpeedUpAds(UpgradeType.WorkbenchWeightUpgradeType, _workbench.Id);
+				UpgradesController.Inst.SpeedUpAds(_type, _workbench.Id);
 			});
 			UIUniversalButtonHelper.SetWatchADSLabel(adsBtnLabel, _workbench.CurrentUpgrade.value, true);
 		});
