@@ -395,6 +395,17 @@ namespace Player
             level.container = Child(level.transform, "Container");
             Make<GameSceneInitializator>(level.transform, "GameSceneInitializator");
             Unset(Fill(level), typeof(MoveController));
+            // The quality levels that the match screen's settings button steps through, the lowest without grass, see-through
+            // shaders or the ground's own shader; of the map's blank art, one ground and one see-through renderer.
+            var quality = Make<QualityController>(level.transform, "QualityController");
+            quality.levels = 3;
+            quality.grassVisibility = new[] { false, true, true };
+            quality.transparentShaderMode = new[] { false, true, true };
+            quality.groundShaderMode = new[] { false, false, true };
+            quality.groundShaders = new[] { new Shader() };
+            Fill(quality);
+            Make<MeshRenderer>(quality.Root.transform, "Ground").sharedMaterial = new Material(quality.groundShaders[0]);
+            Make<MeshRenderer>(quality.Root.transform, "Glass").sharedMaterial = new Material(quality.TransparentShader);
 
             using (var file = JsonDocument.Parse(Resources.Load<TextAsset>("Config/" + map).text))
             {
