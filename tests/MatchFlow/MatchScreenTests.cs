@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GameCore.Common;
+using GameCore.Common.Game;
 using GameCore.Common.Game.Abilities;
 using GameCore.Data;
 using GameCore.Data.MapObjects;
@@ -177,6 +178,35 @@ namespace Game.Tests.MatchFlow
                 drop.Item.SetCarrier(null, false);
                 drop.Item.SetCarrier(holder, false);
                 Assert.True(drop.collected.value);
+            }
+        }
+
+        /// <summary>
+        /// The quality level kept from before is applied as the map loads; the settings button then steps to the
+        /// highest level, where the ground and the see-through renderer have their own shaders and the grass shows,
+        /// and on to the lowest, with the ground's simple material, the opaque shader and no grass.
+        /// </summary>
+        [Fact]
+        public void SettingsButton_StepsThroughTheQualityLevels()
+        {
+            using (var player = MatchSteps.Boot())
+            {
+                PlayerPrefs.SetInt("quality", 1);
+                MatchSteps.StartMatch(player);
+                var quality = UnityEngine.Object.FindObjectOfType<QualityController>();
+                var ground = quality.Root.transform.Find("Ground").GetComponent<Renderer>();
+                var glass = quality.Root.transform.Find("Glass").GetComponent<Renderer>();
+                Assert.Same(quality.GroundSimpleMaterial, ground.sharedMaterial);
+
+                player.Click("UIMap/btnSettings");
+                Assert.Same(quality.groundShaders[0], ground.sharedMaterial.shader);
+                Assert.Same(quality.TransparentShader, glass.sharedMaterial.shader);
+                Assert.True(quality.grass.activeSelf);
+
+                player.Click("UIMap/btnSettings");
+                Assert.Same(quality.GroundSimpleMaterial, ground.sharedMaterial);
+                Assert.Same(quality.OpaqueShader, glass.sharedMaterial.shader);
+                Assert.False(quality.grass.activeSelf);
             }
         }
     }

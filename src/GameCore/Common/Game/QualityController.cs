@@ -49,10 +49,6 @@ namespace GameCore.Common.Game
         {
             // The instance is set before SetQuality so the quality getter can read levels.
             _instance = this;
-            // Runs before the materials are collected, so the first shader or material switch
-            // touches nothing; both flags start true and only a level whose mode differs from true
-            // acts.
-            SetQuality(quality);
             var renderers = Root.GetComponentsInChildren<Renderer>();
 
             foreach (var renderer in renderers)
@@ -78,6 +74,9 @@ namespace GameCore.Common.Game
                             break;
                         }
             }
+            // Runs once the materials are collected; both flags start true (the materials as
+            // loaded), so only a level whose mode differs from true switches them.
+            SetQuality(quality);
         }   
 
         void Update()
@@ -113,7 +112,7 @@ namespace GameCore.Common.Game
 
             if (groundShaderMode[index] != _groundShader)
             {
-                if (groundShaderMode[index])
+                if (!groundShaderMode[index])
                     foreach(var renderers in _groundMapRenderers.Values)
                         foreach (var renderer in renderers)
                             renderer.material = GroundSimpleMaterial;
