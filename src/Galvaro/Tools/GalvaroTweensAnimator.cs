@@ -28,13 +28,13 @@ namespace Galvaro.Tools
             }
         }
         /// <summary>
-        /// Sampling at 0 first applies the start pose right away. Disabling the tween then stops
-        /// Update from moving it again.
+        /// Reset comes before the sample at 0, so the final pose is the start one even for a tween
+        /// last played in reverse. Disabling the tween then stops Update from moving it again.
         /// </summary>
         public static void SetNull(this UITweener tweensAnimation)
         {
-            tweensAnimation.Sample(0f, true);
             tweensAnimation.ResetToBeginning();
+            tweensAnimation.Sample(0f, true);
             tweensAnimation.enabled = false;
         }
         /// <summary>
