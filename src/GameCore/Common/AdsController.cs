@@ -37,8 +37,8 @@ namespace GameCore.Common
         const int maxCountPlaybackAttempts = 5;
 
         /// <summary>
-        /// Static, so it is shared by every placement. It resets on finish, on skip, or after
-        /// giving up.
+        /// Static, so it is shared by every placement. It resets on finish, on skip, after giving
+        /// up, or when a caller's own fail action runs.
         /// </summary>
         static int currentCountAttempt = 0;
 
@@ -95,7 +95,7 @@ namespace GameCore.Common
                             // this same lambda.
                             if (fail_action == null)
                             {
-                                fail_action = () =>
+                                fail_action = rememberFail = () =>
                                 {
                                     Show(placement, placementAB, finish_action, skip_action, fail_action);
                                 };
@@ -123,7 +123,7 @@ namespace GameCore.Common
                 AudioManager.Mute(false);
                 if (fail_action == null)
                 {
-                    fail_action = () =>
+                    fail_action = rememberFail = () =>
                     {
                         Show(placement, placementAB, finish_action, skip_action, fail_action);
                     };
@@ -159,12 +159,17 @@ namespace GameCore.Common
 
             else if (result == AdsResult.Failed) {
                 Log.Write(" === AdsController === : Video failed to show");
-                // The standby screen stays open across retries and closes only on success, skip or
-                // giving up.
+                // The standby screen stays open across retries and closes only on success, skip,
+                // giving up, or a caller's own fail action, which takes the failure over.
                 if (fail_action != null)
                 {
                     if (currentCountAttempt < maxCountPlaybackAttempts)
                     {
+                        if (fail_action != rememberFail)
+                        {
+                            currentCountAttempt = 0;
+                            inst.closeStandbyScreen.value = true;
+                        }
                         fail_action();
                     }
                     else
