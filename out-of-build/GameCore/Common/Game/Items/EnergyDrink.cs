@@ -4,7 +4,7 @@ using GameCore.Data;
 
 namespace GameCore.Common.Game.Items
 {
-	public class EnergyDrink : ConsumableItem
+	public class EnergyDrink : BaseItem
 	{
 		public float speedup;
 		public float speedupDuration;
@@ -31,7 +31,7 @@ namespace GameCore.Common.Game.Items
 			if( !carrier.state.isActiveState.value )
 				return;
 
-			// A charge is spent here as well as in ApplyInner.
+			// The one charge of a use, whether the ability or ApplyInner calls this.
 			amount.value -= 1;
 
 			// The hangover starts after the speedup ends, because its delay equals
@@ -58,9 +58,6 @@ namespace GameCore.Common.Game.Items
 				return;
 
 			InitEffect();
-			// The base class also subtracts one, so a single use here takes three charges in
-			// total.
-			amount.value -= 1;
 
 			base.ApplyInner();
 		}
