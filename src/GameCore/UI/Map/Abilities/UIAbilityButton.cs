@@ -133,11 +133,11 @@ namespace GameCore.UI.Map.Abilities
                                                       if (val < lastProgress)
                                                       {
                                                           tweenFill.from = border.fillAmount;
-                                                          tweenFill.to = 1f - val;
+                                                          tweenFill.to = val;
                                                           // The tween time scales with the distance the fill
-                                                          // moves: a duration of 4 and a move from 0.2 to 0.7
+                                                          // moves: a duration of 4 and a move from 0.7 to 0.2
                                                           // gives a 2 second tween.
-                                                          tweenFill.duration = ability.duration*(Mathf.Abs(tweenFill.to - (1f - lastProgress)));
+                                                          tweenFill.duration = ability.duration*(Mathf.Abs(tweenFill.to - lastProgress));
                                                           tweenFill.tweenFactor = 0f;
                                                           tweenFill.Sample(0f, false);
                                                           tweenFill.PlayForward();
@@ -145,7 +145,7 @@ namespace GameCore.UI.Map.Abilities
                                                       }
                                                       else
                                                       {
-                                                          border.fillAmount = 1f - val;
+                                                          border.fillAmount = val;
                                                           tweenFill.enabled = false;
                                                       }
                                                   }
