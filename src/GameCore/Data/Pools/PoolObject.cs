@@ -14,8 +14,8 @@ namespace GameCore.Data.Pools
 
         /// <summary>
         /// Returns the first pooled object that is not in use, or else creates, initialises and
-        /// keeps a new one. It does not mark the object as used, so the caller must call Lock.
-        /// Until then, the next call returns the same object.
+        /// keeps a new one. The object is marked as used under the lock, so no other call gets it
+        /// before Unlock.
         /// </summary>
         public static T FromPool()
         {
@@ -26,11 +26,15 @@ namespace GameCore.Data.Pools
                 {
                     T e = pool[i];
                     if (!e.inUse)
+                    {
+                        e.inUse = true;
                         return e;
+                    }
                 }
 
                 T ee = new T();
                 ee.Init();
+                ee.inUse = true;
                 pool.Add(ee);
                 return ee;
             }
