@@ -429,15 +429,15 @@ namespace GameCore.Tools
                 return string.Empty;
             }
 
-            // Uses the value mod 20: 21 gives 1 and takes verb[0]. Zero also satisfies <= 4 and
-            // takes verb[1].
-            value %= 20;
+            // The last digit decides, and the teens 11 to 19 take verb[2]: 21 takes verb[0], 22
+            // verb[1], 0, 20 and 111 verb[2].
+            value = value % 100 / 10 == 1 ? 0 : value % 10;
 
             if (value == 1)
             {
                 return verb[0];
             }
-            else if (value <= 4)
+            else if (value >= 2 && value <= 4)
             {
                 return verb[1];
             }
