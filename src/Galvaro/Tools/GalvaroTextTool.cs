@@ -22,8 +22,9 @@ namespace Galvaro.Tools
 					return value;
 				}
 				string val = CheckNumericValuesHalper(value, tag);
-				// int.Parse throws if no digits come before the tag.
-				value = value.Replace(val + tag, val + " " + NumericValue_Meter(int.Parse(val)));
+				// With no digits just before the tag, the text stays as it is, as for a tag at 0.
+				if (val.Length > 0)
+					value = value.Replace(val + tag, val + " " + NumericValue_Meter(int.Parse(val)));
 			}
 
 			tag = "[m-rp]";
@@ -35,7 +36,8 @@ namespace Galvaro.Tools
 					return value;
 				}
 				string val = CheckNumericValuesHalper(value, tag);
-				value = value.Replace(val + tag, val + " " + NumericValue_MeterRP(int.Parse(val)));
+				if (val.Length > 0)
+					value = value.Replace(val + tag, val + " " + NumericValue_MeterRP(int.Parse(val)));
 			}
 			
 			return value;
